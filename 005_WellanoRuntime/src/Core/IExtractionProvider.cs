@@ -1,0 +1,9 @@
+namespace Wellano.Runtime.Core;
+
+/// <summary>
+/// Gives access to extraction stores.
+/// </summary>
+public interface IExtractionProvider
+{
+    IExtractionStores Extractions();
+}

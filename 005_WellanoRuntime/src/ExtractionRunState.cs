@@ -1,0 +1,12 @@
+namespace Wellano.Runtime;
+
+/// <summary>
+/// Lifecycle states of an extraction run.
+/// </summary>
+public enum ExtractionRunState
+{
+    Done,
+    Running,
+    Shutdown,
+    Cancelling
+}

@@ -1,0 +1,13 @@
+namespace Wellano.Extractors.Common;
+
+/// <summary>
+/// Chooses whether output columns use technical codes, texts or both.
+/// </summary>
+public enum ColumnNameStyle
+{
+    Code,
+    PrefixedCode,
+    CodeAndText,
+    TextAndCode,
+    Text,
+}

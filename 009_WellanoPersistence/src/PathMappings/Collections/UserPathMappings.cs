@@ -1,0 +1,24 @@
+using Wellano.Common.Data;
+using Wellano.Persistence;
+using Wellano.Persistence.Core;
+
+namespace Wellano.Persistence.PathMappings.Collections
+{
+	public readonly struct UserPathMappings
+	{
+		public DirectoryPathMapping                  Config      { get; }
+		public FileInDirectoryPathMapping<ValidPath> General     { get; }
+		public FileInDirectoryPathMapping<ValidPath> Credentials { get; }
+
+		/// <summary>
+		/// Files are deleted before the directory because the directory delete keeps a non-empty
+		/// folder.
+		/// </summary>
+		public void Delete(ValidPath path)
+		{
+			Credentials.Delete(path);
+			General.Delete(path);
+			Config.Delete(path);
+		}
+	}
+}

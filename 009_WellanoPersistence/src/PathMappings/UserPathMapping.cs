@@ -1,0 +1,22 @@
+using Wellano.Persistence.Core;
+
+namespace Wellano.Persistence.PathMappings
+{
+	public readonly struct UserPathMapping
+	{
+		public DirectoryPathMapping                  Config      { get; }
+		public FileInDirectoryPathMapping<ValidPath> General     { get; }
+		public FileInDirectoryPathMapping<ValidPath> Credentials { get; }
+
+		/// <summary>
+		/// Deletes the files before the directory, since Config.Delete removes only an empty
+		/// directory.
+		/// </summary>
+		public void Delete(string name)
+		{
+			Credentials.Delete(name);
+			General.Delete(name);
+			Config.Delete(name);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using Wellano.Extractors.Common.Entities;
+using Wellano.Extractors.Common.Error;
+
+namespace Wellano.Rpc;
+
+/// <summary>
+/// This class generates payloads in RPC format.
+/// </summary>
+abstract internal class PayloadGenerator
+{
+    /// <summary>
+    /// Only derived generators can be constructed.
+    /// </summary>
+    protected PayloadGenerator() { }
+}

@@ -1,0 +1,13 @@
+namespace Wellano.Connections
+{
+    /// <summary>
+    /// Values are not consecutive, so keep the numbers as they are when adding members.
+    /// </summary>
+    public enum DestinationResultType
+    {
+        Push = 0,
+        PullJson = 3,
+        PullCsv = 5,
+        PullParquet = 9,
+    }
+}

@@ -1,0 +1,67 @@
+using System.Runtime.CompilerServices;
+using UiPath.ProcessMining.Core.App;
+using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Apps.DataModel;
+using UiPath.ProcessMining.Core.Apps.Model;
+using UiPath.ProcessMining.Core.Constants;
+using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Utils;
+
+namespace UiPath.ProcessMining.Core.Apps;
+
+/// <summary>
+/// Adds the standard event-log columns to a table and returns them grouped as one
+/// ProcessEventFields value.
+/// </summary>
+public static class ProcessEventLogDefinitionExtensions
+{
+    /// <summary>
+    /// Fields already known to the resolver are reused as they are; only missing ones are created
+    /// and added to the table.
+    /// </summary>
+    private static ProcessEventFields AddProcessFields(Table table, string tableName, IAppObjectResolver resolver) =>
+        ProcessColumns.AllColumns.Select((c) =>
+        {
+            FieldId fieldId = c.GetFieldId(tableName);
+
+            if (!resolver.TryGetField(fieldId, out IField? field))
+            {
+                // With no display name, the column name is used, minus the known internal prefix
+                // when it carries one.
+                field = new ColumnField(
+                    new ColumnFieldDto(
+                        c.ColumnName,
+                        c.Kind,
+                        fieldId,
+                        c.DisplayName ?? (QueryConstants.IsKnownInternalPrefixed(c.ColumnName.Value) ? c.ColumnName.Value[QueryConstants.KnownInternalPrefix.Length..] : c.ColumnName.Value),
+                        FieldVisibility.Visible
+                    ),
+                    Optional: false,
+                    c.Type,
+                    false,
+                    false,
+                    Table: table
+                );
+
+                table.AddField(field);
+            }
+
+            // The cast throws if an existing field with this id is not a ColumnField.
+            return (ColumnField)field;
+        })
+        .ToDictionary(c => c.Column, c => c)
+        .Pipe(c => new ProcessEventFields(
+            ActivityId: c[EventLogColumns.Activity],
+            OrderId: c[EventLogColumns.Order],
+            StartTimestamp: c[EventLogColumns.Start],
+            EndTimestamp: c[EventLogColumns.End],
+            UserId: c[EventLogColumns.User],
+            EventCostId: c[EventLogColumns.EventCost],
+            AutomatedId: c[EventLogColumns.Automated],
+            ProcessingTimeId: c[EventLogColumns.ProcessingTime],
+            ParentEventIdId: c[EventLogColumns.ParentEventId],
+            PtsJobIdId: c[EventLogColumns.PtsJobId],
+            ActionCenterTaskId: c[EventLogColumns.ActionCenterTaskId],
+            EventIdId: c[EventLogColumns.EventId]
+        ));
+}

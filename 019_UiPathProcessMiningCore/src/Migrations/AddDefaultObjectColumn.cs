@@ -1,0 +1,1807 @@
+using System;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Metadata;
+using UiPath.ProcessMining.Core.Entities;
+
+#nullable disable
+
+namespace UiPath.ProcessMining.Core.Migrations
+{
+    [DbContext(typeof(MetadataDbContext))]
+    [Migration("20250110120111_AddDefaultObjectColumn")]
+    public class AddDefaultObjectColumn : Migration
+    {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // The column is computed by SQL Server from the Data column, so application code never
+            // writes it. JSON_VALUE returns NULL when Data has no scalar at $.data.defaultObject,
+            // which is why the column must stay nullable. Because it is stored, existing rows are
+            // evaluated once when the column is added, and each row is evaluated again whenever
+            // Data changes.
+            migrationBuilder.AddColumn<string>(
+                name: "DefaultObject",
+                table: "ProcessAppEdits",
+                type: "nvarchar(max)",
+                nullable: true,
+                computedColumnSql: "JSON_VALUE(Data,'$.data.defaultObject')",
+                stored: true);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            // Dropping the computed column removes only derived values. The JSON in Data is
+            // untouched, so running Up again rebuilds every row's value.
+            migrationBuilder.DropColumn(
+                name: "DefaultObject",
+                table: "ProcessAppEdits");
+        }
+
+        /// <summary>
+        /// This snapshot of the whole model is what EF compares against when it scaffolds the next
+        /// migration. Entries are keyed by entity name strings rather than CLR types, so renaming a
+        /// class does not change this file.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+#pragma warning disable 612, 618
+            modelBuilder
+                .HasAnnotation("ProductVersion", "8.0.11")
+                .HasAnnotation("Relational:MaxIdentifierLength", 128);
+
+            // Integer keys use SQL Server IDENTITY generation by default. Only DataProtectionKey
+            // has an int key here.
+            SqlServerModelBuilderExtensions.UseIdentityColumns(modelBuilder);
+
+            // This entity holds keys for ASP.NET Core Data Protection. The Id property is stored
+            // in a column named IntId.
+            modelBuilder.Entity("Microsoft.AspNetCore.DataProtection.EntityFrameworkCore.DataProtectionKey", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasColumnName("IntId");
+
+                    SqlServerPropertyBuilderExtensions.UseIdentityColumn(b.Property<int>("Id"));
+
+                    b.Property<string>("FriendlyName")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<string>("Xml")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.HasKey("Id");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "DataProtectionKeys");
+                });
+
+            modelBuilder.Entity("RoleMembership", b =>
+                {
+                    b.Property<Guid>("PrincipalId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Principal GUID");
+
+                    b.Property<Guid>("RoleId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Role GUID");
+
+                    b.HasKey("PrincipalId", "RoleId");
+
+                    // The membership key is nonclustered, so inserts in GUID order do not fragment
+                    // a clustered index. The separate RoleId index serves lookups by role.
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("PrincipalId", "RoleId"), false);
+
+                    b.HasIndex("RoleId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "RoleMemberships", (string)null);
+                });
+
+            modelBuilder.Entity("TenantMembership", b =>
+                {
+                    b.Property<Guid>("PrincipalId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Principal GUID");
+
+                    b.Property<Guid>("TenantId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Tenant GUID");
+
+                    b.HasKey("PrincipalId", "TenantId");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("PrincipalId", "TenantId"), false);
+
+                    b.HasIndex("TenantId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "TenantMemberships", (string)null);
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.AppProtectedObject", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    // ObjectTableName is part of the key, and when it is not supplied the database
+                    // fills it with an empty string.
+                    b.Property<string>("ObjectTableName")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("nvarchar(256)")
+                        .HasMaxLength(256)
+                        .HasDefaultValue("");
+
+                    b.HasKey("AppId", "ObjectTableName");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("AppId", "ObjectTableName"));
+
+                    b.HasIndex("AppId")
+                        .IsUnique();
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "AppProtectedObjects");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Audit", b =>
+                {
+                    b.Property<DateTime>("Timestamp")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<Guid>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("Action")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("What action was performed");
+
+                    b.Property<string>("Category")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("The type of action that was performed. E.g. AccessControl.");
+
+                    b.Property<string>("Details")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("Extra details/ information about the action");
+
+                    b.Property<string>("DetailsJSON")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("Extra details/ information about the action in JSON");
+
+                    b.Property<Guid>("Entity")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Object/ who was affected. E.g. app guid.");
+
+                    b.Property<int>("EntityType")
+                        .HasColumnType("int");
+
+                    b.Property<Guid>("Tenant")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Tenant GUID");
+
+                    b.Property<Guid>("User")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Subject/ who performed the action.");
+
+                    // The clustered key starts with Timestamp, so rows are physically ordered by
+                    // time. Id breaks ties between entries with the same timestamp.
+                    b.HasKey("Timestamp", "Id");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("Timestamp", "Id"));
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Audit", (string)null);
+                });
+
+            // No key is configured, so EF treats this entity as keyless and it cannot be tracked
+            // for updates.
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.BackgroundJob", b =>
+                {
+                    b.Property<string>("BackgroundJobIdentifier")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Identifier on behalf of which we are recording scan timestamp");
+
+                    b.Property<DateTime>("ScanTimestamp")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())")
+                        .HasComment("Timestamp of last scan");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "BackgroundJobs");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredProcessAppPermission", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("AssigneeId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Actions")
+                        .HasColumnType("int");
+
+                    b.HasKey("AppId", "AssigneeId");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("AppId", "AssigneeId"));
+
+                    b.HasIndex(new[] { "AppId" }, "IX_ConfiguredProcessAppPermissions_AppId");
+
+                    b.HasIndex(new[] { "AssigneeId" }, "IX_ConfiguredProcessAppPermissions_AssigneeId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredProcessAppPermissions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedField", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("FieldId")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.HasKey("AppId", "FieldId");
+
+                    b.HasIndex("AppId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredRestrictedFields");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedFieldAssignment", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("FieldId")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<Guid>("AssigneeId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("AppId", "FieldId", "AssigneeId");
+
+                    b.HasIndex("AppId");
+
+                    b.HasIndex("AssigneeId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredRestrictedFieldAssignments");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRules", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("Description")
+                        .IsRequired()
+                        .HasMaxLength(1024)
+                        .HasColumnType("nvarchar(1024)");
+
+                    // The Model property is stored in a column named Json.
+                    b.Property<string>("Model")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasColumnName("Json");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(128)
+                        .HasColumnType("nvarchar(128)");
+
+                    b.Property<string>("ObjectTableName")
+                        .IsRequired()
+                        .HasMaxLength(256)
+                        .HasColumnType("nvarchar(256)");
+
+                    b.HasKey("Id");
+
+                    // Rule set names are unique within one app.
+                    b.HasIndex("AppId", "Name")
+                        .IsUnique();
+
+                    b.HasIndex("AppId", "ObjectTableName");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredSetOfRules");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRulesAssignment", b =>
+                {
+                    b.Property<Guid>("SetOfRulesId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("AssigneeId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("SetOfRulesId", "AssigneeId");
+
+                    b.HasIndex("AssigneeId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredSetOfRulesAssignments");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredTenantPermission", b =>
+                {
+                    b.Property<Guid>("TenantId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("AssigneeId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Actions")
+                        .HasColumnType("int");
+
+                    b.HasKey("TenantId", "AssigneeId");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("TenantId", "AssigneeId"));
+
+                    b.HasIndex(new[] { "AssigneeId" }, "IX_ConfiguredTenantPermissions_AssigneeId");
+
+                    b.HasIndex(new[] { "TenantId" }, "IX_ConfiguredTenantPermissions_TenantId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredTenantPermissions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredTransaction", b =>
+                {
+                    b.Property<Guid>("StageId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("TransactionName")
+                        .HasMaxLength(256)
+                        .HasColumnType("nvarchar(256)");
+
+                    b.Property<DateTime?>("EndDateFilter")
+                        .HasColumnType("datetime2");
+
+                    b.Property<DateTime?>("StartDateFilter")
+                        .HasColumnType("datetime2");
+
+                    b.Property<Guid>("TenantId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("StageId", "TransactionName");
+
+                    b.HasIndex(new[] { "TenantId" }, "IX_ConfiguredTransactions_Tenant");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ConfiguredTransactions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Connection", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("ExtractionServiceConnectionId")
+                        .HasMaxLength(256)
+                        .HasColumnType("nvarchar(256)");
+
+                    b.Property<Guid?>("IntegrationServiceConnectionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    // OnAddOrUpdate means EF treats this as database-maintained and reads it back
+                    // after every save.
+                    b.Property<DateTime>("LastUpdated")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<int>("Status")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Tables")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<Guid>("Tenant")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Type")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    // The filter lets connections that do not use this identifier coexist.
+                    // Uniqueness applies only to non-null values.
+                    b.HasIndex("ExtractionServiceConnectionId")
+                        .IsUnique()
+                        .HasFilter("[ExtractionServiceConnectionId] IS NOT NULL");
+
+                    b.HasIndex("IntegrationServiceConnectionId")
+                        .IsUnique()
+                        .HasFilter("[IntegrationServiceConnectionId] IS NOT NULL");
+
+                    b.HasIndex("Tenant");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Connections");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.DataMigration", b =>
+                {
+                    b.Property<string>("MigrationId")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<DateTime>("Created")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("getutcdate()");
+
+                    b.Property<DateTime>("LastModified")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("getutcdate()");
+
+                    // New rows start as Pending. The comment on the column lists the allowed
+                    // values, and the database does not enforce them.
+                    b.Property<string>("Status")
+                        .IsRequired()
+                        .ValueGeneratedOnAdd()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasDefaultValue("Pending")
+                        .HasComment("Migration status, one of: Pending, Running, Failed, Done, Skipped. Last 2 indicate inactive migration.");
+
+                    b.HasKey("MigrationId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "DataMigrations");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.DistributedCache", b =>
+                {
+                    // 900 is the largest nvarchar length that still fits the SQL Server key size
+                    // limit of 1700 bytes for a nonclustered key, since 900 characters is 1800
+                    // bytes only for clustered keys of 900 bytes. The value is used as the primary
+                    // key.
+                    b.Property<string>("Id")
+                        .HasMaxLength(900)
+                        .HasColumnType("nvarchar(900)");
+
+                    b.Property<DateTimeOffset?>("AbsoluteExpiration")
+                        .HasColumnType("datetimeoffset");
+
+                    b.Property<DateTimeOffset>("ExpiresAtTime")
+                        .HasColumnType("datetimeoffset");
+
+                    b.Property<long?>("SlidingExpirationInSeconds")
+                        .HasColumnType("bigint");
+
+                    b.Property<byte[]>("Value")
+                        .IsRequired()
+                        .HasColumnType("varbinary(max)");
+
+                    b.HasKey("Id");
+
+                    // This index lets expired cache rows be found without a full scan.
+                    b.HasIndex("ExpiresAtTime");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "DistributedCache");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Extraction", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid?>("DestinationConnectionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("ExtractionServiceJobId")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<string>("ExtractionServiceJobName")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<string>("FailureReason")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<DateTime>("LastUpdated")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<string>("Parameters")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<int>("RetryCount")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasDefaultValue(0);
+
+                    b.Property<Guid>("SourceConnectionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("StageId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Status")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasDefaultValue(0);
+
+                    b.Property<Guid>("Tenant")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("DestinationConnectionId");
+
+                    b.HasIndex("SourceConnectionId");
+
+                    b.HasIndex("StageId");
+
+                    b.HasIndex("Status");
+
+                    b.HasIndex("Tenant");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Extractions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Ingestion", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("DatabaseSchemaName")
+                        .HasMaxLength(128)
+                        .HasColumnType("nvarchar(128)");
+
+                    b.Property<string>("DetailsJson")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<int>("EditVersion")
+                        .HasColumnType("int");
+
+                    b.Property<string>("FailureReason")
+                        .HasMaxLength(1023)
+                        .HasColumnType("nvarchar(1023)");
+
+                    b.Property<string>("JobId")
+                        .HasMaxLength(128)
+                        .HasColumnType("nvarchar(128)");
+
+                    b.Property<string>("Kpis")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<DateTime>("LastUpdated")
+                        .HasColumnType("datetime2");
+
+                    b.Property<int>("LicenseConsumptionFailureReason")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasDefaultValue(0);
+
+                    b.Property<int>("LicenseConsumptionStatus")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasDefaultValue(0);
+
+                    b.Property<int?>("RowCount")
+                        .HasColumnType("int");
+
+                    b.Property<Guid>("StageId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Status")
+                        .HasColumnType("int");
+
+                    b.Property<bool>("UsePublishStatuses")
+                        .HasColumnType("bit");
+
+                    b.Property<DateTime?>("UsedDbtTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.Property<DateTime?>("UsedProcessTreeTimestamp")
+                        .HasColumnType("datetime2");
+
+                    // The CLR name differs from the column name UsedDatamodelJson.
+                    b.Property<string>("UsedUserDatamodelJson")
+                        .HasColumnType("nvarchar(max)")
+                        .HasColumnName("UsedDatamodelJson");
+
+                    // JSON_QUERY returns only objects or arrays, never scalars. This is unlike the
+                    // JSON_VALUE columns, so a scalar at this path yields NULL here.
+                    b.Property<string>("VersionSetJson")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComputedColumnSql("JSON_QUERY(DetailsJson, '$.MaterializationDetails.IngestionVersion')", true);
+
+                    b.HasKey("Id");
+
+                    // This index serves lookups of a stage's ingestions filtered by status.
+                    b.HasIndex("StageId", "Status");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Ingestions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Principal", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Principal GUID");
+
+                    b.Property<int>("Type")
+                        .HasColumnType("int")
+                        .HasComment("Type of principal, either group or user");
+
+                    b.HasKey("Id");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Principals");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessApp", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid?>("ActiveBuildId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("AppSettings")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<string>("AppTypeKey")
+                        .IsRequired()
+                        .HasMaxLength(1023)
+                        .HasColumnType("nvarchar(1023)");
+
+                    // The empty-string default lets rows be inserted without a version while the
+                    // column stays required.
+                    b.Property<string>("AppTypeVersion")
+                        .IsRequired()
+                        .ValueGeneratedOnAdd()
+                        .HasMaxLength(1023)
+                        .HasColumnType("nvarchar(1023)")
+                        .HasDefaultValue("");
+
+                    // MaxLength has no effect on an int column, and the stored type stays int.
+                    b.Property<int>("DataSourceType")
+                        .HasMaxLength(64)
+                        .HasColumnType("int");
+
+                    b.Property<long?>("DatasinkId")
+                        .HasColumnType("bigint");
+
+                    b.Property<bool>("DbtChangedSinceLastPublish")
+                        .HasColumnType("bit");
+
+                    // The computed columns on ProcessApps are all persisted (the true argument).
+                    // That lets them be read without parsing Json on each query.
+                    b.Property<string>("Description")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComputedColumnSql("JSON_VALUE(Json,'$.summary.description')", true);
+
+                    b.Property<bool?>("DevEnvForceFullRebuild")
+                        .HasColumnType("bit");
+
+                    b.Property<bool?>("DevEnvIsInitialized")
+                        .HasColumnType("bit")
+                        .HasComment("If DevEnvIsInitialized set to true the Application development environment is initialized");
+
+                    b.Property<bool>("EltTransformPending")
+                        .HasColumnType("bit");
+
+                    b.Property<string>("Json")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<string>("Kpi1Name")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComputedColumnSql("JSON_VALUE(Json,'$.summary.kpi1name')", true);
+
+                    b.Property<string>("Kpi2Name")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComputedColumnSql("JSON_VALUE(Json,'$.summary.kpi2name')", true);
+
+                    b.Property<DateTime>("LastAppStatusChange")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<int>("LastBuildStatus")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int")
+                        .HasDefaultValue(0)
+                        .HasComment("Last build status of the app");
+
+                    b.Property<DateTime?>("LastBuildStatusChange")
+                        .HasColumnType("datetime2")
+                        .HasComment("Last time the build status was changed, null if never built");
+
+                    b.Property<DateTime?>("LastPublishedDbtTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.Property<DateTime?>("LastPublishedProcessTreeTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    // The cast is evaluated whenever Json is written. A non-numeric schemaVersion
+                    // therefore rejects the write rather than storing NULL.
+                    b.Property<int?>("SchemaVersion")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("int")
+                        .HasComputedColumnSql("CAST(JSON_VALUE(Json,'$.schemaVersion') as int)", true);
+
+                    b.Property<byte>("Status")
+                        .HasColumnType("tinyint");
+
+                    b.Property<Guid>("Tenant")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex(new[] { "Tenant" }, "IX_ProcessApps_Tenant");
+
+                    // Names are unique per tenant, not globally. The same name can exist in two
+                    // tenants.
+                    b.HasIndex(new[] { "Tenant", "Name" }, "UQ_UniqueAppName")
+                        .IsUnique();
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessApps");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppEdit", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Identifier of the corresponding app");
+
+                    b.Property<int>("EditVersion")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Data")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("Contains the edit that is done in JSON");
+
+                    // This must match the AddColumn call in Up exactly, with the same expression
+                    // and stored flag. If it differs, the next generated migration will try to
+                    // alter the column. ValueGeneratedOnAddOrUpdate makes EF read the value back
+                    // after every insert and update instead of sending one.
+                    b.Property<string>("DefaultObject")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComputedColumnSql("JSON_VALUE(Data,'$.data.defaultObject')", true);
+
+                    // This follows the same pattern as DefaultObject, but CAST adds a failure
+                    // mode. A non-numeric schemaVersion in Data makes the write fail, because the
+                    // stored value is computed on insert or update. A missing schemaVersion gives
+                    // NULL instead.
+                    b.Property<int?>("SchemaVersion")
+                        .ValueGeneratedOnAddOrUpdate()
+                        .HasColumnType("int")
+                        .HasComputedColumnSql("CAST(JSON_VALUE(Data,'$.schemaVersion') as int)", true);
+
+                    b.Property<DateTime>("Timestamp")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<string>("Type")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("The type of edit that is done");
+
+                    b.Property<Guid?>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    // The pair AppId plus EditVersion identifies one edit and orders an app's
+                    // edits by version inside the clustered index. Publications reference this
+                    // same pair.
+                    b.HasKey("AppId", "EditVersion");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("AppId", "EditVersion"));
+
+                    b.HasIndex("UserId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessAppEdits");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppPermission", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Actions")
+                        .HasColumnType("int");
+
+                    b.HasKey("AppId", "UserId");
+
+                    b.HasIndex(new[] { "AppId" }, "IX_ProcessAppPermissions_AppId");
+
+                    b.HasIndex(new[] { "UserId" }, "IX_ProcessAppPermissions_UserId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessAppPermissions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppPublication", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier")
+                        .HasDefaultValueSql("newId()");
+
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Identifier of the corresponding app");
+
+                    b.Property<DateTime?>("DbtTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.Property<DateTime?>("ProcessTreeTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.Property<int>("PublishVersion")
+                        .HasColumnType("int");
+
+                    b.Property<DateTime>("Timestamp")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())");
+
+                    b.Property<bool>("UsePublishStatusesOnNextIngestion")
+                        .HasColumnType("bit");
+
+                    b.Property<Guid?>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Version")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("UserId");
+
+                    b.HasIndex("AppId", "Version");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessAppPublishHistory");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppVersion", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("AppTypeKey")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Process app unique code (AppType)");
+
+                    b.Property<string>("DefaultDescription")
+                        .IsRequired()
+                        .HasMaxLength(1024)
+                        .HasColumnType("nvarchar(1024)")
+                        .HasComment("Default app description");
+
+                    b.Property<string>("DefaultName")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Default app name");
+
+                    b.Property<string>("Metadata")
+                        .HasMaxLength(4096)
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("Metadata as a JSON string");
+
+                    b.Property<string>("Model")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<DateTime>("PublishTime")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("GETUTCDATE()");
+
+                    b.Property<string>("ReleaseNotes")
+                        .IsRequired()
+                        .HasMaxLength(4096)
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("What is new in this app version");
+
+                    b.Property<bool>("SampleDataBlobsReady")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("bit")
+                        .HasDefaultValue(false);
+
+                    b.Property<string>("SampleFileNames")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("Comma-separated list of files that this app expects during ingestion");
+
+                    // The database default applies only when EF does not send a value.
+                    b.Property<Guid>("Tenant")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier")
+                        .HasDefaultValueSql("'00000000-0000-0000-0000-000000000000'");
+
+                    b.Property<string>("Version")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(450)");
+
+                    b.Property<bool>("VersionIsCurrent")
+                        .HasColumnType("bit");
+
+                    b.HasKey("Id");
+
+                    // The primary key is nonclustered here, and the AppTypeKey plus Tenant index
+                    // below is the clustered one. Rows are therefore stored grouped by app type
+                    // and tenant.
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("Id"), false);
+
+                    b.HasIndex(new[] { "AppTypeKey", "Tenant", "VersionIsCurrent" }, "IX_ProcessAppActiveVersions");
+
+                    b.HasIndex(new[] { "PublishTime" }, "IX_ProcessAppVersion_AppTypeKey_PublishTime");
+
+                    b.HasIndex(new[] { "AppTypeKey", "Tenant" }, "IX_ProcessAppVersion_AppTypeKey_Tenant");
+
+                    // This is the table's clustered index. Only one index per table may be
+                    // clustered, which is why the key above is explicitly not clustered.
+                    SqlServerIndexBuilderExtensions.IsClustered(b.HasIndex(new[] { "AppTypeKey", "Tenant" }, "IX_ProcessAppVersion_AppTypeKey_Tenant"));
+
+                    // Each version string may appear once per app type and tenant.
+                    b.HasIndex(new[] { "AppTypeKey", "Tenant", "Version" }, "UQ_ProcessAppVersion")
+                        .IsUnique();
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessAppVersions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppVersionMetadata", b =>
+                {
+                    b.Property<Guid>("AppVersionId")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier")
+                        .HasDefaultValueSql("'00000000-0000-0000-0000-000000000000'");
+
+                    b.Property<string>("PropertyName")
+                        .HasColumnType("nvarchar(450)")
+                        .HasComment("The metadata property name");
+
+                    b.Property<string>("AppTypeKey")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Process app unique code (AppType)");
+
+                    b.Property<string>("PropertyValue")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasComment("The metadata property value");
+
+                    b.Property<DateTime>("PublishTime")
+                        .HasColumnType("datetime2");
+
+                    b.Property<Guid>("Tenant")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("uniqueidentifier")
+                        .HasDefaultValueSql("'00000000-0000-0000-0000-000000000000'");
+
+                    b.HasKey("AppVersionId", "PropertyName");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("AppVersionId", "PropertyName"));
+
+                    b.HasIndex(new[] { "AppTypeKey", "Tenant" }, "IX_ProcessAppVersionClusters");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "ProcessAppVersionMetadata");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.RestrictedField", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("FieldId")
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<Guid>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.HasKey("AppId", "FieldId", "UserId");
+
+                    b.HasIndex("AppId");
+
+                    b.HasIndex("UserId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "RestrictedFields");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Role", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Role GUID");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)");
+
+                    b.Property<Guid>("TenantId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Foreign key Tenant ID");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("TenantId");
+
+                    b.HasIndex(new[] { "Id" }, "IX_Roles_Id")
+                        .IsUnique();
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Roles");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.SetOfRules", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("Model")
+                        .IsRequired()
+                        .HasColumnType("nvarchar(max)")
+                        .HasColumnName("Json");
+
+                    b.HasKey("AppId", "UserId");
+
+                    b.HasIndex("UserId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "SetOfRules");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Stage", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier");
+
+                    // Forty random bytes are hashed with SHA2_512, giving 64 bytes, and CONVERT
+                    // style 2 renders them as 128 hex characters. The nvarchar(64) target keeps
+                    // only the first 64 of those characters.
+                    b.Property<string>("AppSecret")
+                        .IsRequired()
+                        .ValueGeneratedOnAdd()
+                        .HasMaxLength(64)
+                        .HasColumnType("nvarchar(64)")
+                        .HasDefaultValueSql("CONVERT(nvarchar(64), HASHBYTES('SHA2_512', CRYPT_GEN_RANDOM(40)), 2)");
+
+                    b.Property<string>("DataSourceArgument")
+                        .HasMaxLength(1024)
+                        .HasColumnType("nvarchar(1024)");
+
+                    b.Property<long?>("DatasetId")
+                        .HasColumnType("bigint");
+
+                    b.Property<string>("DbtDatabaseColumns")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<Guid?>("LastExtractionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid?>("LastIngestionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<string>("LatestAppliedMapping")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<string>("ProcessTreeLocation")
+                        .HasColumnType("nvarchar(max)");
+
+                    // An empty string is the stored default, so the column is non-null even when
+                    // no project location is set.
+                    b.Property<string>("ProjectLocation")
+                        .IsRequired()
+                        .ValueGeneratedOnAdd()
+                        .HasMaxLength(1023)
+                        .HasColumnType("nvarchar(1023)")
+                        .HasDefaultValue("")
+                        .HasComment("Location information for DBT project that needs to run for this app.");
+
+                    b.Property<string>("SasUri")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<Guid?>("SourceConnectionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("StageType")
+                        .HasColumnType("int");
+
+                    b.Property<byte>("Status")
+                        .HasColumnType("tinyint");
+
+                    b.Property<Guid?>("SuccessfulIngestionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid?>("TargetConnectionId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<long>("TransactionsETag")
+                        .HasColumnType("bigint");
+
+                    b.HasKey("Id");
+
+                    // The IS NOT NULL filter lets any number of rows hold NULL. Without it, SQL
+                    // Server would allow only one NULL in a unique index.
+                    b.HasIndex("LastExtractionId")
+                        .IsUnique()
+                        .HasFilter("[LastExtractionId] IS NOT NULL");
+
+                    b.HasIndex("LastIngestionId")
+                        .IsUnique()
+                        .HasFilter("[LastIngestionId] IS NOT NULL");
+
+                    b.HasIndex("SourceConnectionId");
+
+                    b.HasIndex("SuccessfulIngestionId")
+                        .IsUnique()
+                        .HasFilter("[SuccessfulIngestionId] IS NOT NULL");
+
+                    b.HasIndex("TargetConnectionId");
+
+                    // Each app has at most one stage of each StageType.
+                    b.HasIndex("AppId", "StageType")
+                        .IsUnique();
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Stages");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Tenant", b =>
+                {
+                    b.Property<Guid>("Id")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Tenant GUID");
+
+                    b.Property<string>("CallBackUrl")
+                        .HasMaxLength(2000)
+                        .HasColumnType("nvarchar(2000)")
+                        .HasComment("Tenant CallBackUrl");
+
+                    b.Property<DateTime>("LastTenantStatusChanged")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("datetime2")
+                        .HasDefaultValueSql("(getutcdate())")
+                        .HasComment("Last time the status of the tenant changed");
+
+                    b.Property<int>("LicenseConsumptionFailureReason")
+                        .HasColumnType("int");
+
+                    b.Property<DateTime>("LicenseConsumptionLastUpdate")
+                        .HasColumnType("datetime2");
+
+                    b.Property<int>("LicenseConsumptionStatus")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Tenant Name");
+
+                    b.Property<Guid?>("OrganizationId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Organization GUID");
+
+                    b.Property<int>("Status")
+                        .HasColumnType("int")
+                        .HasComment("Tenant Status");
+
+                    b.Property<string>("SwWarehouse")
+                        .IsRequired()
+                        .HasMaxLength(255)
+                        .HasColumnType("nvarchar(255)")
+                        .HasComment("Snowflake Warehouse");
+
+                    b.HasKey("Id");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "Tenants");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.TenantPermission", b =>
+                {
+                    b.Property<Guid>("TenantId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<Guid>("UserId")
+                        .HasColumnType("uniqueidentifier");
+
+                    b.Property<int>("Actions")
+                        .HasColumnType("int");
+
+                    b.HasKey("TenantId", "UserId");
+
+                    b.HasIndex(new[] { "TenantId" }, "IX_TenantPermissions_TenantId");
+
+                    b.HasIndex(new[] { "UserId" }, "IX_TenantPermissions_UserId");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "TenantPermissions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.TransformationFileRunInfoEntry", b =>
+                {
+                    b.Property<Guid>("AppId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Identifier of the corresponding app");
+
+                    b.Property<string>("FullPath")
+                        .HasColumnType("nvarchar(450)");
+
+                    b.Property<DateTime>("LastBuildTimestamp")
+                        .HasColumnType("datetime2");
+
+                    b.HasKey("AppId", "FullPath");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("AppId", "FullPath"));
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "TransformationFileRunInfo", (string)null);
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.UserDataEntry", b =>
+                {
+                    b.Property<Guid>("PrincipalId")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Identifier of the Principal owning the value");
+
+                    b.Property<Guid>("Key")
+                        .HasColumnType("uniqueidentifier")
+                        .HasComment("Key (representing the AppId) used to retrieve the value");
+
+                    // The column type is written in upper case, and SQL Server treats it the same
+                    // as nvarchar(max).
+                    b.Property<string>("Value")
+                        .IsRequired()
+                        .HasColumnType("NVARCHAR(MAX)")
+                        .HasComment("Any valid JSON");
+
+                    // This key is nonclustered, and the Key index serves lookups across principals
+                    // for one app.
+                    b.HasKey("PrincipalId", "Key");
+
+                    SqlServerKeyBuilderExtensions.IsClustered(b.HasKey("PrincipalId", "Key"), false);
+
+                    b.HasIndex("Key");
+
+                    RelationalEntityTypeBuilderExtensions.ToTable(b, "UserData");
+                });
+
+            modelBuilder.Entity("RoleMembership", b =>
+                {
+                    // No navigation is declared, and the constraint name is fixed so it matches
+                    // the existing database name.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", null)
+                        .WithMany()
+                        .HasForeignKey("PrincipalId")
+                        .IsRequired()
+                        .HasConstraintName("FK_RoleMemberships_PrincipalId_Principals_Id");
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Role", null)
+                        .WithMany()
+                        .HasForeignKey("RoleId")
+                        .IsRequired()
+                        .HasConstraintName("FK_RoleMemberships_RoleId_Roles_Id");
+                });
+
+            modelBuilder.Entity("TenantMembership", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", null)
+                        .WithMany()
+                        .HasForeignKey("PrincipalId")
+                        .IsRequired()
+                        .HasConstraintName("FK_TenantMemberships_PrincipalId_Principals_Id");
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", null)
+                        .WithMany()
+                        .HasForeignKey("TenantId")
+                        .IsRequired()
+                        .HasConstraintName("FK_TenantMemberships_TenantId_Tenants_Id");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredProcessAppPermission", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany()
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "Assignee")
+                        .WithMany()
+                        .HasForeignKey("AssigneeId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("App");
+
+                    b.Navigation("Assignee");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedField", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("ConfiguredRestrictedFields")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("App");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedFieldAssignment", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("ConfiguredRestrictedFieldAssignments")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "Assignee")
+                        .WithMany()
+                        .HasForeignKey("AssigneeId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // The composite key AppId plus FieldId ties an assignment to its configured
+                    // field. NoAction avoids a second cascade path, because AppId already cascades
+                    // from ProcessApp above.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedField", "RestrictedField")
+                        .WithMany("Assignments")
+                        .HasForeignKey("AppId", "FieldId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("App");
+
+                    b.Navigation("Assignee");
+
+                    b.Navigation("RestrictedField");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRules", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "ProcessApp")
+                        .WithMany("ConfiguredSetOfRules")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // AppId plus ObjectTableName must match an AppProtectedObject key. Deleting
+                    // that object cascades to its rule sets and then on to their assignments.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.AppProtectedObject", "AppProtectedObject")
+                        .WithMany("ConfiguredSetOfRules")
+                        .HasForeignKey("AppId", "ObjectTableName")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("AppProtectedObject");
+
+                    b.Navigation("ProcessApp");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRulesAssignment", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "Assignee")
+                        .WithMany()
+                        .HasForeignKey("AssigneeId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRules", "SetOfRules")
+                        .WithMany("Assignments")
+                        .HasForeignKey("SetOfRulesId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("Assignee");
+
+                    b.Navigation("SetOfRules");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredTenantPermission", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Role", "Assignee")
+                        .WithMany()
+                        .HasForeignKey("AssigneeId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", "Tenant")
+                        .WithMany()
+                        .HasForeignKey("TenantId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("Assignee");
+
+                    b.Navigation("Tenant");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredTransaction", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Stage", null)
+                        .WithMany()
+                        .HasForeignKey("StageId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // ConfiguredTransaction cascades from Stage, so the tenant link is NoAction to
+                    // keep a single cascade path.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", null)
+                        .WithMany()
+                        .HasForeignKey("TenantId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Connection", b =>
+                {
+                    // Deleting a tenant removes its connections directly.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", null)
+                        .WithMany()
+                        .HasForeignKey("Tenant")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Extraction", b =>
+                {
+                    // NoAction on both connection links leaves deletion order to the caller. A
+                    // connection still referenced by an extraction cannot be deleted until the
+                    // extraction goes.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Connection", "DestinationConnection")
+                        .WithMany()
+                        .HasForeignKey("DestinationConnectionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Connection", "SourceConnection")
+                        .WithMany()
+                        .HasForeignKey("SourceConnectionId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Stage", "Stage")
+                        .WithMany()
+                        .HasForeignKey("StageId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // Extractions already cascade from Stage. Tenant uses NoAction, so deleting a
+                    // tenant is not a second cascade path into this table.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", null)
+                        .WithMany()
+                        .HasForeignKey("Tenant")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("DestinationConnection");
+
+                    b.Navigation("SourceConnection");
+
+                    b.Navigation("Stage");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Ingestion", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Stage", "Stage")
+                        .WithMany("Ingestions")
+                        .HasForeignKey("StageId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("Stage");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppEdit", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("Edits")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // SetNull keeps the edit history when a principal is removed. UserId then
+                    // becomes NULL, which is why it is a nullable Guid.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany("Edits")
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.SetNull);
+
+                    b.Navigation("App");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppPermission", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("Permissions")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("App");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppPublication", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("Publications")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // The foreign key is composite: Publication.AppId plus Publication.Version
+                    // must match an edit's AppId plus EditVersion, the key declared for
+                    // ProcessAppEdit. NoAction stops edits being deleted while a publication
+                    // points at them. Deleting the app instead cascades through both tables.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessAppEdit", "Edit")
+                        .WithMany("Publications")
+                        .HasForeignKey("AppId", "Version")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    // This matches the edits rule: publications outlive the principal who made
+                    // them, and only UserId is cleared.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany("Publications")
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.SetNull);
+
+                    b.Navigation("App");
+
+                    b.Navigation("Edit");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppVersionMetadata", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessAppVersion", "ProcessAppVersion")
+                        .WithMany("MetadataProperties")
+                        .HasForeignKey("AppVersionId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired()
+                        .HasConstraintName("FK_ProcessAppVersionMetadata_AppVersionId_ProcessAppVersion");
+
+                    b.Navigation("ProcessAppVersion");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.RestrictedField", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "ProcessApp")
+                        .WithMany("RestrictedFields")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("ProcessApp");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Role", b =>
+                {
+                    // Role has no OnDelete here, so the EF default for a required relationship
+                    // applies.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", "Tenant")
+                        .WithMany("Roles")
+                        .HasForeignKey("TenantId")
+                        .IsRequired()
+                        .HasConstraintName("FK_Roles_TenantKey_Tenants_Id");
+
+                    b.Navigation("Tenant");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.SetOfRules", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "ProcessApp")
+                        .WithMany("SetOfRules")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("ProcessApp");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Stage", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("Stages")
+                        .HasForeignKey("AppId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    // This is a one-to-one link. The filtered unique index on LastExtractionId
+                    // enforces at most one stage per extraction, while still allowing many stages
+                    // with no extraction.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Extraction", "LastExtraction")
+                        .WithOne()
+                        .HasForeignKey("UiPath.ProcessMining.Core.Entities.Stage", "LastExtractionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    // The same one-to-one pattern applies here. LastIngestion and
+                    // SuccessfulIngestion each have their own filtered unique index on Stage.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Ingestion", "LastIngestion")
+                        .WithOne()
+                        .HasForeignKey("UiPath.ProcessMining.Core.Entities.Stage", "LastIngestionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Connection", null)
+                        .WithMany()
+                        .HasForeignKey("SourceConnectionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Ingestion", "SuccessfulIngestion")
+                        .WithOne()
+                        .HasForeignKey("UiPath.ProcessMining.Core.Entities.Stage", "SuccessfulIngestionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Connection", null)
+                        .WithMany()
+                        .HasForeignKey("TargetConnectionId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.Navigation("App");
+
+                    b.Navigation("LastExtraction");
+
+                    b.Navigation("LastIngestion");
+
+                    b.Navigation("SuccessfulIngestion");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.TenantPermission", b =>
+                {
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Tenant", "Tenant")
+                        .WithMany("Permissions")
+                        .HasForeignKey("TenantId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.Principal", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("Tenant");
+
+                    b.Navigation("User");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.UserDataEntry", b =>
+                {
+                    // Key holds the app id. Deleting the app removes every principal's stored
+                    // value for it.
+                    b.HasOne("UiPath.ProcessMining.Core.Entities.ProcessApp", "App")
+                        .WithMany("UserDataEntries")
+                        .HasForeignKey("Key")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("App");
+                });
+
+            // Navigations declared last complete the inverse side of relationships configured
+            // above. The collection names must match the WithMany arguments.
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.AppProtectedObject", b =>
+                {
+                    b.Navigation("ConfiguredSetOfRules");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredRestrictedField", b =>
+                {
+                    b.Navigation("Assignments");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ConfiguredSetOfRules", b =>
+                {
+                    b.Navigation("Assignments");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Principal", b =>
+                {
+                    b.Navigation("Edits");
+
+                    b.Navigation("Publications");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessApp", b =>
+                {
+                    b.Navigation("ConfiguredRestrictedFieldAssignments");
+
+                    b.Navigation("ConfiguredRestrictedFields");
+
+                    b.Navigation("ConfiguredSetOfRules");
+
+                    b.Navigation("Edits");
+
+                    b.Navigation("Permissions");
+
+                    b.Navigation("Publications");
+
+                    b.Navigation("RestrictedFields");
+
+                    b.Navigation("SetOfRules");
+
+                    b.Navigation("Stages");
+
+                    b.Navigation("UserDataEntries");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppEdit", b =>
+                {
+                    b.Navigation("Publications");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.ProcessAppVersion", b =>
+                {
+                    b.Navigation("MetadataProperties");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Stage", b =>
+                {
+                    b.Navigation("Ingestions");
+                });
+
+            modelBuilder.Entity("UiPath.ProcessMining.Core.Entities.Tenant", b =>
+                {
+                    b.Navigation("Permissions");
+
+                    b.Navigation("Roles");
+                });
+#pragma warning restore 612, 618
+        }
+    }
+}

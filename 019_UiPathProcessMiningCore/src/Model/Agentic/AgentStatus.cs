@@ -1,0 +1,11 @@
+namespace UiPath.ProcessMining.Core.Model.Agentic;
+
+/// <summary>
+/// State of an agent job.
+/// </summary>
+public enum AgentStatus
+{
+    Pending,
+    Successful,
+    Failed
+}

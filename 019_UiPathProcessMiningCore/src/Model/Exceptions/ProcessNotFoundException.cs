@@ -1,0 +1,15 @@
+using UiPath.ProcessMining.Core.ExceptionHandling;
+
+namespace UiPath.ProcessMining.Core.Model.Exceptions;
+
+/// <summary>
+/// The caller supplies every detail value; the message key is fixed.
+/// </summary>
+public sealed class ProcessNotFoundException : BadProcessAppModelException
+{
+    public ProcessNotFoundException(Dictionary<string, string> errorDetails) : base(
+        ErrorMessageKeys.ProcessNotFound,
+        errorDetails)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace UiPath.ProcessMining.Core.Model.IntegratedExtractors;
+
+/// <summary>
+/// Outcome of checking a connection.
+/// </summary>
+public enum ConnectionStatus
+{
+    Success,
+    Invalid,
+    Disabled
+}

@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace UiPath.ProcessMining.Core.Model.Transformation;
+
+/// <summary>
+/// Record equality compares the Nodes array by reference, not by its elements.
+/// </summary>
+public record DbtManifestDepends(string[] Nodes);

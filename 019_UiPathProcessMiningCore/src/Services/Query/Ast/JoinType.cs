@@ -1,0 +1,12 @@
+namespace UiPath.ProcessMining.Core.Services.Query.Ast;
+
+/// <summary>
+/// SQL join kinds.
+/// </summary>
+public enum JoinType
+{
+    Inner,
+    LeftOuter,
+    RightOuter,
+    FullOuter
+}

@@ -1,9 +1,12 @@
 namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 
 /// <summary>
-/// Has only one member, Cross.
+/// Kinds of APPLY or lateral join. TableSourceApply renders CrossApply and the Snowflake lateral
+/// join renders Inner.
 /// </summary>
 public enum ApplyType
 {
-    Cross
+    Cross,
+    CrossApply,
+    Inner
 }

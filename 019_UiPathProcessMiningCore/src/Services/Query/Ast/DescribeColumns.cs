@@ -9,7 +9,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// Query node that lists the columns of the given tables. It has no SQL of its own, so ToSql throws
 /// until a transform rewrites it.
 /// </summary>
-public class DescribeColumns : Node, IQuery
+public record DescribeColumns : Node, IQuery
 {
     private readonly IReadOnlyCollection<ITableName> _Tables;
     public DescribeColumns(IReadOnlyCollection<ITableName> Tables)
@@ -78,22 +78,12 @@ public class DescribeColumns : Node, IQuery
         return true;
     }
 
-    public static bool operator !=(DescribeColumns? left, DescribeColumns? right) => !(left == right);
-
-    public static bool operator ==(DescribeColumns? left, DescribeColumns? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
-
     public override int GetHashCode() => base.GetHashCode() * -1521134295 + EqualityComparer<IReadOnlyCollection<ITableName>>.Default.GetHashCode(this._Tables);
-
-    public override bool Equals(object? obj) => Equals(obj as DescribeColumns);
-
-    public sealed override bool Equals(Node? other) => Equals(this, other);
 
     /// <summary>
     /// Tables are compared with the collection object's default equality, not element by element.
     /// </summary>
     public virtual bool Equals(DescribeColumns? other) => ReferenceEquals(this, other) || base.Equals(other) && EqualityComparer<IReadOnlyCollection<ITableName>>.Default.Equals(this._Tables, other._Tables);
-
-    public override DescribeColumns __nd4d539afbf8bbae9094ab1c6() => new DescribeColumns(this);
 
     protected DescribeColumns(DescribeColumns original)
     : base(original)

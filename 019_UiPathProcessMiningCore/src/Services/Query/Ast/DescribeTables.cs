@@ -9,7 +9,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// Query node that lists tables and their kind. It has no SQL of its own, so ToSql throws until a
 /// transform rewrites it.
 /// </summary>
-public class DescribeTables : Node, IQuery
+public record DescribeTables : Node, IQuery
 {
     private readonly IReadOnlyCollection<ITableName> _Tables;
     public DescribeTables(IReadOnlyCollection<ITableName> Tables)
@@ -149,19 +149,9 @@ public class DescribeTables : Node, IQuery
         return true;
     }
 
-    public static bool operator !=(DescribeTables? left, DescribeTables? right) => !(left == right);
-
-    public static bool operator ==(DescribeTables? left, DescribeTables? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
-
     public override int GetHashCode() => base.GetHashCode() * -1521134295 + EqualityComparer<IReadOnlyCollection<ITableName>>.Default.GetHashCode(this._Tables);
 
-    public override bool Equals(object? obj) => Equals(obj as DescribeTables);
-
-    public sealed override bool Equals(Node? other) => Equals(this, other);
-
     public virtual bool Equals(DescribeTables? other) => ReferenceEquals(this, other) || base.Equals(other) && EqualityComparer<IReadOnlyCollection<ITableName>>.Default.Equals(this._Tables, other._Tables);
-
-    public override DescribeTables __nd4d539afbf8bbae9094ab1c6() => new DescribeTables(this);
 
     protected DescribeTables(DescribeTables original)
     : base(original)

@@ -5,7 +5,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// <summary>
 /// Keyword node with no members that always renders the bare DISTINCT keyword.
 /// </summary>
-public class Distinct : Node
+public record Distinct : Node
 {
     protected override Type EqualityContract => typeof(Distinct);
 
@@ -35,22 +35,12 @@ public class Distinct : Node
 
     protected override bool PrintMembers(StringBuilder builder) => base.PrintMembers(builder);
 
-    public static bool operator !=(Distinct? left, Distinct? right) => !(left == right);
-
-    public static bool operator ==(Distinct? left, Distinct? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
-
     public override int GetHashCode() => base.GetHashCode();
-
-    public override bool Equals(object? obj) => Equals(obj as Distinct);
-
-    public sealed override bool Equals(Node? other) => Equals(this, other);
 
     /// <summary>
     /// Two Distinct instances are equal whenever their Node base state is equal.
     /// </summary>
     public virtual bool Equals(Distinct? other) => ReferenceEquals(this, other) || base.Equals(other);
-
-    public override Distinct __nd4d539afbf8bbae9094ab1c6() => new Distinct(this);
 
     protected Distinct(Distinct original)
     : base(original)

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 
-public partial class FileNameFragment : Node
+public partial record FileNameFragment : Node
 {
     private readonly string _Value = string.Empty;
     /// <summary>
@@ -71,22 +71,12 @@ public partial class FileNameFragment : Node
         return true;
     }
 
-    public static bool operator !=(FileNameFragment? left, FileNameFragment? right) => !(left == right);
-
-    public static bool operator ==(FileNameFragment? left, FileNameFragment? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
-
     public override int GetHashCode() => base.GetHashCode() * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this._Value);
-
-    public override bool Equals(object? obj) => Equals(obj as FileNameFragment);
-
-    public sealed override bool Equals(Node? other) => Equals(this, other);
 
     /// <summary>
     /// Stored values are compared after replacement, so "a:b" and "a_b" give equal fragments.
     /// </summary>
     public virtual bool Equals(FileNameFragment? other) => ReferenceEquals(this, other) || base.Equals(other) && EqualityComparer<string>.Default.Equals(this._Value, other._Value);
-
-    public override FileNameFragment __nd4d539afbf8bbae9094ab1c6() => new FileNameFragment(this);
 
     protected FileNameFragment(FileNameFragment original)
     : base(original)

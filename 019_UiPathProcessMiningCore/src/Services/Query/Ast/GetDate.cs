@@ -6,7 +6,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// Function node with no arguments. It renders the database's current-date call, so the date comes
 /// from the database when the query runs.
 /// </summary>
-public class GetDate : Node, IFunction
+public record GetDate : Node, IFunction
 {
     public GetDate()
     {
@@ -51,23 +51,13 @@ public class GetDate : Node, IFunction
         return true;
     }
 
-    public static bool operator !=(GetDate? left, GetDate? right) => !(left == right);
-
-    public static bool operator ==(GetDate? left, GetDate? right) => ReferenceEquals(left, right) || (left is not null && left.Equals(right));
-
     public override int GetHashCode() => base.GetHashCode();
-
-    public override bool Equals(object? obj) => Equals(obj as GetDate);
-
-    public sealed override bool Equals(Node? other) => Equals(this, other);
 
     /// <summary>
     /// GetDate has no members of its own, so two instances are equal whenever their Node base state
     /// is equal.
     /// </summary>
     public virtual bool Equals(GetDate? other) => ReferenceEquals(this, other) || base.Equals(other);
-
-    public override GetDate __nd4d539afbf8bbae9094ab1c6() => new GetDate(this);
 
     protected GetDate(GetDate original)
     : base(original)

@@ -12,7 +12,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
     /// Expression node for a bitwise complement. It is immutable apart from init-only setting of
     /// its one child.
     /// </summary>
-    public class BitwiseNot :
+    public record BitwiseNot :
         Node,
         IExpression,
         IGroupByExpression,
@@ -80,10 +80,6 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             return true;
         }
 
-        public static bool operator !=(BitwiseNot? left, BitwiseNot? right) => !(left == right);
-
-        public static bool operator ==(BitwiseNot? left, BitwiseNot? right) => ReferenceEquals(left, right) || ((left is { } l) && l.Equals(right));
-
         public override int GetHashCode()
         {
             // unchecked lets the multiply-add wrap on overflow instead of throwing when built with
@@ -96,19 +92,11 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             }
         }
 
-        public override bool Equals(object? obj) => Equals(obj as BitwiseNot);
-
-        public sealed override bool Equals(Node? other) => Equals((object?)other);
-
         public virtual bool Equals(BitwiseNot? other)
         {
             return ReferenceEquals(this, other) || (base.Equals(other!) && EqualityComparer<IExpression>.Default.Equals(_argument, other!._argument));
         }
 
-        /// <summary>
-        /// Shallow copy: the clone shares the argument node with the original.
-        /// </summary>
-        public override BitwiseNot Clone() => new(this);
         protected BitwiseNot(BitwiseNot original) : base(original)
         {
             this._argument = original._argument;

@@ -12,7 +12,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
     /// Bitwise OR of two expressions, rendered as BITOR(lhs, rhs). Operand order is kept in the
     /// SQL, in equality and in the hash.
     /// </summary>
-    public class BitwiseOr :
+    public record BitwiseOr :
         Node,
         IExpression,
         IGroupByExpression,
@@ -94,14 +94,6 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             return true;
         }
 
-        public static bool operator !=(BitwiseOr? left, BitwiseOr? right) => !(left == right);
-
-        /// <summary>
-        /// ReferenceEquals covers the case of two nulls. A null left with a non-null right yields
-        /// false.
-        /// </summary>
-        public static bool operator ==(BitwiseOr? left, BitwiseOr? right) => ReferenceEquals(left, right) || ((left is { } l) && l.Equals(right));
-
         public override int GetHashCode()
         {
             // Fields fold in one after another, as (base * -1521134295 + hash(Lhs)) * -1521134295
@@ -116,19 +108,11 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             }
         }
 
-        public override bool Equals(object? obj) => Equals(obj as BitwiseOr);
-
-        public sealed override bool Equals(Node? other) => Equals((object?)other);
-
         public virtual bool Equals(BitwiseOr? other)
         {
             return ReferenceEquals(this, other) || (base.Equals(other!) && EqualityComparer<IExpression>.Default.Equals(_lhs, other!._lhs) && EqualityComparer<IExpression>.Default.Equals(_rhs, other._rhs));
         }
 
-        /// <summary>
-        /// Shallow copy: both operand nodes are shared with the original.
-        /// </summary>
-        public override BitwiseOr Clone() => new(this);
         protected BitwiseOr(BitwiseOr original) : base(original)
         {
             this._lhs = original._lhs;

@@ -11,7 +11,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
     /// <summary>
     /// Bitwise XOR of two expressions, rendered as BITXOR(lhs, rhs).
     /// </summary>
-    public class BitwiseXor :
+    public record BitwiseXor :
         Node,
         IExpression,
         IGroupByExpression,
@@ -99,10 +99,6 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             return true;
         }
 
-        public static bool operator !=(BitwiseXor? left, BitwiseXor? right) => !(left == right);
-
-        public static bool operator ==(BitwiseXor? left, BitwiseXor? right) => ReferenceEquals(left, right) || ((left is { } l) && l.Equals(right));
-
         public override int GetHashCode()
         {
             // The combination is order-sensitive and wraps on overflow, so XOR(a, b) and XOR(b, a)
@@ -116,19 +112,11 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             }
         }
 
-        public override bool Equals(object? obj) => Equals(obj as BitwiseXor);
-
-        public sealed override bool Equals(Node? other) => Equals((object?)other);
-
         public virtual bool Equals(BitwiseXor? other)
         {
             return ReferenceEquals(this, other) || (base.Equals(other!) && EqualityComparer<IExpression>.Default.Equals(_lhs, other!._lhs) && EqualityComparer<IExpression>.Default.Equals(_rhs, other._rhs));
         }
 
-        /// <summary>
-        /// The copy constructor copies references, so the clone shares both operands.
-        /// </summary>
-        public override BitwiseXor Clone() => new(this);
         protected BitwiseXor(BitwiseXor original) : base(original)
         {
             this._lhs = original._lhs;

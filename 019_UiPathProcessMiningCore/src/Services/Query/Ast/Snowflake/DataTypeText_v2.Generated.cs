@@ -11,7 +11,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
     /// <summary>
     /// Text data type. Limit is optional, and null means no length is written.
     /// </summary>
-    public class DataTypeText :
+    public record DataTypeText :
         Node,
         INodeDataType,
         System.IEquatable<DataTypeText>
@@ -86,10 +86,6 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             return true;
         }
 
-        public static bool operator !=(DataTypeText? left, DataTypeText? right) => !(left == right);
-
-        public static bool operator ==(DataTypeText? left, DataTypeText? right) => ReferenceEquals(left, right) || ((left is { } l) && l.Equals(right));
-
         public override int GetHashCode()
         {
             unchecked
@@ -102,16 +98,11 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             }
         }
 
-        public override bool Equals(object? obj) => Equals(obj as DataTypeText);
-
-        public sealed override bool Equals(Node? other) => Equals((object?)other);
-
         public virtual bool Equals(DataTypeText? other)
         {
             return ReferenceEquals(this, other) || (base.Equals(other!) && EqualityComparer<ConstantInteger?>.Default.Equals(_limit, other!._limit));
         }
 
-        public override DataTypeText Clone() => new(this);
         protected DataTypeText(DataTypeText original) : base(original)
         {
             this._limit = original._limit;

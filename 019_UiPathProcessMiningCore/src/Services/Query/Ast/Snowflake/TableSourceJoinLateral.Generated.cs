@@ -11,7 +11,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
     /// <summary>
     /// Lateral join of two table sources. Only the inner variant can be rendered.
     /// </summary>
-    public class TableSourceJoinLateral :
+    public record TableSourceJoinLateral :
         Node,
         ITableSource,
         System.IEquatable<TableSourceJoinLateral>
@@ -122,10 +122,6 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             return true;
         }
 
-        public static bool operator !=(TableSourceJoinLateral? left, TableSourceJoinLateral? right) => !(left == right);
-
-        public static bool operator ==(TableSourceJoinLateral? left, TableSourceJoinLateral? right) => ReferenceEquals(left, right) || ((left is { } l) && l.Equals(right));
-
         public override int GetHashCode()
         {
             unchecked
@@ -140,20 +136,11 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.Snowflake
             }
         }
 
-        public override bool Equals(object? obj) => Equals(obj as TableSourceJoinLateral);
-
-        public sealed override bool Equals(Node? other) => Equals((object?)other);
-
         public virtual bool Equals(TableSourceJoinLateral? other)
         {
             return ReferenceEquals(this, other) || (base.Equals(other!) && EqualityComparer<ITableSource>.Default.Equals(_lhs, other!._lhs) && EqualityComparer<ITableSource>.Default.Equals(_rhs, other._rhs) && EqualityComparer<ApplyType>.Default.Equals(_applyType, other._applyType));
         }
 
-        /// <summary>
-        /// Shallow copy: both table sources are shared with the original, and ApplyType is copied
-        /// by value.
-        /// </summary>
-        public override TableSourceJoinLateral Clone() => new(this);
         protected TableSourceJoinLateral(TableSourceJoinLateral original) : base(original)
         {
             this._lhs = original._lhs;

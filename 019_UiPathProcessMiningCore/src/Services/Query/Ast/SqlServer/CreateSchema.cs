@@ -2,7 +2,7 @@ using System;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer
 {
-    public record CreateSchema(SchemaName Name) : Node, IStatement
+    public record CreateSchema(Ast.SchemaName Name) : Node, IStatement
     {
         public sealed override SqlFragment ToSql()
         {
@@ -23,7 +23,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer
             var name = Name;
             if (Name is not null)
             {
-                name = (SchemaName)Name.HandleNode(vf);
+                name = (Ast.SchemaName)Name.HandleNode(vf);
                 changed = changed || name != Name;
             }
 

@@ -7,6 +7,14 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer;
 
 public record OrderBy(IReadOnlyCollection<SortColumn> SortColumns, OffsetFetch OffsetFetch) : Node, IOrderByNode
 {
+    /// <summary>
+    /// Takes the sort columns of a generic ORDER BY, if any; no paging means OFFSET 0.
+    /// </summary>
+    public OrderBy(IOrderByNode? orderBy, OffsetFetch? offsetFetch)
+        : this(orderBy?.SortColumns ?? [], offsetFetch ?? new OffsetFetch((Limit?)null))
+    {
+    }
+
     public sealed override SqlFragment ToSql()
     {
         // We need to deal with a special case in SQLServer where an ORDER BY clause with no parameters the entire clause is removed

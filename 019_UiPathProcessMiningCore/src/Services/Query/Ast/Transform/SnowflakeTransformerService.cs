@@ -17,9 +17,8 @@ public class SnowflakeTransformerService : SqlTargetTransformerServiceBase
         {
             // Grouping by a null constant produces the same groups as grouping by any other
             // constant, so swapping it in keeps the result.
-            var newGb = (GroupBy)gb.With();
             // Snowflake considers BooleanPrimitiveReference + Constant in `group by` clause as an integer ordinal expression.
-            newGb.Expressions = gb.Expressions.Select(x => x is IConstant ? new ConstantNull() : x).ToList<IGroupByExpression>();
+            var newGb = gb with { Expressions = gb.Expressions.Select(x => x is IConstant ? new ConstantNull() : x).ToList<IGroupByExpression>() };
             return newGb;
         }).Transform((BitwiseAnd n) => new Snowflake.BitwiseAnd(n.Lhs, n.Rhs)).Transform((BitwiseOr n) => new Snowflake.BitwiseOr(n.Lhs, n.Rhs)).Transform((BitwiseXor n) => new Snowflake.BitwiseXor(n.Lhs, n.Rhs)).Transform((BitwiseNot n) => new Snowflake.BitwiseNot(n.Argument))
             .Transform((CreateOrReplaceTableFromQuery create) =>

@@ -1,0 +1,11 @@
+namespace UiPath.ProcessMining.Database.Snowflake;
+
+/// <summary>
+/// Settings of a Snowflake warehouse, bound from configuration by name.
+/// </summary>
+public class SnowflakeOptions
+{
+    public string Db { get; set; } = string.Empty;
+
+    public string Schema { get; set; } = string.Empty;
+}

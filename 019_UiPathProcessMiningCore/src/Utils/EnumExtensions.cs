@@ -1,0 +1,16 @@
+using System.Reflection;
+using System.Runtime.Serialization;
+
+namespace UiPath.ProcessMining.Core.Utils;
+
+public static class EnumExtensions
+{
+    /// <summary>
+    /// The EnumMember value of the member, or its name when it has none.
+    /// </summary>
+    public static string GetEnumMemberValue<T>(this T value) where T : struct, Enum
+    {
+        var name = value.ToString();
+        return typeof(T).GetField(name)?.GetCustomAttribute<EnumMemberAttribute>()?.Value ?? name;
+    }
+}

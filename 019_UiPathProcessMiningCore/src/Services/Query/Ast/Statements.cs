@@ -5,7 +5,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// </summary>
 public record StatementList(IReadOnlyCollection<IStatement> Statements) : Node, IStatement
 {
-    public sealed override SqlFragment ToSql() => SqlFragment.Join(";\n", Statements);
+    public sealed override SqlFragment ToSql() => SqlFragment.Join(";\n", Statements.Select(x => new SqlFragment(x.ToSql().Sql)));
 
     public override INode HandleNode(Func<INode, INode> vf)
     {

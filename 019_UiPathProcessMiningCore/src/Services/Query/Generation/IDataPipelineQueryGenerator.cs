@@ -10,3 +10,8 @@ public interface IDataPipelineQueryGenerator
 {
     ParameterizedQuery GenerateQuery(INode query);
 }
+
+/// <summary>
+/// Generator for the insights staging database.
+/// </summary>
+public interface IDataPipelineStagingDbQueryGenerator : IDataPipelineQueryGenerator;

@@ -9,6 +9,13 @@ namespace UiPath.ProcessMining.Core.Services.Query.Generation;
 
 public partial class SqlServerDataPipelineQueryGenerator : IDataPipelineQueryGenerator
 {
+    /// <summary>
+    /// Compiles for SQL Server; table names stay as the tree gives them.
+    /// </summary>
+    private readonly IDataPipelineQueryCompiler _compiler =
+        new DataPipelineQueryCompiler(new Ast.Transform.SqlServerTransformerService());
+
+    public ParameterizedQuery GenerateQuery(INode query) => _compiler.Compile(query);
 }
 
 /// <summary>

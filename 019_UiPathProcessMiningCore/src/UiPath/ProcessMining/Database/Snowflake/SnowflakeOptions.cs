@@ -3,7 +3,7 @@ namespace UiPath.ProcessMining.Database.Snowflake;
 /// <summary>
 /// Settings of a Snowflake warehouse, bound from configuration by name.
 /// </summary>
-public class SnowflakeOptions
+public record SnowflakeOptions
 {
     public string Db { get; set; } = string.Empty;
 

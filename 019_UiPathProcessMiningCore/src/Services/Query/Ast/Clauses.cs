@@ -139,3 +139,19 @@ public record TableSourceJoin(ITableSource Lhs, ITableSource Rhs, JoinType JoinT
         return vf(changed ? this with { Lhs = lhs, Rhs = rhs, Condition = condition } : this);
     }
 }
+
+/// <summary>
+/// Subquery used as a table source under an alias.
+/// </summary>
+public record TableSourceInlineSubquery(TableAlias Alias, ISelect Select) : Node, ITableSource
+{
+    public sealed override SqlFragment ToSql() => $"({Select}) AS {Alias}";
+
+    public override INode HandleNode(Func<INode, INode> vf)
+    {
+        var changed = false;
+        var alias = Visit(Alias, vf, ref changed);
+        var select = Visit(Select, vf, ref changed);
+        return vf(changed ? new TableSourceInlineSubquery(alias, select) : this);
+    }
+}

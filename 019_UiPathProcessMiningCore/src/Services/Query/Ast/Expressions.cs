@@ -83,3 +83,15 @@ public record LastQueryId : Node, IFunction
 
     public override INode HandleNode(Func<INode, INode> vf) => vf(this);
 }
+
+/// <summary>
+/// Number of the row in its window; used with Over.
+/// </summary>
+public record RowNumber : Node, IFunction
+{
+    public bool IsAggregation => false;
+
+    public sealed override SqlFragment ToSql() => "ROW_NUMBER()";
+
+    public override INode HandleNode(Func<INode, INode> vf) => vf(this);
+}

@@ -76,3 +76,15 @@ public record ContainsOperator(IExpression Operand, IConstant Pattern, IConstant
         return vf(changed ? this with { Operand = operand, Pattern = pattern, EscapeCharacter = escape } : this);
     }
 }
+
+public record Exists(ISelect Select) : Node, IBooleanExpression
+{
+    public sealed override SqlFragment ToSql() => $"EXISTS ({Select})";
+
+    public override INode HandleNode(Func<INode, INode> vf)
+    {
+        var changed = false;
+        var select = Visit(Select, vf, ref changed);
+        return vf(changed ? new Exists(select) : this);
+    }
+}

@@ -135,3 +135,15 @@ public record Insert(ITableName Table, ISelect Query, With? With = null) : Node,
         return vf(changed ? new Insert(table, query, with) : this);
     }
 }
+
+public record DropSequence(ISequenceName SequenceName) : Node, IStatement
+{
+    public sealed override SqlFragment ToSql() => $"DROP SEQUENCE {SequenceName}";
+
+    public override INode HandleNode(Func<INode, INode> vf)
+    {
+        var changed = false;
+        var sequenceName = Visit(SequenceName, vf, ref changed);
+        return vf(changed ? new DropSequence(sequenceName) : this);
+    }
+}

@@ -126,13 +126,13 @@ namespace Wellano.Common
 
         public static bool IsErrorCode(Exception exception, int error) => IsErrorCode(exception.HResult, error);
 
-        public static bool IsErrorSharingViolation(this Exception exception) =>
+        public static bool IsErrorSharingViolation(Exception exception) =>
             IsErrorCode(exception, ErrorCodes.SharingViolation);
 
-        public static bool IsErrorFileExists(this Exception exception) =>
+        public static bool IsErrorFileExists(Exception exception) =>
             IsErrorCode(exception, ErrorCodes.FileExists);
 
-        public static bool IsErrorBrokenPipe(this Exception exception) => IsErrorCode(exception, ErrorCodes.BrokenPipe);
+        public static bool IsErrorBrokenPipe(Exception exception) => IsErrorCode(exception, ErrorCodes.BrokenPipe);
 
         public static void DeleteFileRetry(string fileName)
         {

@@ -36,7 +36,7 @@ namespace Wellano.Common
         /// <returns>
         /// The trimmed string, or <c>null</c> if <paramref name="value" /> is <c>null</c> or the trimmed string is empty.
         /// </returns>
-        public static string? TrimNull(string? value)
+        public static string? TrimNull(this string? value)
         {
             if (string.IsNullOrEmpty(value))
                 return null;
@@ -59,7 +59,7 @@ namespace Wellano.Common
         /// The trimmed upper-cased string, or <c>null</c> if <paramref name="value" /> is <c>null</c> or the trimmed
         /// string is empty.
         /// </returns>
-        public static string? ToUpperTrimNull(string? value)
+        public static string? ToUpperTrimNull(this string? value)
         {
             if (string.IsNullOrEmpty(value))
                 return null;
@@ -244,7 +244,7 @@ namespace Wellano.Common
         /// Converts the bytes into a string of hexadecimal concatenation of 2-digit numbers.
         /// </summary>
         /// <param name="bytes">The bytes.</param>
-        public static string? ToHexString(byte[] bytes)
+        public static string? ToHexString(this byte[] bytes)
         {
             if (bytes is null)
             {
@@ -275,13 +275,13 @@ namespace Wellano.Common
         /// Determines whether the specified character is an ASCII decimal digit.
         /// </summary>
         /// <param name="value">The value.</param>
-        public static bool IsAsciiDigit(in char value) => '0' <= value && !('9' < value);
+        public static bool IsAsciiDigit(this in char value) => '0' <= value && !('9' < value);
 
         /// <summary>
         /// Converts the ASCII decimal digit to its unsigned integer value.
         /// </summary>
         /// <param name="value">The value.</param>
-        public static int AsciiDigitToInt(in char value) => value - '0';
+        public static int AsciiDigitToInt(this in char value) => value - '0';
 
         /// <summary>
         /// Converts an unsigned integer in [0, 9] to its character representation.
@@ -300,7 +300,7 @@ namespace Wellano.Common
         /// Converts the specified time span in ISO-8601 duration format PT%HH%MM%S.%FS.
         /// </summary>
         /// <param name="timeSpanValue">The time span value.</param>
-        public static string ToIso8601Duration(in TimeSpan timeSpanValue) =>
+        public static string ToIso8601Duration(this in TimeSpan timeSpanValue) =>
             string.Format(
                 CultureInfo.InvariantCulture,
                 "PT{0:00}H{1:00}M{2:00}.{3:000}S",

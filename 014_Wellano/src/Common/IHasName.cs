@@ -1,0 +1,7 @@
+namespace Wellano.Common
+{
+    public interface IHasName
+    {
+        string Name { get; set; }
+    }
+}

@@ -21,7 +21,7 @@ namespace Wellano.SyntacticSugar
 		/// <summary>
 		/// AssumeUniversal alone yields local Kind, so ToUniversalTime converts back to UTC Kind.
 		/// </summary>
-		public static DateTime AsUtcFromUtc(this string value, string formatString)
+		public static DateTime AsUtcFromUtc(this string value, string formatString = DateTimeExtensions.UtcPersistenceFormat)
 			=> DateTime.ParseExact(value, formatString, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal).ToUniversalTime();
 
 		/// <summary>

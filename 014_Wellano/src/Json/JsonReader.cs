@@ -262,17 +262,24 @@ namespace Wellano.Json
 
 		public List<T> ReadObjects<T>() where T : IJsonSerializable, new() => ReadObjects(() => new T());
 
-		/// <summary>
-		/// A null gives an empty list; null elements are left out.
-		/// </summary>
 		public List<T> ReadObjects<T>(Func<T> create) where T : IJsonSerializable
 		{
 			var list = new List<T>();
+			AddObjects(create, list);
+			return list;
+		}
+
+		public void AddObjects<T>(ICollection<T> target) where T : IJsonSerializable, new() => AddObjects(() => new T(), target);
+
+		/// <summary>
+		/// Adds each element of the array to target; a null adds nothing, and so do null elements.
+		/// </summary>
+		public void AddObjects<T, TItem>(Func<T> create, ICollection<TItem> target) where T : TItem, IJsonSerializable
+		{
 			ReadElements(create, item =>
 			{
-				if (item.ReadJson(this)) list.Add(item);
+				if (item.ReadJson(this)) target.Add(item);
 			});
-			return list;
 		}
 
 		#endregion

@@ -13,6 +13,10 @@ namespace Wellano.Logging
 			log.Start(utcNow);
 		}
 
+		public static void Error(this ILog log, string source, string message) => log.Log(DateTime.UtcNow, source, LogLevel.Error, message);
+
+		public static void StaticWarn(this ILog log, string source, string message) => log.Log(DateTime.UtcNow, source, LogLevel.Warning, message);
+
 		public static LogWithSource WithSource(this ILog log, in string source) => new LogWithSource(log, source);
 	}
 }

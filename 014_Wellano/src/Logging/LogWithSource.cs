@@ -27,6 +27,7 @@ namespace Wellano.Logging
 		/// </summary>
 		public void FormatAndLog(in LogLevel level, in string message, params object[] args) => log.Log(DateTime.UtcNow, source, level, string.Format(CultureInfo.InvariantCulture, message, args));
 		public void Log(in LogLevel level, in FormattableString message) => log.Log(DateTime.UtcNow, source, level, FormattableString.Invariant(message));
+		public void Trace(in string message, params object[] args) => FormatAndLog(LogLevel.Trace, message, args);
 		public void Debug(in FormattableString message) => Log(LogLevel.Debug, message);
 		public void Inform(in FormattableString message) => Log(LogLevel.Info, message);
 		public void Warn(in FormattableString message) => Log(LogLevel.Warning, message);

@@ -44,6 +44,11 @@ namespace Wellano.Licensing {
                 "Please reduce the number of extractions you have defined or " + ContactSupportToExpandYourLicense + ".");
         }
 
+        internal static ProductLicenseException SerialNumberInactive(ProductLicense license) {
+            return new ProductLicenseException(
+                $"Your {LicenseWithSerial(license)} is no longer active. Please " + ContactSupport + " to get a new license file.");
+        }
+
         internal static ProductLicenseException MaintenanceExpired(ProductLicense license) {
             return new ProductLicenseException(
                  $"Your maintenance for {LicenseWithSerial(license)} has expired. Please " + ContactSupportToRenewYourLicense + ".");

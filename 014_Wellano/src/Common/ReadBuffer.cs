@@ -11,9 +11,9 @@ namespace Wellano.Common
         /// Must hold sizeof(T) in bytes, because Buffer.BlockCopy counts bytes rather than
         /// elements.
         /// </summary>
-        readonly int elementSize;
+        readonly int elementSize = System.Runtime.CompilerServices.Unsafe.SizeOf<T>();
 
-        T[]? elements;
+        T[]? elements = Array.Empty<T>();
 
         /// <summary>
         /// Gets the elements count.

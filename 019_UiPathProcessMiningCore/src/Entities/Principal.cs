@@ -1,6 +1,5 @@
 using UiPath.ProcessMining.Core.Model.Entities;
 using UiPath.ProcessMining.Core.Model.Permissions;
-using UiPath.ProcessMining.Database.Model.Entities;
 
 namespace UiPath.ProcessMining.Core.Entities;
 

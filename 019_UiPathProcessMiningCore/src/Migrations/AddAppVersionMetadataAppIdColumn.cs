@@ -8,8 +8,6 @@ using UiPath.ProcessMining.Core.Entities;
 
 namespace UiPath.ProcessMining.Core.Migrations
 {
-    [DbContext(typeof(MetadataDbContext))]
-    [Migration("20241022160227_AddAppVersionMetadataAppIdColumn")]
     public partial class AddAppVersionMetadataAppIdColumn : Migration
     {
         /// <inheritdoc />

@@ -56,7 +56,7 @@ public abstract class DataMigrationStep : Migration
     }
 
     /// <summary>
-    /// Completed and Skipped count as done; Pending, any other status, or a missing row means a job
+    /// Done and Skipped count as done; Pending, any other status, or a missing row means a job
     /// is still needed.
     /// </summary>
     private bool MigrationIsDone(string migrationName) // for eliminating redundant jobs
@@ -71,7 +71,7 @@ public abstract class DataMigrationStep : Migration
             _logger.LogWarning("Migration {MigrationName} status is {MigrationStatus}", migrationName,
                 migration.Status);
 
-            return migration.Status is DataMigrationStatus.Completed or DataMigrationStatus.Skipped;
+            return migration.Status is DataMigrationStatus.Done or DataMigrationStatus.Skipped;
         }
         else
         {

@@ -1,0 +1,4 @@
+namespace UiPath.ProcessMining.Core.Entities;
+
+[StronglyTypedId(Template.Int)]
+public readonly partial struct EditVersion;

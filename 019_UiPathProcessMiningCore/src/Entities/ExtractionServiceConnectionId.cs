@@ -1,0 +1,4 @@
+namespace UiPath.ProcessMining.Core.Entities;
+
+[StronglyTypedId(Template.String)]
+public readonly partial struct ExtractionServiceConnectionId;

@@ -1,0 +1,4 @@
+namespace UiPath.ProcessMining.Core.Entities;
+
+[StronglyTypedId(Template.Guid)]
+public readonly partial struct ProcessTreeId;

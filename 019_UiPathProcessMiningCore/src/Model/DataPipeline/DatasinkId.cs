@@ -1,0 +1,4 @@
+namespace UiPath.ProcessMining.Core.Model.DataPipeline;
+
+[StronglyTypedId(Template.Long)]
+public readonly partial struct DatasinkId;

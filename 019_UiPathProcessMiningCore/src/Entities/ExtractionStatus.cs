@@ -9,6 +9,8 @@ namespace UiPath.ProcessMining.Core.Entities
         Running,
         Success,
         RetryableError,
-        NonRetryableError
+        NonRetryableError,
+        Failed,
+        Succeeded
     }
 }

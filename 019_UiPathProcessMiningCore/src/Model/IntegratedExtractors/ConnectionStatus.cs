@@ -7,5 +7,9 @@ public enum ConnectionStatus
 {
     Success,
     Invalid,
-    Disabled
+    Disabled,
+    Pending,
+    Valid,
+    Error,
+    Connected
 }

@@ -16,5 +16,7 @@ public enum ConnectionType
 
     [EnumMember(Value = "sapOnPrem")] SapOnPrem,
 
-    [EnumMember(Value = "sqlServer")] SqlServer
+    [EnumMember(Value = "sqlServer")] SqlServer,
+
+    SAP
 }

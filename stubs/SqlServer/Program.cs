@@ -15,15 +15,5 @@ var engine = new Engine(args[0], args.Length > 2 ? args[2] : Path.GetFileNameWit
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
 Console.WriteLine($"SQL Server stand-in: database '{engine.Name}' on 127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}");
-while (true)
-{
-    var client = await listener.AcceptTcpClientAsync();
-    _ = Task.Run(() =>
-    {
-        using (client)
-        {
-            try { new TdsSession(client, engine).Run(); }
-            catch (Exception e) { Console.WriteLine("Connection closed: " + e.Message); }
-        }
-    });
-}
+await Server.ServeAsync(listener, engine);
+return 0;

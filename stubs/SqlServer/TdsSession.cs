@@ -415,3 +415,23 @@ public sealed class TdsSession
         Done(w, doneToken, 0x0002, 0, 0);
     }
 }
+
+public static class Server
+{
+    /// <summary>Serves every client that connects to the listener, each on its own thread.</summary>
+    public static async Task ServeAsync(TcpListener listener, Engine engine)
+    {
+        while (true)
+        {
+            var client = await listener.AcceptTcpClientAsync();
+            _ = Task.Run(() =>
+            {
+                using (client)
+                {
+                    try { new TdsSession(client, engine).Run(); }
+                    catch (Exception e) { Console.WriteLine("Connection closed: " + e.Message); }
+                }
+            });
+        }
+    }
+}

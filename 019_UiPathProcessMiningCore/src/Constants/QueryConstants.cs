@@ -11,4 +11,12 @@ public static class QueryConstants
     public static string ReservedName(string name) => ReservedPrefix + name;
 
     public static bool IsReservedName(string name) => name.StartsWith(ReservedPrefix, StringComparison.Ordinal);
+
+    /// <summary>
+    /// Prefix of the internal columns the product adds to user tables; unlike other internal
+    /// names, user models may carry them.
+    /// </summary>
+    public const string KnownInternalPrefix = "__pm_";
+
+    public static bool IsKnownInternalPrefixed(this string name) => name.StartsWith(KnownInternalPrefix, StringComparison.Ordinal);
 }

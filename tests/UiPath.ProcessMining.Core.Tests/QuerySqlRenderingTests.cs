@@ -63,6 +63,25 @@ public class QuerySqlRenderingTests
     }
 
     [Theory]
+    [InlineData(false, "'NL'")]
+    [InlineData(true, "N'NL'")]
+    public void PassThroughCteIsInlinedAndConstantBranchesDrop(bool sqlServer, string text)
+    {
+        var nl = new CteAlias("nl");
+        var query = new SelectClause(
+            columns: [new ColumnExpression(new CteColumnReference(nl, "city"), new ColumnAlias("c"))],
+            from: new From(new InlineCommonTableExpression(nl, new SelectClause(
+                columns: [new ColumnExpression(new ColumnReference("t.city"))],
+                from: new From(new TableName("t")),
+                where: new Where(new BooleanOperatorEqual(new ColumnReference("t.country"), new ConstantText("NL")))))),
+            where: new Where(new OrNode([new ConstantFalse(), new Not(new IsNullOperator(new CteColumnReference(nl, "city")))])));
+
+        Assert.Equal(
+            $"SELECT\n\"t\".\"city\" AS \"c\"\nFROM \"t\"\nWHERE (\"t\".\"country\" = {text} AND NOT(\"t\".\"city\" IS NULL))",
+            Compile(query, sqlServer).CommandText);
+    }
+
+    [Theory]
     [InlineData(false, "CREATE OR REPLACE TRANSIENT TABLE \"cases\" AS\nSELECT\n\"o\".\"id\"\nFROM \"o\"")]
     [InlineData(true, "DROP TABLE IF EXISTS \"cases\";\nSELECT\n\"o\".\"id\"\nINTO \"cases\"\nFROM \"o\";\nCREATE CLUSTERED COLUMNSTORE INDEX \"__cci:cases\" ON \"cases\"")]
     public void CreateTableFromQuery(bool sqlServer, string expected)

@@ -9,8 +9,8 @@ namespace Wellano.Json
 	/// <summary>
 	/// Writes JSON straight to a TextWriter. Every member, element or opening bracket first calls
 	/// WriteNewMemberOrElement, which writes the comma when one is due; an explicit call before
-	/// them writes no second comma. A member whose value is null is left out, except through
-	/// WriteNull.
+	/// them writes no second comma. A member whose value is null is left out, except objects
+	/// and WriteNull.
 	/// </summary>
 	public sealed class JsonWriter
 	{
@@ -164,16 +164,18 @@ namespace Wellano.Json
 		/// <summary>
 		/// Enums are written by name, which ReadEnum reads back.
 		/// </summary>
-		public void Write<TEnum>(string name, TEnum value) where TEnum : struct, Enum => Write(name, value.ToString());
-		public void Write<TEnum>(string name, TEnum? value) where TEnum : struct, Enum => Write(name, value?.ToString());
+		public void Write(string name, Enum value) => Write(name, value?.ToString());
 
 		public void Write(string name, byte[] value) => Write(name, value == null ? null : Convert.ToBase64String(value));
 
-		public void Write(string name, IJsonSerializable value)
+		/// <summary>
+		/// Unlike other members, a null object is written as null. Generic, so that an object that
+		/// is also a list is written as itself.
+		/// </summary>
+		public void Write<T>(string name, T value) where T : IJsonSerializable
 		{
-			if (value == null) return;
 			WriteName(name);
-			value.WriteJson(this);
+			Write(value);
 		}
 
 		public void Write(string name, IEnumerable<string> values)
@@ -185,7 +187,7 @@ namespace Wellano.Json
 		public void Write<T>(string name, IEnumerable<T> values) where T : IJsonSerializable
 		{
 			if (values == null) return;
-			WriteArray(name, values, value => Write(value));
+			WriteArray(name, values, value => Write((IJsonSerializable)value));
 		}
 
 		public void WriteArray<T>(string name, IEnumerable<T> values, Action<T> writeElement)

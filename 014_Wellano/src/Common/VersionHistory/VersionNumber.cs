@@ -6,7 +6,7 @@ namespace Wellano.Common.VersionHistory
     /// <summary>
     /// A four-part product version, for example 2024.10.30.35.
     /// </summary>
-    public readonly record struct VersionNumber(ushort Major, ushort Minor, ushort Build, ushort Revision)
+    public sealed record VersionNumber(ushort Major, ushort Minor, ushort Build, ushort Revision)
     {
         /// <summary>
         /// Parses "a.b.c.d"; leading zeros are allowed, so ToStringWithLeadingZeros reads back.

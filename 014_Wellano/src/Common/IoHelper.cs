@@ -297,9 +297,8 @@ namespace Wellano.Common
         }
 
         /// <summary>
-        /// Defaults to Windows codes; on Unix the codes must be replaced with UnixIoErr before any
-        /// retry check, or sharing violations are not recognised.
+        /// Defaults to the codes of the platform it runs on.
         /// </summary>
-        public static IErrors ErrorCodes { private get; set; } = new WindowsIoErr();
+        public static IErrors ErrorCodes { private get; set; } = OperatingSystem.IsWindows() ? new WindowsIoErr() : new UnixIoErr();
     }
 }

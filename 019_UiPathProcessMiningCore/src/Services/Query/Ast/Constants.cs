@@ -28,12 +28,12 @@ public record ConstantDecimal(decimal Value) : Node, IConstant
 }
 
 /// <summary>
-/// Quotes are doubled, and so are backslashes, which Snowflake reads as escapes: O'Brien gives
-/// 'O''Brien'.
+/// Quotes are doubled: O'Brien gives 'O''Brien'. SQL Server nodes embed it as well, so nothing
+/// else is escaped.
 /// </summary>
 public record ConstantText(string Value) : Node, IConstant
 {
-    public sealed override SqlFragment ToSql() => $"'{new SqlFragment(Value.Replace("\\", "\\\\").Replace("'", "''"))}'";
+    public sealed override SqlFragment ToSql() => $"'{new SqlFragment(Value.Replace("'", "''"))}'";
 
     public override INode HandleNode(Func<INode, INode> vf) => vf(this);
 }

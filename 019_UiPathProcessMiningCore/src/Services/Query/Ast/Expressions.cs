@@ -27,21 +27,30 @@ public record ConditionAndValue(IBooleanExpression Condition, IExpression Value)
 }
 
 /// <summary>
-/// The first case whose condition holds gives the value; with none, Else, or NULL when it is not
-/// given.
+/// The first case whose condition holds gives the value; with none, Default, or NULL when it is
+/// not given.
 /// </summary>
-public record CaseWhen(IReadOnlyCollection<ConditionAndValue> Cases, IExpression? Else = null)
-    : Node, IExpression, IGroupByExpression
+public record CaseWhen : Node, IExpression, IGroupByExpression
 {
+    public CaseWhen(IReadOnlyCollection<ConditionAndValue> cases, IExpression? @default = null)
+    {
+        Cases = cases;
+        Default = @default;
+    }
+
+    public IReadOnlyCollection<ConditionAndValue> Cases { get; init; }
+
+    public IExpression? Default { get; init; }
+
     public sealed override SqlFragment ToSql() =>
-        $"CASE {SqlFragment.Join(" ", Cases)}{SqlFragment.Optional($" ELSE {Else}")} END";
+        $"CASE {SqlFragment.Join(" ", Cases)}{SqlFragment.Optional($" ELSE {Default}")} END";
 
     public override INode HandleNode(Func<INode, INode> vf)
     {
         var changed = false;
         var cases = Visit(Cases, vf, ref changed);
-        var @else = Visit(Else, vf, ref changed);
-        return vf(changed ? new CaseWhen(cases, @else) : this);
+        var @default = Visit(Default, vf, ref changed);
+        return vf(changed ? new CaseWhen(cases, @default) : this);
     }
 }
 

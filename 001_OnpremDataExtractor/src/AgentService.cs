@@ -89,6 +89,7 @@ public class AgentService : ServiceBase
                             .Build();
 
         builder.Services.AddSingleton<IConfigurationRoot>(configuration);
+        builder.Services.AddSingleton<IConfiguration>(configuration);
 
         // A missing or empty LogFilePath falls back to Logs\log.txt under the settings folder,
         // e.g. C:\Agent\Logs\log.txt.
@@ -267,7 +268,7 @@ public class AgentService : ServiceBase
         // heartbeats, any extraction and the delay have finished.
         while (serviceRunning)
         {
-            foreach (var connection in connections)
+            foreach (var connection in connections.Where(c => c.Status is not null))
             {
                 // Heartbeats go out one after another, so an extraction on one connection holds up
                 // heartbeats for the rest.

@@ -132,6 +132,7 @@ public class AppSettings
 {
     public string? LogFilePath { get; set; }
     public string? UiPathURL { get; set; }
+    public string? ExtractionHistoryPath { get; set; }
     public S2S? S2S { get; set; }
     public Connection[]? Connections { get; set;}
     public ExtractorId? ExtractorId { get; set; }

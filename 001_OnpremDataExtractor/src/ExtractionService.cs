@@ -4,7 +4,6 @@ using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using OnpremDataExtractor.Dto;
 using OnpremDataExtractor.ProcessMining;
-using UiPath.ProcessMining.Core.Dto.IntegratedExtractors;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
 

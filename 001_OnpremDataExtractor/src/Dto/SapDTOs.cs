@@ -81,7 +81,7 @@ public class SapXuConnectionConfig
 public class SapXuExtractionConfig
 {
     public required string Name { get; set; }
-    public required SapXuExtractionPayload Payload { get; set; }
+    public SapXuExtractionPayload Payload { get; set; }
 }
 
 public class SapXuExtractionPayload

@@ -155,7 +155,7 @@ namespace OnpremDataExtractor.ProcessMining
         /// exception, gives null, so callers must treat null as "no response" and not as an empty
         /// instruction.
         /// </summary>
-        public async Task<AgentHeartbeatResponseDto?> SendHeartbeatAsync(ConnectionId connectionId, ConnectionStatus status, string statusDetails, ExtractionJobDto? extraction, CancellationToken cancellationToken)
+        public async Task<AgentHeartbeatResponseDto?> SendHeartbeatAsync(ConnectionId connectionId, ConnectionStatus status, string statusDetails = "", ExtractionJobDto? extraction = null, CancellationToken cancellationToken = default)
         {
             try
             {

@@ -20,7 +20,7 @@ namespace StronglyTypedIds
     /// <summary>The underlying type of a strongly typed id.</summary>
     internal enum Template { Guid, Int, Long, String }
 
-    /// <summary>Marks a partial struct whose id members are generated.</summary>
+    /// <summary>Marks a partial struct whose id members are generated; without a template the id is a string.</summary>
     [global::System.AttributeUsage(global::System.AttributeTargets.Struct)]
     internal sealed class StronglyTypedIdAttribute : global::System.Attribute
     {

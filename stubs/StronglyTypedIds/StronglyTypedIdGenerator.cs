@@ -146,9 +146,11 @@ namespace StronglyTypedIds
             {
                 var j = "global::System.Text.Json";
                 var read = template == 0 ? "reader.GetGuid()" : template == 1 ? "reader.GetInt32()" : template == 2 ? "reader.GetInt64()" : "reader.GetString()!";
+                // A default string id has no Value and is written as null; null reads back as default.
+                var readNull = isString ? $"reader.TokenType == {j}.JsonTokenType.Null ? default : " : "";
                 var write = template == 1 || template == 2 ? "writer.WriteNumberValue(value.Value)" : "writer.WriteStringValue(value.Value)";
                 s.Append($"\n    public class {name}SystemTextJsonConverter : {j}.Serialization.JsonConverter<{name}>\n    {{\n");
-                s.Append($"        public override {name} Read(ref {j}.Utf8JsonReader reader, global::System.Type typeToConvert, {j}.JsonSerializerOptions options)\n            => new({read});\n\n");
+                s.Append($"        public override {name} Read(ref {j}.Utf8JsonReader reader, global::System.Type typeToConvert, {j}.JsonSerializerOptions options)\n            => {readNull}new({read});\n\n");
                 s.Append($"        public override void Write({j}.Utf8JsonWriter writer, {name} value, {j}.JsonSerializerOptions options)\n            => {write};\n\n");
                 s.Append($"        public override {name} ReadAsPropertyName(ref {j}.Utf8JsonReader reader, global::System.Type typeToConvert, {j}.JsonSerializerOptions options)\n");
                 s.Append($"            => {name}.Parse(reader.GetString() ?? throw new global::System.FormatException(\"The string for the {name} property was null\"), {inv});\n\n");
@@ -162,7 +164,7 @@ namespace StronglyTypedIds
                 s.Append($"        public override void WriteJson({n}.JsonWriter writer, object? value, {n}.JsonSerializer serializer)\n");
                 s.Append($"        {{\n            if (value is {name} id) serializer.Serialize(writer, id.Value);\n            else writer.WriteNull();\n        }}\n\n");
                 s.Append($"        public override object? ReadJson({n}.JsonReader reader, global::System.Type objectType, object? existingValue, {n}.JsonSerializer serializer)\n");
-                s.Append($"            => reader.TokenType == {n}.JsonToken.Null ? null : new {name}(serializer.Deserialize<{type}>(reader)!);\n    }}\n");
+                s.Append($"            => reader.TokenType != {n}.JsonToken.Null ? new {name}(serializer.Deserialize<{type}>(reader)!)\n               : objectType == typeof({name}) ? default({name}) : null;\n    }}\n");
             }
 
             s.Append("}\n");

@@ -13,10 +13,20 @@ namespace ERPConnect
         public RFCStructure(RFCTableColumnCollection columns)
         {
             Columns = columns;
-            values = columns.Select(c => RFCValue.Default(c.Type)).ToArray();
+            values = columns.Select(NewValue).ToArray();
         }
 
         public RFCTableColumnCollection Columns { get; }
+
+        /// <summary>
+        /// Table and structure fields with nested columns start as an empty table or row.
+        /// </summary>
+        private static object NewValue(RFCTableColumn column) => column.NestedColumns switch
+        {
+            null => RFCValue.Default(column.Type),
+            var nested when column.Type == RFCTYPE.TABLE => new RFCTable(column.Name, nested),
+            var nested => new RFCStructure(nested),
+        };
 
         public object this[int index]
         {

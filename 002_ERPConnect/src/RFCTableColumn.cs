@@ -34,6 +34,11 @@ namespace ERPConnect
         /// </summary>
         public bool IsNonStructureLineType { get; set; }
 
+        /// <summary>
+        /// The fields of a table or structure column.
+        /// </summary>
+        public RFCTableColumnCollection? NestedColumns { get; set; }
+
         public RFCTableColumn Clone() => (RFCTableColumn)MemberwiseClone();
 
         public override string ToString() => $"{Name} {Type}({Length},{Decimals})@{Offset}";

@@ -38,6 +38,11 @@ namespace ERPConnect
         public RFCTableColumn Add(string name, int length, int decimals, RFCTYPE type) =>
             Add(new RFCTableColumn(name, length, decimals, type));
 
+        public RFCTableColumn Add(string name, int length, int decimals, RFCTYPE type, int offset) =>
+            Add(new RFCTableColumn(name, length, decimals, type) { Offset = offset });
+
+        public int IndexOf(RFCTableColumn column) => columns.IndexOf(column);
+
         public bool Contains(string name) => IndexOf(name) >= 0;
 
         /// <summary>

@@ -69,6 +69,12 @@ namespace ERPConnect
         /// The byte length of the fixed-size types; 0 for the others, whose length the caller
         /// gives.
         /// </summary>
+        /// <exception cref="InvalidCastException">The value is no structure.</exception>
+        public RFCStructure ToStructure() => (RFCStructure)paramValue;
+
+        /// <exception cref="InvalidCastException">The value is no table.</exception>
+        public RFCTable ToTable() => (RFCTable)paramValue;
+
         public static int GetLength(RFCTYPE type) => type switch
         {
             RFCTYPE.INT1 => 1,

@@ -14,6 +14,16 @@ namespace ERPConnect
             Columns = columns;
         }
 
+        /// <summary>
+        /// Sets the row length and structure name the columns belong to.
+        /// </summary>
+        public RFCTable(string name, RFCTableColumnCollection columns, int rowLength, string abapStructureName)
+            : this(name, columns)
+        {
+            columns.RowLength = rowLength;
+            columns.ABAPStructureName = abapStructureName;
+        }
+
         public string Name { get; }
 
         public RFCTableColumnCollection Columns { get; }

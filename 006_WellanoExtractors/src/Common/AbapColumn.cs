@@ -1072,9 +1072,9 @@ namespace Wellano.Extractors.Common {
             // the same order passes each setter the type it depends on.
             writer.Write("name", name);
             writer.Write("description", description);
-            // The nullable field is cast to Enum, so an unset type reaches the writer as null
+            // The nullable field is passed as it is, so an unset type reaches the writer as null
             // rather than as None.
-            writer.Write("abapType", (Enum)abapType);
+            writer.Write("abapType", abapType);
             writer.Write("length", length);
             writer.Write("decimalCount", decimalCount);
             writer.Write("isPrimaryKey", isPrimaryKey);

@@ -28,10 +28,10 @@ namespace Wellano.Extractors.Common
 
             var factor = LengthFactor;
             // Offsets and lengths are in characters, so they are scaled by the byte factor.
-            int offset = factor * (int)AbapString.ParseSignedInteger(row[offsetColumn.Name]);
-            int length = factor * (int)AbapString.ParseSignedInteger(row[lengthColumn.Name]);
+            int offset = factor * (int)AbapString.ParseSignedInteger((string)row[offsetColumn.Name]);
+            int length = factor * (int)AbapString.ParseSignedInteger((string)row[lengthColumn.Name]);
 
-            var abapType = AbapColumn.FromDdicType(row[dataTypeColumn.Name]);
+            var abapType = AbapColumn.FromDdicType((string)row[dataTypeColumn.Name]);
 
             // Data lines are 250 characters wide; for example offset 600 with factor 2 gives line
             // 1 at byte 100 within it.

@@ -21,15 +21,15 @@ namespace Wellano.Extractors.Common
         {
             get
             {
-                string value = RfcStructure[columnType.Name];
+                string value = (string)RfcStructure[columnType.Name];
                 // An empty type means no message; otherwise only the first character is used.
                 return string.IsNullOrEmpty(value) ? BapiMType.None : (BapiMType)value[0];
             }
         }
 
-        public string Id => RfcStructure[columnId.Name];
+        public string Id => (string)RfcStructure[columnId.Name];
 
-        public string Message => RfcStructure[columnMessage.Name];
+        public string Message => (string)RfcStructure[columnMessage.Name];
 
         public LogLevel LogLevel
         {

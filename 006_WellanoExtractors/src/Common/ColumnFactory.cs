@@ -8,11 +8,11 @@ namespace Wellano.Extractors.Common
     /// </summary>
     public sealed class ColumnFactory(ColumnNameConverter converter, string prefix)
     {
-        public ResultColumn String(string name, string? description, int length, bool isPrimaryKey = false)
-            => ResultColumn.NewStringLengthMax(converter, name, description, prefix, length, isPrimaryKey);
+        public ResultColumn String(string name, string? description, int maxLength, bool suppress = false)
+            => ResultColumn.NewStringLengthMax(converter, name, description, prefix, maxLength, suppress);
 
-        public ResultColumn Int(string name, string? description, bool isPrimaryKey = false)
-            => ResultColumn.NewInt(converter, name, description, prefix, isPrimaryKey);
+        public ResultColumn Int(string name, string? description, bool isKeyNumber = false)
+            => ResultColumn.NewInt(converter, name, description, prefix, isKeyNumber);
 
         public ResultColumn Date(string name, string? description)
             => ResultColumn.NewDate(converter, name, description, prefix);

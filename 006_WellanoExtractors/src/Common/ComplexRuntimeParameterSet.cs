@@ -434,7 +434,7 @@ public sealed class ComplexRuntimeParameterSet : JsonSerializableObject, IDeepCo
         // empty.
         if (0 < ScalarRuntimeParameters.Count)
         {
-            writer.Write("scalar", ScalarRuntimeParameters);
+            writer.Write("scalar", (IJsonSerializable)ScalarRuntimeParameters);
         }
 
         if (0 < recordParameters.Count)

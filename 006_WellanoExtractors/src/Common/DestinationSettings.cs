@@ -41,7 +41,7 @@ namespace Wellano.Extractors.Common
 		public override void WriteJsonFields(JsonWriter writer)
 		{
 			base.WriteJsonFields(writer);
-			writer.Write("columnNameStyle", (Enum)ColumnNameConverter.ColumnNameStyle);
+			writer.Write("columnNameStyle", ColumnNameConverter.ColumnNameStyle);
 			writer.Write("sapDateConverter", SapDateConverter);
 		}
 	}

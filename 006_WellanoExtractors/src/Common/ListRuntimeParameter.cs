@@ -165,7 +165,7 @@ public sealed partial class ListRuntimeParameter : RuntimeParameter
         writer.WriteObjectStart();
         // All three members are written, with null for the unused templates.
         writer.Write("scalarType", scalarTemplate?.Type);
-        writer.Write("recordTemplate", recordTemplate);
+        writer.Write("recordTemplate", (IJsonSerializable)recordTemplate);
         writer.Write("listTemplate", listTemplate);
         writer.WriteObjectEnd();
     }

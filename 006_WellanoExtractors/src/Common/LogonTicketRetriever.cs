@@ -56,7 +56,7 @@ namespace Wellano.Extractors.Common
 				runImpersonated(() => { cookie = RetrieveCookie(url); });
 			}
 			var ticketId = ParseCookie(cookie);
-			logWithSource.Debug("Logon ticket received.");
+			logWithSource.Debug($"Logon ticket received.");
 			return ticketId;
 		}
 	}

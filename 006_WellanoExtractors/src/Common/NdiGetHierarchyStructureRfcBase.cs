@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Wellano.Common;
 using ERPConnect;
-using Wellano.Extractors.Common.DataReader;
 using Wellano.Extractors.Common.RfcWrappers;
 using Wellano.SyntacticSugar;
 using Wellano.Logging;

@@ -203,7 +203,7 @@ namespace Wellano.Extractors.Common
                     length = 0;
                     decimalCount = 0;
                     break;
-                case AbapType.Byte:  //   INT1
+                case AbapType.Int1:  //   INT1
                     resultType = ResultType.Byte;
                     length = 0;
                     decimalCount = 0;
@@ -348,7 +348,7 @@ namespace Wellano.Extractors.Common
             writer.Write("name", this.Name);
             writer.Write("description", Description);
             writer.Write("length", Length);
-            writer.Write("resultType", (Enum)ResultType);
+            writer.Write("resultType", ResultType);
             writer.Write("decimalsCount", DecimalsCount);
             writer.Write("isPrimaryKey", IsPrimaryKey);
         }

@@ -30,9 +30,9 @@ namespace Wellano.Extractors.Common
             int rowOffset = 0;
             // Here the factor is applied after parsing, and the offset is not split into data
             // lines as it is for Bapi6118DaLo.
-            int columnOffset = (int)AbapString.ParseSignedInteger(rfcDbFld["OFFSET"]) * lengthFactor;
-            int length = (int)AbapString.ParseSignedInteger(rfcDbFld["LENGTH"]) * lengthFactor;
-            var abapType = AbapColumn.FromAbapTypeId(rfcDbFld["TYPE"]);
+            int columnOffset = (int)AbapString.ParseSignedInteger((string)rfcDbFld["OFFSET"]) * lengthFactor;
+            int length = (int)AbapString.ParseSignedInteger((string)rfcDbFld["LENGTH"]) * lengthFactor;
+            var abapType = AbapColumn.FromAbapTypeId((string)rfcDbFld["TYPE"]);
             return new RfcColumnSegment(rowOffset, columnOffset, length, abapType);
         }
     }

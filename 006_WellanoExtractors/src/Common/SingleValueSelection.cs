@@ -53,6 +53,7 @@ namespace Wellano.Extractors.Common
 			value = template.value;
 			RuntimeParameter = template.RuntimeParameter;
 		}
+		public override object ObjectCopyDeep() => new SingleValueSelection(this);
 		/// <summary>
 		/// Builds a selection from a two-letter option code; any unknown code throws
 		/// ArgumentOutOfRangeException.
@@ -144,7 +145,7 @@ namespace Wellano.Extractors.Common
 		{
 			base.WriteJsonFields(writer);
 			// Writes the nullable field, so an Equal option is left out of the output.
-			writer.Write("option", (Enum?)option);
+			writer.Write("option", option);
 			// A parameter reference replaces the literal value in the output, so only one of
 			// "value" and "parameter" is written.
 			if (RuntimeParameter == null) {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Wellano.Common;
+using Encoding = Wellano.Common.Encoding;
 
 namespace Wellano.Extractors.Conversion;
 

@@ -90,6 +90,8 @@ public class SapDateConverter : JsonSerializableObject
         set => isEnabled = value ? null : false;
     }
 
+    public SapDateConverter() : this(DateTime.MinValue, DateTime.MaxValue, DefaultDateFormat) { }
+
     public SapDateConverter(in DateTime minValidDate, in DateTime maxValidDate, in string dateFormat)
     {
         this.minValidDate = minValidDate;

@@ -22,7 +22,10 @@ public abstract class ValueConversionResult : IConversionResult, IResultTable
         this.innerColumns = innerColumns;
     }
 
-    public abstract IResultTable ShallowCopy();
+    /// <summary>
+    /// A copy sharing the inner table, columns and settings.
+    /// </summary>
+    public virtual IResultTable ShallowCopy() => (IResultTable)MemberwiseClone();
 
     public IResultTable? InnerTable { get; set; }
 

@@ -105,7 +105,7 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
         bufferManager.Clear();
         // The source name is hashed first, so equal keys from different sources give different
         // values.
-        bufferManager.Write(sapSourceName, includeTypeId: false);
+        bufferManager.Write(sapSourceName);
         foreach (var col in originalPkResultColumns)
         {
             // The minus one undoes the shift caused by inserting the key at 0.

@@ -11,6 +11,8 @@ public sealed class SyMsgTy : RfcParameter<string>
     private const RFCTYPE RfcType = RFCTYPE.CHAR;
     private const int UnicodeLength = 2;
 
+    public SyMsgTy(in RFCParameterCollection parameters, in string name) : base(parameters.Add(name, RfcType, UnicodeLength)) { }
+
     public AbapMessageType MessageType
     {
         get

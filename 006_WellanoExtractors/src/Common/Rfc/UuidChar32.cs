@@ -11,6 +11,8 @@ public sealed class UuidChar32 : RfcParameter<string>
     private const RFCTYPE RfcType = RFCTYPE.CHAR;
     private const int UnicodeLength = 32 * 2;
 
+    public UuidChar32(in RFCParameterCollection parameters, in string name) : base(parameters.Add(name, RfcType, UnicodeLength)) { }
+
     private const string GuidFormat = "N";
 
     public Guid? MaybeGuid

@@ -32,6 +32,16 @@ public static class RfcFactory
         return new RFCParameter(name, type, length, decimals);
     }
 
+    public static RFCParameter CreateParameter(string name, RFCTYPE type, int length, int decimals, RFCTableColumnCollection columns, int rowLength, string abapStructureName)
+    {
+        columns.RowLength = rowLength;
+        columns.ABAPStructureName = abapStructureName;
+        return CreateParameter(name, type, length, decimals, columns);
+    }
+
+    public static RFCTableColumnCollection CreateTableColumnCollection(params RFCTableColumn[] columns)
+        => CreateTableColumnCollection(columns, 0, string.Empty);
+
     public static RFCTableColumnCollection CreateTableColumnCollection(IEnumerable<RFCTableColumn> columns, int rowLength, string abapStructureName)
     {
         RFCTableColumnCollection wrapped = new()

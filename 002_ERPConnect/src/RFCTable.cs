@@ -12,6 +12,7 @@ namespace ERPConnect
         {
             Name = name;
             Columns = columns;
+            Rows = new RFCStructureCollection(columns);
         }
 
         /// <summary>
@@ -28,7 +29,7 @@ namespace ERPConnect
 
         public RFCTableColumnCollection Columns { get; }
 
-        public RFCStructureCollection Rows { get; } = new();
+        public RFCStructureCollection Rows { get; private set; }
 
         public int RowCount => Rows.Count;
 
@@ -37,14 +38,14 @@ namespace ERPConnect
         /// <summary>
         /// Appends an empty row, filled with each column's default, and returns it.
         /// </summary>
-        public RFCStructure AddRow()
-        {
-            var row = new RFCStructure(Columns);
-            Rows.Add(row);
-            return row;
-        }
+        public RFCStructure AddRow() => Rows.Add();
 
         public void Clear() => Rows.Clear();
+
+        /// <summary>
+        /// Starts an empty row collection; the previous one stays intact for whoever holds it.
+        /// </summary>
+        public void NewRows() => Rows = new RFCStructureCollection(Columns);
 
         public RFCTable Clone()
         {

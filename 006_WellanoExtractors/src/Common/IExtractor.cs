@@ -23,7 +23,7 @@ namespace Wellano.Extractors.Common
     /// <summary>
     /// What an extraction reads, as stored with it.
     /// </summary>
-    public interface IExtractionDefinition : IJsonSerializable
+    public interface IExtractionDefinition : IJsonSerializable, IDeepCopyable
     {
         string TechnicalName { get; }
 

@@ -2,7 +2,8 @@ namespace Wellano.Extractors.Common
 {
     /// <summary>
     /// The form a result column's values take: the raw SAP forms (strings, packed numbers, raw
-    /// bytes ...) and the converted .NET forms the conversions produce.
+    /// bytes ...) and the converted .NET forms the conversions produce. Result caches, destinations
+    /// and test writers name further forms; plain synonyms share a value.
     /// </summary>
     public enum ResultType
     {
@@ -37,5 +38,60 @@ namespace Wellano.Extractors.Common
         GeometryEwkb,
         GeometryWkb,
         GeometryWkt,
+
+        // Names other callers use: the same types under other names ...
+        Integer = Int,
+        Int16 = Short,
+        Int32 = Int,
+        Int64 = Long,
+        SInt16 = Short,
+        SInt32 = Int,
+        SInt64 = Long,
+        UInt8 = Byte,
+        Char = StringLengthMax,
+        String = StringLengthUnknown,
+
+        // ... and types of their own
+        Binary,
+        VariableBinary,
+        Raw,
+        RawString,
+        RawRfc,
+        Rfc,
+        ClobString,
+        DecimalFixedPoint,
+        DecimalFixedPointRfc,
+        DecimalFloatingPointRfc,
+        DecimalFp16,
+        DecimalFp34,
+        HexFloat,
+        HexDecFloat,
+        Byte8,
+        Byte16,
+        Byte32,
+        TimeStamp,
+        TimestampOffset,
+        TimestampOffsetRfc,
+        DateTimeOffsetRfc,
+        DateTime,
+        ANSI_Char,
+        ANSI_Date,
+        ANSI_Time,
+        ANSI_TimeStamp,
+        UNICODE_Char,
+        String_Number,
+        String_Latin_1,
+        DottedDateYYYYMMDD,
+        DottedTimeHHMMSS,
+        PhillipinesCalendar,
+        VarBinary,
+        VarByte,
+        VarByteBitSet,
+        BinaryBase64,
+        BinaryGzip,
+        BinaryHex,
+        Guid_08_04_04_04_12,
+        XmlText,
+        XmlZip,
     }
 }

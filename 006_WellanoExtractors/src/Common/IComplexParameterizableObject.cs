@@ -8,14 +8,6 @@ namespace Wellano.Extractors.Common
     /// </summary>
     public interface IComplexParameterizableObject
     {
-        bool SupportsScalarParameters { get; }
-
-        bool SupportsBinaryParameters { get; }
-
-        bool SupportsRecordParameters { get; }
-
-        bool SupportsListParameters { get; }
-
         ComplexRuntimeParameterSet StaticExtractionParameters { get; }
 
         ComplexRuntimeParameterSet DynamicExtractionParameters { get; }

@@ -50,6 +50,16 @@ namespace Wellano.Net {
 		}
 
 		/// <summary>
+		/// A channel on a stream; it counts as secure when the stream is an encrypted authenticated
+		/// stream, such as a TLS stream.
+		/// </summary>
+		public AsyncChannel(Stream stream) : this(stream, null) { }
+
+		/// <inheritdoc cref="AsyncChannel(Stream)"/>
+		/// <param name="reportActivity">Action called before each read to report activity, may be null</param>
+		public AsyncChannel(Stream stream, Action? reportActivity) : this(stream, stream is System.Net.Security.AuthenticatedStream { IsEncrypted: true }, reportActivity) { }
+
+		/// <summary>
 		/// Creates a new instance excplicitly specifying functionality to handle
 		/// inbound and outbound communication
 		/// </summary>

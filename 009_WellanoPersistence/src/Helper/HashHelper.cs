@@ -24,7 +24,7 @@ namespace Wellano.Persistence.Helper
             }
         }
 
-        public static string ToFNV1aString(string input)
+        public static string ToFNV1aString(this string input)
         {
             // Unlike ToBase64Sha256, there is no null check here, and a null input is passed to
             // Fnv1aHash64 as is.

@@ -90,9 +90,9 @@ namespace Wellano.Security {
 			writer.Write("issuer", issuer);
 			writer.WriteTimestamp("notAfter", NotAfter);
 			writer.Write("thumbprint", thumbprint);
-			// The cast boxes the nullable field, giving null when the location is the default
+			// The nullable field is null, and so left out, when the location is the default
 			// LocalMachine.
-			writer.Write("location", (Enum)storeLocation);
+			writer.Write("location", storeLocation);
 			writer.Write("store", store);
 		}
 	}

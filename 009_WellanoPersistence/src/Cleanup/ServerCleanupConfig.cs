@@ -65,7 +65,7 @@ public class ServerStartTimeProvider : IServerStartTimeProvider
 	/// </summary>
 	public DateTime? GetStartedAt()
 	{
-		var file = Path.Combine(this.baseDirectory, "started_at.txt");
+		var file = Path.Combine(this.baseDirectory, "_started_at.txt");
 		if (!File.Exists(file))
 		{
 			return null;

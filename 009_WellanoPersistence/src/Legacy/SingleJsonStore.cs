@@ -43,7 +43,7 @@ namespace Wellano.Persistence.Legacy
         /// </summary>
         public void Put(Action<Stream> Write)
         {
-            PutToPath(singlePath, false, Write);
+            BinaryStore.PutToPath(singlePath, false, Write);
         }
 
         /// <summary>
@@ -87,5 +87,23 @@ namespace Wellano.Persistence.Legacy
             // before ReadJson.
             return JsonStore.Get<T>(name: null, singlePath);
         }
+
+        /// <summary>
+        /// Like <see cref="Get{T}()"/>, with the instance made by createInstance, or by T's
+        /// parameterless constructor when none is given; a missing file yields default(T).
+        /// </summary>
+        protected T Get<T>(Func<T>? createInstance) where T : IJsonSerializable
+        {
+            return JsonStore.Get(name: null!, singlePath, createInstance ?? Activator.CreateInstance<T>);
+        }
+
+        /// <summary>
+        /// The store holds one file, so every name maps to it.
+        /// </summary>
+        protected override string ToPathUnchecked(string name) => singlePath;
+
+        protected override string ToName(string path) => Path.GetFileNameWithoutExtension(path);
+
+        protected override IEnumerable<string> GetAllPaths() => File.Exists(singlePath) ? [singlePath] : [];
     }
 }

@@ -15,13 +15,23 @@ public class PrincipalEntityConfiguration : IEntityTypeConfiguration<Principal>
         builder.Property(e => e.Id).ValueGeneratedNever().HasConversion<PrincipalId.EfCoreValueConverter>().HasComment("Principal GUID");
         builder.Property(e => e.Type).HasComment("Type of principal, either group or user");
         builder.HasMany(e => e.Roles).WithMany(r => r.Principals).UsingEntity("RoleMembership",
-            r => r.HasOne(typeof(Role)).WithMany().HasForeignKey("RoleId"),
-            p => p.HasOne(typeof(Principal)).WithMany().HasForeignKey("PrincipalId"),
-            j => j.HasKey("PrincipalId", "RoleId").IsClustered(false));
+            r => r.HasOne(typeof(Role)).WithMany().HasForeignKey("RoleId").HasConstraintName("FK_RoleMemberships_RoleId_Roles_Id").OnDelete(DeleteBehavior.ClientSetNull),
+            p => p.HasOne(typeof(Principal)).WithMany().HasForeignKey("PrincipalId").HasConstraintName("FK_RoleMemberships_PrincipalId_Principals_Id").OnDelete(DeleteBehavior.ClientSetNull),
+            j =>
+            {
+                j.ToTable("RoleMemberships").HasKey("PrincipalId", "RoleId").IsClustered(false);
+                j.Property<PrincipalId>("PrincipalId").HasComment("Principal GUID");
+                j.Property<RoleId>("RoleId").HasComment("Role GUID");
+            });
         builder.HasMany(e => e.Tenants).WithMany(t => t.Principals).UsingEntity("TenantMembership",
-            t => t.HasOne(typeof(Tenant)).WithMany().HasForeignKey("TenantId"),
-            p => p.HasOne(typeof(Principal)).WithMany().HasForeignKey("PrincipalId"),
-            j => j.HasKey("PrincipalId", "TenantId").IsClustered(false));
+            t => t.HasOne(typeof(Tenant)).WithMany().HasForeignKey("TenantId").HasConstraintName("FK_TenantMemberships_TenantId_Tenants_Id").OnDelete(DeleteBehavior.ClientSetNull),
+            p => p.HasOne(typeof(Principal)).WithMany().HasForeignKey("PrincipalId").HasConstraintName("FK_TenantMemberships_PrincipalId_Principals_Id").OnDelete(DeleteBehavior.ClientSetNull),
+            j =>
+            {
+                j.ToTable("TenantMemberships").HasKey("PrincipalId", "TenantId").IsClustered(false);
+                j.Property<PrincipalId>("PrincipalId").HasComment("Principal GUID");
+                j.Property<TenantId>("TenantId").HasComment("Tenant GUID");
+            });
     }
 }
 
@@ -32,8 +42,8 @@ public class RoleEntityConfiguration : IEntityTypeConfiguration<Role>
         builder.Property(e => e.Id).ValueGeneratedNever().HasConversion<RoleId.EfCoreValueConverter>().HasComment("Role GUID");
         builder.Property(e => e.TenantId).HasConversion<TenantId.EfCoreValueConverter>().HasComment("Foreign key Tenant ID");
         builder.Property(e => e.Name).HasMaxLength(255);
-        builder.HasIndex(e => e.Id, "IX_Roles_Id");
-        builder.HasOne(e => e.Tenant).WithMany(t => t.Roles).HasForeignKey(e => e.TenantId);
+        builder.HasIndex(e => e.Id, "IX_Roles_Id").IsUnique();
+        builder.HasOne(e => e.Tenant).WithMany(t => t.Roles).HasForeignKey(e => e.TenantId).HasConstraintName("FK_Roles_TenantKey_Tenants_Id").OnDelete(DeleteBehavior.ClientSetNull);
     }
 }
 
@@ -44,11 +54,12 @@ public class StageEntityConfiguration : IEntityTypeConfiguration<Stage>
         builder.Property(e => e.Id).HasConversion<StageId.EfCoreValueConverter>();
         builder.Property(e => e.AppId).HasConversion<AppId.EfCoreValueConverter>();
         builder.Property(e => e.Status).HasColumnType("tinyint");
-        builder.Property(e => e.AppSecret).HasMaxLength(64).HasDefaultValueSql("CONVERT(nvarchar(64), HASHBYTES('SHA2_512', CRYPT_GEN_RANDOM(40)), 2)");
-        builder.Property(e => e.ProjectLocation).HasMaxLength(1023).HasDefaultValue(string.Empty);
+        builder.Property(e => e.AppSecret).IsRequired().HasMaxLength(64).HasDefaultValueSql("CONVERT(nvarchar(64), HASHBYTES('SHA2_512', CRYPT_GEN_RANDOM(40)), 2)");
+        builder.Property(e => e.ProjectLocation).IsRequired().HasMaxLength(1023).HasDefaultValue(string.Empty)
+            .HasComment("Location information for DBT project that needs to run for this app.");
         builder.Property(e => e.DataSourceArgument).HasMaxLength(1024);
         builder.Property(e => e.DatasetId).HasConversion<DatasetId.EfCoreValueConverter>();
-        builder.Property(e => e.DbtDatasinkId).HasConversion<DatasinkId.EfCoreValueConverter>().HasColumnName("DatasinkId");
+        builder.Property(e => e.DbtDatasinkId).HasConversion<DatasinkId.EfCoreValueConverter>();
         builder.Property(e => e.DbtDatabaseColumns).HasJsonConversion();
         builder.Property(e => e.SourceConnectionId).HasConversion<ConnectionId.EfCoreValueConverter>();
         builder.Property(e => e.TargetConnectionId).HasConversion<ConnectionId.EfCoreValueConverter>();
@@ -101,6 +112,7 @@ public class ConfiguredRestrictedFieldEntityConfiguration : IEntityTypeConfigura
         builder.HasKey(e => new { e.AppId, e.FieldId });
         builder.Property(e => e.AppId).HasConversion<AppId.EfCoreValueConverter>();
         builder.Property(e => e.FieldId).HasConversion<FieldId.EfCoreValueConverter>().HasMaxLength(255);
+        builder.HasIndex(e => e.AppId);
         builder.HasOne(e => e.App).WithMany(a => a.ConfiguredRestrictedFields).HasForeignKey(e => e.AppId).OnDelete(DeleteBehavior.Cascade);
     }
 }
@@ -113,6 +125,7 @@ public class RestrictedFieldEntityConfiguration : IEntityTypeConfiguration<Restr
         builder.Property(e => e.AppId).HasConversion<AppId.EfCoreValueConverter>();
         builder.Property(e => e.FieldId).HasConversion<FieldId.EfCoreValueConverter>().HasMaxLength(255);
         builder.Property(e => e.UserId).HasConversion<PrincipalId.EfCoreValueConverter>();
+        builder.HasIndex(e => e.AppId);
         builder.HasOne(e => e.ProcessApp).WithMany(a => a.RestrictedFields).HasForeignKey(e => e.AppId).OnDelete(DeleteBehavior.Cascade);
         builder.HasOne(e => e.User).WithMany().HasForeignKey(e => e.UserId).OnDelete(DeleteBehavior.Cascade);
     }
@@ -185,7 +198,7 @@ public class BackgroundJobEntityConfiguration : IEntityTypeConfiguration<Backgro
     public void Configure(EntityTypeBuilder<BackgroundJob> builder)
     {
         builder.ToTable("BackgroundJobs");
-        builder.HasKey(e => e.BackgroundJobIdentifier);
+        builder.HasNoKey();
         builder.Property(e => e.BackgroundJobIdentifier).HasMaxLength(255).HasComment("Identifier on behalf of which we are recording scan timestamp");
         builder.Property(e => e.ScanTimestamp).HasDefaultValueSql("(getutcdate())").HasComment("Timestamp of last scan");
     }
@@ -197,7 +210,8 @@ public class DataMigrationEntityConfiguration : IEntityTypeConfiguration<DataMig
     {
         builder.HasKey(e => e.MigrationId);
         builder.Property(e => e.MigrationId).HasMaxLength(255);
-        builder.Property(e => e.Status).HasConversion<string>().HasMaxLength(255).HasDefaultValue(DataMigrationStatus.Pending);
+        builder.Property(e => e.Status).HasConversion<string>().HasMaxLength(255).HasDefaultValue(DataMigrationStatus.Pending)
+            .HasComment("Migration status, one of: Pending, Running, Failed, Done, Skipped. Last 2 indicate inactive migration.");
         builder.Property(e => e.Created).HasDefaultValueSql("getutcdate()");
         builder.Property(e => e.LastModified).HasDefaultValueSql("getutcdate()");
     }
@@ -224,6 +238,10 @@ public class ProcessAppVersionEntityConfiguration : IEntityTypeConfiguration<Pro
         builder.Property(e => e.DefaultDescription).HasMaxLength(1024).HasComment("Default app description");
         builder.Property(e => e.PublishTime).HasDefaultValueSql("GETUTCDATE()");
         builder.Property(e => e.SampleDataBlobsReady).HasDefaultValue(false);
+        builder.Property(e => e.Metadata).HasMaxLength(4096).HasColumnType("nvarchar(max)").HasComment("Metadata as a JSON string");
+        builder.Property(e => e.ReleaseNotes).HasMaxLength(4096).HasColumnType("nvarchar(max)").HasComment("What is new in this app version");
+        builder.Property(e => e.SampleFileNames).HasComment("Comma-separated list of files that this app expects during ingestion");
+        builder.HasIndex(e => e.PublishTime, "IX_ProcessAppVersion_AppTypeKey_PublishTime");
         builder.HasIndex(e => new { e.AppTypeKey, e.Tenant, e.VersionIsCurrent }, "IX_ProcessAppActiveVersions");
         builder.HasIndex(e => new { e.AppTypeKey, e.Tenant }, "IX_ProcessAppVersion_AppTypeKey_Tenant").IsClustered();
         builder.HasIndex(e => new { e.AppTypeKey, e.Tenant, e.Version }, "UQ_ProcessAppVersion").IsUnique();
@@ -236,10 +254,14 @@ public class ProcessAppVersionMetadataEntityConfiguration : IEntityTypeConfigura
     {
         builder.ToTable("ProcessAppVersionMetadata");
         builder.HasKey(e => new { e.AppVersionId, e.PropertyName }).IsClustered();
-        builder.Property(e => e.Tenant).HasConversion<TenantId.EfCoreValueConverter>();
-        builder.Property(e => e.AppTypeKey).HasMaxLength(255);
+        builder.Property(e => e.AppVersionId).HasDefaultValueSql("'00000000-0000-0000-0000-000000000000'");
+        builder.Property(e => e.Tenant).HasConversion<TenantId.EfCoreValueConverter>().HasDefaultValueSql("'00000000-0000-0000-0000-000000000000'");
+        builder.Property(e => e.AppTypeKey).HasMaxLength(255).HasComment("Process app unique code (AppType)");
+        builder.Property(e => e.PropertyName).HasComment("The metadata property name");
+        builder.Property(e => e.PropertyValue).HasComment("The metadata property value");
         builder.HasIndex(e => new { e.AppTypeKey, e.Tenant }, "IX_ProcessAppVersionClusters");
-        builder.HasOne(e => e.ProcessAppVersion).WithMany(v => v.MetadataProperties).HasForeignKey(e => e.AppVersionId).OnDelete(DeleteBehavior.Cascade);
+        builder.HasOne(e => e.ProcessAppVersion).WithMany(v => v.MetadataProperties).HasForeignKey(e => e.AppVersionId).OnDelete(DeleteBehavior.Cascade)
+            .HasConstraintName("FK_ProcessAppVersionMetadata_AppVersionId_ProcessAppVersion");
     }
 }
 
@@ -268,7 +290,7 @@ public class FilterCollectionEntityConfiguration : IEntityTypeConfiguration<Filt
         builder.HasKey(e => e.FilterCollectionId);
         builder.Property(e => e.FilterCollectionId).HasConversion<FilterCollectionId.EfCoreValueConverter>().HasComment("Id to uniquely identify a filter collection");
         builder.Property(e => e.StageId).HasConversion<StageId.EfCoreValueConverter>();
-        builder.Property(e => e.Filters).HasJsonConversion().HasComment("A valid set of BE DTO'd filters");
+        builder.Property(e => e.Filters).HasJsonConversion().HasColumnType("NVARCHAR(MAX)").HasComment("A valid set of BE DTO'd filters");
         builder.HasOne(e => e.Stage).WithMany(s => s.FilterCollections).HasForeignKey(e => e.StageId).OnDelete(DeleteBehavior.Cascade);
     }
 }
@@ -312,6 +334,7 @@ public class ConnectionEntityConfiguration : IEntityTypeConfiguration<Connection
         builder.Property(e => e.LastUpdated).HasDefaultValueSql("(getutcdate())");
         builder.HasIndex(e => e.ExtractionServiceConnectionId).IsUnique().HasFilter("[ExtractionServiceConnectionId] IS NOT NULL");
         builder.HasIndex(e => e.IntegrationServiceConnectionId).IsUnique().HasFilter("[IntegrationServiceConnectionId] IS NOT NULL");
+        builder.HasIndex(e => e.Tenant);
         builder.HasIndex(e => new { e.Tenant, e.Name }).IsUnique().HasFilter("[Name] IS NOT NULL");
         builder.HasOne<Tenant>().WithMany().HasForeignKey(e => e.Tenant).OnDelete(DeleteBehavior.Cascade);
     }
@@ -362,5 +385,21 @@ public class ExtractionClientUsageEntityConfiguration : IEntityTypeConfiguration
         builder.ToTable("ExtractionClientUsage");
         builder.HasKey(e => e.ExtractorId);
         builder.Property(e => e.ExtractorId).HasConversion<ExtractorId.EfCoreValueConverter>();
+    }
+}
+
+public class DataProtectionKeyEntityConfiguration : IEntityTypeConfiguration<Microsoft.AspNetCore.DataProtection.EntityFrameworkCore.DataProtectionKey>
+{
+    public void Configure(EntityTypeBuilder<Microsoft.AspNetCore.DataProtection.EntityFrameworkCore.DataProtectionKey> builder) =>
+        builder.Property(e => e.Id).HasColumnName("IntId");
+}
+
+public class DistributedCacheEntityConfiguration : IEntityTypeConfiguration<DistributedCache>
+{
+    public void Configure(EntityTypeBuilder<DistributedCache> builder)
+    {
+        builder.ToTable("DistributedCache");
+        builder.Property(e => e.Id).HasMaxLength(900);
+        builder.HasIndex(e => e.ExpiresAtTime);
     }
 }

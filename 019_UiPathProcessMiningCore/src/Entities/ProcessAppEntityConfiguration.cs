@@ -27,6 +27,7 @@ public class ProcessAppEntityConfiguration(IProcessAppMigrationConverter? conver
         builder.Property(e => e.ActiveBuildId).HasConversion<BuildId.EfCoreValueConverter>();
         builder.Property(e => e.LastAppStatusChange).HasDefaultValueSql("(getutcdate())");
         builder.Property(e => e.LastBuildStatus).HasDefaultValue(default(Model.Transformation.BuildStatus)).HasComment("Last build status of the app");
+        builder.Property(e => e.DevEnvIsInitialized).HasComment("If DevEnvIsInitialized set to true the Application development environment is initialized");
         builder.Property(e => e.LastBuildStatusChange).HasComment("Last time the build status was changed, null if never built");
         // Read from the app JSON by the database.
         builder.Property(e => e.Description).HasComputedColumnSql("JSON_VALUE(Json,'$.summary.description')", true);
@@ -79,6 +80,8 @@ public class ConfiguredRestrictedFieldAssignmentEntityConfiguration(IProcessAppM
         builder.Property(e => e.AssigneeId).HasConversion<PrincipalId.EfCoreValueConverter>();
         builder.HasOne(e => e.App).WithMany(a => a.ConfiguredRestrictedFieldAssignments).HasForeignKey(e => e.AppId).OnDelete(DeleteBehavior.Cascade);
         builder.HasOne(e => e.Assignee).WithMany().HasForeignKey(e => e.AssigneeId).OnDelete(DeleteBehavior.Cascade);
+        builder.HasIndex(e => e.AppId);
+        builder.HasIndex(e => e.AssigneeId);
         builder.HasOne(e => e.RestrictedField).WithMany(f => f.Assignments).HasForeignKey(e => new { e.AppId, e.FieldId }).OnDelete(DeleteBehavior.NoAction);
     }
 }

@@ -170,11 +170,15 @@ public abstract class DataMigrationStep : Migration
 
             if (volumeMountRequest is not null)
             {
-                job.Spec.Template.Spec.Volumes.Add(new V1Volume(
-                    volumeMountRequest.Name,
-                    persistentVolumeClaim: new V1PersistentVolumeClaimVolumeSource(
-                        volumeMountRequest.PersistentVolumeClaimName)));
-                container.VolumeMounts.Add(new V1VolumeMount(volumeMountRequest.MountPath, volumeMountRequest.Name));
+                job.Spec.Template.Spec.Volumes.Add(new V1Volume
+                {
+                    Name = volumeMountRequest.Name,
+                    PersistentVolumeClaim = new V1PersistentVolumeClaimVolumeSource
+                    {
+                        ClaimName = volumeMountRequest.PersistentVolumeClaimName
+                    }
+                });
+                container.VolumeMounts.Add(new V1VolumeMount { MountPath = volumeMountRequest.MountPath, Name = volumeMountRequest.Name });
             }
 
             _logger.LogInformation("Creating job {JobName} in namespace {Namespace} with image {JobImage}",

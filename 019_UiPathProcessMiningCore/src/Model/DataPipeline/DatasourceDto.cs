@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UiPath.ProcessMining.Core.Services;
+using ApplicationDataLocationProvider = UiPath.ProcessMining.Core.Services.ApplicationDataLocationProvider;
 using UiPath.ProcessMining.Core.Services.DataMapping;
 using UiPath.ProcessMining.Core.Utils;
 

@@ -3,6 +3,7 @@ using System.Text.Json.Serialization;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Services;
+using ApplicationDataLocationProvider = UiPath.ProcessMining.Core.Services.ApplicationDataLocationProvider;
 using UiPath.ProcessMining.Storage;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline;

@@ -1,7 +1,7 @@
-using UiPath.TelsaVel.Core.Entities;
-using UiPath.TelsaVel.Core.Model.IntegratedExtractors;
+using UiPath.ProcessMining.Core.Entities;
+using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
 
-namespace UiPath.TelsaVel.Core.Apps;
+namespace UiPath.ProcessMining.Core.Apps;
 
 /// <summary>
 /// All properties are init-only with no defaults, so unset reference properties stay null.

@@ -1,4 +1,4 @@
-namespace UiPath.TelsaVel.Core.Apps;
+namespace UiPath.ProcessMining.Core.Apps;
 
 public record CsvFileFormatOptions
 {

@@ -1,4 +1,4 @@
-namespace UiPath.TelsaVel.Core.Apps;
+namespace UiPath.ProcessMining.Core.Apps;
 
 /// <summary>
 /// The last two parameters are optional; callers may omit them and get false and an empty key.

@@ -10,5 +10,12 @@ public enum AggregateFunction
     MIN,
     SUM,
     AVG,
-    COUNT
+    COUNT,
+
+    // Names other callers use; the names above come first, so they are the ones written.
+    Max = MAX,
+    Min = MIN,
+    Sum = SUM,
+    Mean = AVG,
+    Count = COUNT,
 }

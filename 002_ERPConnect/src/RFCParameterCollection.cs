@@ -15,11 +15,11 @@ namespace ERPConnect
 
         public RFCParameter this[int index] => parameters[index];
 
-        /// <exception cref="ERPException">No parameter has that name.</exception>
+        /// <exception cref="KeyNotFoundException">No parameter has that name.</exception>
         public RFCParameter this[string name] =>
             TryGetIndex(name, out int index)
                 ? parameters[index]
-                : throw new ERPException(string.Format(Messages.CouldnotfindElement_0, name));
+                : throw new KeyNotFoundException(string.Format(Messages.CouldnotfindElement_0, name));
 
         /// <summary>
         /// Adds the parameter, replacing one of the same name.

@@ -14,11 +14,11 @@ namespace ERPConnect
 
         public RFCTable this[int index] => tables[index];
 
-        /// <exception cref="ERPException">No table has that name.</exception>
+        /// <exception cref="KeyNotFoundException">No table has that name.</exception>
         public RFCTable this[string name] =>
             TryGetIndex(name, out int index)
                 ? tables[index]
-                : throw new ERPException(string.Format(Messages.Couldnotfindstructurenodefortable_0, name));
+                : throw new KeyNotFoundException(string.Format(Messages.Couldnotfindstructurenodefortable_0, name));
 
         /// <summary>
         /// Adds the table, replacing one of the same name.

@@ -64,7 +64,7 @@ namespace ERPConnect
         internal int GetIndex(string name)
         {
             int index = IndexOf(name);
-            return index >= 0 ? index : throw new ERPException(string.Format(Messages.CouldnotfindElement_0, name));
+            return index >= 0 ? index : throw new KeyNotFoundException(string.Format(Messages.CouldnotfindElement_0, name));
         }
 
         public RFCTableColumnCollection Clone()

@@ -23,7 +23,7 @@ public class RfcDataTests
         Assert.Equal("A", table[0]["NAME"]);
         Assert.Equal(12, table.Clone().Rows[0][1]);
         Assert.Throws<ERPException>(() => row["COUNT"] = "twelve");
-        Assert.Throws<ERPException>(() => row["MISSING"]);
+        Assert.Throws<KeyNotFoundException>(() => row["MISSING"]);
     }
 
     [Fact]

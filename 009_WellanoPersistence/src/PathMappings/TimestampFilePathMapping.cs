@@ -8,6 +8,13 @@ namespace Wellano.Persistence.PathMappings
 	public sealed class TimestampFilePathMapping : FilePathMapping< ValidLogPath >
 	{
 		/// <summary>
+		/// Lists the files of the base directory that end in the suffix, for example ".log".
+		/// </summary>
+		public TimestampFilePathMapping(string baseDirectory, string fileSuffix) : base(baseDirectory, fileSuffix, "*" + fileSuffix)
+		{
+		}
+
+		/// <summary>
 		/// Relies on file names sorting by time, so the greatest name under case-insensitive
 		/// ordinal comparison is taken as the newest.
 		/// </summary>

@@ -20,6 +20,7 @@ var extractions = new ConcurrentDictionary<string, Extraction>(StringComparer.Or
 var runs = new ConcurrentDictionary<string, RunLog>(StringComparer.OrdinalIgnoreCase);
 var running = new ConcurrentDictionary<string, CancellationTokenSource>(StringComparer.OrdinalIgnoreCase);
 
+// Names match case-insensitively and are listed lower-case, as the agent's existence checks expect.
 IResult AddConnection(string name, string type, object settings) =>
     connections.TryAdd(name, new Connection(name.ToLowerInvariant(), type, settings))
         ? Results.Created($"/v1/connections/{name}", new { name = name.ToLowerInvariant(), type })

@@ -21,14 +21,20 @@ public static class SqlServerExtractionHelper
             DateTime extractionTimestamp,
             DateTime startTime,
             DateTime endTime,
-            Uri azureBlobUri)
+            Uri azureBlobUri,
+            bool isIncremental)
     {
+        var incremental = isIncremental ? table.IncrementalConfig : null;
         var config = new SqlServerExtractionConfig
         {
-            ExtractionName = "SQL-" + extractionTimestamp.ToString("u"),
+            // The name keys the table's extraction history, so it stays the same from run to run.
+            ExtractionName = "SQL-" + table.SourceName,
             Tables = new List<SqlTable>(),
-            AzureBlobUri = azureBlobUri
+            AzureBlobUri = azureBlobUri,
+            IncrementalLoad = incremental is { IncrementalSupport: not IncrementalSupportType.NotSupported }
         };
+        var watermarkField = table.Fields?.FirstOrDefault(f => f.Name == incremental?.IncrementalColumn);
+        var numerical = Regex.IsMatch(watermarkField?.DataType ?? "", "int|dec|num|float|real|double|money", RegexOptions.IgnoreCase);
         var extractionConfig = new SqlTable
         {
             Name = table.SourceName,
@@ -36,7 +42,15 @@ public static class SqlServerExtractionHelper
             JoinedTables = table.Joins?.Select(t => t.RightTableName).ToList(),
             Fields = table.Fields != null ? table.Fields.Select(f => f.Name).ToList() : new List<string>(),
             Where = GetWhereClause(table, startTime, endTime),
-            Join = GetJoinClause(table)
+            Join = GetJoinClause(table),
+            // An incremental column makes a watermark load; without one the primary key joins the change table.
+            IncrementalLoadType = !config.IncrementalLoad ? IncrementalLoadType.None
+                : string.IsNullOrEmpty(incremental.IncrementalColumn) ? IncrementalLoadType.ChangeTracking : IncrementalLoadType.Watermark,
+            Watermark = incremental?.IncrementalColumn,
+            PrimaryKey = incremental?.PrimaryKeys?.FirstOrDefault(),
+            // The first load takes every row: from the lowest number, or above the empty string.
+            WatermarkType = numerical ? WatermarkType.Numerical : WatermarkType.String,
+            WatermarkMinValue = numerical ? long.MinValue.ToString() : ""
         };
         config.Tables.Add(extractionConfig);
 

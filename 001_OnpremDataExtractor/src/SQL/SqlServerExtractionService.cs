@@ -105,7 +105,7 @@ namespace OnpremDataExtractor.SQL
 
             // Get the extraction config for this table
             SqlServerExtractionConfig extractionConfig = SqlServerExtractionHelper.GetSqlServerExtraction(
-                extractionTable, extractionTimestamp, startTime, endTime, azureBlobUri);
+                extractionTable, extractionTimestamp, startTime, endTime, azureBlobUri, extraction.ExtractionParameters?.IsIncremental == true);
 
             // Check incremental loading history
             SqlServerExtractionHistory history = new SqlServerExtractionHistory();
@@ -303,7 +303,7 @@ namespace OnpremDataExtractor.SQL
             
             // If the IncrementalLoadingType is not "None"
             // Check if there's history for this extraction in the json file
-            String historyDataFilePath = this._extractionHistoryPath + config.ExtractionName + "-record.json";
+            String historyDataFilePath = HistoryFilePath(config.ExtractionName);
             if (File.Exists(historyDataFilePath))
             {
                 history = JsonConvert.DeserializeObject<SqlServerExtractionHistory>(File.ReadAllText(historyDataFilePath));
@@ -337,9 +337,16 @@ namespace OnpremDataExtractor.SQL
             return history;
         }
 
+        /// <summary>One history file per connection and table, in the history folder.</summary>
+        private String HistoryFilePath(String extractionName)
+        {
+            Directory.CreateDirectory(this._extractionHistoryPath);
+            return Path.Combine(this._extractionHistoryPath, $"{Connection.Id}-{extractionName}-record.json");
+        }
+
         private void UpdateExtractionHistory(SqlServerExtractionHistory history, String extractionName)
         {
-            String historyDataFilePath = this._extractionHistoryPath + extractionName + "-record.json";
+            String historyDataFilePath = HistoryFilePath(extractionName);
             var json = JsonConvert.SerializeObject(history);
             File.WriteAllText(historyDataFilePath, json);
         }

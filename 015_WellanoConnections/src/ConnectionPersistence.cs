@@ -136,8 +136,8 @@ namespace Wellano.Connections
         /// <inheritdoc/>
         public async Task ReadDefinitionAsync(ValidPath name, IConnectionDefinition definition, CancellationToken cancellationToken)
         {
-            // The definition object passed in is filled in place; the return value is not needed.
-            _ = await this.Definition.GetAsync(name, definition, cancellationToken);
+            // The definition object passed in is filled in place.
+            await this.Definition.GetAsync(name, definition, cancellationToken);
         }
 
 

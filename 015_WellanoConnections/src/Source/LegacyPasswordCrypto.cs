@@ -14,7 +14,7 @@ namespace Wellano.Connections.Source
         {
             // Only data protected by the same Windows user can be decrypted; other users' data
             // fails to unprotect.
-            return Encoding.Utf8NoPreamble.Instance.GetString(ProtectedData.Unprotect(data, [ 0, 0, 0, 0, 0, 0 ],
+            return Wellano.Common.Encoding.Utf8NoPreamble.Instance.GetString(ProtectedData.Unprotect(data, [ 0, 0, 0, 0, 0, 0 ],
                                                         DataProtectionScope.CurrentUser));
         }
     }

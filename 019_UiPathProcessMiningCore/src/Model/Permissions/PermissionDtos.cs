@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.Model.Users;
 
 namespace UiPath.ProcessMining.Core.Model.Permissions;
 

@@ -39,11 +39,11 @@ public abstract class BinaryStore
 	}
 
 	protected void Log( LogLevel level, FormattableString message ) {
-		Logger.Log( LogSource, level, Invariant( message ) );
+		Logger.Log( DateTime.UtcNow, LogSource, level, Invariant( message ) );
 	}
 
 	protected void Log( Exception ex, FormattableString message ) {
-		Logger.Log( LogSource, ex: ex, Invariant( message ) );
+		Logger.Log( LogSource, ex, Invariant( message ) );
 	}
 
 	protected virtual void CheckName( string name ) {

@@ -21,12 +21,12 @@ namespace Wellano.Persistence.Stores
 
         protected void Log(in LogLevel level, in string message)
         {
-            Logger.Log(LogSource, level, message);
+            Logger.Log(DateTime.UtcNow, LogSource, level, message);
         }
 
         protected void Log(in LogLevel level, in FormattableString message)
         {
-            Logger.Log(LogSource, level, FormattableString.Invariant(message));
+            Logger.Log(DateTime.UtcNow, LogSource, level, FormattableString.Invariant(message));
         }
 
         protected void Log(in Exception ex, in FormattableString message)

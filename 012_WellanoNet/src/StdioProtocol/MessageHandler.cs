@@ -113,7 +113,7 @@ public class MessageHandler : IMessageHandler, IAsyncDisposable
 				break;
 			case StdioCommand.Err:
 				log.Warn(msg.Id != default
-					? $"Message with id {msg.Id} ran into an error."
+					? (FormattableString)$"Message with id {msg.Id} ran into an error."
 					: $"A message {msg.Sender} ran into an error.");
 				break;
 			default:

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
-using UiPath.ProcessMining.Configuration;
 
 namespace UiPath.ProcessMining.Core.Services.DataMapping;
 
@@ -17,7 +16,7 @@ public record DataMappingTable
     public SourceSettings? SourceSettings { get; set; }
     public bool? IsMandatory { get; init; }
     public ValidationType? ValidationType { get; init; }
-    public IReadOnlyCollection<MappingField> Fields { get; init; } = [];
+    public IReadOnlyCollection<MappingField> Fields { get; set; } = [];
 
     /// <summary>
     /// Summarises the table by target names, falling back to source names where a target name is

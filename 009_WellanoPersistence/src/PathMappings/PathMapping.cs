@@ -128,7 +128,7 @@ namespace Wellano.Persistence.PathMappings
 				}
 				catch (Exception exc)
 				{
-					logger.Error(nameof(PathMapping<T>), exc.ToString());
+					logger.Log(DateTime.UtcNow, nameof(PathMapping<T>), LogLevel.Error, exc.ToString());
 					continue;
 				}
 
@@ -156,7 +156,7 @@ namespace Wellano.Persistence.PathMappings
 				}
 				catch (Exception exc)
 				{
-					logger.Error(nameof(PathMapping<T>), exc.ToString());
+					logger.Log(DateTime.UtcNow, nameof(PathMapping<T>), LogLevel.Error, exc.ToString());
 					continue;
 				}
 
@@ -186,6 +186,23 @@ namespace Wellano.Persistence.PathMappings
 			var fullPath = ToPath(path);
 
 			IoHelper.DeleteFileRetry(fullPath);
+		}
+
+		/// <summary>
+		/// Copies the file of an existing name to a new name; a missing file is skipped unless it
+		/// must exist. An existing target is not overwritten.
+		/// </summary>
+		public virtual void Clone(T existingPath, T newPath, bool mustExist)
+		{
+			var source = ToPath(existingPath);
+			if (!mustExist && !File.Exists(source))
+			{
+				return;
+			}
+
+			var target = ToPath(newPath);
+			Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+			File.Copy(source, target, overwrite: false);
 		}
 	}
 }

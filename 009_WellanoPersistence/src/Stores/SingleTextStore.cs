@@ -52,7 +52,7 @@ public class SingleTextStore : TextStore, ITextStore
 
         await using (result)
         {
-            return await GetAllTextAsync(BinaryRetriever.AsBuffers(result, cancellationToken));
+            return await GetAllTextAsync(BinaryRetriever.GetChunksFromStreamAsync(result, cancellationToken));
         }
     }
 

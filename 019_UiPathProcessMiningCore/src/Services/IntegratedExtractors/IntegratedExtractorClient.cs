@@ -5,16 +5,8 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.Logging;
-using UiPath.ProcessMining.Common;
-using UiPath.ProcessMining.Common.Services;
-using UiPath.ProcessMining.Company.Shared.Identity.Extensions;
-using Polly.Retry;
 using System.Net.Http.Headers;
 
-using Polly;
-using UiPath.Orchestrator.Client.Models;
-using UiPath.Orchestrator.Client.Models.Reports;
-using UiPath.ProcessMining.Core.Database;
 
 namespace UiPath.ProcessMining.Core.Services.IntegratedExtractors;
 

@@ -12,13 +12,24 @@ namespace ERPConnect
         {
             Name = name;
             Columns = columns;
+            Rows = new RFCStructureCollection(columns);
+        }
+
+        /// <summary>
+        /// Sets the row length and structure name the columns belong to.
+        /// </summary>
+        public RFCTable(string name, RFCTableColumnCollection columns, int rowLength, string abapStructureName)
+            : this(name, columns)
+        {
+            columns.RowLength = rowLength;
+            columns.ABAPStructureName = abapStructureName;
         }
 
         public string Name { get; }
 
         public RFCTableColumnCollection Columns { get; }
 
-        public RFCStructureCollection Rows { get; } = new();
+        public RFCStructureCollection Rows { get; private set; }
 
         public int RowCount => Rows.Count;
 
@@ -27,14 +38,14 @@ namespace ERPConnect
         /// <summary>
         /// Appends an empty row, filled with each column's default, and returns it.
         /// </summary>
-        public RFCStructure AddRow()
-        {
-            var row = new RFCStructure(Columns);
-            Rows.Add(row);
-            return row;
-        }
+        public RFCStructure AddRow() => Rows.Add();
 
         public void Clear() => Rows.Clear();
+
+        /// <summary>
+        /// Starts an empty row collection; the previous one stays intact for whoever holds it.
+        /// </summary>
+        public void NewRows() => Rows = new RFCStructureCollection(Columns);
 
         public RFCTable Clone()
         {

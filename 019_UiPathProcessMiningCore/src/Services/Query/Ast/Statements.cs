@@ -5,7 +5,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// </summary>
 public record StatementList(IReadOnlyCollection<IStatement> Statements) : Node, IStatement
 {
-    public sealed override SqlFragment ToSql() => SqlFragment.Join(";\n", Statements);
+    public sealed override SqlFragment ToSql() => SqlFragment.Join(";\n", Statements.Select(x => new SqlFragment(x.ToSql().Sql)));
 
     public override INode HandleNode(Func<INode, INode> vf)
     {
@@ -133,5 +133,17 @@ public record Insert(ITableName Table, ISelect Query, With? With = null) : Node,
         var query = Visit(Query, vf, ref changed);
         var with = Visit(With, vf, ref changed);
         return vf(changed ? new Insert(table, query, with) : this);
+    }
+}
+
+public record DropSequence(ISequenceName SequenceName) : Node, IStatement
+{
+    public sealed override SqlFragment ToSql() => $"DROP SEQUENCE {SequenceName}";
+
+    public override INode HandleNode(Func<INode, INode> vf)
+    {
+        var changed = false;
+        var sequenceName = Visit(SequenceName, vf, ref changed);
+        return vf(changed ? new DropSequence(sequenceName) : this);
     }
 }

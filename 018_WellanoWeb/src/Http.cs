@@ -131,5 +131,7 @@ public enum ServerAuthentication
 public enum TransferEncoding
 {
     None,
-    Chunked
+    Chunked,
+    /// <summary>Length-delimited, as None: the parser's name for a request without chunking.</summary>
+    Close = None
 }

@@ -29,7 +29,7 @@ public static class HttpParsingExtension
     }
 
     //query-kvp = [ param-key "=" param-val ]
-    public static NamedValueCollection ParseParameters(string s)
+    public static NamedValueCollection ParseParameters(this string s)
     {
         // Returns an empty collection for null or empty input instead of throwing. Keys are stored
         // as written and only values are URL-decoded. Duplicate keys are all kept, in input order.

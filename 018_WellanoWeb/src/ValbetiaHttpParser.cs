@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Wellano.Common;
 using Wellano.Common.Encoding;
 using Wellano.Web.Error;
 

@@ -20,10 +20,10 @@ namespace Wellano.Web.Server
         private readonly bool asAttachment;
 
         /// <summary>
-        /// With AuthMode.None and Privilege.Nothing the authorization step is not expected to be
+        /// With AuthMode.None and Privilege.None the authorization step is not expected to be
         /// reached.
         /// </summary>
-        private readonly EndpointMetadata metadata = new(AuthMode.None, Privilege.Nothing);
+        private readonly EndpointMetadata metadata = new(AuthMode.None, Privilege.None);
 
         public RawByteContentEndpoint(T bytes, ContentType ct, bool asAttachment, bool closeStream = true)
         {

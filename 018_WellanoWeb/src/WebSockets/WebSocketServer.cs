@@ -9,6 +9,7 @@ namespace Wellano.Web.WebSockets
     using System.Threading.Tasks;
 
     using Wellano.Io;
+    using Wellano.Logging;
     using Wellano.Net;
     using Wellano.Web.Error;
 

@@ -20,6 +20,8 @@ public class StoredConnection(ConnectionDto connection)
     public int Heartbeats { get; set; }
     public DateTime? LastHeartbeatAt { get; set; }
     public AgentHeartbeatDto? LastHeartbeat { get; set; }
+    // The last heartbeat that reported an extraction, so its final status outlives the plain heartbeats after it.
+    public ExtractionJobDto? LastExtraction { get; set; }
     public ConcurrentQueue<AgentHeartbeatResponseDto> QueuedJobs { get; } = new();
 }
 
@@ -95,6 +97,7 @@ public static class CloudApp
             stored.Heartbeats++;
             stored.LastHeartbeatAt = DateTime.UtcNow;
             stored.LastHeartbeat = heartbeat;
+            stored.LastExtraction = heartbeat.Extraction ?? stored.LastExtraction;
             log.LogInformation("Heartbeat {Count} of {Id}: {Status} {Extraction}", stored.Heartbeats, id, heartbeat.Status,
                 heartbeat.Extraction is null ? "" : $"extraction {heartbeat.Extraction.Id} {heartbeat.Extraction.Status}: {heartbeat.Extraction.StatusMessage} {heartbeat.Extraction.FailureReason}");
             return Results.Json(stored.QueuedJobs.TryDequeue(out var job) ? job : new AgentHeartbeatResponseDto(null!, null!));

@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Wellano.Logging;
-using Wellano.Persistence;
+using Wellano.Persistence.PathMappings.Collections;
 using Wellano.Win32;
 
 namespace Wellano.Net {

@@ -154,7 +154,7 @@ public class StatisticsStore : TextStore, IStatisticsStore
         // The process handle is disposed here; only its id is kept in the record.
         using var p = Process.GetCurrentProcess();
 
-        var rs = new RunStatistics( startedAt: startedAt, processId: p.Id, webLogTimestamp: webLogTimestamp, null, null, null );
+        var rs = new RunStatistics( startedAt: startedAt, pId: p.Id, webLogTimeStamp: webLogTimestamp, null, null, null );
         // CreateNew makes a second run with the same start time fail instead of overwriting the
         // first run's record.
         await PutAsync( extractionName, startedAt, rs, FileMode.CreateNew, cancellationToken );

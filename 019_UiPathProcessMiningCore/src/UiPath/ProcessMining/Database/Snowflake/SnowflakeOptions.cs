@@ -8,4 +8,16 @@ public record SnowflakeOptions
     public string Db { get; set; } = string.Empty;
 
     public string Schema { get; set; } = string.Empty;
+
+    public string? Account { get; set; }
+
+    public string? Host { get; set; }
+
+    public string? User { get; set; }
+
+    public string? Password { get; set; }
+
+    public string? Role { get; set; }
+
+    public string? Warehouse { get; set; }
 }

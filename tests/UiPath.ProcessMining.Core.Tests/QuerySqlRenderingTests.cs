@@ -81,6 +81,18 @@ public class QuerySqlRenderingTests
             Compile(query, sqlServer).CommandText);
     }
 
+    [Fact]
+    public void SqlServerComputesEachAggregateOfASchemaTableInItsOwnSubquery()
+    {
+        var select = IQueryExecutor.TransformSchema("s", new SelectClause(
+            columns: [new ColumnExpression(new Min(new ColumnReference("x")), new ColumnAlias("lo")), new ColumnExpression(new Max(new ColumnReference("x")), new ColumnAlias("hi"))],
+            from: new From(new TableName("t"))));
+
+        Assert.Equal(
+            "SELECT\n(\nSELECT\nMIN(\"x\")\nFROM \"s\".\"t\"\n) AS \"lo\",\n(\nSELECT\nMAX(\"x\")\nFROM \"s\".\"t\"\n) AS \"hi\"",
+            Compile(select, sqlServer: true).CommandText);
+    }
+
     [Theory]
     [InlineData(false, "CREATE OR REPLACE TRANSIENT TABLE \"cases\" AS\nSELECT\n\"o\".\"id\"\nFROM \"o\"")]
     [InlineData(true, "DROP TABLE IF EXISTS \"cases\";\nSELECT\n\"o\".\"id\"\nINTO \"cases\"\nFROM \"o\";\nCREATE CLUSTERED COLUMNSTORE INDEX \"__cci:cases\" ON \"cases\"")]

@@ -1,8 +1,7 @@
 using System.Net;
 using System.Reflection;
-using UiPath.ProcessMining.Core.ExceptionHandling;
 
-namespace UiPath.ProcessMining.Core.Model.Exceptions;
+namespace UiPath.ProcessMining.Core.ExceptionHandling;
 
 /// <summary>
 /// Gives the HTTP status a CustomException subclass answers with.
@@ -47,34 +46,4 @@ public class CustomException : Exception
 
     public HttpStatusCode StatusCode =>
         GetType().GetCustomAttribute<StatusCodeAttribute>(true)?.StatusCode ?? HttpStatusCode.InternalServerError;
-}
-
-[StatusCode(HttpStatusCode.BadRequest)]
-public class BadRequestException : CustomException
-{
-    public BadRequestException(ErrorMessageKeys errorMessageKey, Dictionary<string, string> errorDetails)
-        : base(errorMessageKey, errorDetails)
-    {
-    }
-
-    public BadRequestException(ErrorMessageKeys errorMessageKey, params (string Key, string Value)[] errorDetails)
-        : base(errorMessageKey, errorDetails)
-    {
-    }
-}
-
-/// <summary>
-/// A process app's model (its tables, fields or processes) does not hold what the request names.
-/// </summary>
-public class BadProcessAppModelException : BadRequestException
-{
-    public BadProcessAppModelException(ErrorMessageKeys errorMessageKey, Dictionary<string, string> errorDetails)
-        : base(errorMessageKey, errorDetails)
-    {
-    }
-
-    public BadProcessAppModelException(ErrorMessageKeys errorMessageKey, params (string Key, string Value)[] errorDetails)
-        : base(errorMessageKey, errorDetails)
-    {
-    }
 }

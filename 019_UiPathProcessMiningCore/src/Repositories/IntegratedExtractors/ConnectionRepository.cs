@@ -200,7 +200,7 @@ public class ConnectionRepository : IConnectionRepository
         }, cancellationToken: cancellationToken);
     }
 
-    public async Task<(IEnumerable<Connection> items, int totalCount)> GetConnectionsAsync(
+    public async Task<(IEnumerable<Connection> Connections, int TotalConnections)> GetConnectionsAsync(
         int pageNumber,
         int pageSize,
         ConnectionType[]? types,

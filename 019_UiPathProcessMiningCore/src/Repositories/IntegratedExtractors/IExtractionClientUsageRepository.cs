@@ -1,6 +1,5 @@
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
-using static UiPath.ProcessMining.Core.Constants.Constants;
 
 namespace UiPath.ProcessMining.Core.Repositories.IntegratedExtractors;
 

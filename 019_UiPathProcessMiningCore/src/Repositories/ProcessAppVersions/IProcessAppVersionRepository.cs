@@ -22,6 +22,6 @@ public interface IProcessAppVersionRepository
     /// Null result means no version information was resolved for the record; the tuple flags sample
     /// data apps separately.
     /// </summary>
-    Task<(string appTypeKey, SemVersion version, bool isSampleDataApp)?> GetVersionInfoForApp(AppFoundRecord app, CancellationToken cancellationToken);
+    Task<(string appTypeKey, SemVersion version, bool globalRegistry)?> GetVersionInfoForApp(AppFoundRecord app, CancellationToken cancellationToken);
     Task<ProcessAppVersion> GetVersionInfoForSampleDataApp(string appTypeKey, string appTypeVersion, CancellationToken cancellationToken);
 }

@@ -1,5 +1,4 @@
 using UiPath.ProcessMining.Contracts.Backend;
-using UiPath.ProcessMining.Contracts.Queries.ResponseModels;
 
 namespace UiPath.ProcessMining.Core.Services.Deviations
 {

@@ -5,7 +5,7 @@ using Wellano.Persistence.PathMappings;
 
 namespace Wellano.Persistence.PathMappings.Collections
 {
-	public readonly struct ServerPathMappings
+	public readonly struct ServerPathMappings : IServerPathMappings
 	{
 		public string                        Name          { get; }
 		public string                        General       { get; }
@@ -18,6 +18,8 @@ namespace Wellano.Persistence.PathMappings.Collections
 		public TimestampFilePathMapping LogsListener { get; }
 
 		public UserPathMapping               Users         { get; }
+
+		string IServerPathMappings.ServerName => Name;
 
 		/// <summary>
 		/// A server keeps its settings in "servers/&lt;name&gt;" below the config directory and its

@@ -80,25 +80,11 @@ public enum ExtractionType
     /// </summary>
     OdpOData,
 
-    // Kinds that other versions' callers name; stored as their names.
+    // Kinds that other versions' callers name.
     Preview,
     Scripting,
     CustomCode,
     Metadata,
     Metadata20,
     Metadata40,
-    ByTableNameBw,
-    ByTableNameStandard,
-    Implicit,
-    ByDtoClass,
-
-    // The names other versions' callers use for the values above; the first name of a value is
-    // the one written.
-    None = Unknown,
-    Bapi = BAPI,
-    Cube = BWCube,
-    BwCube = BWCube,
-    Ohs = OHS,
-    Odp = ODP,
-    ODPOData = OdpOData,
 }

@@ -57,17 +57,16 @@ namespace Wellano.Connections.Legacy
         {
             switch (columnNameKind)
             {
-                case ColumnNameStyle.Undefined:
-                case ColumnNameStyle.Fieldname:
+                case ColumnNameStyle.Code:
                     return this.nameConverter.Convert(name);
 
                 // The field name comes first, joined to the description by the concatenator
                 // character, for example "NAME" + '_' + "Text".
-                case ColumnNameStyle.Combined:
+                case ColumnNameStyle.CodeAndText:
                     return this.nameConverter.Convert(name + this.nameElementConcatenator + description);
 
                 // The description comes before the field name.
-                case ColumnNameStyle.CombinedWithDescribingInfoPreceding:
+                case ColumnNameStyle.TextAndCode:
                     return this.nameConverter.Convert(description + this.nameElementConcatenator + name);
 
                 // Unknown styles fall back to using the field name alone.

@@ -78,5 +78,13 @@ public enum ExtractionType
     /// <summary>
     /// An extraction from an ODP through OData.
     /// </summary>
-    OdpOData
+    OdpOData,
+
+    // Kinds that other versions' callers name.
+    Preview,
+    Scripting,
+    CustomCode,
+    Metadata,
+    Metadata20,
+    Metadata40,
 }

@@ -25,6 +25,14 @@ public class XuExtractionPathMappings : ExtractionPathMappingsBase
         Cache = new ResultCachePathMappings(baseDirectory);
     }
 
+    public FileInDirectoryPathMapping<ValidPath> Storage { get; }
+
+    public FileInDirectoryPathMapping<ValidPath> Destination { get; }
+
+    public FileInDirectoryPathMapping<ValidPath> PrimaryKeys { get; }
+
+    public ResultCachePathMappings Cache { get; }
+
     /// <summary>Deletes a configuration.</summary>
     /// <param name="name">The name of the configuration.</param>
     /// <param name="logger">The logger.</param>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using Wellano.Extractors.Common;
 using Wellano.Licensing;
+using Wellano.Persistence.Core;
 using Wellano.Persistence.PathMappings;
 using Wellano.Persistence.PathMappings.Collections;
 

@@ -15,11 +15,8 @@ public sealed class ConfigGeneralStore : SingleJsonStore
 {
   protected override string LogSource => nameof (ConfigGeneralStore);
 
-  /// <summary>
-  /// Backslash separators fix this relative path to Windows layout.
-  /// </summary>
   public ConfigGeneralStore(string configDirectory, LoggerBase logger)
-    : base(configDirectory, logger, "servers\\rpc\\general.json")
+    : base(configDirectory, logger, Path.Combine("servers", "rpc", "general.json"))
   {
   }
 

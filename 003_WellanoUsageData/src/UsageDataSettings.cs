@@ -26,6 +26,10 @@ namespace Wellano.UsageData
         public string UploadBaseUrl { get; set; } = "https://upload.example/";
         public TimeSpan CollectionPeriod { get; set; } = TimeSpan.FromDays(1);
         public TimeSpan CleanupPeriod { get; set; } = TimeSpan.FromDays(60);
+        /// <summary>
+        /// The age from which stored usage data is deleted: CleanupPeriod.
+        /// </summary>
+        public TimeSpan CleanupTimeSpan => CleanupPeriod;
         public TimeSpan CheckPeriod { get; set; } = TimeSpan.FromHours(1);
         /// <summary>
         /// Serialized under the key "UnfinishedRunsCleanup", not under the property name.
@@ -66,6 +70,23 @@ namespace Wellano.UsageData
                 // getting settings failed, so we return the default settings
             }
             return settings;
+        }
+
+        /// <summary>
+        /// GetOrCreateAsync for the worker: null when the settings cannot be had, so the worker
+        /// skips the round.
+        /// </summary>
+        public static async Task<UsageDataSettings?> LoadAsync(LogWithSource logger, string usageSettingsPath, CancellationToken cancellationToken)
+        {
+            try
+            {
+                return await GetOrCreateAsync(logger.WithoutSource, usageSettingsPath, cancellationToken);
+            }
+            catch (Exception e) when (e is not OperationCanceledException)
+            {
+                logger.Err(e);
+                return null;
+            }
         }
         #endregion
 

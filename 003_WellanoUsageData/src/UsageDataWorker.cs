@@ -186,7 +186,7 @@ public sealed class UsageDataWorker<TTime>(
         // This time is used as the snapshot timestamp and for run statistics.
         var now = TTime.Now();
         var cleanupStamp = usageDataSettings.CleanupTimeSpan;
-        ProductLicense license = await provider.CollecLicenseAsync(cancellationToken);
+        ProductLicense license = await provider.CollectProductLicenseAsync(cancellationToken);
 
         // ToListAsync drains every retry before the list is cleared on the next lines, so the
         // enumeration never runs over a list that is changing. Retries run before the new snapshot
@@ -307,8 +307,7 @@ public sealed class UsageDataWorker<TTime>(
         
         return new Resource<ValidLogPath, UsageStorageObject>(
             path, 
-            usageObject, 
-            usageStore);
+            usageObject);
     }
 
     /// <summary>
@@ -340,7 +339,7 @@ public sealed class UsageDataWorker<TTime>(
                 cancellationToken);
             
             logger.Inform(success 
-                ? $"Successfully uploaded {validPath.ToStringPath()}. Removing it from retry list!" 
+                ? (FormattableString)$"Successfully uploaded {validPath.ToStringPath()}. Removing it from retry list!" 
                 : $"Failed to upload {validPath.ToStringPath()}.");
 
             // Null on success means the path is dropped from the retry list.
@@ -370,7 +369,7 @@ public sealed class UsageDataWorker<TTime>(
     {
         if (usageSettings.UploadUsageData is false)
         {
-            logger.Inform("Upload usage data is not enabled.");
+            logger.Inform($"Upload usage data is not enabled.");
             yield break;
         }
         

@@ -37,8 +37,8 @@ public class ExtractionHandler(IAgentConnectionClient agentConnectionClient, ILo
                 await _agentConnectionClient.SendHeartbeatAsync(connection.Id!.Value, connection.Status!.Value, string.Empty, extraction);
                 return;
             }
-            // Exceptions other than NotSupportedException are not caught here and pass up to the
-            // heartbeat loop.
+            // The run reports its own failures (for example a database it cannot reach) before it
+            // throws; they are logged below so the heartbeat loop goes on.
             await extractionServiceFactory.CreateExtractionService(extractorId, connection).RunExtractionsAsync(extraction, sasUri);
         }
         catch (NotSupportedException e)
@@ -50,6 +50,10 @@ public class ExtractionHandler(IAgentConnectionClient agentConnectionClient, ILo
             // Only the extraction is marked failed; the connection itself is still reported Valid.
             await _agentConnectionClient.SendHeartbeatAsync(connection.Id!.Value, ConnectionStatus.Valid, string.Empty, extraction);
             return;
+        }
+        catch (Exception e)
+        {
+            _logger.LogError(e, $"Extraction {extraction.Id} failed (Connection: {connection.Id})");
         }
     }
 }

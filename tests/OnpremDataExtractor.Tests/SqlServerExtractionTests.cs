@@ -51,7 +51,7 @@ public class SqlServerExtractionTests
             var factory = services.GetRequiredService<ExtractionServiceFactory>();
             var client = services.GetRequiredService<IAgentConnectionClient>();
             var extractorId = new ExtractorId(Guid.NewGuid());
-            var sql = $"Server=127.0.0.1,{port};Database=sample;User Id=sa;Password=x;Encrypt=False";
+            var sql = $"Server=127.0.0.1,{port};Database=sample;User Id=sa;Password=x;Encrypt=False;Connect Timeout=3";
             var connection = new Connection { Name = "sql", Type = ConnectionType.SqlServer, ConnectionString = sql };
 
             await new AgentService().RegisterConnections(extractorId, [connection], factory, client, Serilog.Log.Logger);
@@ -107,6 +107,10 @@ public class SqlServerExtractionTests
 
             // A table that does not exist fails the job; the agent goes on.
             Assert.Equal("Failed", (await Run(new ExtractionTable("Nope"))).Status);
+
+            // Without its database the job fails too, and the handler returns to the heartbeat loop.
+            sqlServer.Kill();
+            Assert.Equal("Failed", (await Run(customers)).Status);
         }
         finally
         {

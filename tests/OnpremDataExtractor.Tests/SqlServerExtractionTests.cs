@@ -102,8 +102,11 @@ public class SqlServerExtractionTests
                 await db.OpenAsync();
                 await new SqlCommand("INSERT INTO Customers VALUES (6, 'Fjord Fish', 'NO', '2024-06-01', 1)", db).ExecuteNonQueryAsync();
             }
-            var second = await Run(customers);
+            // A table without a field list gives all its columns, named in the header.
+            var second = await Run(customers, new ExtractionTable("Orders"));
             Assert.Equal(new[] { "CUSTOMERID;NAME;CREATEDON", "6;Fjord Fish;20240601" }, second.Blobs["Customers"]);
+            Assert.Equal("OrderId;CustomerId;OrderDate;ModifiedAt;Amount;Quantity;Discount;Note", second.Blobs["Orders"][0]);
+            Assert.Equal(9, second.Blobs["Orders"].Length);
 
             // A table that does not exist fails the job; the agent goes on.
             Assert.Equal("Failed", (await Run(new ExtractionTable("Nope"))).Status);

@@ -162,6 +162,8 @@ namespace OnpremDataExtractor.SQL
                     Logger.LogInformation(query);
                     SqlCommand selectCommand = new SqlCommand(query, conn);
                     SqlDataReader selectReader = await selectCommand.ExecuteReaderAsync(CommandBehavior.SequentialAccess);
+                    // Without a field list the query selects every column: the header takes their names.
+                    if (fieldNames.Count == 0) fieldNames = Enumerable.Range(0, selectReader.FieldCount).Select(selectReader.GetName).ToList();
                     Logger.LogInformation("Writing data");
                     
                     // Read data and write to CSV in blob storage

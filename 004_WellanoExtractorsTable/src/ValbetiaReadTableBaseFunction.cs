@@ -59,6 +59,8 @@ namespace Wellano.Extractors.Table
             logger?.Log(LogSource, level, message);
         }
 
+        protected void Debug(string message) => Log(LogLevel.Debug, message);
+
         private CurrencyConverter currencyConverter;
         private bool convertCurrency;
 

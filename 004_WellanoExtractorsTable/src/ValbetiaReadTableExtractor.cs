@@ -24,6 +24,10 @@ namespace Wellano.Extractors.Table
 
         protected override string LogSource { get; } = nameof(ValbetiaReadTableExtractor);
 
+        private void Info(string message) => Log(LogLevel.Info, message);
+        private void Debug(string message) => Log(LogLevel.Debug, message);
+        private void Warn(string message) => Log(LogLevel.Warning, message);
+
         internal ValbetiaReadTableExtractor(IR3Connection connection, TableExtractionDefinition definition, ValbetiaReadTableBaseFunction tableFunction)
             : base(connection, definition)
         {

@@ -190,7 +190,7 @@ namespace Wellano.Extractors.Table
                 row["TABLE_NAME"] = orderByField.TableName;
                 row["FIELD_NAME"] = orderByField.FieldName;
                 // Ascending is sent as 'A'; every other order is sent as 'D'.
-                row["ORDER"] = orderByField.Order == Models.DataAccess.TableExtraction.QueryModels.OrderByOrder.Ascending ? 'A' : 'D';
+                row["ORDER"] = orderByField.Order == Order.Ascending ? 'A' : 'D';
             }
         }
 

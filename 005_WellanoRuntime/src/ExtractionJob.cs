@@ -10,7 +10,7 @@ using Wellano.Persistence;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Stores;
-using static Wellano.Runtime.TeltaRa;
+using Wellano.Runtime.TeltaRa;
 
 namespace Wellano.Runtime
 {

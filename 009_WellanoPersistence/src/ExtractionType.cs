@@ -78,5 +78,19 @@ public enum ExtractionType
     /// <summary>
     /// An extraction from an ODP through OData.
     /// </summary>
-    OdpOData
+    OdpOData,
+
+    // Names the runtime's callers use (another version's vocabulary).
+    None = Unknown,
+    Bapi = BAPI,
+    Cube = BWCube,
+    Ohs = OHS,
+    Odp = ODP,
+    ODPOData = OdpOData,
+    Scripting,
+    CustomCode,
+    Metadata,
+    Metadata20,
+    Metadata40,
+    Preview
 }

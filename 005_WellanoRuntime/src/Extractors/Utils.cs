@@ -1,16 +1,5 @@
-using Wellano.Extractors.Bapi;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Cube.Common;
-using Wellano.Extractors.DeltaQ;
-using Wellano.Extractors.Hierarchy;
-using Wellano.Extractors.Odp;
-using Wellano.Extractors.Ohs;
-using Wellano.Extractors.Query;
-using Wellano.Extractors.Report;
 using Wellano.Extractors.Table;
-using Wellano.Extractors.TableCDC;
-using Wellano.Extractors.Odata;
-using Wellano.Extractors.OdpOData;
 using Wellano.Persistence;
 using System;
 
@@ -26,18 +15,11 @@ namespace Wellano.Runtime.Extractors
         {
             return self switch
             {
-                ExtractionType.Bapi => new BapiDefinition(),
-                ExtractionType.Cube => new CubeExtractionDefinition(),
-                ExtractionType.DeltaQ => new DeltaQExtractionDefinition(),
-                ExtractionType.Hierarchy => new HierarchyDefinition(),
-                ExtractionType.Odp => new OdpDefinition("XU"),
-                ExtractionType.Ohs => new OhsExtractionDefinition(),
-                ExtractionType.Query => new QueryExtractionDefinition(),
-                ExtractionType.Report => new ReportExtractionDefinition(),
+                // These families are not part of this build: a run of such a type reports it.
+                ExtractionType.Bapi or ExtractionType.Cube or ExtractionType.DeltaQ or ExtractionType.Hierarchy or ExtractionType.Odp or ExtractionType.Ohs
+                    or ExtractionType.Query or ExtractionType.Report or ExtractionType.TableCDC or ExtractionType.OData or ExtractionType.OdpOData
+                    => throw new NotSupportedException($"Extraction type {self} is not available."),
                 ExtractionType.Table => new TableExtractionDefinition(),
-                ExtractionType.TableCDC => new TableCdcExtractionDefinition(),
-                ExtractionType.OData => new ODataExtractionDefinition(),
-                ExtractionType.OdpOData => new Definition(),
                 ExtractionType.Preview => throw new InvalidOperationException(),
                 ExtractionType.None => throw new InvalidOperationException("Extraction type is unknown."),
                 _ => throw new NotImplementedException(),

@@ -157,7 +157,7 @@ public sealed class RunLogger : ILog, IDisposable
 
     public Task SetRunSuccessAsync()
     {
-        return SetStateAsync(RunState.FinishedSuccess);
+        return SetStateAsync(RunState.FinishedNoErrors);
     }
 
     /// <summary>

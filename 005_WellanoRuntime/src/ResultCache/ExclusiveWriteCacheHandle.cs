@@ -10,10 +10,8 @@ using Wellano.Common;
 using Wellano.Json;
 using Wellano.Extractors.Common;
 using Wellano.Persistence;
-using Wellano.Persistence.Container.Model;
 using Wellano.Persistence.Core;
-using Wellano.Persistence.Entities;
-using Wellano.Persistence.Entities.ServerDirectories;
+using Wellano.Logging;
 using Wellano.Persistence.PathMappings;
 using Wellano.Persistence.PathMappings.Collections;
 
@@ -31,6 +29,13 @@ namespace Wellano.Runtime.ResultCache
 		private CacheDestination? destination;
 		private readonly ResultCachePathMappings pathMappings;
 		private Task? currentWrite;
+
+		public ExclusiveWriteCacheHandle(Stream inner, ValidLogPath cacheEntryName, ResultCachePathMappings pathMappings, ILog log)
+			: base(inner, log.WithSource(nameof(ExclusiveWriteCacheHandle)))
+		{
+			this.cacheEntryName = cacheEntryName;
+			this.pathMappings = pathMappings;
+		}
 
 		public void BeginInsertTable(IResultTable table, IList<ResultColumn> resultColumns, CancellationToken cancellationToken)
 		{
@@ -108,11 +113,11 @@ namespace Wellano.Runtime.ResultCache
 
 		internal async Task CloseAndInvalidateAsync()
 		{
-			log.Debug( "Closing cache handle." );
+			log.Debug( $"Closing cache handle." );
 			this.CloseWithFailure();
 			await Task.Delay( 100 );
 
-			log.Debug( "Invalidating cache entry." );
+			log.Debug( $"Invalidating cache entry." );
 			// Deleting the entry keeps a partly written result from being read as valid.
 			ResultCache.TryDeleteCacheEntry( this.log, this.pathMappings.Entry.ToPath( this.cacheEntryName ) );
 			this.Dispose();
@@ -122,7 +127,7 @@ namespace Wellano.Runtime.ResultCache
 		{
 			try
 			{
-				log.Debug( "Closing cache handle." );
+				log.Debug( $"Closing cache handle." );
 				this.CloseWithFailure();
 				await Task.Delay( 100 );
 
@@ -161,7 +166,7 @@ namespace Wellano.Runtime.ResultCache
 				// files still being written.
 				await CurrentWriteOp;
 
-				await using var w = new StreamWriter( this.inner, Encoding.Utf8NoPreamble.Instance, 2 * 1024 );
+				await using var w = new StreamWriter( this.inner, Wellano.Common.Encoding.Utf8NoPreamble.Instance, 2 * 1024 );
 				var msg = new JsonWriter( w );
 				this.WriteJson( msg );
 				await w.FlushAsync();

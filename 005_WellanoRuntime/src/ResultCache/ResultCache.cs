@@ -49,9 +49,29 @@ public class ResultCache : IResultCache
 
         // The returned path is the extraction folder name plus the newest timestamp; entryDir is
         // null when false is returned.
-        entryDir = any ? ValidLogPath.FromRawSegments(
-            extractionDir[(extractionDir.LastIndexOf(Path.DirectorySeparatorChar) + 1)..], newestSubDir.AsPersistenceUtcString()) : null!;
+        entryDir = any ? ValidLogPath.FromRawSegments([
+            extractionDir[(extractionDir.LastIndexOf(Path.DirectorySeparatorChar) + 1)..], newestSubDir.AsPersistenceUtcString()]) : null!;
         return any;
+    }
+
+    /// <summary>
+    /// The newest entry of the extraction that is younger than the maximum age is opened for
+    /// reading; without one, a new entry named after the start time is created for writing.
+    /// </summary>
+    public Task<CacheHandle> GetOrCreateAsync(string name, DateTime startedAt, ILog runLogger, CancellationToken cancellationToken)
+    {
+        cancellationToken.ThrowIfCancellationRequested();
+        var l = runLogger.WithSource(nameof(ResultCache));
+        var extractionDir = Path.Combine(pathMappings.CacheDirectory.BaseDirectory, name);
+        if (Directory.Exists(extractionDir) && TryGetMostRecentCacheEntry(extractionDir, out var entry)
+            && File.Exists(pathMappings.Entry.ToPath(entry)))
+        {
+            l.Debug($"Using cache entry {entry.ToStringPath()}.");
+            var stream = new FileStream(pathMappings.Entry.ToPath(entry), FileMode.Open, FileAccess.Read, FileShare.Read);
+            return Task.FromResult<CacheHandle>(new SharedCacheHandle(stream, l.WithoutSource));
+        }
+
+        return Task.FromResult(Create(ValidLogPath.FromRawSegments([name, startedAt.AsPersistenceUtcString()]), l));
     }
 
     private CacheHandle Create(ValidLogPath path, LogWithSource l)

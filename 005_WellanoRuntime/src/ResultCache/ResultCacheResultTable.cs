@@ -7,6 +7,7 @@ using Wellano.Extractors.Common;
 
 namespace Wellano.Runtime.ResultCache
 {
+    using Extractors = Wellano.Extractors;
     /// <summary>
     /// Read-only view over cached CSV rows that turns each selected cell back into a typed value
     /// according to its column's result type.

@@ -8,6 +8,7 @@ using Wellano.Extractors.Common;
 
 namespace Wellano.Runtime.ResultCache
 {
+    using Extractors = Wellano.Extractors;
     /// <summary>
     /// Writes result tables as CSV to a caller-supplied stream; SetOutputStream must be called
     /// before any write.
@@ -203,7 +204,7 @@ namespace Wellano.Runtime.ResultCache
 
             // leaveOpen is true, so disposing this writer flushes but leaves the caller's stream
             // open.
-            writer = new StreamWriter(stream, Encoding.Utf8NoPreamble.Instance, 1 << 14, true);
+            writer = new StreamWriter(stream, Wellano.Common.Encoding.Utf8NoPreamble.Instance, 1 << 14, true);
         }
 
         public void Dispose()

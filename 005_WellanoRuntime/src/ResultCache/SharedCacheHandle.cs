@@ -11,7 +11,6 @@ using Wellano.Common.Csv;
 using Wellano.Extractors.Common;
 using Wellano.Json;
 using Wellano.Logging;
-using Wellano.Persistence.Caching;
 
 namespace Wellano.Runtime.ResultCache
 {
@@ -22,6 +21,10 @@ namespace Wellano.Runtime.ResultCache
     public class SharedCacheHandle : CacheHandle
     {
         public int RowsCount { get; private set; }
+
+        public SharedCacheHandle(Stream inner, ILog log) : base(inner, log.WithSource(nameof(SharedCacheHandle)))
+        {
+        }
 
         public Task LoadAsync()
         {
@@ -153,6 +156,11 @@ namespace Wellano.Runtime.ResultCache
             RowsCount = parts.Select(i => i.rows).Aggregate(0, (total, current) => checked(total + current));
 
             return true;
+        }
+
+        public override void WriteJson(JsonWriter writer)
+        {
+            throw new InvalidOperationException();
         }
     }
 }

@@ -136,7 +136,7 @@ public readonly struct ParameterProcessor
 		in IComplexParameterizableObject parameterization,
 		in ILog logger
 	) {
-		ILog log = logger.WithSource(nameof(ParameterProcessor));
+		var log = logger.WithSource(nameof(ParameterProcessor));
 
 		// Static extraction parameters go in first, then dynamic ones, then custom ones; what a
 		// repeated name does depends on ComplexRuntimeParameterSet.Add.

@@ -10,4 +10,6 @@ public enum ColumnNameStyle
     CodeAndText,
     TextAndCode,
     Text,
+    // Another version's name: the technical name unchanged.
+    LeaveAsIs,
 }

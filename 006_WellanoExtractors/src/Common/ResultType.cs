@@ -52,7 +52,7 @@ namespace Wellano.Extractors.Common
         String = StringLengthUnknown,
 
         // ... and types of their own
-        Binary,
+        Binary = GeometryWkt + 1,
         VariableBinary,
         Raw,
         RawString,

@@ -1,5 +1,3 @@
-using UiPath.ProcessMining.Contracts.Apps;
-using UiPath.ProcessMining.Core.Apps.Dto;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;

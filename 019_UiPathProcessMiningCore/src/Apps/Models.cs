@@ -3,12 +3,6 @@ using System.Runtime.CompilerServices;
 using CsvHelper.Configuration.Attributes;
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.ImportDemo;
-using UiPath.ProcessMining.Core.Processes.JobProcesses.Jobs;
-using UiPath.ProcessMining.Core.Processes.ParentProcesses.ParentJobs;
-using UiPath.ProcessMining.Core.ScheduledDataImport;
-using UiPath.ProcessMining.Mining.Extraction;
-using UiPath.ProcessMining.Mining.Models.Common;
 using UiPath.ProcessMining.Versioning;
 
 namespace UiPath.ProcessMining.Core.Apps;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Newtonsoft.Json;
-using UiPath.ProcessMining.Etl;
 namespace UiPath.ProcessMining.Core.Apps;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UiPath.ProcessMining.Database;
-using UiPath.ProcessMining.Database.Clickhouse;
 namespace UiPath.ProcessMining.Core.Apps;
 /// <summary>
 /// Every column must be given except VariationId, which defaults to null when omitted.

@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
-using UiPath.ProcessMining.Core.App;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
-using UiPath.ProcessMining.Core.Apps.Model;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Utils;

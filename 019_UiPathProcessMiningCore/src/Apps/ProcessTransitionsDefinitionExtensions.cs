@@ -2,8 +2,6 @@ using System.Collections.Immutable;
 using UiPath.ProcessMining.Core.Model.Exceptions;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
-using UiPath.ProcessMining.Core.Apps.Filters.Intermediate;
-using UiPath.ProcessMining.Core.Apps.Filters.Expressions;
 using System.ComponentModel.DataAnnotations;
 using UiPath.ProcessMining.Core.Utils;
 using UiPath.ProcessMining.Core.Apps.DataModel;

@@ -1,6 +1,5 @@
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Model.Exceptions;
-using ProcessMining.App.ProcessApiModels.DataModelDefinition;
 
 namespace UiPath.ProcessMining.Core.Apps;
 

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.Model.Entities.PackageReferences;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Construction;
 using IBooleanExpression = UiPath.ProcessMining.Core.Services.Query.Ast.IBooleanExpression;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using UiPath.ProcessMining.Contracts.Enums;
 
 namespace UiPath.ProcessMining.Core.Filters;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model;
 using UiPath.ProcessMining.Core.Model.Queries;
-using UiPath.ProcessMining.Core.Services.Models;
 
 namespace UiPath.ProcessMining.Core.Apps.DataModel;
 

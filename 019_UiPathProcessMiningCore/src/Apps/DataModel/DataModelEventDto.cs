@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UiPath.ProcessMining.Core.Model;
-using UiPath.ProcessMining.Core.Services.Models;
 
 namespace UiPath.ProcessMining.Core.Apps.DataModel;
 

@@ -19,18 +19,18 @@ namespace UiPath.ProcessMining.Core.Apps.Optimizations;
 /// <param name="GroupBy">The GroupBy fields in the metric. Must uniquely identify the pair (OriginalArgument, ReplacementArgument).</param>
 /// <param name="ForeignKey">FK from original argument table to replace argument table. If null, FK columns are inferred.</param>
 public class OptimizationReplaceCountDistinctWithSum(
-    FieldId.ColumnField originalArgument,
-    FieldId.ColumnField replacementArgument,
-    HashSet<FieldId.ColumnField> groupBy,
-    FieldId.ColumnField? foreignKey = null)
+    ColumnField originalArgument,
+    ColumnField replacementArgument,
+    HashSet<ColumnField> groupBy,
+    ColumnField? foreignKey = null)
     : OptimizationBase, IOptimization
 {
-    public FieldId.ColumnField OriginalArgument { get; init; } = originalArgument;
+    public ColumnField OriginalArgument { get; init; } = originalArgument;
 
-    public FieldId.ColumnField ReplacementArgument { get; init; } = replacementArgument;
+    public ColumnField ReplacementArgument { get; init; } = replacementArgument;
 
-    public HashSet<FieldId.ColumnField> GroupBy { get; init; } = groupBy;
-    public FieldId.ColumnField? ForeignKey { get; init; } = foreignKey;
+    public HashSet<ColumnField> GroupBy { get; init; } = groupBy;
+    public ColumnField? ForeignKey { get; init; } = foreignKey;
 
     public static bool IsReferenceFieldFor(IField? maybeReference, IField other)
     {

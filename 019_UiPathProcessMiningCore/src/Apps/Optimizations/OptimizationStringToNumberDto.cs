@@ -1,4 +1,3 @@
-using UiPath.ProcessMining.Core.Model.Database.Fields;
 using UiPath.ProcessMining.Core.Model.Exceptions;
 
 namespace UiPath.ProcessMining.Core.Apps.Optimizations;

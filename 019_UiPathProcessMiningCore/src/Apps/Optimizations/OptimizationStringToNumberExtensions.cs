@@ -4,7 +4,7 @@ namespace UiPath.ProcessMining.Core.Apps.Optimizations;
 
 public static class OptimizationStringToNumberExtensions
 {
-    public static FieldId.ColumnField? ApplyOptimizationToField(this AppModel app, FieldId.ColumnField? field)
+    public static ColumnField? ApplyOptimizationToField(this AppModel app, ColumnField? field)
     {
         if (field is null)
             return null;
@@ -12,6 +12,6 @@ public static class OptimizationStringToNumberExtensions
         var optimization = app.Optimizations.OfType<OptimizationStringToNumber>().FirstOrDefault(o => o.OriginalField.Id == field!.Id);
         // When there is no match or the replacement is not a column, the original field is
         // returned, so callers always get a usable field.
-        return optimization?.ReplacementField is FieldId.ColumnField column ? column : field;
+        return optimization?.ReplacementField is ColumnField column ? column : field;
     }
 }

@@ -1,3 +1,4 @@
+using Ast = UiPath.ProcessMining.Core.Services.Query.Ast;
 using System.Diagnostics.CodeAnalysis;
 using JsonSubTypes;
 using Newtonsoft.Json;

@@ -6,8 +6,6 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.Optimizations;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
-using UiPath.ProcessMining.Core.Model.Technical.Rest.Shared.DataExplorer;
-using UiPath.ProcessMining.Core.Services.Generic;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction;

@@ -1,4 +1,3 @@
-using ProcessMining.Ctl.Admin.Services;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.Optimizations;
 using UiPath.ProcessMining.Core.Constants;

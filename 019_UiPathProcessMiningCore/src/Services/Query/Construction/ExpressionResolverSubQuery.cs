@@ -6,7 +6,6 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Aggregates;
-using UiPath.ProcessMining.Core.Model.Utils;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Utils;
 

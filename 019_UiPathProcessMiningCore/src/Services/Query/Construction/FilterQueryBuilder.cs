@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.Enums;
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;

@@ -9,10 +9,6 @@ using UiPath.ProcessMining.Core.Model.Exceptions;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Aggregates;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Conditional;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Logical;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Relational;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Values;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Services.Query;
 

@@ -1,5 +1,4 @@
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Exceptions;
 using UiPath.ProcessMining.Core.Filters;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction;

@@ -1,4 +1,3 @@
-using UiPath.ProcessMining.Contracts.Query;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Aggregates;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.ProcessMining.Core.Api.Contracts;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.Services.Query.Construction.Helpers;
-using UiPath.ProcessMining.Core.Utils.System;
 using Column = UiPath.ProcessMining.Core.Apps.Column;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction

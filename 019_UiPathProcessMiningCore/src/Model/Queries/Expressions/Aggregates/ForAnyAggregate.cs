@@ -1,3 +1,4 @@
+using Ast = UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;

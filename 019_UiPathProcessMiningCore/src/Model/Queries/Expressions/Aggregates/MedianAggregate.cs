@@ -1,6 +1,5 @@
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.AggregateArgumentConstant;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using DataKind = UiPath.ProcessMining.Core.Apps.DataKind;

@@ -4,7 +4,6 @@ using System.Text.Json.Serialization;
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.ValueTypes.QueryValues;
 
 namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Aggregates;
 

@@ -1,6 +1,5 @@
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.Services.Query.Construction.DataSources;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction.CalculatedFieldSourceBuilders;

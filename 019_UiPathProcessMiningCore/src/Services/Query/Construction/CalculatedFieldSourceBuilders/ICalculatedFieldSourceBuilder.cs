@@ -1,4 +1,3 @@
-using UiPath.ProcessMining.Core.Model.Queries.CalculatedFields;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction.CalculatedFieldSourceBuilders;

@@ -1,6 +1,6 @@
-using UiPath.TelsaVel.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Model.Queries;
 
-namespace UiPath.TelsaVel.Core.Apps;
+namespace UiPath.ProcessMining.Core.Apps;
 
 public static class DataKindExtensions
 {

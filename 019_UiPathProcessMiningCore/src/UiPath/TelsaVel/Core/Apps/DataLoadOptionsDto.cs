@@ -1,4 +1,4 @@
-namespace UiPath.TelsaVel.Core.Apps;
+namespace UiPath.ProcessMining.Core.Apps;
 
 /// <summary>
 /// UseSampleData is nullable, so an absent value differs from an explicit false.

@@ -1,7 +1,5 @@
 using System.Diagnostics;
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Configurations;
-using UiPath.ProcessMining.Core.DbMigrations;
 using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 

@@ -1,5 +1,4 @@
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Abstract.Dto;
 
 namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Relational;
 

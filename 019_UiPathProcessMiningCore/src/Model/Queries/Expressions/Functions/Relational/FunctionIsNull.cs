@@ -1,4 +1,3 @@
-using UiPath.ProcessMining.Core.Model.FieldValues;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 
 namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Relational;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Abstract.Dto;
 
 namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Text;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Computational;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Reference;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Utils;
-using UiPath.ProcessMining.Core.Utils.Terraforms;
 
 namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Arithmetic;
 

@@ -21,3 +21,18 @@ public enum AutomationInputType
     Custom,
     Text,
 }
+
+/// <summary>Whether an automation starts by itself when its trigger conditions match.</summary>
+public enum AutomationTriggerType
+{
+    Manual,
+    Automatic,
+}
+
+/// <summary>How urgent an automation triggered by a field value is.</summary>
+public enum Priority
+{
+    Low,
+    Medium,
+    High,
+}

@@ -2,7 +2,6 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Construction;
-using DataType = UiPath.ProcessMining.Core.Model.DataType;
 
 namespace UiPath.ProcessMining.Core.Filters;
 

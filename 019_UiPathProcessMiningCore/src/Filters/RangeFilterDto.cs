@@ -3,6 +3,7 @@ using JsonSubTypes;
 using Newtonsoft.Json;
 using System;
 using System.Runtime.Serialization;
+using KnownTypeAttribute = System.Runtime.Serialization.KnownTypeAttribute;
 using UiPath.ProcessMining.Core.Filters.Util;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 

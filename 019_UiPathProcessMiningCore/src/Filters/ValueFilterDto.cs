@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Runtime.Serialization;
+using KnownTypeAttribute = System.Runtime.Serialization.KnownTypeAttribute;
 using System.Text;
 using JsonSubTypes;
 using UiPath.ProcessMining.Core.Filters.Util;

@@ -60,6 +60,11 @@ public class ExpressionResolverSubQuery : ISubQuery, IAstExpressionResolver
             return new CteColumnReference(Alias, ISubQuery.Alias(field));
         };
 
+    /// <summary>
+    /// A field read by an expression is passed through this CTE from its input, like an aggregate.
+    /// </summary>
+    public ResolveFieldFqnFunc ResolveField => field => this.MakeAvailable(field);
+
     public ResolveExpressionFunc ResolveExpression =>
         (ExpressionNode node) =>
         {

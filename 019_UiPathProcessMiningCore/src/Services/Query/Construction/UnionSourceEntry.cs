@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using Column = UiPath.ProcessMining.Core.Apps.Column;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Construction
 {

@@ -39,7 +39,7 @@ public record AverageAggregate : Aggregate
     public override Aggregate CreateAggregateOfType(ExpressionNode expression, IEnumerable<Filter>? filters) =>
         new AverageAggregate(Id, expression, filters);
 
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(IValidationContext context) => base.Validate(context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context) => base.Validate(context)
         .Concat(this.CheckFunctionArguments(Name, DataKind.Numeric, DataKind.Percentage, DataKind.Currency, DataKind.Duration));
 
     protected override IExpression ToAst(AppModel application, MetricDataRequest request, IExpression argumentNode, IAstExpressionResolver resolver) =>

@@ -45,7 +45,7 @@ public record ForAllAggregate : Aggregate
         return result;
     }
 
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(IValidationContext context) => base.Validate(context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context) => base.Validate(context)
         .Concat(this.CheckFunctionArguments(Name, DataKind.Boolean));
 
     /// <summary>

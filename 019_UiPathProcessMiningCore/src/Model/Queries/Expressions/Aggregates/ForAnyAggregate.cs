@@ -74,7 +74,7 @@ public record ForAnyAggregate : Aggregate
             new ConstantInteger(1)
         );
 
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(
         IValidationContext context
     ) =>
         base.Validate(context)

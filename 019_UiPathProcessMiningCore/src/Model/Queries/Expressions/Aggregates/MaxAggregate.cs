@@ -64,7 +64,7 @@ public record MaxAggregate : Aggregate
     /// Only kinds with an ordering are accepted; a boolean or text argument produces a validation
     /// message.
     /// </summary>
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(
         IValidationContext context
     ) =>
         base.Validate(context)

@@ -63,7 +63,7 @@ public record MinAggregate : Aggregate
     /// <summary>
     /// Accepts the same ordered kinds as max; any other kind produces a validation message.
     /// </summary>
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(
         IValidationContext context
     ) =>
         base.Validate(context)

@@ -64,7 +64,7 @@ public record PercentageAggregate : Aggregate
     /// Any non-boolean argument gives exactly one error that names both the aggregation and the
     /// offending kind.
     /// </summary>
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(
         IValidationContext context
     ) =>
         base.Validate(context)

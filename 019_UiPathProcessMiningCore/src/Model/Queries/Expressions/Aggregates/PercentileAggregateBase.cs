@@ -28,7 +28,7 @@ public abstract record PercentileAggregateBase : Aggregate
         return false;
     }
 
-    public override IEnumerable<(ExpressionNode Source, MessageDetails Message)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         foreach (var message in base.Validate(context))
         {

@@ -41,7 +41,7 @@ public sealed record FunctionAggregateBy : FunctionBase
     [ExpressionScope(ExpressionScope.RowBased)] public IReadOnlyCollection<ExpressionNode> Groupings { get; init; }
     [ExpressionScope(ExpressionScope.Aggregation)] public ExpressionNode Expression { get; init; }
 
-    public override IEnumerable<(ExpressionNode source, MessageDetails error)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         var allowedDataKinds = new[]
             {

@@ -43,7 +43,7 @@ public sealed record FunctionCoalesce : FunctionBase
         init => this.list = value;
     }
 
-    public override IEnumerable<(ExpressionNode node, MessageDetails message)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         var first = this.List.First();
         // All operands must share the first one's kind; errors name them by 1-based position, e.g.

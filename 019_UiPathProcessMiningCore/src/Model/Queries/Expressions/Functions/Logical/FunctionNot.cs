@@ -20,7 +20,7 @@ public sealed record FunctionNot : UnaryFunction
     /// <summary>
     /// The operand must be boolean; "operand" is the name shown in any error.
     /// </summary>
-    public override IEnumerable<(ExpressionNode node, MessageDetails message)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
         => this.CheckFunctionArguments([(this.Operand, "operand", [DataKind.Boolean])]);
 
     /// <summary>

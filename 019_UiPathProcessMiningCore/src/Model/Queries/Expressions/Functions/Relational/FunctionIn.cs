@@ -44,7 +44,7 @@ public sealed record FunctionIn : FunctionBase
     public IReadOnlyCollection<ExpressionNode> List { get; init; }
 
     /// <inheritdoc />
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Details)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         // Each list entry must have the same data kind as Value, not just any kind allowed for
         // Value. Labels are 1-based, so the first entry is reported as "list@1".

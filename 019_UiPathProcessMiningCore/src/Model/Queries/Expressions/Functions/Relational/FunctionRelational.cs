@@ -25,7 +25,7 @@ public abstract record FunctionRelational : UnaryFunction
     /// <summary>
     /// The operand must be a direct field reference.
     /// </summary>
-    public override IEnumerable<(ExpressionNode node, MessageDetails message)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         // Only a direct field reference passes; a computed expression is reported against the
         // operand, naming its node type and the function.

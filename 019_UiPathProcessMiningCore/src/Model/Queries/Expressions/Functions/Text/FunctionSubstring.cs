@@ -63,7 +63,7 @@ public record FunctionSubstring : FunctionBase
     public ExpressionNode Length { get; init; }
 
     /// <inheritdoc />
-    public override IEnumerable<(ExpressionNode Node, MessageDetails Details)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
         => this.CheckFunctionArguments([
             (Expression, "expression", new[] { DataKind.Nominal }),
             (Start, "start", new[] { DataKind.Numeric }),

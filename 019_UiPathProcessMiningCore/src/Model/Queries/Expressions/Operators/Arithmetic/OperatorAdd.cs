@@ -17,7 +17,7 @@ public sealed record OperatorAdd : Operator
 
     public override DataKind DataKind { get; }
 
-    public override IEnumerable<(ExpressionNode Node, MessageDetails MessageDetails)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         foreach (var message in base.Validate(context))
         {

@@ -21,7 +21,7 @@ public sealed record OperatorPercentage : Operator, IEquatable<OperatorPercentag
     /// </summary>
     public override DataKind DataKind { get; } = DataKind.Percentage;
 
-    public override IEnumerable<(ExpressionNode Target, MessageDetails Message)>
+    public override IEnumerable<(ExpressionNode, MessageDetails)>
         Validate(IValidationContext context)
     {
         // Base checks are yielded first, then the argument-kind checks.

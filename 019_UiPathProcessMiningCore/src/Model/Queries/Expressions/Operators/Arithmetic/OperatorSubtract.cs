@@ -30,7 +30,7 @@ public sealed record OperatorSubtract : Operator
     private readonly DataKind dataKind;
     public override DataKind DataKind => dataKind;
 
-    public override IEnumerable<(ExpressionNode target, MessageDetails message)> Validate(IValidationContext context)
+    public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
         foreach (var message in base.Validate(context))
         {

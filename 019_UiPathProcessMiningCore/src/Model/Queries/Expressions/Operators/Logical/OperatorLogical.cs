@@ -18,7 +18,7 @@ namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Logical 
 
         public override DataKind DataKind => _kind1;
         
-        public override IEnumerable<(ExpressionNode expression, MessageDetails message)> Validate(IValidationContext context) {
+        public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context) {
             foreach (var message in base.Validate(context)) {
                 yield return message;
             }

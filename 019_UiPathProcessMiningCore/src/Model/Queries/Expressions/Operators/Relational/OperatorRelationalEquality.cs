@@ -24,7 +24,7 @@ namespace UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Relation
         /// Messages from the base checks come first, then the operand-kind checks. Enumeration is
         /// lazy, so nothing runs until the caller iterates.
         /// </summary>
-        public override IEnumerable<(ExpressionNode expression, MessageDetails message)> Validate(IValidationContext context) {
+        public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context) {
             foreach (var message in base.Validate(context)) {
                 yield return message;
             }

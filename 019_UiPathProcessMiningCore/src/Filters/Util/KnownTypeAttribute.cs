@@ -1,6 +1,4 @@
-using UiPath.ProcessMining.Core.Filters.Util;
-
-namespace UiPath.ProcessMining.Core.Filters;
+namespace UiPath.ProcessMining.Core.Filters.Util;
 
 /// <summary>Names the filter kind a filter DTO is read for.</summary>
 [AttributeUsage(AttributeTargets.Class)]

@@ -1,0 +1,22 @@
+using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Services.Query.Ast;
+
+namespace UiPath.ProcessMining.Core.Services.Query.Construction;
+
+/// <summary>
+/// One step of a query being built: it exposes fields as columns and builds to a table source.
+/// </summary>
+public interface ISubQuery : IFieldMakeAvailable
+{
+    ITableSource Build();
+
+    /// <summary>The column name a field takes in the output of a step.</summary>
+    static string Alias(IField field) => IField.IdPrefix + field.Id.Value;
+}
+
+public static class SubQueryExtensions
+{
+    /// <summary>Like TryMakeAvailable, but a field the step cannot supply throws.</summary>
+    public static IExpression MakeAvailable(this IFieldMakeAvailable query, IField field)
+        => query.TryMakeAvailable(field) ?? throw new InvalidOperationException($"Field '{field.Id}' is not available in {query.GetType().Name}");
+}

@@ -80,17 +80,11 @@ public enum ExtractionType
     /// </summary>
     OdpOData,
 
-    // Names the runtime's callers use (another version's vocabulary).
-    None = Unknown,
-    Bapi = BAPI,
-    Cube = BWCube,
-    Ohs = OHS,
-    Odp = ODP,
-    ODPOData = OdpOData,
+    // Kinds that other versions' callers name.
+    Preview,
     Scripting,
     CustomCode,
     Metadata,
     Metadata20,
     Metadata40,
-    Preview
 }

@@ -51,7 +51,7 @@ public class SqlServerExtractionTests
             var factory = services.GetRequiredService<ExtractionServiceFactory>();
             var client = services.GetRequiredService<IAgentConnectionClient>();
             var extractorId = new ExtractorId(Guid.NewGuid());
-            var sql = $"Server=127.0.0.1,{port};Database=sample;User Id=sa;Password=x;Encrypt=False";
+            var sql = $"Server=127.0.0.1,{port};Database=sample;User Id=sa;Password=x;Encrypt=False;Connect Timeout=3";
             var connection = new Connection { Name = "sql", Type = ConnectionType.SqlServer, ConnectionString = sql };
 
             await new AgentService().RegisterConnections(extractorId, [connection], factory, client, Serilog.Log.Logger);
@@ -102,11 +102,18 @@ public class SqlServerExtractionTests
                 await db.OpenAsync();
                 await new SqlCommand("INSERT INTO Customers VALUES (6, 'Fjord Fish', 'NO', '2024-06-01', 1)", db).ExecuteNonQueryAsync();
             }
-            var second = await Run(customers);
+            // A table without a field list gives all its columns, named in the header.
+            var second = await Run(customers, new ExtractionTable("Orders"));
             Assert.Equal(new[] { "CUSTOMERID;NAME;CREATEDON", "6;Fjord Fish;20240601" }, second.Blobs["Customers"]);
+            Assert.Equal("OrderId;CustomerId;OrderDate;ModifiedAt;Amount;Quantity;Discount;Note", second.Blobs["Orders"][0]);
+            Assert.Equal(9, second.Blobs["Orders"].Length);
 
             // A table that does not exist fails the job; the agent goes on.
             Assert.Equal("Failed", (await Run(new ExtractionTable("Nope"))).Status);
+
+            // Without its database the job fails too, and the handler returns to the heartbeat loop.
+            sqlServer.Kill();
+            Assert.Equal("Failed", (await Run(customers)).Status);
         }
         finally
         {

@@ -6,25 +6,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using ERPConnect;
 using Wellano.Connections;
-using Wellano.Connections.Extensions;
-using Wellano.Destination.Implementation;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.File;
 using Wellano.Logging;
 using Wellano.Persistence.Core;
-using Wellano.Extractors.Cube;
 using Wellano.Licensing;
-using static Wellano.Extractors.Cube.Worker.InMemoryExtractionEnvironment.Worker;
 using Wellano.Persistence.Monitoring;
-using Wellano.Persistence.Services;
-using Wellano.Server.Util;
-using Wellano.Server.Core;
 using Wellano.SyntacticSugar;
-using Wellano.SyntacticSugar.Collections;
 using Wellano.Runtime.ResultCache;
-using Wellano.Destination;
-using Wellano.Workers;
-using Wellano.Persistence.Management.Schema;
 
 namespace Wellano.Runtime
 
@@ -51,7 +39,7 @@ namespace Wellano.Runtime
     
         private IDestination destination;
 
-        private readonly Extractors.Common.IExtractor extractor;
+        private readonly IExtractor extractor;
     
         private readonly IR3Connection connection;
         

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Wellano.Connections;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Odata;
 using Wellano.Persistence;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;

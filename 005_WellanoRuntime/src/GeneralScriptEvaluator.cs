@@ -4,7 +4,6 @@ using Wellano.Persistence.Core;
 using Wellano.Runtime.Scripting;
 using Wellano.Extractors.Scripting;
 using Entities = Wellano.Persistence.Infos;
-using Wellano.Extractors.Odp;
 
 namespace Wellano.Runtime
 {
@@ -21,8 +20,8 @@ namespace Wellano.Runtime
         private readonly Entities.ExtractionInfo extraction;
 
         /// <summary>
-        /// Scripts always get Source and Extraction. Table and ODP extractions also get a
-        /// type-specific variable.
+        /// Scripts always get Source and Extraction. Table extractions also get a type-specific
+        /// variable (ODP's is not part of this build).
         /// </summary>
         protected override void InitializeInternal()
         {
@@ -39,11 +38,6 @@ namespace Wellano.Runtime
                 }
 
                 Interpreter.SetVariable($"TableExtraction", new TableExtractionScriptingFields((Extractors.Table.TableExtractionDefinition)extraction.ExtractionDefinition));
-            }
-            else if(extraction.Type == ExtractionType.ODP)
-            {
-                var odpDef = (OdpDefinition)extraction.ExtractionDefinition;
-                Interpreter.SetVariable("Odp", new OdpScriptingAdapter(odpDef) );
             }
         }
     }

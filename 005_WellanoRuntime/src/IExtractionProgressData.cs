@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Wellano.Connections;
 using Wellano.Persistence.Core;
-using Wellano.Persistence.Statistics;
 
 namespace Wellano.Runtime;
 

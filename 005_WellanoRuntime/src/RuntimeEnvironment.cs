@@ -10,7 +10,6 @@ using Wellano.Runtime.Core;
 using Wellano.Runtime.ResultCache;
 using Wellano.Persistence.Stores;
 using Wellano.Connections.Source;
-using Wellano.Persistence.Extractions;
 using System;
 
 namespace Wellano.Runtime;

@@ -11,7 +11,6 @@ using Wellano.Persistence.Secrets;
 using Wellano.Persistence.Stores;
 using Wellano.Runtime.Core;
 using Wellano.Runtime.Extensions;
-using Wellano.Runtime.TeltaRa.Utilities;
 using Wellano.Server.Common;
 
 namespace Wellano.Runtime.TeltaRa;

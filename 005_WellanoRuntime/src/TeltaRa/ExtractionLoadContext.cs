@@ -1,9 +1,6 @@
 using Wellano.Connections;
-using Wellano.Connections.Destination;
 using Wellano.Connections.Source;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Cube.Common;
-using Wellano.Extractors.Odp;
 using Wellano.Extractors.Scripting;
 using Wellano.Logging;
 using Wellano.Net.StdioProtocol;
@@ -16,7 +13,6 @@ using Wellano.Runtime.Core;
 using Wellano.Runtime.Extensions;
 using Wellano.Runtime.RunParameters;
 using Wellano.Runtime.Scripting;
-using Wellano.Runtime.TeltaRa.Utilities;
 using Wellano.Common;
 
 namespace Wellano.Runtime.TeltaRa;
@@ -167,14 +163,10 @@ internal readonly struct ExtractionLoadContext<TEnv>(
             destinationSettings
         );
 
-        // Field infos come only from ODP and cube definitions, and only ODP supplies a context.
-        // Other types get an empty list and an empty context.
+        // Field infos came only from ODP and cube definitions, families not in this build, so
+        // every type gets an empty list and an empty context.
         var (fieldInfos, context) = extractionDefinition switch
         {
-            OdpDefinition o => (o.GetFieldInfos(), o.Context),
-
-            CubeExtractionDefinition cb => ((NamedList<FieldInfo>)cb.Implementation.LoadBwCubeFieldInfo(), string.Empty),
-
             _ => (new NamedList<FieldInfo>(), string.Empty),
         };
 

@@ -5,9 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ERPConnect;
 using Wellano.Connections;
-using Wellano.Extractors.Bapi;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Odata;
 using Wellano.Logging;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Infos;
@@ -156,9 +154,8 @@ namespace Wellano.Runtime.TeltaRa
             // A connection already on the job takes priority; only otherwise is one opened from
             // stored credentials.
             var connection = job.Connection ?? await OpenConnectionAsync(cancellationToken);
-            // This cast throws if the RFC definition returns an extractor other than
-            // BapiExtractor.
-            var extractor = (BapiExtractor)rfcExtractionDefinition.NewExtractor(connection);
+            // The parameter-output extractor is the BAPI family's, which is not part of this build.
+            _ = rfcExtractionDefinition.NewExtractor(connection);
             // Checked after the connection and extractor are built, so cancellation stops the run
             // before anything is written.
             cancellationToken.ThrowIfCancellationRequested();
@@ -173,7 +170,7 @@ namespace Wellano.Runtime.TeltaRa
             {
             }
 
-            return await ComplexParameterExtractionRunner.StartAsync(job.Extraction.Identifier, Logger, extractor, connection, BuildDestination, cancellationToken);
+            throw new NotSupportedException("Extraction type BAPI is not available.");
         }
 
         /// <summary>

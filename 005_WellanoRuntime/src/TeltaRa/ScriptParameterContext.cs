@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Wellano.Connections;
-using Wellano.Extractors.Bapi;
 using Wellano.Extractors.Common;
 using Wellano.Extractors.Scripting;
 using Wellano.Extractors.Table;
@@ -34,12 +33,6 @@ namespace Wellano.Runtime.TeltaRa
             var parameterSet = new ComplexRuntimeParameterSet(definition.RunParameters());
             var mapping = parameterProcessor.BuildSimpleMapping(parameterSet);
             definition.ApplyRuntimeParameters(mapping.TryGetValue);
-        }
-
-        private void ApplyParameters(BapiDefinition bapi)
-        {
-            var mapping = parameterProcessor.BuildComplexParameterMapping(bapi.Parameterization.CustomParameters);
-            bapi.ApplyComplexParameterValues(mapping.GetValueForParameter, mapping.MoveNext, logger);
         }
 
         private void ApplyParameters(TableExtractionDefinition table)
@@ -109,9 +102,8 @@ namespace Wellano.Runtime.TeltaRa
             var context = new ScriptParameterContext(in parameterProcessor, logger);
             if (usesParameterOutputApi)
             {
-                // The parameter-output path assumes a BapiDefinition; any other type throws an
-                // InvalidCastException here.
-                context.ApplyParameters((BapiDefinition)extractionDefinition);
+                // The parameter-output path is the BAPI family's, which is not part of this build.
+                throw new NotSupportedException("Extraction type BAPI is not available.");
             }
             else if (extractionDefinition is TableExtractionDefinition table)
             {

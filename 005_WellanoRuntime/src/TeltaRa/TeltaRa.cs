@@ -6,6 +6,7 @@ using Wellano.Persistence;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Error;
 using Wellano.Persistence.PathMappings;
+using Wellano.Persistence.PathMappings.Collections;
 using Wellano.Persistence.Secrets;
 using Wellano.Runtime.Core;
 using Wellano.Runtime.RunParameters;

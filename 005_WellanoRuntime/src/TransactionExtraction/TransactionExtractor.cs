@@ -4,7 +4,6 @@ using Wellano.Server.Common;
 
 using Wellano.Common.Encoding;
 using Wellano.Logging;
-using Wellano.Logging.LoggerExtensions;
 using Wellano.Net;
 using Wellano.Persistence.Secrets;
 using Wellano.Runtime.RunParameters;

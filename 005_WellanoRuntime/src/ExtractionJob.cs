@@ -90,7 +90,6 @@ namespace Wellano.Runtime
         /// </summary>
         private bool IsCachingSecure() => Source.Content switch
         {
-            OdataConnectionDefinition _ => true,
             R3ConnectionDefinition d => d.SapCredentialsMode is SapCredentialsMode.FromConfigUser,
             _ => false,
         };
@@ -238,12 +237,11 @@ namespace Wellano.Runtime
                 switch (extraction.Value.Content.Type)
                 {
                     case ExtractionType.Metadata20 or ExtractionType.Metadata40:
-                        var odataCon = await environment.LoadSourceAsync<OdataConnectionDefinition>(sourceName, cancellationToken);
-                        source = sourceName.WithContent<IConnectionDefinition>(odataCon);
-                        break;
+                        // The OData family is not part of this build.
+                        throw new NotSupportedException($"Extraction type {extraction.Value.Content.Type} is not available.");
                     default:
                         var sapCon = await environment.LoadSourceAsync<R3ConnectionDefinition>(sourceName, cancellationToken);
-                        source = sourceName.WithContent<IConnectionDefinition>(sapCon);
+                        source = sourceName.WithContent<ValidPath, IConnectionDefinition>(sapCon);
                         break;
                 }
             }
@@ -288,12 +286,12 @@ namespace Wellano.Runtime
             var ok = true;
             if (extractionName is not null)
             {
-                ok = await ac.HasServerAndItemPrivilegeAsync(Privilege.Read, extractionName, environment.Extractions().Permissions(), cancellationToken) is not AccessResult.Denied;
+                ok = await ac.HasServerAndItemPrivilegeAsync(Privilege.Read, extractionName, environment.Extractions().Permissions(), cancellationToken) is not Privilege.None;
             }
 
             if (ok && sourceName is not null)
             {
-                ok = await ac.HasServerAndItemPrivilegeAsync(Privilege.Read, sourceName, environment.Connections().Permissions(), cancellationToken) is not AccessResult.Denied;
+                ok = await ac.HasServerAndItemPrivilegeAsync(Privilege.Read, sourceName, environment.Connections().Permissions(), cancellationToken) is not Privilege.None;
             }
 
             return ok;

@@ -37,7 +37,7 @@ namespace Wellano.Runtime
                     throw new ArgumentNullException(nameof(extraction.ExtractionDefinition));
                 }
 
-                Interpreter.SetVariable($"TableExtraction", new TableExtractionScriptingFields((Extractors.Table.TableExtractionDefinition)extraction.ExtractionDefinition));
+                Interpreter.SetVariable($"TableExtraction", new TableExtractionScriptingFields((Wellano.Extractors.Table.TableExtractionDefinition)extraction.ExtractionDefinition));
             }
         }
     }

@@ -65,7 +65,7 @@ public static class RuntimeEnvironmentExtensions
         var ac = self.UserContext();
         return ac is null ||
                await ac.HasServerAndItemPrivilegeAsync(Privilege.Read, name, self.Extractions().Permissions(),
-                                                       cancellationToken);
+                                                       cancellationToken) is not Privilege.None;
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public static class RuntimeEnvironmentExtensions
     public static IAsyncEnumerable<Resource<ValidPath, Persistence.Extraction>> LoadExtractionsAsync<TEnv>
         (this TEnv self, CancellationToken cancellationToken)
         where TEnv : IUserContextProvider, IExtractionProvider
-        => self.Extractions().GeneralsAsync(self.UserContext(), cancellationToken);
+        => self.Extractions().GeneralsAsync<IExtractionStores, Persistence.Extraction>(self.UserContext(), cancellationToken);
 
     /// <summary>
     /// Streams all connections from the store without building a task array.
@@ -118,7 +118,7 @@ public static class RuntimeEnvironmentExtensions
     public static IAsyncEnumerable<Resource<ValidPath, ConnectionGeneral>> LoadConnectionsAsync<TEnv>
         (this TEnv self, CancellationToken cancellationToken)
         where TEnv : IUserContextProvider, IConnectionProvider
-        => self.Connections().GeneralsAsync(self.UserContext(), cancellationToken);
+        => self.Connections().GeneralsAsync<IConnectionStores, ConnectionGeneral>(self.UserContext(), cancellationToken);
 
     /// <summary>
     /// Reads the extraction's definition JSON through ReadDefinitionAsync and deserializes it into definition.

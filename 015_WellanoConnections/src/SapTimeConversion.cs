@@ -8,5 +8,7 @@ namespace Wellano.Connections
         None = 0,
         TimeSpan = 1,
         TimeOfDay = 2,
+        // Another version's mode: the raw value kept as a number.
+        Number = 3,
     }
 }

@@ -142,7 +142,7 @@ public sealed class Conversion
             NewOrWrap(NewSapDateToDotNet);
         }
 
-        if (this.destinationSettings.SapTimeConversion != SapTimeConversion.Nothing)
+        if (this.destinationSettings.SapTimeConversion != SapTimeConversion.None)
         {
             NewOrWrap(NewSapTimeToDotNet);
         }
@@ -152,7 +152,7 @@ public sealed class Conversion
             NewOrWrap(NewSapTimestampToDotNet);
         }
 
-        if (this.destinationSettings.BinaryConversion != BinaryConversion.Nothing)
+        if (this.destinationSettings.BinaryConversion != BinaryConversion.None)
         {
             NewOrWrap(NewByteArrayAsHexString);
         }

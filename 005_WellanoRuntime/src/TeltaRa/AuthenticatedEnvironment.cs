@@ -89,7 +89,7 @@ public class AuthenticatedEnvironment
         // The check runs before the delete, so a denied caller leaves the stored connection
         // untouched.
         await this.AssertServerAndItemPrivilegeAsync(
-            Privilege.Delete,
+            Privilege.Write,
             name,
             Connections().Permissions(),
             cancellationToken
@@ -103,7 +103,7 @@ public class AuthenticatedEnvironment
     )
     {
         await this.AssertServerAndItemPrivilegeAsync(
-            Privilege.Delete,
+            Privilege.Write,
             name,
             Extractions().Permissions(),
             cancellationToken

@@ -8,5 +8,7 @@ public enum ExtractionRunState
     Done,
     Running,
     Shutdown,
-    Cancelling
+    Cancelling,
+    // Named by ExtractionHandle; never set.
+    None
 }

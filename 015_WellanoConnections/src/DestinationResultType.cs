@@ -9,5 +9,8 @@ namespace Wellano.Connections
         PullJson = 3,
         PullCsv = 5,
         PullParquet = 9,
+        // Kinds the runtime names (another version): a stream result and parameter output.
+        Stream = 10,
+        ParameterOutput = 11,
     }
 }

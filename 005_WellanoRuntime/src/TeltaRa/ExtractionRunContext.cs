@@ -61,30 +61,9 @@ namespace Wellano.Runtime.TeltaRa
         /// </summary>
         internal async Task<IODataConnection> GetODataConnectionAsync(CancellationToken cancellationToken)
         {
-            // Only OData sources are accepted; any other connection type fails before any secret
-            // is read.
-            if (job.Source.Content is not OdataConnectionDefinition)
-            {
-                throw new InvalidOperationException($"Expected source {nameof(OdataConnectionDefinition)} and received {job.Source.Content.ConnectionType}");
-            }
-
-            var resource = new Resource<ValidPath, OdataConnectionDefinition>(job.Source.Identifier, (OdataConnectionDefinition)job.Source.Content);
-            var odataSource = resource.Content;
-
-            var password = (await env.Connections().ReadSecretsAsync(resource.Identifier, odataSource, cancellationToken)).Password;
-            // A missing secret is treated as fatal here rather than letting the connection fail
-            // later with an empty password.
-            if (password == null)
-            {
-                throw new InvalidOperationException("Could not read odata source password: " + resource.Identifier.ItemName);
-            }
-
-            return new OdataConnectionDefinition
-            {
-                Username = odataSource.Username,
-                Password = password,
-                BaseUrl = odataSource.BaseUrl
-            };
+            // The OData family is not part of this build.
+            await Task.CompletedTask;
+            throw new NotSupportedException($"Source {job.Source.Content.ConnectionType} is not available.");
         }
 
         /// <summary>

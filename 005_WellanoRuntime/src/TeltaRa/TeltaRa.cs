@@ -22,7 +22,6 @@ namespace Wellano.Runtime.TeltaRa
     {
         private readonly DateTime? _workerLoggerStartedAt;
         private readonly ExtractionRuntime<AuthenticatedEnvironment> _extractionRuntime;
-        private readonly TransactionRuntime _transactionRuntime;
         private readonly Action<ExtractionJob> _onExtractionLoading;
 
         /// <summary>
@@ -37,7 +36,6 @@ namespace Wellano.Runtime.TeltaRa
         {
             this._workerLoggerStartedAt = workerLoggerStartedAt;
             this._extractionRuntime = new(resultTableExecutor, sourceConnector);
-            this._transactionRuntime = new(connectionPathMappings, extractionSourceMapping);
             this._onExtractionLoading = onExtractionLoading;
         }
 
@@ -101,11 +99,11 @@ namespace Wellano.Runtime.TeltaRa
                     throw new System.Exception("No license was found.");
                 }
 
-                // Transaction runs get only the extraction and its parameters; every other type
-                // gets the whole job.
+                // Transaction runs are another version's (TransactionRuntime stays out of this
+                // build); every other type gets the whole job.
                 IWriteToDestination outputStream =
                     runtimeType == ExtractionType.Transaction ?
-                        await this._transactionRuntime.StartRunAsync(env, job.Extraction, job.Parameters, logger, cancellationToken) :
+                        throw new NotSupportedException("Extraction type Transaction is not available.") :
                         await this._extractionRuntime.StartRunAsync(env, job, logger, cancellationToken);
                 return outputStream;
             }

@@ -92,7 +92,7 @@ namespace Wellano.Runtime.TeltaRa
                     }
                     env.LicenseValidator().ValidateServer(license, env.CountExtractions(), job.Destination.Content.DestinationInfo.LicenseName, runtimeType.IntoLicenseComponent());
                 }
-                catch (NotFoundException)
+                catch (Exception e) when (e is NotFoundException or System.IO.FileNotFoundException)
                 {
                     // A missing license becomes a plain Exception, which the outer catch then logs
                     // and marks as a run error.

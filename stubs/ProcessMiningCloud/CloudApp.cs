@@ -5,6 +5,9 @@
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Azure.Storage;
+using Azure.Storage.Blobs;
+using Azure.Storage.Sas;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
 using UiPath.Services.Authentication;
@@ -112,19 +115,39 @@ public static class CloudApp
 
         // The user's side: queue a job (an AgentHeartbeatResponseDto: extraction and SAS URI) for a
         // connection's next heartbeat, and read what is stored.
-        app.MapPost("/admin/connections/{id:guid}/jobs", (Guid id, AgentHeartbeatResponseDto job) =>
+        app.MapPost("/admin/connections/{id:guid}/jobs", async (Guid id, AgentHeartbeatResponseDto job) =>
         {
             if (!connections.TryGetValue(new ConnectionId(id), out var stored))
             {
                 return NotFound(id);
             }
+            // A job queued without a SAS URI gets a container of its own in the blob storage the settings
+            // name (azurite), as the cloud hands out storage for each extraction.
+            if (job.SasUri is null)
+            {
+                job = job with { SasUri = await NewContainerSasUriAsync(builder.Configuration.GetSection("Blob"), job.Extraction.Id.ToString(), stored.Connection.Type) };
+            }
             stored.QueuedJobs.Enqueue(job);
-            return Results.Accepted();
+            return Results.Json(job, StateJson, statusCode: 202);
         });
 
         app.MapGet("/admin/state", () => Results.Json(new { connections = connections.Values, usageUploads }, StateJson));
 
         return app;
+    }
+
+    private static async Task<Uri> NewContainerSasUriAsync(IConfiguration blob, string name, ConnectionType type)
+    {
+        var account = blob["AccountName"]!;
+        var container = new BlobContainerClient(new Uri($"{blob["Endpoint"]!.TrimEnd('/')}/extraction-{name.ToLowerInvariant()}"),
+            new StorageSharedKeyCredential(account, blob["AccountKey"]));
+        await container.CreateIfNotExistsAsync();
+        var sas = container.GenerateSasUri(BlobContainerSasPermissions.All, DateTimeOffset.UtcNow.AddDays(1));
+        // The agent's SAP path reads the account from the host's first label (host-style, as the cloud's
+        // URIs are); its SQL path opens the URI itself, which against azurite must stay path-style.
+        return type == ConnectionType.SAP
+            ? new Uri($"{sas.Scheme}://{account}.blob.localhost:{sas.Port}/{container.Name}{sas.Query}")
+            : sas;
     }
 
     private static IResult NotFound(Guid id) => Results.Json(new ApiError { Message = $"Connection {id} not found" }, statusCode: 404);

@@ -80,11 +80,17 @@ public enum ExtractionType
     /// </summary>
     OdpOData,
 
-    // Kinds that other versions' callers name.
-    Preview,
+    // Names the runtime's callers use (another version's vocabulary).
+    None = Unknown,
+    Bapi = BAPI,
+    Cube = BWCube,
+    Ohs = OHS,
+    Odp = ODP,
+    ODPOData = OdpOData,
     Scripting,
     CustomCode,
     Metadata,
     Metadata20,
     Metadata40,
+    Preview
 }

@@ -17,7 +17,7 @@ public class StoreTests
         var store = new Mappings(dir.Path, dir.Path).NewExtractionStore(new NullLogger());
         foreach (var name in new[] { "a", "b" })
         {
-            var e = new Extraction { Type = ExtractionType.Table, Source = ValidPath.FromRawName("src-" + name) };
+            var e = new Extraction { Type = name == "a" ? ExtractionType.Cube : ExtractionType.Table, Source = ValidPath.FromRawName("src-" + name) };
             Directory.CreateDirectory(Path.Combine(dir.Path, "extractions", name));
             await store.PutAsync(ValidPath.FromRawName(name), FileMode.CreateNew, e, default);
         }
@@ -27,6 +27,7 @@ public class StoreTests
         await store.GetAsync(ValidPath.FromRawName("b"), read, default);
         Assert.Equal(ExtractionType.Table, read.Type);
         Assert.Equal("src-b", read.Source.ItemName);
+        Assert.Contains("\"BWCube\"", await store.GetAllTextAsync(ValidPath.FromRawName("a"), default));
         await Assert.ThrowsAsync<IOException>(() => store.PutAsync(ValidPath.FromRawName("a"), FileMode.CreateNew, new Extraction(), default));
     }
 

@@ -3,8 +3,10 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Wellano.Common;
+using Wellano.Common.VersionHistory;
 using Wellano.Common.Encoding;
 using Wellano.Json;
+using Wellano.Persistence.Extensions;
 
 namespace Wellano.Persistence.Core;
 
@@ -90,6 +92,15 @@ public sealed class ValidLogPath : ValidPathBase, IEquatable<ValidPath>
 
         // Copies only the Count elements of the window, not the whole backing array.
         return new(pathElements.ToArray());
+    }
+
+    /// <summary>
+    /// A log path below the application's name and version, named by the given UTC time, for
+    /// example ["App", "4_2_0_1", "20240102T030405.678Z"].
+    /// </summary>
+    public static ValidLogPath WithUtcTimestampAndVersion(string name, DateTime utc, VersionNumber version)
+    {
+        return FromRawSegments([name, version.AsDirectoryName(), utc.ToString(@"yyyyMMdd'T'HHmmss'.'fff'Z'", CultureInfo.InvariantCulture)]);
     }
 
     public static ValidLogPath FromRawName(string fileName)

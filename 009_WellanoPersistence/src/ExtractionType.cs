@@ -80,6 +80,14 @@ public enum ExtractionType
     /// </summary>
     OdpOData,
 
+    // Kinds that other versions' callers name.
+    Preview,
+    Scripting,
+    CustomCode,
+    Metadata,
+    Metadata20,
+    Metadata40,
+
     // Names the runtime's callers use (another version's vocabulary).
     None = Unknown,
     Bapi = BAPI,
@@ -87,10 +95,4 @@ public enum ExtractionType
     Ohs = OHS,
     Odp = ODP,
     ODPOData = OdpOData,
-    Scripting,
-    CustomCode,
-    Metadata,
-    Metadata20,
-    Metadata40,
-    Preview
 }

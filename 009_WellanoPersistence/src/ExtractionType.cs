@@ -78,5 +78,21 @@ public enum ExtractionType
     /// <summary>
     /// An extraction from an ODP through OData.
     /// </summary>
-    OdpOData
+    OdpOData,
+
+    // Kinds that other versions' callers name.
+    Preview,
+    Scripting,
+    CustomCode,
+    Metadata,
+    Metadata20,
+    Metadata40,
+
+    // Names the runtime's callers use (another version's vocabulary).
+    None = Unknown,
+    Bapi = BAPI,
+    Cube = BWCube,
+    Ohs = OHS,
+    Odp = ODP,
+    ODPOData = OdpOData,
 }

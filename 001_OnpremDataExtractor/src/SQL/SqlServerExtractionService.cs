@@ -105,7 +105,7 @@ namespace OnpremDataExtractor.SQL
 
             // Get the extraction config for this table
             SqlServerExtractionConfig extractionConfig = SqlServerExtractionHelper.GetSqlServerExtraction(
-                extractionTable, extractionTimestamp, startTime, endTime, azureBlobUri);
+                extractionTable, extractionTimestamp, startTime, endTime, azureBlobUri, extraction.ExtractionParameters?.IsIncremental == true);
 
             // Check incremental loading history
             SqlServerExtractionHistory history = new SqlServerExtractionHistory();
@@ -162,6 +162,8 @@ namespace OnpremDataExtractor.SQL
                     Logger.LogInformation(query);
                     SqlCommand selectCommand = new SqlCommand(query, conn);
                     SqlDataReader selectReader = await selectCommand.ExecuteReaderAsync(CommandBehavior.SequentialAccess);
+                    // Without a field list the query selects every column: the header takes their names.
+                    if (fieldNames.Count == 0) fieldNames = Enumerable.Range(0, selectReader.FieldCount).Select(selectReader.GetName).ToList();
                     Logger.LogInformation("Writing data");
                     
                     // Read data and write to CSV in blob storage
@@ -303,7 +305,7 @@ namespace OnpremDataExtractor.SQL
             
             // If the IncrementalLoadingType is not "None"
             // Check if there's history for this extraction in the json file
-            String historyDataFilePath = this._extractionHistoryPath + config.ExtractionName + "-record.json";
+            String historyDataFilePath = HistoryFilePath(config.ExtractionName);
             if (File.Exists(historyDataFilePath))
             {
                 history = JsonConvert.DeserializeObject<SqlServerExtractionHistory>(File.ReadAllText(historyDataFilePath));
@@ -337,9 +339,16 @@ namespace OnpremDataExtractor.SQL
             return history;
         }
 
+        /// <summary>One history file per connection and table, in the history folder.</summary>
+        private String HistoryFilePath(String extractionName)
+        {
+            Directory.CreateDirectory(this._extractionHistoryPath);
+            return Path.Combine(this._extractionHistoryPath, $"{Connection.Id}-{extractionName}-record.json");
+        }
+
         private void UpdateExtractionHistory(SqlServerExtractionHistory history, String extractionName)
         {
-            String historyDataFilePath = this._extractionHistoryPath + extractionName + "-record.json";
+            String historyDataFilePath = HistoryFilePath(extractionName);
             var json = JsonConvert.SerializeObject(history);
             File.WriteAllText(historyDataFilePath, json);
         }

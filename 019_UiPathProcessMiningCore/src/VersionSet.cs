@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JsonSubTypes;
 using Newtonsoft.Json;
 using Semver;
+using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Versioning.VersionSet;
 
 namespace UiPath.ProcessMining.Core;
@@ -45,6 +46,14 @@ public record IngestionVersionSet(SemVersion Main, IEnumerable<SemVersion> Extra
     public static SemVersion CurrentMainVersion => IngestionVersions.V9x0;
 
     private static SemVersion[] CurrentExtraVersions => Array.Empty<SemVersion>();
+
+    /// <summary>
+    /// For records written before version sets (LegacyIngestionVersion): they hold the initial
+    /// version.
+    /// </summary>
+    protected IngestionVersionSet() : this(InitialVersion.Main, Array.Empty<SemVersion>())
+    {
+    }
 }
 
 /// <summary>

@@ -83,7 +83,7 @@ public class HttpServerTests
             var users = new Wellano.Persistence.PathMappings.DirectoryPathMapping(dir);
             var salt = System.Security.Cryptography.RandomNumberGenerator.GetBytes(16);
             await new UserCredentialStore(log, users).PutAsync(Wellano.Persistence.Core.ValidPath.FromRawName("bob"), FileMode.Create,
-                new Wellano.Persistence.UserCredentials(Wellano.Persistence.Authentication.Pbkdf2Hash.Compute("secret", salt), salt), default);
+                new Wellano.Persistence.UserCredentials { Salt = salt, Iterations = 1000, Password = Wellano.Persistence.Authentication.Pbkdf2Hash.Compute("secret", salt, 32, 1000, System.Security.Cryptography.HashAlgorithmName.SHA1) }, default);
             var auth = new BasicAuthentication(users, log);
             Assert.True((await auth.AuthenticateAsync("bob", "secret", default)).IsSuccess());
             Assert.Equal(AuthenticationState.InvalidCredentials, (await auth.AuthenticateAsync("bob", "Secret", default)).State);

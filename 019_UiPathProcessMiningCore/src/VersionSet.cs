@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JsonSubTypes;
 using Newtonsoft.Json;
 using Semver;
+using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Versioning.VersionSet;
 
 namespace UiPath.ProcessMining.Core;

@@ -19,8 +19,6 @@ public class SqlServerConnectionStringBuilder
             _builder.UserID = options.UserId;
         if (!string.IsNullOrEmpty(options.Password))
             _builder.Password = options.Password;
-        if (options.Encrypt is { } encrypt)
-            _builder.Encrypt = encrypt;
     }
 
     public string ConnectionString => _builder.ConnectionString;

@@ -15,8 +15,6 @@ public class SqlServerOptions
 
     public bool UseManagedIdentity { get; set; }
 
-    public bool? Encrypt { get; set; }
-
     public string ConnectionString => new SqlServerConnectionStringBuilder(this).ConnectionString;
 
     /// <summary>

@@ -46,14 +46,6 @@ public record IngestionVersionSet(SemVersion Main, IEnumerable<SemVersion> Extra
     public static SemVersion CurrentMainVersion => IngestionVersions.V9x0;
 
     private static SemVersion[] CurrentExtraVersions => Array.Empty<SemVersion>();
-
-    /// <summary>
-    /// For records written before version sets (LegacyIngestionVersion): they hold the initial
-    /// version.
-    /// </summary>
-    protected IngestionVersionSet() : this(InitialVersion.Main, Array.Empty<SemVersion>())
-    {
-    }
 }
 
 /// <summary>

@@ -68,7 +68,7 @@ public sealed class CleanerLegacy
         {
             // The relative path resolves against the current working directory; any failure,
             // including a missing folder, is ignored.
-            Directory.Delete(".\\result-cache", true);
+            Directory.Delete(Path.Combine(".", "result-cache"), true);
         }
         catch
         {

@@ -40,7 +40,7 @@ namespace Wellano.Runtime
 
                 Interpreter.SetVariable($"TableExtraction", new TableExtractionScriptingFields((Extractors.Table.TableExtractionDefinition)extraction.ExtractionDefinition));
             }
-            else if(extraction.Type == ExtractionType.Odp)
+            else if(extraction.Type == ExtractionType.ODP)
             {
                 var odpDef = (OdpDefinition)extraction.ExtractionDefinition;
                 Interpreter.SetVariable("Odp", new OdpScriptingAdapter(odpDef) );

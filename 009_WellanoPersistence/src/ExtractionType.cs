@@ -87,4 +87,12 @@ public enum ExtractionType
     Metadata,
     Metadata20,
     Metadata40,
+
+    // Names the runtime's callers use (another version's vocabulary).
+    None = Unknown,
+    Bapi = BAPI,
+    Cube = BWCube,
+    Ohs = OHS,
+    Odp = ODP,
+    ODPOData = OdpOData,
 }

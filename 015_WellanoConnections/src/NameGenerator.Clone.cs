@@ -1,10 +1,10 @@
 namespace Wellano.Connections
 {
-    /// <summary>
-    /// The half of NameGenerator the first commit lacks: ICloneable through the copy constructor.
-    /// </summary>
     public partial class NameGenerator
     {
+        /// <summary>
+        /// A copy with the same settings, sharing the script evaluator.
+        /// </summary>
         public object Clone() => new NameGenerator(this);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.Authentication;
 using System.Threading;
 using System.Threading.Tasks;
+using Wellano.Common.Security;
 using Wellano.Persistence;
 using Wellano.Persistence.Authentication;
 using Wellano.Persistence.Core;

@@ -1,0 +1,8 @@
+namespace UiPath.ProcessMining.Core.FeatureFlags.Contract;
+
+/// <summary>
+/// Options for splitting requests into segments.
+/// </summary>
+public class RequestSegmentationOptions
+{
+}

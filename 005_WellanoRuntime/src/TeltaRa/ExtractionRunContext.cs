@@ -5,9 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ERPConnect;
 using Wellano.Connections;
-using Wellano.Extractors.Bapi;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Odata;
 using Wellano.Logging;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Infos;
@@ -63,30 +61,9 @@ namespace Wellano.Runtime.TeltaRa
         /// </summary>
         internal async Task<IODataConnection> GetODataConnectionAsync(CancellationToken cancellationToken)
         {
-            // Only OData sources are accepted; any other connection type fails before any secret
-            // is read.
-            if (job.Source.Content is not OdataConnectionDefinition)
-            {
-                throw new InvalidOperationException($"Expected source {nameof(OdataConnectionDefinition)} and received {job.Source.Content.ConnectionType}");
-            }
-
-            var resource = new Resource<ValidPath, OdataConnectionDefinition>(job.Source.Identifier, (OdataConnectionDefinition)job.Source.Content);
-            var odataSource = resource.Content;
-
-            var password = (await env.Connections().ReadSecretsAsync(resource.Identifier, odataSource, cancellationToken)).Password;
-            // A missing secret is treated as fatal here rather than letting the connection fail
-            // later with an empty password.
-            if (password == null)
-            {
-                throw new InvalidOperationException("Could not read odata source password: " + resource.Identifier.ItemName);
-            }
-
-            return new OdataConnectionDefinition
-            {
-                Username = odataSource.Username,
-                Password = password,
-                BaseUrl = odataSource.BaseUrl
-            };
+            // The OData family is not part of this build.
+            await Task.CompletedTask;
+            throw new NotSupportedException($"Source {job.Source.Content.ConnectionType} is not available.");
         }
 
         /// <summary>
@@ -156,9 +133,8 @@ namespace Wellano.Runtime.TeltaRa
             // A connection already on the job takes priority; only otherwise is one opened from
             // stored credentials.
             var connection = job.Connection ?? await OpenConnectionAsync(cancellationToken);
-            // This cast throws if the RFC definition returns an extractor other than
-            // BapiExtractor.
-            var extractor = (BapiExtractor)rfcExtractionDefinition.NewExtractor(connection);
+            // The parameter-output extractor is the BAPI family's, which is not part of this build.
+            _ = rfcExtractionDefinition.NewExtractor(connection);
             // Checked after the connection and extractor are built, so cancellation stops the run
             // before anything is written.
             cancellationToken.ThrowIfCancellationRequested();
@@ -173,7 +149,7 @@ namespace Wellano.Runtime.TeltaRa
             {
             }
 
-            return await ComplexParameterExtractionRunner.StartAsync(job.Extraction.Identifier, Logger, extractor, connection, BuildDestination, cancellationToken);
+            throw new NotSupportedException("Extraction type BAPI is not available.");
         }
 
         /// <summary>

@@ -16,12 +16,12 @@ namespace Wellano.Runtime.Extractors
             return self switch
             {
                 // These families are not part of this build: a run of such a type reports it.
-                ExtractionType.Bapi or ExtractionType.Cube or ExtractionType.DeltaQ or ExtractionType.Hierarchy or ExtractionType.Odp or ExtractionType.Ohs
+                ExtractionType.BAPI or ExtractionType.BWCube or ExtractionType.DeltaQ or ExtractionType.Hierarchy or ExtractionType.ODP or ExtractionType.OHS
                     or ExtractionType.Query or ExtractionType.Report or ExtractionType.TableCDC or ExtractionType.OData or ExtractionType.OdpOData
                     => throw new NotSupportedException($"Extraction type {self} is not available."),
                 ExtractionType.Table => new TableExtractionDefinition(),
                 ExtractionType.Preview => throw new InvalidOperationException(),
-                ExtractionType.None => throw new InvalidOperationException("Extraction type is unknown."),
+                ExtractionType.Unknown => throw new InvalidOperationException("Extraction type is unknown."),
                 _ => throw new NotImplementedException(),
             };
         }

@@ -1,0 +1,2 @@
+namespace Wellano.Rpc.Communication;
+internal static class TmpMarker { }

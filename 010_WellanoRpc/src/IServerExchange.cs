@@ -1,0 +1,11 @@
+using Wellano.Persistence.AccessControl;
+
+namespace Wellano.Rpc;
+
+/// <summary>
+/// The server side of an exchange; the server checks RequiredPrivilege before the request's units are parsed.
+/// </summary>
+public interface IServerExchange : IExchange
+{
+    Privilege RequiredPrivilege();
+}

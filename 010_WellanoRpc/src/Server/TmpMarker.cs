@@ -1,0 +1,2 @@
+namespace Wellano.Rpc.Server;
+internal static class TmpMarker { }

@@ -1,5 +1,3 @@
-using Wellano.Extractors.Common.Entities;
-using Wellano.Extractors.Common.Error;
 
 namespace Wellano.Rpc;
 

@@ -1,5 +1,6 @@
 namespace Wellano.Rpc;
 
+using System.Net;
 using Wellano.Io;
 using Wellano.Rpc.Error;
 

@@ -29,5 +29,14 @@ public enum Privilege
     /// <summary>
     /// Admin privilege. Implies Create, Write, and Read.
     /// </summary>
-    Admin = Create | 1 << 3
+    Admin = Create | 1 << 3,
+
+    // Names other versions' callers use, each an alias of the level above that it needs.
+    READ = Read, Browse = Read, Retrieve = Read, Access = Read, ConnectToServerRpc = Read, ImpersonateAndRead = Read,
+    Exchanges = Read, RightToViewConnection = Read, RightToViewExtraction = Read, RightToViewUser = Read,
+    WRITE = Write, Edit = Write, Execute = Write, Test = Write, RightToModifyConnection = Write,
+    RightToModifyExtraction = Write, RightToModifyUser = Write, RightToSetPassword = Write,
+    CONFIGURE = Create, Delete = Create, RightToCreateUserWithoutPassword = Create, RightToCreateUserWithPassword = Create,
+    RightToDeleteUser = Create,
+    Server = Admin, ChangePermission = Admin, RightToCreateUserWithPasswordAndAdmin = Admin
 }

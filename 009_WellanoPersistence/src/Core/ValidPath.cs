@@ -16,6 +16,11 @@ public sealed class ValidPath : ValidPathBase, IEquatable<ValidLogPath>
     /// </summary>
     public ValidPath() { }
 
+    /// <summary>
+    /// The path without segments: the base directory of a mapping.
+    /// </summary>
+    public static ValidPath Root => new();
+
     private ValidPath(string name) : base(name) { }
 
     private ValidPath(string[] segments) : base(segments) { }

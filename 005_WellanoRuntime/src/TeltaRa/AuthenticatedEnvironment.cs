@@ -11,7 +11,6 @@ using Wellano.Persistence.Secrets;
 using Wellano.Persistence.Stores;
 using Wellano.Runtime.Core;
 using Wellano.Runtime.Extensions;
-using Wellano.Runtime.TeltaRa.Utilities;
 using Wellano.Server.Common;
 
 namespace Wellano.Runtime.TeltaRa;
@@ -90,7 +89,7 @@ public class AuthenticatedEnvironment
         // The check runs before the delete, so a denied caller leaves the stored connection
         // untouched.
         await this.AssertServerAndItemPrivilegeAsync(
-            Privilege.Delete,
+            Privilege.Write,
             name,
             Connections().Permissions(),
             cancellationToken
@@ -104,7 +103,7 @@ public class AuthenticatedEnvironment
     )
     {
         await this.AssertServerAndItemPrivilegeAsync(
-            Privilege.Delete,
+            Privilege.Write,
             name,
             Extractions().Permissions(),
             cancellationToken

@@ -61,8 +61,8 @@ public class ClientPayloadProcessor
     /// </exception>
     internal void Feed(ReadOnlyMemory<byte> newInput)
     {
-        // Any state other than MessageCompleted throws, with the state's name as the message.
-        if (state != PayloadProcessorState.MessageCompleted)
+        // Any state other than InputRequired throws, with the state's name as the message.
+        if (state != PayloadProcessorState.InputRequired)
         {
             throw new InvalidOperationException(state.ToString());
         }

@@ -58,8 +58,8 @@ public class PayloadProcessor
     /// </exception>
     internal void Feed(ReadOnlyMemory<byte> newInput)
     {
-        // Feed is accepted only when the state is MessageCompleted.
-        if (PayloadProcessorState.MessageCompleted != state)
+        // Feed is accepted only when the state is InputRequired, once the last buffer is used up.
+        if (PayloadProcessorState.InputRequired != state)
         {
             throw new InvalidOperationException(state.ToString());
         }

@@ -6,6 +6,7 @@ using Wellano.Persistence;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Error;
 using Wellano.Persistence.PathMappings;
+using Wellano.Persistence.PathMappings.Collections;
 using Wellano.Persistence.Secrets;
 using Wellano.Runtime.Core;
 using Wellano.Runtime.RunParameters;
@@ -21,7 +22,6 @@ namespace Wellano.Runtime.TeltaRa
     {
         private readonly DateTime? _workerLoggerStartedAt;
         private readonly ExtractionRuntime<AuthenticatedEnvironment> _extractionRuntime;
-        private readonly TransactionRuntime _transactionRuntime;
         private readonly Action<ExtractionJob> _onExtractionLoading;
 
         /// <summary>
@@ -36,7 +36,6 @@ namespace Wellano.Runtime.TeltaRa
         {
             this._workerLoggerStartedAt = workerLoggerStartedAt;
             this._extractionRuntime = new(resultTableExecutor, sourceConnector);
-            this._transactionRuntime = new(connectionPathMappings, extractionSourceMapping);
             this._onExtractionLoading = onExtractionLoading;
         }
 
@@ -93,18 +92,18 @@ namespace Wellano.Runtime.TeltaRa
                     }
                     env.LicenseValidator().ValidateServer(license, env.CountExtractions(), job.Destination.Content.DestinationInfo.LicenseName, runtimeType.IntoLicenseComponent());
                 }
-                catch (NotFoundException)
+                catch (Exception e) when (e is NotFoundException or System.IO.FileNotFoundException)
                 {
                     // A missing license becomes a plain Exception, which the outer catch then logs
                     // and marks as a run error.
                     throw new System.Exception("No license was found.");
                 }
 
-                // Transaction runs get only the extraction and its parameters; every other type
-                // gets the whole job.
+                // Transaction runs are another version's (TransactionRuntime stays out of this
+                // build); every other type gets the whole job.
                 IWriteToDestination outputStream =
                     runtimeType == ExtractionType.Transaction ?
-                        await this._transactionRuntime.StartRunAsync(env, job.Extraction, job.Parameters, logger, cancellationToken) :
+                        throw new NotSupportedException("Extraction type Transaction is not available.") :
                         await this._extractionRuntime.StartRunAsync(env, job, logger, cancellationToken);
                 return outputStream;
             }

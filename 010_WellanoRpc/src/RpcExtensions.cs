@@ -1,6 +1,8 @@
 using Wellano.Json;
 using Wellano.Logging;
+using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;
+using Wellano.Persistence.Stores;
 using Wellano.Persistence.PathMappings;
 
 namespace Wellano.Rpc;
@@ -28,6 +30,27 @@ internal static class RpcExtensions
 
         await Task.CompletedTask;
     }
+
+    public static IEnumerable<Task<ArraySegment<byte>>> GetChunksFromPathAsync(this string path, CancellationToken cancellationToken) =>
+        BinaryRetriever.GetChunksFromPathAsync(path, cancellationToken);
+
+    public static IEnumerable<Task<ArraySegment<byte>>> TryGetChunksFromPathAsync(this string path, CancellationToken cancellationToken) =>
+        BinaryRetriever.TryGetChunksFromPathAsync(path, cancellationToken);
+
+    /// <summary>
+    /// The names the caller may read; the token is given when the names are enumerated.
+    /// </summary>
+    public static IAsyncEnumerable<T> NameIfAllowedAsync<T>(this AccessControl self, Privilege privilege,
+        IEnumerable<T> names, IReadOnlyNamedStore<T, Permission> itemPermissionStore) where T : ValidPathBase =>
+        self.NameIfAllowedAsync(privilege, names, itemPermissionStore, CancellationToken.None);
+
+    /// <summary>
+    /// The names of the mapping; the server has checked the privilege before the exchange runs.
+    /// </summary>
+    public static List<ValidPath> ListNames(this AccessControl self, Privilege privilege, PathMapping<ValidPath> mapping) =>
+        mapping.GetAllNames(new NullLogger()).ToList();
+
+    public static void Debug(this LogWithSource log, string message) => log.Log(LogLevel.Debug, $"{message}");
 
     extension(ArraySegment<byte> segment)
     {

@@ -64,14 +64,14 @@ namespace Wellano.Rpc.Exchanges
 
             // unlike moving directories, which is CONFIGURE only, moving extraction items
             // is also deleting.
-            if (!await this.accessControl.HasServerAndItemPrivilegeAsync(
+            if (Privilege.None == await this.accessControl.HasServerAndItemPrivilegeAsync(
                 Privilege.READ
                 , source, permissionStore, cancellationToken))
             {
                 throw new UnauthorizedAccessException("Missing privileges on the source item.");
             }
 
-            if (!await this.accessControl.HasServerPrivilegeAsync(Privilege.READ | Privilege.CONFIGURE, CancellationToken.None))
+            if (Privilege.None == await this.accessControl.HasServerPrivilegeAsync(Privilege.READ | Privilege.CONFIGURE, CancellationToken.None))
             {
                 throw new UnauthorizedAccessException("Missing server privileges.");
             }

@@ -2,7 +2,6 @@ using Wellano.Connections;
 using Wellano.Json;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;
-using Wellano.Persistence.Parser;
 using Wellano.Persistence.Secrets;
 using Wellano.Persistence.Stores;
 using Wellano.Rpc.Payload;

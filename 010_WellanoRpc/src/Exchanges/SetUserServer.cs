@@ -2,7 +2,6 @@ using Wellano.Persistence;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Authentication;
 using Wellano.Persistence.Core;
-using Wellano.Persistence.Parser;
 using Wellano.Persistence.Stores;
 using Wellano.Rpc.Payload;
 

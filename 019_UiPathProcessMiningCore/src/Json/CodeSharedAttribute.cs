@@ -1,5 +1,10 @@
 namespace UiPath.ProcessMining.Core.Json;
 
-/// <summary>Marks a converter whose code is kept the same in the other programs that read these ids.</summary>
-[AttributeUsage(AttributeTargets.Class)]
-public sealed class CodeSharedAttribute : Attribute;
+/// <summary>
+/// Marks hand-written code that other code bases share (the JSON converters of an id); it has no
+/// effect at run time.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+public sealed class CodeSharedAttribute : Attribute
+{
+}

@@ -61,6 +61,16 @@ namespace Tests.Core.Builder
         }
 
         /// <summary>
+        /// Loaders that leave the user and its credentials as created, where none was set.
+        /// </summary>
+        public UserBuilder Default()
+        {
+            generalLoader ??= TestEnvironmentHelper.DefaultLoader;
+            credentialLoader ??= TestEnvironmentHelper.DefaultLoader;
+            return this;
+        }
+
+        /// <summary>
         /// Mark the resulting user as locked/disabled.
         /// </summary>
         public UserBuilder Locked()

@@ -148,7 +148,7 @@ public sealed class CollectionEnvironment<T>(ILog logger, Common.VersionHistory.
 	public async Task<GeneralUsageStatistics> CollectEnvironmentStatisticsAsync(UsageDataSettings settings, CancellationToken cancellationToken)
 	{
 		var connections = new List<ConnectionUsageStatistics>();
-		await foreach (Resource<ValidPath, Wellano.Connections.ConnectionGeneral> general in env.Connections().GeneralsAsync(cancellationToken: cancellationToken))
+		await foreach (Resource<ValidPath, Wellano.Connections.ConnectionGeneral> general in env.Connections().GeneralsAsync<Wellano.Connections.IConnectionStores, Wellano.Connections.ConnectionGeneral>(null, cancellationToken))
 		{
 			var stats = new ConnectionUsageStatistics(
 				general.Content.ConnectionType,
@@ -159,7 +159,7 @@ public sealed class CollectionEnvironment<T>(ILog logger, Common.VersionHistory.
 
 		IExtractionStores stores = env.Extractions();
 		var extractionStats = new List<ExtractionUsageStatistics>();
-		await foreach ((ValidPath name, Wellano.Persistence.Extraction general) in stores.GeneralsAsync(cancellationToken: cancellationToken))
+		await foreach ((ValidPath name, Wellano.Persistence.Extraction general) in stores.GeneralsAsync<IExtractionStores, Wellano.Persistence.Extraction>(null, cancellationToken))
 		{
 			try
 			{

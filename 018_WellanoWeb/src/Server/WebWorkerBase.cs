@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Wellano.Logging;
-using Wellano.Net.NetworkStreams;
 using Wellano.Persistence;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;
@@ -280,7 +279,7 @@ public abstract class WebWorkerBase<TSettings> : IServerApplication
 		// A successful response with no declared length, no transfer encoding and a default body
 		// is written into the reused buffer first, so its byte count can be reported; for example
 		// a 1500-byte payload leaves Position at 1500, which becomes ContentLength.
-		if (response.ResponseInfo.Status.IsSuccess() && response?.ResponseInfo is { ContentLength: 0L, TransferEncoding: TransferEncoding.None, BodyType: ResponseBodyType.Default })
+		if (response.ResponseInfo.Status.IsSuccess() && response?.ResponseInfo is { ContentLength: 0L, TransferEncoding: TransferEncoding.None, BodyType: BodyType.Stream })
 		{
 			buffer ??= new MemoryStream();
 			buffer.Position = 0L;

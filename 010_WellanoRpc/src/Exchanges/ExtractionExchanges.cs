@@ -1,6 +1,8 @@
 using Wellano.Common;
 using Wellano.Extractors.Common;
 using Wellano.Logging;
+using VersionHistory = Wellano.Common.VersionHistory;
+using Wellano.Persistence;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.PathMappings.Collections;

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Security;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using Wellano.Common;
 using Wellano.Common.Security;
@@ -211,7 +212,7 @@ public static class ValbetiaAuthExtensions
         var channel = stream.AsChannel();
         // The unencrypted flow reads two status bytes: first whether the type is enabled, then
         // whether access is granted.
-        await channel.WriteByteAsync((byte)ConnectionType.Unencrypted, cancellationToken);
+        await channel.WriteByteAsync((byte)AuthenticationType.PlainAnonymous, cancellationToken);
         await channel.ReadAuthTypeEnabledAsync(cancellationToken);
         await channel.ReadAuthorizedAsync(cancellationToken);
         return stream;
@@ -235,7 +236,7 @@ public static class ValbetiaAuthExtensions
         }
 
         var channel = stream.AsChannel();
-        await channel.WriteByteAsync((byte)ConnectionType.TlsCustom, cancellationToken);
+        await channel.WriteByteAsync((byte)AuthenticationType.TlsCustom, cancellationToken);
 
         var res = (AuthenticationStatus)await channel.ReadByteAsync(cancellationToken);
         switch (res)
@@ -306,7 +307,7 @@ public static class ValbetiaAuthExtensions
     public static async Task<NegotiateStream> ConnectClientNegotiateAsync(this NetworkStream self, string targetPrincipalName, NetworkCredential networkCredential, CancellationToken cancellationToken)
     {
         var channel = self.AsChannel();
-        await channel.WriteByteAsync((byte)ConnectionType.NegotiateDefault, cancellationToken);
+        await channel.WriteByteAsync((byte)AuthenticationType.Negotiate, cancellationToken);
         // The enabled check happens on the raw stream, before the Kerberos handshake. The access
         // status is read afterwards over the negotiated stream.
         await channel.ReadAuthTypeEnabledAsync(cancellationToken);
@@ -461,7 +462,7 @@ public static class ValbetiaAuthExtensions
         }
 
         var channel = self.AsChannel();
-        await channel.WriteByteAsync((byte)ConnectionType.NegotiateCustom, cancellationToken);
+        await channel.WriteByteAsync((byte)AuthenticationType.NegotiateCustom, cancellationToken);
         await channel.ReadAuthTypeEnabledAsync(cancellationToken);
         // The Kerberos layer uses the process's own Windows identity. The given user and password
         // are sent afterwards as custom credentials inside the encrypted stream.

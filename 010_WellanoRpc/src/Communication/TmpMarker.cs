@@ -1,2 +1,0 @@
-namespace Wellano.Rpc.Communication;
-internal static class TmpMarker { }

@@ -1,2 +1,0 @@
-namespace Wellano.Rpc.Server;
-internal static class TmpMarker { }

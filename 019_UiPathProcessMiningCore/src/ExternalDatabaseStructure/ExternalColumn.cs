@@ -7,3 +7,8 @@ public record ExternalColumn(ExternalTable Table, string ColumnName)
     /// </summary>
     public static implicit operator string(ExternalColumn column) => column.Table.TableName + "." + column.ColumnName;
 }
+
+/// <summary>
+/// A column computed in a query (a CTE or derived table) rather than stored; it is an ExternalColumn.
+/// </summary>
+public record DerivedColumn(ExternalTable Table, string ColumnName) : ExternalColumn(Table, ColumnName);

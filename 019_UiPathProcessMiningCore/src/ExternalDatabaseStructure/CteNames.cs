@@ -1,7 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using UiPath.ProcessMining.Core.ExternalDatabaseStructure;
-using UiPath.ProcessMining.Core.Insights.AutomationTracker;
-using UiPath.ProcessMining.Core.Insights.QueueItemEvents;
 
 namespace UiPath.ProcessMining.Core.ExternalDatabaseStructure;
 
@@ -17,7 +15,7 @@ public record SelectedJobsWithQueueItemsForIngestionCte() : ExternalTable("selec
     /// <summary>
     /// Column name is taken from the QueueItemId type so it stays in step with the source table.
     /// </summary>
-    public ExternalColumn QueueItemId => new ExternalColumn(this, UiPath.ProcessMining.Core.Insights.QueueItemEvents.QueueItemId.ColumnName);
+    public ExternalColumn QueueItemId => new ExternalColumn(this, Insights.QueueItemEvents.QueueItemId.ColumnName);
 }
 
 [ExcludeFromCodeCoverage]
@@ -27,7 +25,7 @@ public record PopulatedTransactionsCte() : ExternalTable("populated_transactions
 	/// Derived columns are computed in the query, not read from a stored table.
 	/// </summary>
 	public DerivedColumn TransactionNamePopulated => new(this, "TRANSACTIONNAME_populated");
-    public ExternalColumn TransactionId => new(this, UiPath.ProcessMining.Core.Insights.AutomationTracker.TransactionId.ColumnName);
+    public ExternalColumn TransactionId => new(this, Insights.AutomationTracker.TransactionId.ColumnName);
 }
 
 [ExcludeFromCodeCoverage]

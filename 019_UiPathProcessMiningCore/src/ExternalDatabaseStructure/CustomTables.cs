@@ -1,4 +1,4 @@
-using UiPath.ProcessMining.Core.ExternalDatabaseStructure.AutomationCte;
+using static UiPath.ProcessMining.Core.ExternalDatabaseStructure.AutomationCte;
 using System.Diagnostics.CodeAnalysis;
 
 #nullable enable

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using UiPath.ProcessMining.Contracts.VirtualQueries.Attributes;
 
 namespace UiPath.ProcessMining.Core.ExternalDatabaseStructure;
 

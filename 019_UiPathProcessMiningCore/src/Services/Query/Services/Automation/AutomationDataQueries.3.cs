@@ -1,7 +1,7 @@
 #nullable enable
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.ExternalDatabaseStructure;
-using UiPath.ProcessMining.Core.ExternalDatabaseStructure.Insights;
+using static UiPath.ProcessMining.Core.ExternalDatabaseStructure.Insights;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.Automation;

@@ -5,7 +5,7 @@ using UiPath.Orchestrator.Web.ClientV3;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.ExternalDatabaseStructure;
-using UiPath.ProcessMining.Core.ExternalDatabaseStructure.AutomationCte;
+using static UiPath.ProcessMining.Core.ExternalDatabaseStructure.AutomationCte;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Ast.Transform;
 using UiPath.ProcessMining.Database.Snowflake;

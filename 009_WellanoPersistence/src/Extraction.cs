@@ -182,9 +182,7 @@ namespace Wellano.Persistence
             writer.Write(@"keywords", Keywords);
             writer.Write(@"lastChange", lastChange);
             writer.Write(@"source", source?.ItemName);
-            // The type has alias names; the first declared one is written, as enum formatting may
-            // pick any of them.
-            writer.Write(@"type", type is { } t ? Array.Find(typeof(ExtractionType).GetFields(), f => f.IsStatic && t.Equals(f.GetValue(null)))!.Name : null);
+            writer.Write(@"type", type);
             writer.Write(@"requiresSapCredentials", requiresSapCredentials);
         }
 

@@ -162,9 +162,11 @@ namespace Wellano.Json
 		public void Write(string name, double? value) { if (value.HasValue) { WriteName(name); Write(value.Value); } }
 
 		/// <summary>
-		/// Enums are written by name, which ReadEnum reads back.
+		/// Enums are written by name, which ReadEnum reads back. Where a value has alias names, the
+		/// first declared one is written, as enum formatting may pick any of them.
 		/// </summary>
-		public void Write(string name, Enum value) => Write(name, value?.ToString());
+		public void Write(string name, Enum value) => Write(name, value is null ? null
+			: Array.Find(value.GetType().GetFields(), f => f.IsStatic && value.Equals(f.GetValue(null)))?.Name ?? value.ToString());
 
 		public void Write(string name, byte[] value) => Write(name, value == null ? null : Convert.ToBase64String(value));
 

@@ -303,7 +303,7 @@ public sealed class UsageDataWorker<TTime>(
             utcNow,
             usageObject.Version);
         
-        await usageStore.PutAsync(path, usageObject, cancellationToken);
+        await usageStore.PutAsync(path, FileMode.Create, usageObject, cancellationToken);
         
         return new Resource<ValidLogPath, UsageStorageObject>(
             path, 

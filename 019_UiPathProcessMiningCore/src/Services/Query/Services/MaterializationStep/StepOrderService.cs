@@ -17,7 +17,7 @@ public class StepOrderService : IStepOrderService
     /// <summary>
     /// Gets the execution order of steps.
     /// </summary>
-    public IEnumerable<(MaterializeMode Mode, Type Step)> Steps => _mode switch
+    public IEnumerable<(MaterializeMode mode, Type serviceType)> Steps => _mode switch
     {
         MaterializeMode.Prepare => PrepareSteps.Select(x => (MaterializeMode.Prepare, x)),
         MaterializeMode.Materialize => MaterializeSteps.Select(x => (MaterializeMode.Materialize, x)),

@@ -18,7 +18,7 @@ public static class Insights
     public static TaskSlaConfigsTable TaskSlaConfigs { get; } = new();
     public static RobotLogsTable RobotLogs { get; } = new();
     public static AutomationTracker AutomationTracker { get; } = new();
-    public static ExternalTable ProcessRuns { get; } = new("PROCESSRUNS");
+    public static ProcessRunsTable ProcessRuns { get; } = new();
 }
 
 /// <summary>
@@ -112,4 +112,14 @@ public record TasksTable() : ExternalTable("TASKS")
     public ExternalColumn CreationTime => new(this, "CREATIONTIME");
     public ExternalColumn LastAssignedTime => new(this, "LASTASSIGNEDTIME");
     public ExternalColumn CompletionTime => new(this, "COMPLETIONTIME");
+}
+
+[ExcludeFromCodeCoverage]
+public record ProcessRunsTable() : ExternalTable("PROCESSRUNS")
+{
+    public ExternalColumn TenantKey => new(this, "TENANTKEY");
+    public ExternalColumn InstanceId => new(this, "INSTANCEID");
+    public ExternalColumn Status => new(this, "STATUS");
+    public ExternalColumn PackageVersion => new(this, "PACKAGEVERSION");
+    public ExternalColumn EventTimeUtc => new(this, "EVENTTIMEUTC");
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
+using UiPath.ProcessMining.Core.ExternalDatabaseStructure;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.Automation;
 

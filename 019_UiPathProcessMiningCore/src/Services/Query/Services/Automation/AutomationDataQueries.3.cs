@@ -21,35 +21,35 @@ public static partial class AutomationDataQueries
             {
             new ColumnExpression
                 (
-                    expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.JobId),
-                    alias: null
+                    Expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.JobId),
+                    Alias: null
                 ),
                  new ColumnExpression
                 (
-                    expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.ProcessVersion),
-                    alias: null
+                    Expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.ProcessVersion),
+                    Alias: null
                 ),
                 new ColumnExpression
                 (
-                    expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.HostMachineName),
-                    alias: null
+                    Expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.HostMachineName),
+                    Alias: null
                 ),
                 new ColumnExpression
                 (
-                    expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.RobotName),
-                    alias: null
+                    Expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.RobotName),
+                    Alias: null
                 ),
                 new ColumnExpression
                 (
-                    expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.RobotType),
-                    alias: null
+                    Expression: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.RobotType),
+                    Alias: null
                 ),
             },
             from: new From(new TableAlias(TransformedDataSchema.JobEventsWithOrder)),
             where: new Where(
                      new BooleanOperatorEqual(
-                       left: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.EventOrder),
-                       right: new ConstantInteger(1))
+                       Lhs: new ColumnReference(TransformedDataSchema.JobEventsWithOrder.EventOrder),
+                       Rhs: new ConstantInteger(1))
                       ),
             groupBy: null,
             with: null,
@@ -66,20 +66,20 @@ public static partial class AutomationDataQueries
             // This is used to match lineages. In english, this column is refered to as "Trace Package Version"
             new ColumnExpression
                 (
-                    expression: new ColumnReference(ProcessRuns.PackageVersion),
-                    alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TracePackageVersion.ColumnName)
+                    Expression: new ColumnReference(ProcessRuns.PackageVersion),
+                    Alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TracePackageVersion.ColumnName)
                 ),
             // The naming conflict is because canvas depends on naming trace package version to trace id. And TraceId is traditionally used in the Process Mining product to refer to what lineages refer to as Job Package Version.
             new ColumnExpression
                 (
-                    expression: new Replace(new ColumnReference(ProcessRuns.InstanceId), new ConstantText("-"), new ConstantText(string.Empty)),
-                    alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TraceId.ColumnName)
+                    Expression: new Replace(new ColumnReference(ProcessRuns.InstanceId), new ConstantText("-"), new ConstantText(string.Empty)),
+                    Alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TraceId.ColumnName)
                 ),
             // See core events for TraceStatus explanation.
             // For Orchestrator the pending/resuming/retrying can never be a final state for these purposes. As this reflects a transient state that is job not final.
             new ColumnExpression
                 (
-                    expression: new CaseWhen(
+                    Expression: new CaseWhen(
                         [
                             ConditionValueStringMapping(ProcessRuns.Status, "Faulted", "Faulted"),
                             ConditionValueStringMapping(ProcessRuns.Status, "Cancelled", "Cancelled"),
@@ -88,14 +88,14 @@ public static partial class AutomationDataQueries
                             new ConditionAndValue(
                                 new OrNode(
                                     [
-                                        new BooleanOperatorEqual(left: new ColumnReference(ProcessRuns.Status), right: new ConstantText("Running")),
-                                        new IsNullOperator(operand: new ColumnReference(ProcessRuns.Status))
+                                        new BooleanOperatorEqual(Lhs: new ColumnReference(ProcessRuns.Status), Rhs: new ConstantText("Running")),
+                                        new IsNullOperator(Operand: new ColumnReference(ProcessRuns.Status))
                                     ]),
-                                value: new ConstantText("Running")),
+                                Value: new ConstantText("Running")),
                             new ConditionAndValue(
                                 new InOperator(
-                                    left: new ColumnReference(ProcessRuns.Status),
-                                    right: new ExpressionList(
+                                    Operand: new ColumnReference(ProcessRuns.Status),
+                                    Sequence: new ExpressionList(
                                         [
                                             new ConstantText("Pausing"),
                                             new ConstantText("Canceling"),
@@ -103,14 +103,14 @@ public static partial class AutomationDataQueries
                                             new ConstantText("Pending"),
                                             new ConstantText("Retrying")
                                         ])),
-                                value: new ConstantText("Transitioning")),
+                                Value: new ConstantText("Transitioning")),
                         ],
-                        @else: new ConstantText("Unknown")),
-                    alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TraceStatus.ColumnName)
+                        @default: new ConstantText("Unknown")),
+                    Alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.TraceStatus.ColumnName)
                 ),
             new ColumnExpression
                 (
-                expression: new Over(
+                Expression: new Over(
                      new RowNumber(),
                      new OverPartitionBy(
                         [
@@ -118,7 +118,7 @@ public static partial class AutomationDataQueries
                         ]),// Ensures the rows for row number cannot have duplicates of the same instance id. For Job, this is a unique field that will be specific to this point.
                         new OrderBy(new ColumnReference(ProcessRuns.EventTimeUtc), SortOrder.Descending)
                     ),
-                    alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.RowNumber.ColumnName)
+                    Alias: new ColumnAlias(TransformedDataSchema.ProcessRunsWithRowNumber.RowNumber.ColumnName)
                 )
         },
         from: new From(new TableName(ExternalDatabaseStructure.Insights.ProcessRuns.TableName)),

@@ -47,14 +47,14 @@ public static partial class AutomationDataQueries
                     ConditionValueIntegerMappingMinAggregate(ExternalDatabaseStructure.Insights.Tasks.Type, 5, "App")
                 }), new ColumnAlias(TransformedDataSchema.TasksDeduplicated.Type.ColumnName)),
                 new ColumnExpression(new DateDiff(
-                    datetimePart: DateTimePart.MILLISECOND,
-                    expression1: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CreationTime)),
-                    expression2: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.LastAssignedTime)))
+                    Part: DateTimePart.MILLISECOND,
+                    StartingDateTime: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CreationTime)),
+                    EndingDateTime: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.LastAssignedTime)))
                   , new ColumnAlias(TransformedDataSchema.TasksDeduplicated.AssigningTime.ColumnName)),
                 new ColumnExpression(new DateDiff(
-                    datetimePart: DateTimePart.MILLISECOND,
-                    expression1: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CreationTime)),
-                    expression2: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CompletionTime)))
+                    Part: DateTimePart.MILLISECOND,
+                    StartingDateTime: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CreationTime)),
+                    EndingDateTime: new Min(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.CompletionTime)))
                   , new ColumnAlias(TransformedDataSchema.TasksDeduplicated.CompletionTime.ColumnName))
             },
             from: new From(new TableSourceJoin(new TableName(ExternalDatabaseStructure.Insights.Tasks), new TableAlias(TransformedDataSchema.AutomationTrackerProcessed), JoinType.Inner, new BooleanOperatorEqual(new ColumnReference(ExternalDatabaseStructure.Insights.Tasks.Key), new ColumnReference(TransformedDataSchema.AutomationTrackerProcessed.TaskId))))

@@ -17,7 +17,7 @@ public static partial class AutomationDataQueries
     /// </summary>
     public static SelectClause TaskSlaConfigsDeduplicated()
         => new(distinct: null,
-            columnOrExpressions:
+            columns:
             [
                 new ColumnExpression(
                     new Min(
@@ -84,7 +84,7 @@ public static partial class AutomationDataQueries
 
     public static SelectClause TaskDueDates()
         => new(distinct: null,
-            columnOrExpressions:
+            columns:
             [
                 new ColumnExpression(new ColumnReference(TransformedDataSchema.TaskSlaConfigsDeduplicated.TaskId)),
 

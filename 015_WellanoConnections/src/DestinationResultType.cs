@@ -12,5 +12,8 @@ namespace Wellano.Connections
         // Kinds the runtime names (another version): a stream result and parameter output.
         Stream = 10,
         ParameterOutput = 11,
+        // Kinds the test destinations and the corrupt type info name.
+        Table = 12,
+        NONE = 13,
     }
 }

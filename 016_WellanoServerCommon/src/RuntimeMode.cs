@@ -8,5 +8,7 @@ public enum RuntimeMode
 {
     Yunio,
     Xu,
-    Bc
+    Bc,
+    // The test builders' name for the client runtime.
+    Client = Xu
 }

@@ -125,7 +125,9 @@ public enum ServerAuthentication
 {
     None,
     Custom,
-    Kerberos
+    Kerberos,
+    // The test builders' name for Custom: Basic sign-in demanded once permissions are restricted.
+    RestrictedAccess = Custom
 }
 
 public enum TransferEncoding

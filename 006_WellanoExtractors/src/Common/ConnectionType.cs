@@ -117,4 +117,14 @@ public enum ConnectionType
 
     [Description("ms_fabric_mirror")]
     MicrosoftFabricMirroring,
+
+    // Names the test builders use for the same types: an SAP source and a CSV destination.
+    [Description("sap_rfc")]
+    Sap = SapRfc,
+
+    [Description("csv")]
+    SapCsvExtract = Csv,
+
+    [Description("csv")]
+    DestinationCSV = Csv,
 }

@@ -44,7 +44,7 @@ public sealed class ValidLogPath : ValidPathBase, IEquatable<ValidPath>
     /// </summary>
     /// <exception cref="ArgumentNullOrEmptyException">Throws if pathElements is null, or empty.</exception>
     /// <exception cref="ArgumentOutOfRangeException">Throws if any path element is invalid.</exception>
-    public static ValidLogPath FromRawSegments(string[] pathElements)
+    public static ValidLogPath FromRawSegments(params string[] pathElements)
     {
         // Rejecting null and zero length here keeps the last-element index below from being -1.
         if (pathElements == null || 0 == pathElements.Length)

@@ -1,3 +1,4 @@
+using Tests.Core;
 using Wellano.Logging;
 using Wellano.Persistence.AccessControl;
 using Wellano.Persistence.Authentication;
@@ -30,20 +31,14 @@ public class AccessTests
     [Fact]
     public async Task AccessControlGrantsAndDeniesByPrivilege()
     {
-        using var dir = new TempDir();
-        var log = new NullLogger();
-        var users = new UserPathMappings(dir.Path);
-        var userStore = new UserStore(log, users.General);
         var bob = ValidPath.FromRawName("bob");
-        users.Config.CreateSubdirectory(bob);
-        await userStore.PutAsync(bob, FileMode.Create, new User { Groups = ["writers"] }, default);
-        var server = new SingleJsonStore<Permission>(log, Path.Combine(dir.Path, "permission.json"));
-        await server.PutAsync(FileMode.Create, new Permission
+        var userStore = new ConfigurableTestStore<User>([(bob, u => u.Groups = ["writers"])]);
+        var server = new ConfigurableSingleStore<Permission>(p =>
         {
-            IsRestricted = true,
-            Users = [new PermissionEntry("bob", Privilege.Read)],
-            Groups = [new PermissionEntry("writers", Privilege.Write)],
-        }, default);
+            p.IsRestricted = true;
+            p.Users = [new PermissionEntry("bob", Privilege.Read)];
+            p.Groups = [new PermissionEntry("writers", Privilege.Write)];
+        });
 
         var ac = AccessControl.AccessControl.Custom(bob, userStore, server);
         Assert.Equal(Privilege.Read, await ac.HasServerPrivilegeAsync(Privilege.Read, default));

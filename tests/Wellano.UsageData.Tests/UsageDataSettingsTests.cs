@@ -10,7 +10,9 @@ public class UsageDataSettingsTests
         var dir = Directory.CreateTempSubdirectory("usage-").FullName;
         try
         {
-            var log = new LoggerCustom(_ => { }).WithSource("test");
+            var logger = new LoggerCustom(_ => { });
+            logger.Start(DateTime.UtcNow);
+            var log = logger.WithSource("test");
             var path = Path.Combine(dir, "usage.json");
             File.WriteAllText(path, "{\"collectUsageData\": false, \"cleanupPeriod\": \"7.00:00:00\"}");
             var settings = await UsageDataSettings.LoadAsync(log, path, default);

@@ -28,7 +28,9 @@ public class UsageDataWorkerTests
         var dir = Directory.CreateTempSubdirectory("usage-").FullName;
         try
         {
-            ILog log = new LoggerCustom(_ => { });
+            var logger = new LoggerCustom(_ => { });
+            logger.Start(DateTime.UtcNow);
+            ILog log = logger;
             var store = new UsagePersistenceStore<UsageStorageObject>(log, new FilePathMapping<ValidLogPath>(Path.Combine(dir, "data"), ".json", "*.json"));
             using var worker = new UsageDataWorker<UsageTimeProvider>(log.WithSource("usage"), store,
                 new UsageMetadataStore(log, Path.Combine(dir, "metadata.json")), new NoneUsageUpload(), new NoLicense(log.WithSource("env")));

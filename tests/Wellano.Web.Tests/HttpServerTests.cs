@@ -80,6 +80,7 @@ public class HttpServerTests
         try
         {
             var log = new LoggerCustom(_ => { });
+            log.Start(DateTime.UtcNow);
             var users = new Wellano.Persistence.PathMappings.DirectoryPathMapping(dir);
             var salt = System.Security.Cryptography.RandomNumberGenerator.GetBytes(16);
             await new UserCredentialStore(log, users).PutAsync(Wellano.Persistence.Core.ValidPath.FromRawName("bob"), FileMode.Create,

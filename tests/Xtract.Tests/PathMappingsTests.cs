@@ -26,7 +26,9 @@ public class PathMappingsTests
         var dir = Directory.CreateTempSubdirectory("xu-").FullName;
         try
         {
-            var store = new ConfigGeneralStore(dir, new LoggerCustom(_ => { }));
+            var log = new LoggerCustom(_ => { });
+            log.Start(DateTime.UtcNow);
+            var store = new ConfigGeneralStore(dir, log);
             store.Put(new ConfigGeneralSettings { LogMaxAge = 7 });
             Assert.True(File.Exists(new ServerPathMappings("rpc", dir, dir).General));
             Assert.Equal(7, store.Get().LogMaxAge);

@@ -127,4 +127,7 @@ public enum ConnectionType
 
     [Description("csv")]
     DestinationCSV = Csv,
+
+    // Another version's name that CorruptDestinationDefinition reports: no known connection type.
+    ROWBASED = Undefined,
 }

@@ -3,8 +3,6 @@ using System.Runtime.CompilerServices;
 using Wellano.Connections;
 using Wellano.Connections.Parameters;
 using Wellano.Extractors.Common;
-using Wellano.Extractors.Common.ConnectionDetails;
-using Wellano.Extractors.Common.RuntimeParameters;
 using Wellano.Json;
 using Wellano.Persistence.Infos;
 
@@ -35,7 +33,7 @@ public sealed class CorruptDestinationDefinition : IDestinationDefinition
   /// </summary>
   public CorruptDestinationDefinition(string initialTypeName) => this.InitialTypeName = initialTypeName;
 
-  public IDestination NewDestination(DestinationSettings settings, JobInfo jobInfo)
+  public IDestination NewDestination(Wellano.Connections.DestinationSettings settings, JobInfo jobInfo)
   {
     // Both NewDestination overloads throw, so a broken destination can never run an extraction.
     throw new NotSupportedException("destination is corrupt");

@@ -60,6 +60,7 @@ public class TestCsvWriter
             switch (column.ResultType)
             {
                 case ResultType.String:
+                case ResultType.Char:
                 case ResultType.String_Latin_1:
                     str = stringFilter.RemoveControlCharacters((string)value);
                     break;

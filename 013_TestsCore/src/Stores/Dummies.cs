@@ -9,10 +9,12 @@ using Wellano.Runtime.Core;
 namespace Tests.Core.Stores;
 
 /// <summary>
-/// A log that drops every entry.
+/// A log that drops every entry; started when made, as the stores' and builders' logs must be.
 /// </summary>
 public sealed class LogDummy : LoggerBase
 {
+    public LogDummy() => Start(DateTime.UtcNow);
+
     protected override void AppendUnchecked(in LogEntry entry)
     {
     }

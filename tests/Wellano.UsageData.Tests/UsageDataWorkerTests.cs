@@ -1,49 +1,80 @@
+using Tests.Core.Builder;
 using Wellano.Common.VersionHistory;
+using Wellano.Extractors.Common;
+using Wellano.Json;
 using Wellano.Licensing;
 using Wellano.Logging;
 using Wellano.Persistence;
 using Wellano.Persistence.Core;
+using Wellano.Persistence.Extensions;
 using Wellano.Persistence.Infos;
+using Wellano.Persistence.Monitoring;
 using Wellano.Persistence.PathMappings;
 using Wellano.Persistence.Stores;
 using Wellano.UsageData.Upload;
 
 namespace Wellano.UsageData.Tests;
 
-public class UsageDataWorkerTests
+public sealed class UsageDataWorkerTests : IDisposable
 {
-    /// <summary>An environment whose license cannot be had, so every collection round fails.</summary>
-    private sealed class NoLicense(LogWithSource log) : ICollectionEnvironment
+    private static readonly DateTime Now = new(2026, 3, 10, 12, 0, 0, DateTimeKind.Utc);
+    private static readonly ValidPath T001 = ValidPath.FromRawName("t001"), Sap = ValidPath.FromRawName("sap");
+    private readonly string dir = Directory.CreateTempSubdirectory("usage-").FullName;
+    private readonly ILog log = new LoggerCustom(_ => { });
+    private readonly UsagePersistenceStore<UsageStorageObject> store;
+    private readonly UsageDataWorker<UsageTimeProvider> worker;
+
+    public UsageDataWorkerTests()
     {
-        public LogWithSource Log() => log;
-        public Task<ProductLicense> CollectProductLicenseAsync(CancellationToken c) => throw new InvalidOperationException("no license");
-        public IAsyncEnumerable<RunUsageStatistics> CollectRunStatisticsAsync(UsageSystemMetadata m, DateTime createdAt, CancellationToken c) => throw new NotSupportedException();
-        public Task<GeneralUsageStatistics> CollectEnvironmentStatisticsAsync(UsageDataSettings settings, CancellationToken c) => throw new NotSupportedException();
-        public Task<VersionNumber> CollectCurrentVersionAsync(CancellationToken c) => throw new NotSupportedException();
+        ((LoggerBase)log).Start(DateTime.UtcNow);
+        store = new UsagePersistenceStore<UsageStorageObject>(log, new FilePathMapping<ValidLogPath>(Path.Combine(dir, "data"), ".json", "*.json"));
+        RunStatistics Run(DateTime at, RunState state) => new(at, state, TimeSpan.FromSeconds(3), 2, 1, null, T001, null, Sap, null, "42");
+        var env = new TestPersistenceBuilder(LicenseProduct.XU)
+            .WithConnections([(Sap, c => c.WithGeneral(g => g.ConnectionType = ConnectionType.Sap))])
+            .WithExtractions([(T001, e => e
+                .WithGeneral(g => (g.Type, g.Source) = (ExtractionType.Table, Sap))
+                .WithSourceDefinition(d => JsonReader.ReadJson(d, """{ "tables": [ { "name": "T001" } ] }""")))])
+            .WithRuns([(T001, r => r
+                .WithEntry(Now.AddDays(-2), Run(Now.AddDays(-2), RunState.FinishedNoErrors), "")
+                .WithEntry(Now.AddHours(-2), Run(Now.AddHours(-2), RunState.FinishedNoErrors), "")
+                .WithEntry(Now.AddHours(-1), Run(Now.AddHours(-1), RunState.Running), ""))])
+            .Build();
+        worker = new UsageDataWorker<UsageTimeProvider>(log.WithSource("usage"), store, new UsageMetadataStore(log, Path.Combine(dir, "metadata.json")),
+            new NoneUsageUpload(), new CollectionEnvironment<Runtime.RuntimeEnvironment>(log, new VersionNumber("1.2.3.4"), env));
+    }
+
+    public void Dispose()
+    {
+        worker.Dispose();
+        Directory.Delete(dir, true);
     }
 
     [Fact]
     public async Task WorkerSignalsReadyAndStopsOnTheStopByte()
     {
-        var dir = Directory.CreateTempSubdirectory("usage-").FullName;
-        try
-        {
-            var logger = new LoggerCustom(_ => { });
-            logger.Start(DateTime.UtcNow);
-            ILog log = logger;
-            var store = new UsagePersistenceStore<UsageStorageObject>(log, new FilePathMapping<ValidLogPath>(Path.Combine(dir, "data"), ".json", "*.json"));
-            using var worker = new UsageDataWorker<UsageTimeProvider>(log.WithSource("usage"), store,
-                new UsageMetadataStore(log, Path.Combine(dir, "metadata.json")), new NoneUsageUpload(), new NoLicense(log.WithSource("env")));
-            var stdout = new MemoryStream();
-            var run = worker.RunAsync(new MemoryStream([1, 2, 24]), stdout, Path.Combine(dir, "none", "settings.json"));
-            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10_000)));
-            await run;
-            Assert.Equal(new byte[] { 6 }, stdout.ToArray());
-            Assert.True(File.Exists(Path.Combine(dir, "metadata.json")));
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
+        var stdout = new MemoryStream();
+        var run = worker.RunAsync(new MemoryStream([1, 2, 24]), stdout, Path.Combine(dir, "none", "settings.json"));
+        Assert.Same(run, await Task.WhenAny(run, Task.Delay(10_000)));
+        await run;
+        Assert.Equal(new byte[] { 6 }, stdout.ToArray());
+        Assert.True(File.Exists(Path.Combine(dir, "metadata.json")));
+    }
+
+    [Fact]
+    public async Task FinishedRunsSinceTheLastCollectionAreStoredAndUnfinishedOnesKeptForLater()
+    {
+        var metadata = new UsageSystemMetadata { LastUpdate = Now.AddDays(-1) };
+
+        var (path, _) = (await worker.CollectAsync(new UsageDataSettings(), metadata, Now, default))!.Value;
+
+        var stored = new UsageStorageObject();
+        await store.GetAsync(path, stored, default);
+        Assert.Equal(Now, path.GetUtcDateTime());
+        Assert.Equal("1.2.3.4", stored.Version.ToString());
+        var run = Assert.Single(stored.Runs);
+        Assert.Equal((Now.AddHours(-2), RunState.FinishedNoErrors, 2, T001.AsHashed()), (run.StartedAt, run.RunState, run.RowsCount, run.ExtractionName));
+        Assert.Equal(ConnectionType.Sap, Assert.Single(stored.General.Connections).ConnectionType);
+        Assert.Equal(["T001"], Assert.Single(stored.General.Extractions).SapObjectNames);
+        Assert.Equal([T001.WithLog(Now.AddHours(-1))], metadata.UnfinishedRuns);
     }
 }

@@ -264,7 +264,8 @@ public sealed class UsageDataWorker<TTime>(
         // Cleanup measures age against DateTime.UtcNow, not TTime.Now().
         var now = DateTime.UtcNow;
         
-        foreach (var item in usageStore.ListNames())
+        // Stored names are nested (name, version, timestamp), so they are listed recursively.
+        foreach (var item in usageStore.ListNamesRecursive())
         {
             // The age comes from the timestamp carried in the stored name, the one CollectAsync
             // writes from utcNow.

@@ -17,7 +17,7 @@ namespace Wellano.UsageData.Tests;
 
 public sealed class UsageDataWorkerTests : IDisposable
 {
-    private static readonly DateTime Now = new(2026, 3, 10, 12, 0, 0, DateTimeKind.Utc);
+    private static readonly DateTime Now = new(2020, 3, 10, 12, 0, 0, DateTimeKind.Utc);
     private static readonly ValidPath T001 = ValidPath.FromRawName("t001"), Sap = ValidPath.FromRawName("sap");
     private readonly string dir = Directory.CreateTempSubdirectory("usage-").FullName;
     private readonly ILog log = new LoggerCustom(_ => { });
@@ -61,7 +61,7 @@ public sealed class UsageDataWorkerTests : IDisposable
     }
 
     [Fact]
-    public async Task FinishedRunsSinceTheLastCollectionAreStoredAndUnfinishedOnesKeptForLater()
+    public async Task FinishedRunsSinceTheLastCollectionAreStoredUnfinishedOnesKeptForLaterAndOldSnapshotsCleanedUp()
     {
         var metadata = new UsageSystemMetadata { LastUpdate = Now.AddDays(-1) };
 
@@ -76,5 +76,8 @@ public sealed class UsageDataWorkerTests : IDisposable
         Assert.Equal(ConnectionType.Sap, Assert.Single(stored.General.Connections).ConnectionType);
         Assert.Equal(["T001"], Assert.Single(stored.General.Extractions).SapObjectNames);
         Assert.Equal([T001.WithLog(Now.AddHours(-1))], metadata.UnfinishedRuns);
+
+        await worker.CleanupAsync(TimeSpan.FromDays(1), default);
+        Assert.False(File.Exists(store.PathMapping.ToPath(path)));
     }
 }

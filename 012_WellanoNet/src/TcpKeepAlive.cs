@@ -48,6 +48,15 @@ namespace Wellano.Net {
 		/// <exception cref="ArgumentNullException">Raised if socket is null</exception>
 		public void Set(Socket socket) {
 			if(null == socket) throw new ArgumentNullException(nameof(socket));
+			if(!OperatingSystem.IsWindows()) {
+				// Other systems lack KeepAliveValues; their socket options take whole seconds.
+				socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, Enabled);
+				if(Enabled) {
+					socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, checked((int)InactivityTimeout.TotalSeconds));
+					socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, checked((int)RetryTimeout.TotalSeconds));
+				}
+				return;
+			}
 			// Three 32-bit little-endian fields: on/off flag, idle time and probe interval, both
 			// in milliseconds. Bytes 1 to 3 stay zero, so the flag reads as 0 or 1.
 			byte[] byteBuffer = new byte[12];

@@ -32,7 +32,7 @@ public sealed class GetTableFunctionModulesServer : SourceOperationServer
             {
                 functions = QuickReadTable.GetExistingFunctionsForTable(r3Connection, false);
             }
-            catch (System.Exception ex) when (ex is NoAuthorityException || ex is NotAuthorizedException)
+            catch (NotAuthorizedException)
             {
                 functions = QuickReadTable.ExistingFunctionsForTableFallback;
             }

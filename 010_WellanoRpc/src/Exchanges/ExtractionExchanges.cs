@@ -87,88 +87,51 @@ public abstract class ExtractionExchangesBase<T> : ExtractionExchangesBase, IExc
 
     public IEnumerable<IServerExchange> NewServer(AccessControl accessControl)
     {
-        var naked = PathMappings.AddAccessControl(accessControl);
-        yield return new Administration<ValidPath>(
-            new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.DatabaseTableScope, naked.FileTableScope, naked.ColumnsOrder,
-            x => Privilege.RightToViewExtraction, Logger);
-        yield return new DeleteItem<ValidPath, IServerExchange>(
-            new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), x => Privilege.RightToModifyExtraction,
-            x => Delete(x));
+        // One permission store serves every exchange below, so all of them check the same
+        // per-item permissions.
+        var permissions = new NamedJsonStore<ValidPath, Permission>(Logger, PathMappings.Permission);
+        yield return GetAllDirNamesServer.RequiresServerAccess(Logger, Names.ListSubdirs, PathMappings.Config);
+        yield return CreateSubdirectoryServer.RequiresServerAndItemAccess(Names.CreateSubdir, PathMappings.Config,
+            PathMappings.Logs, Privilege.RightToModifyExtraction, accessControl, permissions);
+        yield return DeleteSubdirectoryServer.RequiresServerAndItemAccess(Names.DeleteSubdir, PathMappings.Config,
+            PathMappings.Logs, Privilege.RightToModifyExtraction, accessControl, permissions);
+        yield return new MoveSubdirectoryServer(Names.MoveSubdir, PathMappings.Config, PathMappings.Logs);
+        yield return DeleteServer<ValidPath>.RequiresServerAndItemAccess(Names.Delete, Delete, accessControl,
+            permissions, Logger, Privilege.RightToModifyExtraction);
 
-        // The clone needs only the view right on its source; a clone path that is null or not
-        // valid becomes null.
-        yield return new CloneExtraction(
-            new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.General, Logger,
-            Privilege.RightToViewExtraction,
-            clonePath: p =>
-            {
-                // Clone paths are worked out through a fresh access-controlled general scope,
-                // while the clone itself runs on the unwrapped mappings.
-                var ret = ((IFileTableScope<Generic.GeneralPersistence>)PathMappings).AddAccessControl(accessControl).Cloner.ClonePath(p);
-                return ret != null && ret.TryGetValidPath(out var v) ? v : null;
-            },
-            clone: (src, dest) =>
-            {
-                var ret = PathMappings.Cloner.Clone(src, dest, Logger);
-                return ret;
-            },
-            permissions: naked.Permissions);
+        // The clone needs only the view right on its source; the mappings clone every file but
+        // the general one, which is copied here.
+        yield return CloneServer<ValidPath>.RequiresServerAndItemAccess(Names.Clone, (src, dest) =>
+        {
+            PathMappings.General.Clone(src, dest, mustExist: true);
+            PathMappings.Clone(src, dest);
+        }, accessControl, permissions);
 
-        yield return new ReadItem<
-            ValidPath, Generic.GeneralPersistence.FileFormatMigrations, IServerExchange, CommonExtraction.Readable.General
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, naked.Generic.MigrateGeneral, Logger,
-            x => Privilege.RightToViewExtraction, x => x.FileData.ToReadable());
-        yield return new UpdateItem<
-            ValidPath, GenericPersistence, GenericPersistence.WritingFormats, IServerExchange, CommonExtraction.Generic.Updatable.General
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, Logger,
-            x => Privilege.RightToModifyExtraction,
-            (x, y) => x with { Generic = x.Generic with { General = y } },
-            c => c.FileData.GetPath.GetValidPath()
-        );
+        yield return GetContentServer<ValidPath>.RequiresServerAndItemAccess(Names.GetGeneral,
+            PathMappings.General, true, accessControl, permissions);
+        yield return new SetContentServer(Names.SetGeneral, PathMappings.General, FileMode.Create,
+            Privilege.RightToModifyExtraction, accessControl, permissions, Logger);
+        yield return new SetContentServer(Names.Create, PathMappings.General, FileMode.CreateNew,
+            Privilege.RightToModifyExtraction, accessControl, permissions, Logger);
 
-        yield return new ReadItem<
-            ValidPath, Generic.GeneralPersistence.FileFormatMigrations, IServerExchange, CommonExtraction.Readable.Source
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, naked.Generic.MigrateGeneral, Logger,
-            x => Privilege.RightToViewExtraction, x => x.FileData.ContainedExtraction.ToReadable());
-        yield return new UpdateItem<
-            ValidPath, GenericPersistence, GenericPersistence.WritingFormats,
-            IServerExchange, CommonExtraction.Updatable.Source
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, Logger,
-            x => Privilege.RightToModifyExtraction,
-            (x, y) => x with { Generic = x.Generic with { ContainedExtraction = x.ContainedExtraction with { Source = y } } },
-            c => c.FileData.GetPath.GetValidPath()
-        );
+        yield return GetContentServer<ValidPath>.RequiresServerAndItemAccess(Names.GetSource,
+            PathMappings.Source, true, accessControl, permissions);
+        yield return new SetContentServer(Names.SetSource, PathMappings.Source, FileMode.Create,
+            Privilege.RightToModifyExtraction, accessControl, permissions, Logger);
 
-        yield return new GetList(
-            naked.FileBasenames, naked.DatabaseTableScope, naked.FileTableScope,
-            accessControl, naked.Permissions,
-            naked.General, naked.Generic.MigrateGeneral,
-            x => Privilege.RightToViewExtraction,
-            naked.ContainedExtractionMappings.GetContainedExtraction,
-            Logger
-        );
+        yield return GetContentServer<ValidPath>.RequiresServerAndItemAccess(Names.GetPermission,
+            PathMappings.Permission, false, accessControl, permissions);
+        yield return new SetContentServer(Names.SetPermission, PathMappings.Permission, FileMode.Create,
+            Privilege.ChangePermission, accessControl, permissions, Logger);
 
-        yield return new AddToDatabaseNoJobFile<
-            ValidPath, Generic.GeneralPersistence.FileFormatMigrations,
-            IServerExchange, (ValidPath, ExtractionFiles.Generic.GeneralPersistence.FileFormat)
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.FileTableScope,
-            naked.General,
-            naked.Generic.MigrateGeneral, Logger,
-            Privilege.RightToModifyExtraction, Privilege.RightToViewExtraction,
-            naked.GetType);
+        yield return GetAllContentServer<ValidPath>.RequiresServerAndItemAccess(Logger, Names.GetList,
+            PathMappings.General, accessControl, permissions);
 
-        yield return new GetLastRuns(Logger,
-            naked.GetUtc,
-            naked.Permissions,
-            accessControl,
-            naked.ContainedExtractionMappings.GetOutputParameters,
-            naked.FileBasenames,
-            x => Privilege.RightToViewExtraction);
+        yield return new GetLastRunsServer(Logger, PathMappings.Logs, accessControl, permissions);
+        yield return new GetLastRunServer(accessControl, permissions, PathMappings.NewStatisticsStore(Logger));
+        yield return new GetExtractionRunsServer(Logger, PathMappings.Logs);
+        yield return new GetRunInfoServer(Names.GetLog, PathMappings.Logs, ".log");
+        yield return new GetRunInfoServer(Names.GetRun, PathMappings.Logs, ".json");
 
         // Extension exchanges come after the common ones, so the common ones are always listed
         // first.
@@ -197,11 +160,22 @@ public class ProductExchanges : IExchangeFactory
 
     public IEnumerable<IServerExchange> NewServer(AccessControl accessControl)
     {
-        // The only exchange given here is the ping reply, which writes the client build to stderr.
+        // The ping reply writes the client build to stderr.
         yield return new Pong(Names.Pong, build =>
         {
             Console.Error.WriteLine($"server -- client version {build}");
         });
+        yield return new GetVersionServer(ourVersion, _ => { });
+        yield return new GetLicenseStatusServer(productPathMappings.Name, productPathMappings.LicensePath);
+        yield return new RestartServer(serviceName);
+        yield return new GetCertificatesServer();
+        yield return new GetCertificateStoresServer();
+        yield return new GetContentSingleServer(Names.GetTlsSettings, productPathMappings.TlsSettings);
+        yield return new SetContentSingleServer(Names.SetTlsSettings, productPathMappings.TlsSettings);
+        yield return new GetContentSingleServer(Names.GetServerPermission, productPathMappings.ServerPermission);
+        yield return new SetContentSingleServer(Names.SetServerPermission, productPathMappings.ServerPermission);
+        yield return new GetContentSingleServer(Names.GetEndpoint, productPathMappings.Endpoint);
+        yield return new SetContentSingleServer(Names.SetEndpoint, productPathMappings.Endpoint);
     }
 
     public ProductExchanges(in ProductPathMappings productPathMappings, in VersionHistory.VersionNumber ourVersion, in string serviceName)
@@ -258,45 +232,16 @@ public sealed class ServerExchanges : IExchangeFactory
     {
         // Exchange names embed the server name, so each server kind gets its own distinct set.
         var names = new ExchangeNames(((IServerPathMappings)serverPathMappings).ServerName);
-        var mm = serverPathMappings.AddAccessControl(accessControl);
-        yield return new ReadItem<
-            Nil, Server.JsonPersistence.FileFormatMigrations, IServerExchange, Server.Readable
-        >(new NoName(),
-            mm.General, mm.MigrateGeneral, logger,
-            x => Privilege.RightToViewExtraction, x => x.ToReadable());
-
-        yield return new ReplaceItem<
-            Nil, Server.WritingFormats, Server.WritingFormats, IServerExchange, Server.Writable
-        >(new NoName(),
-            mm.General, logger,
-            x => Privilege.RightToModifyExtraction,
-            x => Server.ToWritable(x, mm.GetServerTypes));
-
-        yield return new GetLogList
-        (
-            mm.ListWorkerLogs, mm.ListListenerLogs,
-            new Nil[] { default }.ToList(),
-            new NoName(),
-            accessControl, mm.Permissions,
-            mm.General, mm.MigrateGeneral,
-            x => Privilege.RightToViewExtraction,
-            logger
-        );
-
-        yield return new GetLog(
-            mm.ListWorkerLogs.ListingNames, mm.ListListenerLogs.ListingNames,
-            new NoName(),
-            accessControl, mm.Permissions,
-            mm.General, mm.MigrateGeneral,
-            x => Privilege.RightToViewExtraction,
-            (x, i, l, pool, q, name, cancellationToken) => mm
-                .Listing.WhenGetListingStarted(x, i, l, pool, q, name, cancellationToken),
-            (x, i, pool, log, q, name, cancellationToken) => mm
-                .Listing.WhenGetListing(x, i, pool, log, q, name, cancellationToken),
-            mm.Listing.LogPoolNames.ShortListeningName,
-            mm.Listing.LogPoolNames.ShortWorkerName,
-            logger
-        );
+        yield return new GetContentSingleServer(names.GetGeneral, serverPathMappings.General);
+        yield return new SetContentSingleServer(names.SetGeneral, serverPathMappings.General);
+        yield return GetAllNamesServer<ValidLogPath>.RequiresServerAccess(logger, names.GetListenerLogList,
+            serverPathMappings.LogsListener);
+        yield return GetContentServer<ValidLogPath>.RequiresServerAccess(names.GetListenerLog,
+            serverPathMappings.LogsListener, true);
+        yield return GetAllNamesServer<ValidLogPath>.RequiresServerAccess(logger, names.GetWorkerLogList,
+            serverPathMappings.LogsWorker);
+        yield return GetContentServer<ValidLogPath>.RequiresServerAccess(names.GetWorkerLog,
+            serverPathMappings.LogsWorker, true);
     }
 
     /// <summary>
@@ -343,91 +288,16 @@ public sealed class UserExchanges : IExchangeFactory
 
     public IEnumerable<IServerExchange> NewServer(AccessControl accessControl)
     {
-        var naked = userPathMappings.AddAccessControl(accessControl);
-        yield return new GetListNames
-        (
-            naked.Credentials,
-            naked.PermissionStore, naked.General, naked.Credentials, accessControl, naked.Permissions,
-            naked.MigrateGeneral,
-            x => Privilege.RightToViewUser,
-            logger
-        );
-
-        yield return new ReadItem<
-            ValidPath, UserConfigPersistence.FileFormatMigrations, IServerExchange, UserConfig.Readable
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, naked.MigrateGeneral, logger,
-            x => Privilege.RightToViewUser, UserConfig.ToReadable);
-
-        yield return new UpdateItem<
-            ValidPath, UserConfigPersistence.JsonPersistence, UserConfigPersistence.WritingFormats,
-            IServerExchange, string?
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.General,
-            logger,
-            x => Privilege.RightToSetPassword,
-            static (x, y) => x with { Password = y },
-            x => x.FileData.GetPath.GetValidPath());
-
-        yield return new ReplaceItem<
-            ValidPath, UserConfigPersistence.FileFormatMigrations, UserConfigPersistence.WritingFormats,
-            IServerExchange, UserConfig.Writable
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.General,
-            logger,
-            x =>
-            {
-                // The "is var _" pattern always matches, so the password right is added whenever
-                // PasswordProvided is true, even for an empty password.
-                if (x.PasswordProvided && x.Password!.IsNotNullOrEmpty() is var _)
-                {
-                    return [Privilege.RightToModifyUser, Privilege.RightToSetPassword];
-                }
-
-                return [Privilege.RightToModifyUser];
-            },
-            x => x.ToWritable());
-
-        yield return new AddToDatabaseNoJobFile<
-            ValidPath, UserConfigPersistence.FileFormatMigrations,
-            IServerExchange, (ValidPath, ExtractionFiles.Generic.GeneralPersistence.FileFormat)
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.DatabaseTableScope,
-            naked.General,
-            naked.MigrateGeneral, logger,
-            x =>
-            {
-                // The creation right grows with what the new user gets: a password and admin need
-                // the strongest right, a password alone the middle one, and anything else the
-                // weakest.
-                return x.ValidatedNew() switch
-                {
-                    ({ } y, true, true) => Privilege.RightToCreateUserWithPasswordAndAdmin,
-                    ({ } y, true, _) => Privilege.RightToCreateUserWithPassword,
-                    _ => Privilege.RightToCreateUserWithoutPassword,
-                };
-            },
-            Privilege.RightToViewUser, cancellationToken => x =>
-                UserConfigPersistence.NewProper(x, cancellationToken, this));
-
-        yield return new DeleteIfPermitted
-        (
-            new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions), naked.General,
-            x => Privilege.RightToDeleteUser,
-            logger, x =>
-            {
-                // The user's mapping lock is freed only after the delete, and it is freed whatever
-                // the delete outcome.
-                var outcome = naked.Delete(x, logger);
-                MappingsSubdir.FreeUser(naked.Mappings.LockerPath, x);
-
-                return outcome;
-            },
-            naked.MigrateGeneral
-        );
-
-        yield return new GetPrivilege<
-            ValidPath, UserConfigPersistence.FileFormatMigrations, IServerExchange
-        >(new AuthenticatedNameServer<ValidPath>(accessControl, naked.Permissions),
-            naked.General, naked.MigrateGeneral,
-            Privilege.RightToViewUser, logger);
+        yield return GetUserNamesServer.RequiresServerAccess(logger, Names.GetList, accessControl,
+            userPathMappings.General);
+        yield return GetContentServer<ValidPath>.RequiresServerAccess(Names.GetGeneral, userPathMappings.General, true);
+        yield return new SetContentServer(Names.SetGeneral, userPathMappings.General, FileMode.Create,
+            Privilege.RightToModifyUser, logger);
+        yield return new SetUserServer(credentialStore, accessControl, isNew: false);
+        yield return new SetUserServer(credentialStore, accessControl, isNew: true);
+        yield return DeleteServer<ValidPath>.RequiresServerAccess(Names.Delete, userPathMappings.Delete, logger,
+            Privilege.RightToDeleteUser);
+        yield return GetUserPrivilegeServer.NewAsync(accessControl, CancellationToken.None).GetAwaiter().GetResult();
     }
 
     public readonly struct Names

@@ -1,4 +1,5 @@
 using Wellano.Persistence.AccessControl;
+using Wellano.Rpc.Exchanges;
 
 namespace Wellano.Rpc;
 

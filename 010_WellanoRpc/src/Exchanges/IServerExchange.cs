@@ -1,6 +1,6 @@
 using Wellano.Persistence.AccessControl;
 
-namespace Wellano.Rpc;
+namespace Wellano.Rpc.Exchanges;
 
 /// <summary>
 /// The server side of an exchange; the server checks RequiredPrivilege before the request's units are parsed.

@@ -721,5 +721,7 @@ public enum ErrorMessageKeys
     /// the next number without shifting existing ones.
     /// </summary>
     [MessageCategory(MessageCategory.User)]
-    MissingOrchestratorFolder
+    MissingOrchestratorFolder,
+    [MessageCategory(MessageCategory.Unexpected)]
+    MismatchInDataModelType
 }

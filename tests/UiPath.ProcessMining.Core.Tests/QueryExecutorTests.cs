@@ -11,7 +11,7 @@ namespace UiPath.ProcessMining.Core.Tests;
 
 public class QueryExecutorTests
 {
-    private sealed class Warehouse(string? schema) : IWarehouseExecutionService
+    internal sealed class Warehouse(string? schema) : IWarehouseExecutionService
     {
         public TenantId TenantId { get; set; }
         public string DataSetId => "app";
@@ -21,7 +21,7 @@ public class QueryExecutorTests
         public IWarehouseExecutionService SetDataSetId(string dataSetId, string? schemaName) => this;
     }
 
-    private sealed class Pool(IDbConnection connection) : IWarehouseConnectionPool
+    internal sealed class Pool(IDbConnection connection) : IWarehouseConnectionPool
     {
         public Task<IDbConnection> GetAsync(string warehouse, CancellationToken cancellationToken) => Task.FromResult(connection);
         public Task<IDbConnection> GetAdminConnection(string warehouse, CancellationToken cancellationToken) => Task.FromResult(connection);

@@ -2,7 +2,7 @@
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.Services.Query.Ast.DescribeTables;
+using static UiPath.ProcessMining.Core.Services.Query.Ast.DescribeTables;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer;
 using UiPath.ProcessMining.Core.Services.Query.Execution;

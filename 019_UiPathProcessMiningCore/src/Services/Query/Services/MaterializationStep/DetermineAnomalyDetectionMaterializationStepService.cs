@@ -3,7 +3,7 @@ using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.Services.Query.Ast.DescribeColumns;
+using static UiPath.ProcessMining.Core.Services.Query.Ast.DescribeColumns;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Model.Queries;

@@ -9,7 +9,7 @@ using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Generic;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
-using UiPath.ProcessMining.Core.Services.Query.Ast.DescribeColumns;
+using static UiPath.ProcessMining.Core.Services.Query.Ast.DescribeColumns;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Utils;

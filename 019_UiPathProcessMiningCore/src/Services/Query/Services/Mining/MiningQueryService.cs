@@ -28,11 +28,11 @@ public class MiningQueryService : IMiningQueryService
         this._logger = logger;
     }
 
-    private async Task<string?> GetJsonFromProcessMetadataTable(Entities.IngestionVersionSet ingestionVersion, MetadataType type, CancellationToken cancellationToken)
+    private async Task<string?> GetJsonFromProcessMetadataTable(IngestionVersionSet ingestionVersion, MetadataType type, CancellationToken cancellationToken)
     {
         // Ingestion versions that include V6x0 use the prefixed table name; older ones use the
         // bare name.
-        var processMetadataTableName = ingestionVersion.IncludesVersion(Entities.IngestionVersions.V6x0)
+        var processMetadataTableName = ingestionVersion.IncludesVersion(IngestionVersions.V6x0)
             ? QueryConstants.PmtPrefixed("PMT_PROCESS_META_DATA")
             : "PMT_PROCESS_META_DATA";
 
@@ -73,7 +73,7 @@ public class MiningQueryService : IMiningQueryService
         }
     }
 
-    public async Task<GlobalLayoutDto> GetGlobalLayoutAsync(Entities.IngestionVersionSet ingestionVersion, MetadataType type, CancellationToken cancellationToken)
+    public async Task<GlobalLayoutDto> GetGlobalLayoutAsync(IngestionVersionSet ingestionVersion, MetadataType type, CancellationToken cancellationToken)
     {
         var json = await GetJsonFromProcessMetadataTable(ingestionVersion, type, cancellationToken);
         if (json is null)
@@ -94,7 +94,7 @@ public class MiningQueryService : IMiningQueryService
         }
     }
 
-    public async Task<ProcessModelDto> GetProcessModelAsync(Entities.IngestionVersionSet ingestionVersion, CancellationToken cancellationToken)
+    public async Task<ProcessModelDto> GetProcessModelAsync(IngestionVersionSet ingestionVersion, CancellationToken cancellationToken)
     {
         const MetadataType type = MetadataType.PROCESS_MODEL;
 

@@ -5,4 +5,7 @@ namespace UiPath.Platform.Telemetry;
 public interface ITelemetryContextProvider
 {
     IDisposable CreateNew(bool inheritCurrent = true);
+
+    /// <summary>The context of the current scope.</summary>
+    ITelemetryContext Current { get; }
 }

@@ -8,9 +8,9 @@ public static class EnumExtensions
     /// <summary>
     /// The EnumMember value of the member, or its name when it has none.
     /// </summary>
-    public static string GetEnumMemberValue<T>(this T value) where T : struct, Enum
+    public static string GetEnumMemberValue<T>(this T value) where T : Enum
     {
         var name = value.ToString();
-        return typeof(T).GetField(name)?.GetCustomAttribute<EnumMemberAttribute>()?.Value ?? name;
+        return value.GetType().GetField(name)?.GetCustomAttribute<EnumMemberAttribute>()?.Value ?? name;
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
-using UiPath.ProcessMining.Contracts.Infrastructure.RunPods;
 using UiPath.ProcessMining.Core.Extensions;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline;

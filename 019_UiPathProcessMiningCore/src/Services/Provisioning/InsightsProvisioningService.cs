@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.ExternalDatabaseStructure;
 using UiPath.ProcessMining.Core.Model.Exceptions;
-using UiPath.ProcessMining.Core.Resources;
 using UiPath.ProcessMining.Core.Services.Warehouse;
 using UiPath.ProcessMining.Database.Snowflake;
 using static UiPath.ProcessMining.Core.ExternalDatabaseStructure.Insights;

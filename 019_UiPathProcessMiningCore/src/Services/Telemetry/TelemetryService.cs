@@ -1,27 +1,15 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using ErrorReporting;
 using Newtonsoft.Json;
-using UiPath.Orchestrator.Connections;
-using UiPath.Orchestrator.Extractions.Packages.Driver.Services;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.Model;
 using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
-using UiPath.ProcessMining.Core.Services.Generic;
-using UiPath.ProcessMining.Core.Services.Ingestion;
-using UiPath.ProcessMining.Core.Services.Ingestion.Data;
-using UiPath.ProcessMining.Core.Services.IntegratedExtraction.Models;
-using UiPath.ProcessMining.Core.Services.IntegratedExtraction.Models.Extraction;
-using UiPath.ProcessMining.Core.Services.IntegratedExtraction.Models.Hints;
-using UiPath.ProcessMining.Core.Services.Local.Connections;
-using UiPath.ProcessMining.Core.Services.Local.Extract.Steps;
 using UiPath.ProcessMining.Core.Services.Query.Services.ApplicationMetadataContext;
 using UiPath.ProcessMining.Core.Utils;
 using UiPath.ProcessMining.ErrorReporting;
-using UiPath.ProcessMining.Storage.Utils;
 using UiPath.Platform.Telemetry;
 
 namespace UiPath.ProcessMining.Core.Services.Telemetry;
@@ -68,7 +56,7 @@ public class TelemetryService(
         telemetryProvider.TrackMetric(key, elapsed.TotalMilliseconds, telemetryContextProvider.Current.Duplicate());
     }
 
-    public void TrackEltBuildEvent(AppId appId, EltBuildEvent buildEvent, params (string Key, string Value)[] additionalProperties)
+    public void TrackEltBuildEvent(AppId appId, EltBuildEvent buildEvent, params (string name, string value)[] additionalProperties)
     {
         var telemetryContext = telemetryContextProvider.Current.Duplicate();
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UiPath.ProcessMining.Core.Utilities.Messaging;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline.DynamicDags
 {

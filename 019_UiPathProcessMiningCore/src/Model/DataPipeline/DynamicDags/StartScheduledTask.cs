@@ -1,6 +1,5 @@
 using System.Text.Json.Serialization;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Migration;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline.DynamicDags;
 

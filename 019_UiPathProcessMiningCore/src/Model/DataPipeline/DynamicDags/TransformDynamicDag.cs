@@ -1,9 +1,7 @@
 using UiPath.ProcessMining.Contracts;
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Config;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model.Config;
-using UiPath.ProcessMining.Migration;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline.DynamicDags;
 

@@ -11,6 +11,6 @@ public static class EnumExtensions
     public static string GetEnumMemberValue<T>(this T value) where T : Enum
     {
         var name = value.ToString();
-        return typeof(T).GetField(name)?.GetCustomAttribute<EnumMemberAttribute>()?.Value ?? name;
+        return value.GetType().GetField(name)?.GetCustomAttribute<EnumMemberAttribute>()?.Value ?? name;
     }
 }

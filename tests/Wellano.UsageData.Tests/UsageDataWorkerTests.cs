@@ -1,4 +1,5 @@
 using Tests.Core.Builder;
+using Tests.Core.Stores;
 using Wellano.Common.VersionHistory;
 using Wellano.Extractors.Common;
 using Wellano.Json;
@@ -20,13 +21,12 @@ public sealed class UsageDataWorkerTests : IDisposable
     private static readonly DateTime Now = new(2020, 3, 10, 12, 0, 0, DateTimeKind.Utc);
     private static readonly ValidPath T001 = ValidPath.FromRawName("t001"), Sap = ValidPath.FromRawName("sap");
     private readonly string dir = Directory.CreateTempSubdirectory("usage-").FullName;
-    private readonly ILog log = new LoggerCustom(_ => { });
+    private readonly ILog log = new LogDummy();
     private readonly UsagePersistenceStore<UsageStorageObject> store;
     private readonly UsageDataWorker<UsageTimeProvider> worker;
 
     public UsageDataWorkerTests()
     {
-        ((LoggerBase)log).Start(DateTime.UtcNow);
         store = new UsagePersistenceStore<UsageStorageObject>(log, new FilePathMapping<ValidLogPath>(Path.Combine(dir, "data"), ".json", "*.json"));
         RunStatistics Run(DateTime at, RunState state) => new(at, state, TimeSpan.FromSeconds(3), 2, 1, null, T001, null, Sap, null, "42");
         var env = new TestPersistenceBuilder(LicenseProduct.XU)

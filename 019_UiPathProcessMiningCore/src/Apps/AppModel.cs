@@ -28,7 +28,7 @@ public class AppModel : IAppModel
             // several processes appears once per process.
             specialFields.AddRange(
                 from p in Processes
-                from field in new[]
+                from @field in new[]
                 {
                     p.CaseIdentifier,
                     p.EventLog.EventId,
@@ -37,7 +37,7 @@ public class AppModel : IAppModel
                     p.Transitions?.FromNodeId,
                     p.Transitions?.ToNodeId
                 }.OfType<IField>()
-                select field);
+                select @field);
             return specialFields.AsReadOnly();
         }
     }

@@ -48,7 +48,7 @@ public record CalculatedField : IField
     public string DebugName => $"{Table.Fqn}.{Column} ({nameof(CalculatedField)})";
 
     public IExpression ToAst(IAstExpressionResolver resolver)
-        => Construction.DataQueryBuilderUtils.ToNonBooleanExpression(Expression, resolver);
+        => Services.Query.Construction.DataQueryBuilderUtils.ToNonBooleanExpression(Expression, resolver);
 
     public bool Equals(IField? other) => other is not null && Id.Equals(other.Id);
 

@@ -36,6 +36,9 @@ public record ColumnField : IField
 
     public string DebugName => $"{Table.Fqn}.{Column} ({GetType().Name})";
 
+    /// <summary>The table id and column, as the warehouse descriptions key them.</summary>
+    public string DbId => $"{Table.Id}.{Column}";
+
     /// <summary>The column qualified with its table's name, as a query on the table reads it.</summary>
     public IExpression ToColumnReference => new ColumnReference($"{Table.Fqn}.{Column.Value}");
 
@@ -64,7 +67,7 @@ public record ReferenceField : ColumnField
         _reference = field.Reference;
     }
 
-    public IField Reference => _resolver.GetField(_reference);
+    public ColumnField Reference => (ColumnField)_resolver.GetField(_reference);
 
     public virtual bool Equals(ReferenceField? other) => base.Equals(other);
 

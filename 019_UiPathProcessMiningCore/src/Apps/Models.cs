@@ -4,6 +4,7 @@ using CsvHelper.Configuration.Attributes;
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Versioning;
+using TaskType = UiPath.ProcessMining.Core.Model.DataPipeline.DdagTaskType;
 
 namespace UiPath.ProcessMining.Core.Apps;
 

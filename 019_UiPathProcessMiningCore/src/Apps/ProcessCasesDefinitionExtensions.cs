@@ -14,7 +14,7 @@ public static class ProcessCasesDefinitionExtensions
         // Display case id is required via GetColumnField, while most dto columns go through
         // GetOptionalColumnField. Conformance, cycle-time and waiting-time come from fixed columns
         // of the mined-cases table, not from the dto.
-        var cd = new ProcessCasesDefinition(caseId: caseId,
+        var cd = new ProcessCasesDefinition(caseId,
             resolver.GetColumnField(dto.DisplayCaseId),
             resolver.TryGetInternalPmtField(null, tableNames.MinedCases, new DataModel.ColumnId("CASE_CONFORMING")),
             resolver.GetOptionalColumnField(dto.CaseIsCompleted),

@@ -23,19 +23,19 @@ public static class ProcessDefinitionExtensions
         var (objectId, casesDefinition) = GetObjectTableAndCasesDefinition(process, tables, resolver);
         var eventLog = GetEventLog(process, objectId, resolver, tables, internalFieldsOptional);
         return new ProcessDefinition(
-            id: process.Id,
-            name: process.Display,
-            miner: process.Miner,
-            cases: casesDefinition,
-            eventLog: eventLog,
-            transitions: GetTransitions(process, objectId, tables, resolver),
-            variationDeviations: GetVariationDeviation(resolver, tables),
-            eventLogModelOnly: GetEventLogModelOnly(resolver),
-            transitionsModelOnly: GetTransitionsModelOnly(resolver),
-            highLevelEvents: HighLevelEventsDefinition.GetOptional(resolver),
-            highLevelEventCases: HighLevelEventCasesDefinition.GetOptional(resolver),
-            inefficiencies: GetInefficiencies(resolver, tables),
-            inefficiencyCases: GetInefficiencyCases(resolver, tables));
+            process.Id,
+            process.Display,
+            process.Miner,
+            casesDefinition,
+            eventLog,
+            GetTransitions(process, objectId, tables, resolver),
+            GetVariationDeviation(resolver, tables),
+            GetEventLogModelOnly(resolver),
+            GetTransitionsModelOnly(resolver),
+            HighLevelEventsDefinition.GetOptional(resolver),
+            HighLevelEventCasesDefinition.GetOptional(resolver),
+            GetInefficiencies(resolver, tables),
+            GetInefficiencyCases(resolver, tables));
     }
 
     /// <summary>
@@ -114,14 +114,14 @@ public static class ProcessDefinitionExtensions
     {
         string prefix = QueryConstants.QmPrefixed("MINED_EVENTS_MODEL_ONLY");
         return new(
-            caseId: resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("CASE_ID")),
-            nodeId: resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("NODE_ID")),
-            minedEventId: resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("MINED_EVENT_ID")),
-            activity: resolver.TryGetInternalPmtField(null, "MINED_NODES", new ColumnId("ACTIVITY")),
-            nodeType: resolver.TryGetInternalPmtField(null, "MINED_NODES", new ColumnId("NODE_TYPE")),
-            parentNodeId: resolver.TryGetInternalPmtField(new FieldId($"{prefix}_PARENT_NODE_ID")),
-            indirectlyFollowsLeftIndex: resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("INDIRECTLY_FOLLOWS_LEFT_INDEX")),
-            indirectlyFollowsRightIndex: resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("INDIRECTLY_FOLLOWS_RIGHT_INDEX")));
+            resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("CASE_ID")),
+            resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("NODE_ID")),
+            resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("MINED_EVENT_ID")),
+            resolver.TryGetInternalPmtField(null, "MINED_NODES", new ColumnId("ACTIVITY")),
+            resolver.TryGetInternalPmtField(null, "MINED_NODES", new ColumnId("NODE_TYPE")),
+            resolver.TryGetInternalPmtField(new FieldId($"{prefix}_PARENT_NODE_ID")),
+            resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("INDIRECTLY_FOLLOWS_LEFT_INDEX")),
+            resolver.TryGetInternalPmtField(null, "MINED_EVENTS_MODEL_ONLY", new ColumnId("INDIRECTLY_FOLLOWS_RIGHT_INDEX")));
     }
 
     /// <summary>
@@ -130,22 +130,22 @@ public static class ProcessDefinitionExtensions
     /// </summary>
     private static ProcessVariationDeviationsDefinition GetVariationDeviation(IAppObjectResolver resolver, IProcessTables processTables)
         => new(
-            id: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_ID")),
-            variationId: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("VARIATION_ID")),
-            deviation: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION")),
-            type: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_TYPE")),
-            metadata: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_METADATA")),
-            accepted: resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("ACCEPTED")));
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_ID")),
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("VARIATION_ID")),
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION")),
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_TYPE")),
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("DEVIATION_METADATA")),
+            resolver.TryGetInternalPmtField(null, processTables.VariationDeviations, new ColumnId("ACCEPTED")));
 
     /// <summary>
     /// Columns are optional, like those of the deviations table.
     /// </summary>
     private static InefficienciesDefinition GetInefficiencies(IAppObjectResolver resolver, IProcessTables processTables)
         => new(
-            id: resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("INEFFICIENCY_ID")),
-            type: resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("TYPE")),
-            inefficiency: resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("INEFFICIENCY")),
-            parentNodeId: resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("PARENT_NODE_ID")));
+            resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("INEFFICIENCY_ID")),
+            resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("TYPE")),
+            resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("INEFFICIENCY")),
+            resolver.TryGetInternalPmtField(null, processTables.Inefficiencies, new ColumnId("PARENT_NODE_ID")));
 
     /// <summary>
     /// Both fields share the inefficiency table's INEFFICIENCY_ID column name, which links each
@@ -153,6 +153,6 @@ public static class ProcessDefinitionExtensions
     /// </summary>
     private static InefficiencyCasesDefinition GetInefficiencyCases(IAppObjectResolver resolver, IProcessTables processTables)
         => new(
-            id: resolver.TryGetInternalPmtField(null, processTables.InefficiencyCases, new ColumnId("INEFFICIENCY_ID")),
-            caseId: resolver.TryGetInternalPmtField(null, processTables.InefficiencyCases, new ColumnId("CASE_ID")));
+            resolver.TryGetInternalPmtField(null, processTables.InefficiencyCases, new ColumnId("INEFFICIENCY_ID")),
+            resolver.TryGetInternalPmtField(null, processTables.InefficiencyCases, new ColumnId("CASE_ID")));
 }

@@ -34,11 +34,11 @@ public static class ProcessEventLogDefinitionExtensions
                         c.DisplayName ?? (QueryConstants.IsKnownInternalPrefixed(c.ColumnName.Value) ? c.ColumnName.Value[QueryConstants.KnownInternalPrefix.Length..] : c.ColumnName.Value),
                         FieldVisibility.Visible
                     ),
-                    Optional: false,
+                    false,
                     c.Type,
                     false,
                     false,
-                    Table: table
+                    table
                 );
 
                 table.AddField(field);

@@ -43,7 +43,7 @@ public static class ProcessTransitionsDefinitionExtensions
         var fallbackTableId = "MINED_TRANSITIONS";
 
         return new ProcessTransitionsDefinition(
-            TransitionsTable: transitionsTable.PrimaryKey ?? throw new BadProcessAppModelException(ErrorMessageKeys.MissingPrimaryKey, ("table", transitionsTable.Id)),
+            TransitionId: transitionsTable.PrimaryKey ?? throw new BadProcessAppModelException(ErrorMessageKeys.MissingPrimaryKey, ("table", transitionsTable.Id)),
             CaseId: resolver.GetInternalPmtField(caseTableId, fallbackTableId, new ColumnId("CASE_ID")),
             FromNodeId: resolver.GetInternalPmtField(dto?.FromNodeId, fallbackTableId, new ColumnId("FROM_NODE_ID")),
             ToNodeId: resolver.GetInternalPmtField(dto?.ToNodeId, fallbackTableId, new ColumnId("TO_NODE_ID")),
@@ -63,8 +63,8 @@ public static class ProcessTransitionsDefinitionExtensions
             ModelOnly: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("MODEL_ONLY")),
             EdgeId: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("EDGE_ID")),
             TransitionConformance: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("TRANSITION_CONFORMANCE")),
-            FromCaseSequenceIndexLocal: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("FROM_CASE_SEQUENCE_INDEX")),
-            ToCaseSequenceIndexLocal: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("TO_CASE_SEQUENCE_INDEX"))
+            TransitionFromCaseSequenceIndex: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("FROM_CASE_SEQUENCE_INDEX")),
+            TransitionToCaseSequenceIndex: resolver.TryGetInternalPmtField(null, fallbackTableId, new ColumnId("TO_CASE_SEQUENCE_INDEX"))
             );
     }
 
@@ -90,7 +90,7 @@ public static class ProcessTransitionsDefinitionExtensions
         var tableId = transitionsTable.Id;
 
         return new ProcessTransitionsDefinition(
-            TransitionsTable: transitionsTable.PrimaryKey ?? throw new BadProcessAppModelException(ErrorMessageKeys.MissingPrimaryKey, ("table", transitionsTable.Id)),
+            TransitionId: transitionsTable.PrimaryKey ?? throw new BadProcessAppModelException(ErrorMessageKeys.MissingPrimaryKey, ("table", transitionsTable.Id)),
             CaseId: resolver.GetInternalPmtField(foreignKeyToCase?.Id, tableId, new ColumnId("CASE_ID")),
             FromNodeId: resolver.GetInternalPmtField(dto?.FromNodeId, tableId, new ColumnId("FROM_NODE_ID")),
             ToNodeId: resolver.GetInternalPmtField(dto?.ToNodeId, tableId, new ColumnId("TO_NODE_ID")),
@@ -110,8 +110,8 @@ public static class ProcessTransitionsDefinitionExtensions
             ModelOnly: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("MODEL_ONLY")),
             EdgeId: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("EDGE_ID")),
             TransitionConformance: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("TRANSITION_CONFORMANCE")),
-            FromCaseSequenceIndexLocal: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("FROM_CASE_SEQUENCE_INDEX")),
-            ToCaseSequenceIndexLocal: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("TO_CASE_SEQUENCE_INDEX"))
+            TransitionFromCaseSequenceIndex: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("FROM_CASE_SEQUENCE_INDEX")),
+            TransitionToCaseSequenceIndex: resolver.TryGetInternalPmtField(null, tableId, new ColumnId("TO_CASE_SEQUENCE_INDEX"))
             );
     }
 

@@ -721,5 +721,11 @@ public enum ErrorMessageKeys
     /// the next number without shifting existing ones.
     /// </summary>
     [MessageCategory(MessageCategory.User)]
-    MissingOrchestratorFolder
+    MissingOrchestratorFolder,
+    [MessageCategory(MessageCategory.User)]
+    DisallowedAggregationInRowBasedCalculation,
+    [MessageCategory(MessageCategory.User)]
+    DisallowedRowReferenceInAggregation,
+    [MessageCategory(MessageCategory.User)]
+    ExpressionNodesCannotShareIds
 }

@@ -86,7 +86,7 @@ public class DirectlyFollowsFilter : NullableEdgeFilter
         return new InOperator(
             lookup(variationId),
             new InlineSubQuery(
-                new
+                new SelectClause
                 (
                     null,
                     [new ColumnExpression(new ColumnReference($"{relationTableName}.VARIATION_ID"))],
@@ -142,6 +142,6 @@ public class DirectlyFollowsFilter : NullableEdgeFilter
 
         return new InOperator(
             lookup(Process.CaseIdentifier),
-            new InlineSubQuery(new(null, [new ColumnExpression(caseReference)], new(directlyFollowRelationsSubQ.Build()))));
+            new InlineSubQuery(new SelectClause(null, [new ColumnExpression(caseReference)], new(directlyFollowRelationsSubQ.Build()))));
     }
 }

@@ -145,9 +145,9 @@ public class IndirectlyFollowsFilter : NullableEdgeFilter
             new SelectClause(
                 null,
                 [
-                    new (new ColumnReference(indirectlyFollowsTableName + ".VariationId"), new ("VariationId")),
-                    new (new ColumnReference(indirectlyFollowsTableName + ".LeftIndex"), new ("LeftIndex")),
-                    new (new ColumnReference(indirectlyFollowsTableName + ".RightIndex"), new ("RightIndex"))
+                    new ColumnExpression(new ColumnReference(indirectlyFollowsTableName + ".VariationId"), new ("VariationId")),
+                    new ColumnExpression(new ColumnReference(indirectlyFollowsTableName + ".LeftIndex"), new ("LeftIndex")),
+                    new ColumnExpression(new ColumnReference(indirectlyFollowsTableName + ".RightIndex"), new ("RightIndex"))
                 ],
                 new From(new TableName(indirectlyFollowsTableName)),
                 new Where(NullableEqual(new ColumnReference(indirectlyFollowsTableName + ".NodeId"), nodeId)),
@@ -179,7 +179,7 @@ public class IndirectlyFollowsFilter : NullableEdgeFilter
             new InlineSubQuery(
                 new SelectClause(
                     null, 
-                    [new (new CteColumnReference(fromEventsAlias, "VariationId"), null)],
+                    [new ColumnExpression(new CteColumnReference(fromEventsAlias, "VariationId"), null)],
                     new From(fromToJoin),
                     new Where(
                         new AndNode([

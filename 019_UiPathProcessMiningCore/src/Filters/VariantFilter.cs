@@ -75,6 +75,40 @@ public abstract class VariantFilter : ProcessFilter
                 lookup(modelOnly),
                 new ParameterValue(isConformanceRequest, new DataTypeBoolean()));
     }
+
+    /// <summary>
+    /// Keeps the rows of the variants ranked after <see cref="Start"/> up to <see cref="End"/>, the
+    /// variants ranked by their number of cases, most frequent first (ties by variant id), and
+    /// that match the request's conformance through <see cref="ModelOnly"/>.
+    /// </summary>
+    protected override IBooleanExpression ToAstWithoutInvert(FieldSourceContext context, ResolveFieldFqnFunc lookup)
+    {
+        var caseId = Process.EventLog.CaseId ?? Process.Cases.CaseId;
+        var variationId = Process.EventLog.VariationId ?? Process.Cases.VariationId;
+        var source = new ColumnFieldSourceSubQuery(variationId.Table, AllowedTables.OnlyGivenTable, context.TableGraph, context.MaterializedJoins);
+        var variation = source.MakeAvailable(variationId);
+
+        var frequency = new EphemeralField("VariantFrequency", DataKind.Numeric);
+        var counts = new SubQuery("VariantCases", source, new SelectClause(groupBy: new GroupBy([variation])));
+        counts.MakeAvailable(frequency, new CountDistinct(source.MakeAvailable(caseId)));
+
+        var rank = new EphemeralField("VariantRank", DataKind.Numeric);
+        var ranked = new SubQuery("VariantRanks", counts, new SelectClause());
+        ranked.MakeAvailable(rank, new Over(new RowNumber(), null, new OrderBy([
+            new SortColumn(counts.MakeAvailable(frequency), SortOrder.Descending),
+            new SortColumn(counts.MakeAvailable(variationId), SortOrder.Ascending)])));
+
+        var inRange = new SubQuery("VariantRange", ranked, new SelectClause(where: new Where(new AndNode([
+            new BooleanOperatorGreater(ranked.MakeAvailable(rank), new ConstantInteger(Start)),
+            new BooleanOperatorLessEqual(ranked.MakeAvailable(rank), new ConstantInteger(End))]))));
+        var selectedVariation = inRange.MakeAvailable(variationId);
+
+        return new AndNode([
+            new InOperator(lookup(variationId), new InlineSubQuery(new SelectClause(
+                columns: [new ColumnExpression(selectedVariation)],
+                from: new From(inRange.Build())))),
+            ModelOnlyFilter(lookup, ModelOnly, context.IsConformance)]);
+    }
 }
 
 /// <summary>

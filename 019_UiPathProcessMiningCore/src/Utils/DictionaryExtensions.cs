@@ -1,10 +1,30 @@
 namespace UiPath.ProcessMining.Core.Utils;
 
-public static class DictionaryExtensions
+/// <summary>
+/// Collection helpers; callers outside this namespace write them as Utils.Utils.X.
+/// </summary>
+public static class Utils
 {
     /// <summary>
     /// The value under the key, or default when the key is absent.
     /// </summary>
     public static TValue? TryGetValue<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, TKey key) =>
         dictionary.TryGetValue(key, out var value) ? value : default;
+
+    /// <summary>
+    /// The value under the key, or the given default when the key is absent.
+    /// </summary>
+    public static TValue TryGetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) =>
+        dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+
+    /// <summary>
+    /// Adds the items to the collection and returns it.
+    /// </summary>
+    public static TCollection IntoCollection<T, TCollection>(this IEnumerable<T> items, TCollection collection)
+        where TCollection : ICollection<T>
+    {
+        foreach (var item in items)
+            collection.Add(item);
+        return collection;
+    }
 }

@@ -65,7 +65,7 @@ namespace UiPath.ProcessMining.Core.Apps.Optimizations
                         IdField idField => new ReferenceField(new ReferenceFieldDto(f.Id, new ColumnId(materializedName), materializedId, null, null), f.Exists, f.DatabaseType, f.IsRestricted, this, resolver),
                         ColumnField columnField => new ColumnField(
                             new ColumnFieldDto(new ColumnId(materializedName), columnField.DataKind, materializedId, null, null)
-                            , columnField.Exists, columnField.DatabaseType, isIndexed: false, isRestricted: columnField.IsRestricted, this),
+                            , columnField.Exists, columnField.DatabaseType, columnField.IsRestricted, false, this),
                         _ => throw new NotImplementedException("IField implementation not deriving from ColumnField"),
                     };
                 }

@@ -37,7 +37,7 @@ public class OptimizationReplaceCountDistinctPrimaryKeyToForeignKey : Optimizati
         var filterTables = request
             .Filters
             .Filters
-            .Select(filterSet => filterSet.RemoveNoOpPmtActivityNodesFilters(app.Processes, request.GetOutputTables(CreateMinimalSpanningTree.Yes)))
+            .Select(filterSet => FilterSpec.RemoveNoOpPmtActivityNodesFilters(filterSet, app.Processes, request.GetOutputTables(CreateMinimalSpanningTree.Yes)))
             .SelectMany(filters => filters.Select(f => f.Table))
             .ToHashSet();
 

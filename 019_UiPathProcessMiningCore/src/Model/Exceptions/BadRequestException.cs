@@ -15,6 +15,11 @@ public class BadRequestException : CustomException
         : base(errorMessageKey, errorDetails)
     {
     }
+
+    public BadRequestException(ErrorMessageKeys errorMessageKey, Dictionary<string, string> errorDetails, Exception? innerException)
+        : base(errorMessageKey, innerException, errorDetails)
+    {
+    }
 }
 
 /// <summary>

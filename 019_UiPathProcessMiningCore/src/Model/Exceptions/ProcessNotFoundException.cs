@@ -12,4 +12,9 @@ public sealed class ProcessNotFoundException : BadProcessAppModelException
         errorDetails)
     {
     }
+
+    public ProcessNotFoundException(Apps.ProcessId? processId) : this(
+        new Dictionary<string, string> { ["id"] = processId?.Value ?? string.Empty })
+    {
+    }
 }

@@ -12,4 +12,8 @@ public enum ExpressionValidationOptions
     AllowAggregateByWithOneToManyRelationToGroupBy = 1 << 2,
     AllowAggregateByInUngroupedContext = 1 << 3,
     AllowAggregateByAllowUnlimitedGroupings = 1 << 4,
+    EnforceAggregation = 1 << 5,
+    EnforceNumericOperations = 1 << 6,
+    DisallowNodeCombinations = 1 << 7,
+    EnforceScalarResult = 1 << 8,
 }

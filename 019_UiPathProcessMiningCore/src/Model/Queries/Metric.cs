@@ -33,7 +33,7 @@ public record Metric(ExpressionNode Expression)
             Table = table,
             CalculatedField = null,
             TableGraph = tableGraph,
-            DisallowedFields = [],
+            DisallowedFields = new HashSet<IField>(),
             ValidationOptions = ExpressionValidationOptions.EnforceAggregation |
                                 ExpressionValidationOptions.EnforceNumericOperations |
                                 (groupBys.Any()

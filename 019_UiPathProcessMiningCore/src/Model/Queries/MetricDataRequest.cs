@@ -14,7 +14,7 @@ using UiPath.ProcessMining.ErrorReporting;
 
 namespace UiPath.ProcessMining.Core.Model.Queries;
 
-public record MetricDataRequest(AppModel App, IDataQueryBuilder Builder, IRecordsToResponseFormatter Formatter, NonMatchingNullRecord NonMatchingNullRecord) : DataRequestBase(App, Builder, Formatter)
+public partial record MetricDataRequest(AppModel App, IDataQueryBuilder Builder, IRecordsToResponseFormatter Formatter, NonMatchingNullRecord NonMatchingNullRecord) : DataRequestBase(App, Builder, Formatter)
 {
     private static readonly MetricDataRecordsToResponseFormatter MetricDataFormatter = new();
     private static readonly MetricDataQueryBuilder MetricDataQueryBuilder = new();

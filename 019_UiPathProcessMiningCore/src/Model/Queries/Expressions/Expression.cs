@@ -121,7 +121,7 @@ namespace UiPath.ProcessMining.Core.Model.Queries.Expressions
         /// always fails and uses the plural key. Enumeration is lazy, so the throw for an unmapped
         /// parent type happens only while iterating.
         /// </summary>
-        public static IEnumerable<(ExpressionNode, MessageDetails)> CheckFunctionArguments( ExpressionNode parent, IEnumerable<(ExpressionNode Node, string Argument, DataKind[] Kinds)> expected )
+        public static IEnumerable<(ExpressionNode, MessageDetails)> CheckFunctionArguments( this ExpressionNode parent, params IEnumerable<(ExpressionNode Node, string Argument, DataKind[] Kinds)> expected )
         {
             foreach( var (node, argument, kinds) in expected )
             {
@@ -152,6 +152,12 @@ namespace UiPath.ProcessMining.Core.Model.Queries.Expressions
                                } ) );
             }
         }
+
+        /// <summary>
+        /// Checks an aggregate's argument against the kinds it accepts.
+        /// </summary>
+        public static IEnumerable<(ExpressionNode, MessageDetails)> CheckFunctionArguments( this Aggregates.Aggregate parent, string argument, params DataKind[] kinds ) =>
+            parent.CheckFunctionArguments( [(parent.Expression, argument, kinds)] );
 
     }
 

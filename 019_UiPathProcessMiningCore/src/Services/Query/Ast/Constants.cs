@@ -81,6 +81,9 @@ public abstract record DataType(string Sql, DbType RepresentativeDatabaseType) :
 /// </summary>
 public record DataTypeText(ConstantInteger? Limit = null) : Node, INodeDataType
 {
+    /// <summary>The longest text a limited NVARCHAR holds.</summary>
+    public const int MaxLimit = 4000;
+
     public DbType RepresentativeDatabaseType => DbType.String;
 
     public sealed override SqlFragment ToSql() => Limit is null ? "NVARCHAR(MAX)" : new SqlFragment($"NVARCHAR({Limit})");

@@ -1,7 +1,7 @@
 namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 
 /// <summary>Value expression.</summary>
-public interface IExpression : INode;
+public interface IExpression : IGroupByExpression;
 
 /// <summary>Condition; turned into a value only through an explicit node such as IfNode.</summary>
 public interface IBooleanExpression : INode;

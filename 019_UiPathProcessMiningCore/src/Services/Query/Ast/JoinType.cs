@@ -7,6 +7,7 @@ public enum JoinType
 {
     Inner,
     LeftOuter,
+    Left = LeftOuter,
     RightOuter,
     FullOuter
 }

@@ -5,6 +5,10 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 /// </summary>
 public record ColumnAlias(string Value) : FieldIdentifier(Value)
 {
+    public ColumnAlias(Apps.DataModel.ColumnId column) : this(column.Value)
+    {
+    }
+
     public override INode HandleNode(Func<INode, INode> vf) => vf(this);
 }
 

@@ -316,7 +316,7 @@ public static class DataQueryBuilderUtils
     /// <summary>
     /// NULLIF turns a zero divisor into null, so dividing by zero gives null instead of an error.
     /// </summary>
-    public static IExpression SafeDivide(IExpression a, IExpression b) => new Division(a, new NullIf(b, new ConstantInteger(0)));
+    public static IExpression SafeDivide(this IExpression a, IExpression b) => new Division(a, new NullIf(b, new ConstantInteger(0)));
 
     /// <summary>
     /// A null constant is matched with IS NULL, because an equality test against null is never
@@ -327,7 +327,7 @@ public static class DataQueryBuilderUtils
             ? new BooleanOperatorEqual(field, value)
             : new IsNullOperator(field);
     
-    public static IExpression ToNonBooleanExpression(ExpressionNode expression, IAstExpressionResolver resolver) =>
+    public static IExpression ToNonBooleanExpression(this ExpressionNode expression, IAstExpressionResolver resolver) =>
         expression.DataKind switch
         {
             DataKind.Boolean => new Cast(new IfNode(expression.ToAstBoolean(resolver), new ConstantInteger(1),
@@ -374,7 +374,7 @@ public static class DataQueryBuilderUtils
                 {
                     if (!selectedFieldList.Contains(field))
                     {
-                        throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new() { ["id"] = field.Id.Value });
+                        throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new Dictionary<string, string> { ["id"] = field.Id.Value });
                     }
 
                     return subQuery.MakeAvailable(field);
@@ -386,7 +386,7 @@ public static class DataQueryBuilderUtils
                     {
                         MetricDataRequest m => subQuery.MakeAvailable(new EphemeralField(Metric.IdPrefix + metricId, m.Metrics.cgm(metricId).Expression.DataKind)),
                         RcaDataRequest r => subQuery.MakeAvailable(new EphemeralField(Metric.IdPrefix + metricId, r.Metrics.cgm(metricId).Expression.DataKind)),
-                        _ => throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new() { ["id"] = metricId })
+                        _ => throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new Dictionary<string, string> { ["id"] = metricId })
                     }
                 });
 
@@ -473,6 +473,6 @@ public static class DataQueryBuilderUtils
             return tr;
         }
         
-        throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new() { ["id"] = metricId });
+        throw new BadRequestException(ErrorMessageKeys.SortFieldNotSelected, new Dictionary<string, string> { ["id"] = metricId });
     }
     }

@@ -55,26 +55,26 @@ public class ExpressionResolverSubQuery : ISubQuery, IAstExpressionResolver
     public ResolveAggregateFunc ResolveAggregate =>
         (Aggregate node) =>
         {
-            IField field = AggregateName(node);
-            _extraFields.Add(field);
-            return new CteColumnReference(Alias, ISubQuery.Alias(field));
+            IField @field = AggregateName(node);
+            _extraFields.Add(@field);
+            return new CteColumnReference(Alias, ISubQuery.Alias(@field));
         };
 
     /// <summary>
     /// A field read by an expression is passed through this CTE from its input, like an aggregate.
     /// </summary>
-    public ResolveFieldFqnFunc ResolveField => field => this.MakeAvailable(field);
+    public ResolveFieldFqnFunc ResolveField => @field => this.MakeAvailable(@field);
 
     public ResolveExpressionFunc ResolveExpression =>
         (ExpressionNode node) =>
         {
-            EphemeralField field = default;
+            EphemeralField @field = default;
             // A node already seen reuses its field, so one expression is computed only once per
             // resolver.
             FieldExpression fieldExpression = Utils.Utils.TryGetValue(_resolvedExpressions, node);
             if (fieldExpression is not null)
             {
-                field = fieldExpression.Field;
+                @field = fieldExpression.Field;
             }
             else
             {
@@ -85,12 +85,12 @@ public class ExpressionResolverSubQuery : ISubQuery, IAstExpressionResolver
                 
                 // Spaces become underscores and a GUID suffix keeps two nodes with the same name
                 // from sharing a column alias.
-                field = new($"expression:{node.Name.Replace(" ", "_")}:{Guid.NewGuid():N}", node.DataKind);
+                @field = new($"expression:{node.Name.Replace(" ", "_")}:{Guid.NewGuid():N}", node.DataKind);
                 IExpression exp = node.ToAstExpression(_subExpressionResolver);
-                _resolvedExpressions[node] = new(field, exp);
+                _resolvedExpressions[node] = new(@field, exp);
             }
 
-            return new CteColumnReference(Alias, ISubQuery.Alias(field));
+            return new CteColumnReference(Alias, ISubQuery.Alias(@field));
         };
 
     private CteAlias Alias { get; init; }

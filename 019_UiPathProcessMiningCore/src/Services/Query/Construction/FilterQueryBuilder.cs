@@ -23,7 +23,7 @@ public static partial class FilterQueryBuilder
         // filters still apply once.
         var perTableFilterPlans = (requestFilters.Count > 0 ? requestFilters : requestFilters.Append([]))
             .Select(filterSet => ruleFilters is null ? filterSet : filterSet.Append(ruleFilters))
-            .Select(filterSet => filterSet.MergeInvertedValueFilters())
+            .Select(filterSet => FilterSpec.MergeInvertedValueFilters(filterSet))
             .Select(filterset => CreateTableFilterPlans(context, outputTables, filterset, isProcessGraph, isConformance))
             .ToList();
 
@@ -302,7 +302,7 @@ public static partial class FilterQueryBuilder
         {
             yield return new NumericValueFilter(process.EventLog.NodeType,
                 [0],
-                IncludeNull: false);
+                invert: false);
         }
 
         // From V8x0 ingestion on, model-only rows match the conformance flag, so conformance

@@ -14,9 +14,21 @@ public interface ISubQuery : IFieldMakeAvailable
     static string Alias(IField field) => IField.IdPrefix + field.Id.Value;
 }
 
-public static class SubQueryExtensions
+public static class IFieldMakeAvailableExtensions
 {
     /// <summary>Like TryMakeAvailable, but a field the step cannot supply throws.</summary>
     public static IExpression MakeAvailable(this IFieldMakeAvailable query, IField field)
         => query.TryMakeAvailable(field) ?? throw new InvalidOperationException($"Field '{field.Id}' is not available in {query.GetType().Name}");
+
+    /// <summary>Like TryLookup, but a field the step does not hold throws.</summary>
+    public static IExpression Lookup(this ISubQuery query, IField field)
+        => (query as IFieldLookup)?.TryLookup(field) ?? throw new InvalidOperationException($"Field '{field.Id}' is not available in {query.GetType().Name}");
+
+    /// <summary>
+    /// The select of the outermost step, to run as the query itself.
+    /// </summary>
+    public static SelectClause BuildSelectClause(this ISubQuery query)
+        => query.Build() is InlineCommonTableExpression { Select: SelectClause select }
+            ? select
+            : throw new InvalidOperationException($"{query.GetType().Name} does not build to a select");
 }

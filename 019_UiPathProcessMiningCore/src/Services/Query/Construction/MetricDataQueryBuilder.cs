@@ -175,7 +175,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
             "StackRowNum",
             stackMetricQuery, new SelectClause(
                 None.Instance.ToDistinctNode(),
-                GroupBy: new GroupBy(
+                groupBy: new GroupBy(
                     groupBys.Select(f => (IExpression)stackMetricQuery.MakeAvailable(f)).ToList()
                 )
             )
@@ -188,13 +188,13 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
             new Over(
                 new RowNumber().ToIExpression(),
                 new OverPartitionBy(request.GroupBy.Select(x => stackMetricQuery.MakeAvailable(x)).ToList()),
-                new OrderBy(
+                new OrderBy([
                     new SortColumn(
                         stackMetricQuery.MakeAvailable(new EphemeralField(
                             Metric.IdPrefix + request.Stacks.OrderByMetric,
                             stackRequestMetricRequest.Metrics[request.Stacks.OrderByMetric].Expression.DataKind)).Any(),
                         SortOrder.Descending)
-                ).ToIOrderByNode()
+                ]).ToIOrderByNode()
             ));
 
         return stackOrderQuery;
@@ -293,7 +293,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
             .ToList();
 
         var joinSubquery = new SubQuery("StacksJoin" + uniqueId, input, new SelectClause(
-                From: new From(new TableSourceJoin(
+                from: new From(new TableSourceJoin(
                     SubQuery.TableSourcePlaceholder,
                     stackRownumSubquery.Build(),
                     JoinType.FullOuter,
@@ -326,13 +326,13 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
             nonMatchingNullRecordSqName,
             input,
             new SelectClause(
-                From: new From(
+                from: new From(
                     new TableSourceJoin(
                         SubQuery.TableSourcePlaceholder,
                         new InlineCommonTableExpression(
                             dummySource,
                             new SelectClause(
-                                ColumnsNode: new ColumnExpression[]
+                                columns: new ColumnExpression[]
                                 {
                                     new(SpecialPrimaryKeyValues.DummyNullRow,
                                         new ColumnAlias("__dummy")),

@@ -86,7 +86,7 @@ public class RcaDataQueryBuilder : IDataQueryBuilder
         var selectedWithValue = new SubQuery("aggregates:selectedWithValue",
              totalSelected,
              new Ast.SelectClause(
-                 Columns:
+                 columns:
                  [
                      new Ast.ColumnExpression(
                                                     new Ast.Coalesce([totalSelected.MakeAvailable(selectedNullOnMissing),   new Ast.ConstantInteger(0)]),
@@ -105,7 +105,7 @@ public class RcaDataQueryBuilder : IDataQueryBuilder
         var percentage = new SubQuery("aggregates:percentage",
              selectedWithValue,
              new Ast.SelectClause(
-                 Columns:
+                 columns:
                  [
                      new Ast.ColumnExpression(
                                                     DataQueryBuilderUtils.SafeDivide(
@@ -135,7 +135,7 @@ public class RcaDataQueryBuilder : IDataQueryBuilder
         var subQuery = new SubQuery(subQueryPrefix,
                                     inputs,
                                     new Ast.SelectClause(
-                                                               GroupBy:
+                                                               groupBy:
                                                                groups.Count > 0
                                                                    ? new Ast.GroupBy(
                                                                                            groups,

@@ -91,7 +91,7 @@ public class TableGraphJoinBuilder
                 // for a later pass, and with several SingleOrDefault throws.
                 if (possibleRelationsInGraph.SingleOrDefault() is { } pathElement)
                 {
-                    var referenceField = pathElement.Relation.RefField;
+                    ColumnField referenceField = pathElement.Relation.RefField;
                     referenceField = FieldFromOptimizedJoinTable(
                         referenceField,
                         table,

@@ -104,6 +104,11 @@ public abstract record Aggregate : ExpressionNode
 
     public abstract Aggregate CreateAggregateOfType(ExpressionNode expression, IEnumerable<Filter> filters);
 
+    /// <summary>
+    /// The same aggregate, with its filters, over another argument.
+    /// </summary>
+    public Aggregate CreateAggregateOfType(ExpressionNode expression) => CreateAggregateOfType(expression, Filters);
+
     public override IExpression ToAstExpression(IAstExpressionResolver resolver) => resolver.ResolveAggregate(this);
 
     protected override bool PrintMembers(System.Text.StringBuilder builder)

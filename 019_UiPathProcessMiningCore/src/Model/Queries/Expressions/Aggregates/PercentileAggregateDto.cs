@@ -29,6 +29,9 @@ public abstract class PercentileRankArgumentDto
 [SuppressMessage("ReSharper", "ClassNeverInstantiated.Global")]
 public class AggregateArgumentConstantDto : PercentileRankArgumentDto
 {
+    [SetsRequiredMembers]
+    public AggregateArgumentConstantDto() => Kind = PercentileRankArgumentKind.Constant;
+
     /// <summary>
     /// The range is inclusive, so 0 and 1 both pass; 0.5 asks for the median.
     /// </summary>

@@ -9,6 +9,18 @@ internal class CaseWaitingTimeFieldSourceBuilder : ICalculatedFieldSourceBuilder
     public string ColumnAlias => "CalculatedWaitingTime";
 
     /// <summary>
+    /// The case's throughput time less the processing times of its remaining events.
+    /// </summary>
+    public (ITableSource, ICollection<ColumnExpression>) Build(ITableSource input, IExpression caseIdExpression, ICollection<ColumnExpression> columns, FieldSourceContext context)
+    {
+        var eventLog = context.ProcessCropping.Process.EventLog;
+        return CaseDurationColumn.Add(input, columns, ColumnAlias,
+            new Subtraction(
+                CaseDurationColumn.ThroughputTime(columns, caseIdExpression, eventLog),
+                CaseDurationColumn.PerCase(new Sum(CaseDurationColumn.Of(columns, eventLog.ProcessingTime)), caseIdExpression)));
+    }
+
+    /// <summary>
     /// Selects the column, or a constant NULL when it is not backed, under the column's own name.
     /// </summary>
     private static ColumnExpression GetColumnExpression(ColumnField field) =>

@@ -14,14 +14,12 @@ using UiPath.ProcessMining.Core.Services.Query.Services.TableInformation;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
-public class JoinProcessMinerDataMaterializationStepService : IMaterializationStepService
+public partial class JoinProcessMinerDataMaterializationStepService : IMaterializationStepService
 {
     private readonly IQueryExecutor queryExecutor;
     private readonly IAppModelProviderService appModelProviderService;
     private readonly ITableInformationService tableInformationService;
     private readonly IMessageReportingService messages;
-
-    public const string PmtStepName = "pmt";
 
     public JoinProcessMinerDataMaterializationStepService(IQueryExecutor queryExecutor, IAppModelProviderService appModelProviderService, ITableInformationService tableInformationService, IMessageReportingService messages)
     {
@@ -30,8 +28,6 @@ public class JoinProcessMinerDataMaterializationStepService : IMaterializationSt
         this.tableInformationService = tableInformationService;
         this.messages = messages;
     }
-
-    public static string InternalName(string entityName) => Utils.QmInternalName(PmtStepName, entityName);
 
     public async Task<MaterializationDetailsDto> Execute(IMaterializationContext context, CancellationToken cancellationToken)
     {

@@ -11,7 +11,7 @@ using UiPath.ProcessMining.Core.ViewModels.Query;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
-public class JoinTransitionsTableMaterializationStepService : IMaterializationStepService
+public partial class JoinTransitionsTableMaterializationStepService : IMaterializationStepService
 {
     private readonly IQueryExecutor _queryExecutor;
     private readonly IAppModelProviderService _appModelProviderService;
@@ -23,19 +23,6 @@ public class JoinTransitionsTableMaterializationStepService : IMaterializationSt
         _appModelProviderService = appModelProviderService;
         _messages = messages;
     }
-
-    /// <summary>
-    /// Builds the internal column and view name with the "jtt" marker. Column aliases and field ids
-    /// are built from the same name, so they stay in step.
-    /// </summary>
-    public static string QmInternalName(string entityName) => Utils.QmInternalName("jtt", entityName);
-
-    /// <summary>
-    /// This overload is for multi-process apps, where the table id is prefixed to the field id.
-    /// </summary>
-    public static FieldId QmInternalFieldId(string tableId, string entityName) => new FieldId(tableId +  "_" + QmInternalName(entityName));
-
-    public static FieldId QmInternalFieldId(string entityName) => new FieldId(QmInternalName(entityName));
 
     public async Task<MaterializationDetailsDto> Execute(IMaterializationContext context, CancellationToken cancellationToken)
     {

@@ -11,7 +11,7 @@ using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
-public class StringToIntOptimizationMaterializationStepService : ReplaceWithIntegerFieldOptimizationMaterializationServiceStepBase
+public partial class StringToIntOptimizationMaterializationStepService : ReplaceWithIntegerFieldOptimizationMaterializationServiceStepBase
 {
     private readonly IQueryExecutor _queryExecutor;
 
@@ -20,10 +20,6 @@ public class StringToIntOptimizationMaterializationStepService : ReplaceWithInte
     {
         _queryExecutor = queryExecutor;
     }
-
-    public static string MappedColumnName => "Mapped";
-    
-    public static string OriginalColumnName => "Original";
 
     protected override IEnumerable<ExtraFieldDto> ConvertToExtraFields(IEnumerable<FieldReplacementInfo> replacements)
     {

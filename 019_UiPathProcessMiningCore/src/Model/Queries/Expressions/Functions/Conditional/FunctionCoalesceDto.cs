@@ -25,9 +25,9 @@ public sealed record FunctionCoalesceDto : FunctionDto
             var result = new HashSet<FieldId>();
             // Fields from all operands are merged, and a field used by several operands appears
             // once. A new set is built on every read.
-            foreach (var field in this.List.SelectMany(x => x.UsedFields))
+            foreach (var @field in this.List.SelectMany(x => x.UsedFields))
             {
-                result.Add(field);
+                result.Add(@field);
             }
 
             return result;

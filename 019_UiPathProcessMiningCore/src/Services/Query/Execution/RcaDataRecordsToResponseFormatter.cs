@@ -1,0 +1,32 @@
+using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
+
+namespace UiPath.ProcessMining.Core.Services.Query.Execution;
+
+/// <summary>
+/// Collects the rows of a root cause analysis into one list per group-by field and per metric
+/// field.
+/// </summary>
+public class RcaDataRecordsToResponseFormatter : IRecordsToResponseFormatter
+{
+    public IDictionary<string, List<object?>> Format(DataRequestBase request,
+        IEnumerable<IDictionary<string, object?>> queriedData)
+    {
+        var rcaRequest = (RcaDataRequest)request;
+        var accumulator = rcaRequest.GroupBy.Select(f => f.Id.Value)
+            .Union(rcaRequest.Metrics.Values.Select(m => ((FieldReference)m.Expression).Field.Id!.Value))
+            .ToDictionary(k => k, _ => new List<object?>());
+
+        foreach (var row in queriedData)
+        {
+            foreach (var (key, value) in row)
+            {
+                var resId = Utilities.ResultKey(key);
+                if (resId is not null && accumulator.TryGetValue(resId, out var column))
+                    column.Add(value);
+            }
+        }
+
+        return accumulator;
+    }
+}

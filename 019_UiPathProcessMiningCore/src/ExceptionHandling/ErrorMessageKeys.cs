@@ -722,6 +722,8 @@ public enum ErrorMessageKeys
     /// </summary>
     [MessageCategory(MessageCategory.User)]
     MissingOrchestratorFolder,
+    [MessageCategory(MessageCategory.Unexpected)]
+    MismatchInDataModelType,
     [MessageCategory(MessageCategory.User)]
     DisallowedAggregationInRowBasedCalculation,
     [MessageCategory(MessageCategory.User)]

@@ -16,7 +16,7 @@ public class BadRequestException : CustomException
     {
     }
 
-    public BadRequestException(ErrorMessageKeys errorMessageKey, Dictionary<string, string> errorDetails, Exception? innerException)
+    public BadRequestException(ErrorMessageKeys errorMessageKey, Dictionary<string, string> errorDetails, Exception innerException)
         : base(errorMessageKey, innerException, errorDetails)
     {
     }

@@ -723,5 +723,11 @@ public enum ErrorMessageKeys
     [MessageCategory(MessageCategory.User)]
     MissingOrchestratorFolder,
     [MessageCategory(MessageCategory.Unexpected)]
-    MismatchInDataModelType
+    MismatchInDataModelType,
+    [MessageCategory(MessageCategory.User)]
+    DisallowedAggregationInRowBasedCalculation,
+    [MessageCategory(MessageCategory.User)]
+    DisallowedRowReferenceInAggregation,
+    [MessageCategory(MessageCategory.User)]
+    ExpressionNodesCannotShareIds
 }

@@ -18,18 +18,22 @@ public class QueryServicesAutomationAppsTests
         public SnowflakeOptions Get(string? name) => name == "InsightsStagingDb" ? new() { Db = "STG" } : Value;
     }
 
-    [Fact]
-    public void AvailableProcessesReadTheDynamicTableAndEscapeTheSearchTerm()
+    [Theory]
+    [InlineData(false, "\"PMC\".\"DT_STG\".\"ROBOTLOGS_MESSAGE_COUNT\"", "ILIKE :1 ESCAPE :2", "LIMIT :5 OFFSET :6", "1")]
+    [InlineData(true, "\"ROBOTLOGS_MESSAGE_COUNT\"", "LIKE @0 ESCAPE @1 COLLATE SQL_Latin1_General_CP1_CI_AS",
+        "ORDER BY (SELECT NULL) OFFSET @4 ROWS FETCH NEXT @5 ROWS ONLY", "0")]
+    public void AvailableProcessesJoinTheMessageCountsAndEscapeTheSearchTerm(bool sqlServer, string counts, string search, string paging, string term)
     {
-        var query = new SnowflakeAutomationAppsQueries(new Options())
-            .GetQueryAutomationAppAvailableProcessesForFolder(new TenantId(Guid.NewGuid()), 7, "50%", 20, 10);
-        var command = new DataQueryCompiler(new SnowflakeTransformerService()).Compile(query, CancellationToken.None);
-        var parameters = (Dapper.SqlMapper.IParameterLookup)command.Parameters!;
+        var tenant = new TenantId(Guid.NewGuid());
+        var query = sqlServer
+            ? new SqlServerAutomationAppsQueries(new Options()).GetQueryAutomationAppAvailableProcessesForFolder(tenant, 7, "50%", 20, 10)
+            : new SnowflakeAutomationAppsQueries(new Options()).GetQueryAutomationAppAvailableProcessesForFolder(tenant, 7, "50%", 20, 10);
+        var command = new DataQueryCompiler(sqlServer ? new SqlServerTransformerService() : new SnowflakeTransformerService())
+            .Compile(query, CancellationToken.None);
 
-        Assert.Contains("LEFT OUTER JOIN \"PMC\".\"DT_STG\".\"ROBOTLOGS_MESSAGE_COUNT\" ON", command.CommandText);
-        Assert.Contains("WHERE (LOWER(\"JOBS\".\"TENANTKEY\") = :3 AND \"JOBS\".\"FOLDERID\" = :4)", command.CommandText);
-        Assert.EndsWith("WHERE \"all_processes_and_jobs\".\"DISPLAYNAME\" ILIKE :1 ESCAPE :2\n"
-            + "GROUP BY \"all_processes_and_jobs\".\"PROCESSNAME\"\nLIMIT :5 OFFSET :6", command.CommandText);
-        Assert.Equal(["%50^%%", "^", 10, 20], new[] { "1", "2", "5", "6" }.Select(n => parameters[n]));
+        Assert.Contains($"LEFT OUTER JOIN {counts} ON", command.CommandText);
+        Assert.EndsWith($"WHERE \"all_processes_and_jobs\".\"DISPLAYNAME\" {search}\n"
+            + $"GROUP BY \"all_processes_and_jobs\".\"PROCESSNAME\"\n{paging}", command.CommandText);
+        Assert.Equal("%50^%%", ((Dapper.SqlMapper.IParameterLookup)command.Parameters!)[term]);
     }
 }

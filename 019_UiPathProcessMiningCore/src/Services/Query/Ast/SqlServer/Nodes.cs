@@ -104,16 +104,25 @@ public record DropTableIfExists(ITableName Name) : Node, IStatement
     }
 }
 
-public record AddClusteredColumnStoreIndex(ITableName Table, IndexName Index) : Node, IStatement
+/// <summary>
+/// The rows are kept in the order of OrderBy when it is given.
+/// </summary>
+public record AddClusteredColumnStoreIndex(ITableName Table, IReadOnlyCollection<ColumnName>? OrderBy, IndexName Index) : Node, IStatement
 {
-    public sealed override SqlFragment ToSql() => $"CREATE CLUSTERED COLUMNSTORE INDEX {Index} ON {Table}";
+    public AddClusteredColumnStoreIndex(ITableName table, IndexName index) : this(table, null, index)
+    {
+    }
+
+    public sealed override SqlFragment ToSql() =>
+        $"CREATE CLUSTERED COLUMNSTORE INDEX {Index} ON {Table}{SqlFragment.Optional($" ORDER ({SqlFragment.Join(", ", OrderBy)})")}";
 
     public override INode HandleNode(Func<INode, INode> vf)
     {
         var changed = false;
         var table = Visit(Table, vf, ref changed);
+        var orderBy = OrderBy is null ? null : Visit(OrderBy, vf, ref changed);
         var index = Visit(Index, vf, ref changed);
-        return vf(changed ? new AddClusteredColumnStoreIndex(table, index) : this);
+        return vf(changed ? new AddClusteredColumnStoreIndex(table, orderBy, index) : this);
     }
 }
 

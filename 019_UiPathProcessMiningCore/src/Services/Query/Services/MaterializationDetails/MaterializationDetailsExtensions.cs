@@ -23,7 +23,7 @@ public static class MaterializationDetailsExtensions
     /// Flattens the columns into (table, column) pairs and drops repeats, keeping the first. Then
     /// it regroups them by table. When DatabaseColumns is null, the result is an empty dictionary.
     /// </summary>
-    public static IDictionary<string, IReadOnlyCollection<DatabaseColumnDto>> GetDatabaseColumns(this MaterializationDetailsDto dto) => (dto.DatabaseColumns ?? new()).SelectMany(x => x.Value.Select(databaseColumnDto => (x, databaseColumnDto))).DistinctBy(x => $"{x.x}.{x.databaseColumnDto.Column}").GroupBy(x => x.x).ToDictionary(x => x.Key.Key, x => (IReadOnlyCollection<DatabaseColumnDto>)x.Select(y => y.databaseColumnDto).ToList());
+    public static IDictionary<string, IReadOnlyCollection<DatabaseColumnDto>> GetDatabaseColumns(this MaterializationDetailsDto dto) => (dto.DatabaseColumns ?? new Dictionary<string, IReadOnlyCollection<DatabaseColumnDto>>()).SelectMany(x => x.Value.Select(databaseColumnDto => (x, databaseColumnDto))).DistinctBy(x => $"{x.x}.{x.databaseColumnDto.Column}").GroupBy(x => x.x).ToDictionary(x => x.Key.Key, x => (IReadOnlyCollection<DatabaseColumnDto>)x.Select(y => y.databaseColumnDto).ToList());
 
     public static IReadOnlyCollection<DatabaseColumnDto> GetDatabaseColumns(this MaterializationDetailsDto dto, TableDto table)
         => dto.GetDatabaseColumns().TryGetValue(table.Id, out var dbColumns) ? dbColumns.DistinctBy(x => x.Column).ToList() : [];
@@ -57,7 +57,7 @@ public static class MaterializationDetailsExtensions
     public static ColumnDataType GetDatabaseColumnType(this MaterializationDetailsDto dto, string table, ColumnId column)
     {
         // The first matching column wins if a table lists the same column twice.
-        var dbColumn = (dto.DatabaseColumns ?? new())
+        var dbColumn = (dto.DatabaseColumns ?? new Dictionary<string, IReadOnlyCollection<DatabaseColumnDto>>())
             .Where(x => x.Key == table)
             .SelectMany(x => x.Value.Where(dbc => dbc.Column == column))
             .FirstOrDefault();

@@ -1,6 +1,11 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting.Internal;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
+using Temporalio.Client;
+using Temporalio.Extensions.Hosting;
+using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.FeatureFlags;
 using UiPath.ProcessMining.Core.FeatureFlags.Contract;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
@@ -44,5 +49,25 @@ public class HostingTests
         Assert.Equal(0, flags.Get<int>("Query.Missing"));
         Assert.Equal(string.Empty, flags.Get<string>("Missing"));
         Assert.Empty(flags.GetObject<List<int>>("Query.Bad"));
+    }
+
+    [Fact]
+    public void Temporal_client_and_dbt_worker_are_registered_from_settings_only_when_enabled()
+    {
+        var off = new ConfigurationBuilder().Build();
+        Assert.Empty(new ServiceCollection().ConfigureTemporalClient(off).ConfigureTemporalDbtWorker(off));
+
+        var on = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["Temporal:Enabled"] = "true", ["Temporal:HostAndPort"] = "127.0.0.1:7233", ["Temporal:Namespace"] = "pm",
+            ["TemporalQueues:TemporalQueues:DbtExecTaskQueue"] = "dbt-q",
+        }).Build();
+        using var provider = new ServiceCollection().AddLogging().ConfigureTemporalClient(on).ConfigureTemporalDbtWorker(on)
+            .BuildServiceProvider();
+
+        var client = provider.GetRequiredService<ITemporalClient>();
+        Assert.Equal(("pm", "127.0.0.1:7233"), (client.Options.Namespace, client.Connection.Options.TargetHost));
+        var worker = provider.GetRequiredService<IOptionsMonitor<TemporalWorkerServiceOptions>>().Get("dbt-q");
+        Assert.Equal(("dbt-q", 1, 1), (worker.TaskQueue, worker.MaxConcurrentActivities, worker.MaxConcurrentWorkflowTasks));
     }
 }

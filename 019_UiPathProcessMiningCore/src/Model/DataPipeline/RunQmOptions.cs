@@ -1,8 +1,6 @@
 using Microsoft.Extensions.Configuration;
-using UiPath.ProcessMining.Core.Commands;
 using UiPath.ProcessMining.Core.Common;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.Exceptions;
 using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.Model.DataPipeline.DynamicDags;
 using Yaml = UiPath.ProcessMining.Core.Model.DataPipeline.RunPodTaskParams;

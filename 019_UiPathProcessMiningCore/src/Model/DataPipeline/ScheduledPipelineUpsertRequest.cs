@@ -1,8 +1,5 @@
 using System.Text.Json.Serialization;
-using ProcessMining.Aws.Instance.Bff.Core.Model.Data;
-using ProcessMining.Aws.Instance.Bff.Core.Model.DataPipeline;
 using UiPath.ProcessMining.Core.Model.DataPipeline;
-using UiPath.ProcessMining.Contracts.DataPipeline;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline;
 

@@ -14,6 +14,18 @@ public sealed class SwaggerResponse<T>(int statusCode, T body) : IDisposable
     public void Dispose() { }
 }
 
+/// <summary>A file download: its status code and the open stream of its content.</summary>
+public sealed class FileResponse(int statusCode, Stream stream, IDisposable owner) : IDisposable
+{
+    public int StatusCode { get; } = statusCode;
+    public Stream Stream { get; } = stream;
+    public void Dispose()
+    {
+        Stream.Dispose();
+        owner.Dispose();
+    }
+}
+
 public abstract class ClientBase(NSwagClientConfig config, HttpClient httpClient) : IDisposable
 {
     protected NSwagClientConfig Config { get; } = config;
@@ -25,6 +37,13 @@ public abstract class ClientBase(NSwagClientConfig config, HttpClient httpClient
         var body = await response.Content.ReadFromJsonAsync<T>(cancellationToken)
                    ?? throw new HttpRequestException($"Empty response from {path}");
         return new SwaggerResponse<T>((int)response.StatusCode, body);
+    }
+
+    protected async Task<FileResponse> GetFileAsync(string path, CancellationToken cancellationToken)
+    {
+        var response = await httpClient.GetAsync(path, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+        response.EnsureSuccessStatusCode();
+        return new FileResponse((int)response.StatusCode, await response.Content.ReadAsStreamAsync(cancellationToken), response);
     }
 
     protected static string Query(params (string Name, object? Value)[] parameters) =>
@@ -49,4 +68,16 @@ public class JobsClient(NSwagClientConfig config, HttpClient httpClient) : Clien
         GetAsync<JobDto>($"odata/Jobs/GetByKey(identifier={identifier})?" + Query(("$expand", expand), ("$filter", filter),
             ("$select", select), ("$orderby", orderby), ("$top", top), ("$skip", skip), ("$count", count), ("$apply", apply)),
             cancellationToken);
+}
+
+public class ReleasesClient(NSwagClientConfig config, HttpClient httpClient) : ClientBase(config, httpClient)
+{
+    public Task<SwaggerResponse<ReleaseDto>> GetByKeyAsync(Guid identifier, CancellationToken cancellationToken = default) =>
+        GetAsync<ReleaseDto>($"odata/Releases/GetByKey(identifier={identifier})", cancellationToken);
+}
+
+public class ProcessesClient(NSwagClientConfig config, HttpClient httpClient) : ClientBase(config, httpClient)
+{
+    public Task<FileResponse> DownloadPackageAsync(string key, Guid? feedId, CancellationToken cancellationToken = default) =>
+        GetFileAsync($"odata/Processes/DownloadPackage(key='{Uri.EscapeDataString(key)}')?" + Query(("feedId", feedId)), cancellationToken);
 }

@@ -20,3 +20,16 @@ public class JobDto
     public Guid Key { get; set; }
     public string? State { get; set; }
 }
+
+public class EntryPointDto
+{
+    public string Path { get; set; } = string.Empty;
+}
+
+public class ReleaseDto
+{
+    public string ProcessKey { get; set; } = string.Empty;
+    public string ProcessVersion { get; set; } = string.Empty;
+    public Guid? FeedId { get; set; }
+    public EntryPointDto EntryPointV2 { get; set; } = new();
+}

@@ -150,7 +150,7 @@ public class BpmnModelService : IBpmnModelService
         }
     }
 
-    public async Task<(string? processTreeJson, BpmnModelCheckResponseDto response, MemoryStream memoryStream)>
+    public async Task<(string? ProcessName, BpmnModelCheckResponseDto CheckResult, MemoryStream bpmnStream)>
         GetProcessTreeAndResponseFromBpmn(Stream stream, CancellationToken cancellationToken)
     {
         // The input is copied into memory so it can be read once for parsing and again for upload.

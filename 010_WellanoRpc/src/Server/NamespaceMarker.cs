@@ -1,7 +1,6 @@
 namespace Wellano.Rpc.Server;
 
 /// <summary>
-/// Holds the namespace that exchange files import; its types (JsonPersistence, Readable,
-/// WritingFormats, Writable of ExtractionExchanges.cs) are not in the build yet.
+/// Holds the namespace that exchange files import; nothing of it is used.
 /// </summary>
 internal static class NamespaceMarker { }

@@ -46,7 +46,12 @@ public sealed class UsageDataWorkerTests : IDisposable
     public void Dispose()
     {
         worker.Dispose();
-        Directory.Delete(dir, true);
+        // After the stop byte the worker's collection round may still be writing; it ends soon after.
+        for (var i = 0; ; i++)
+        {
+            try { Directory.Delete(dir, true); break; }
+            catch (IOException) when (i < 50) { Thread.Sleep(100); }
+        }
     }
 
     [Fact]

@@ -12,8 +12,12 @@ public enum ExpressionValidationOptions
     AllowAggregateByWithOneToManyRelationToGroupBy = 1 << 2,
     AllowAggregateByInUngroupedContext = 1 << 3,
     AllowAggregateByAllowUnlimitedGroupings = 1 << 4,
-    EnforceAggregation = 1 << 5,
-    EnforceNumericOperations = 1 << 6,
-    DisallowNodeCombinations = 1 << 7,
-    EnforceScalarResult = 1 << 8,
+    // The names a metric's validation uses (Metric.Validate wraps the metric in an aggregate-by
+    // over its group-by fields): that wrapper groups by any fields, in any number, and by none
+    // when nothing is grouped; the metric must be number-like; each group keeps one value, so
+    // the one-to-many check stays on.
+    EnforceAggregation = AllowAggregateByOnNonIdFields | AllowAggregateByAllowUnlimitedGroupings,
+    EnforceNumericOperations = DisallowNonNumberLikeMetrics,
+    DisallowNodeCombinations = AllowAggregateByInUngroupedContext,
+    EnforceScalarResult = None,
 }

@@ -63,7 +63,7 @@ public record PercentileAggregate : PercentileAggregateBase
     /// Equality defers to the base record, and the equality contract above keeps a sum aggregate
     /// from ever comparing equal to this type.
     /// </summary>
-    public virtual bool Equals(PercentileAggregate other) => this == other || base.Equals(other);
+    public virtual bool Equals(PercentileAggregate other) => ReferenceEquals(this, other) || base.Equals(other);
 
     protected PercentileAggregate(PercentileAggregate original) : base(original)
     {

@@ -71,7 +71,7 @@ public record SumAggregate : Aggregate
 
     protected override Type EqualityContract => typeof(SumAggregate);
 
-    public virtual bool Equals(SumAggregate other) => this == other || base.Equals(other);
+    public virtual bool Equals(SumAggregate other) => ReferenceEquals(this, other) || base.Equals(other);
 
     protected SumAggregate(SumAggregate original) : base(original)
     {

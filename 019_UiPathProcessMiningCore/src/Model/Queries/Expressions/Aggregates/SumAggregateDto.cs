@@ -37,7 +37,7 @@ public record SumAggregateDto : AggregateDto
 
     protected override Type EqualityContract => typeof(SumAggregateDto);
 
-    public virtual bool Equals(SumAggregateDto other) => this == other || base.Equals(other);
+    public virtual bool Equals(SumAggregateDto other) => ReferenceEquals(this, other) || base.Equals(other);
 
     protected SumAggregateDto(SumAggregateDto original) : base(original)
     {

@@ -11,5 +11,10 @@ public record SetOfRulesSpecDto(IReadOnlyList<IRuleDto> Filters);
 /// </summary>
 public record CombinedSetOfRulesSpecDto(IReadOnlyList<SetOfRulesSpecDto> Items)
 {
+    /// <summary>No sets of rules: nothing is restricted.</summary>
+    public CombinedSetOfRulesSpecDto() : this([])
+    {
+    }
+
     public bool IsEmpty => Items.Count == 0;
 }

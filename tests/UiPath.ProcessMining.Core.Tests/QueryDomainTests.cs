@@ -36,6 +36,7 @@ public class QueryDomainTests
         events.AddField(new IdField(new IdFieldDto(new ColumnId("Event_ID"), new FieldId("EventId")), true, ColumnDataType.Number, false, false, events));
         events.AddField(new ReferenceField(new ReferenceFieldDto(new FieldId("CaseId"), new ColumnId("Case_ID"), new FieldId("EventCase")), true, ColumnDataType.Number, false, events, app.Resolver));
         events.AddField(Column(events, "Activity", DataKind.Nominal, ColumnDataType.Text));
+        events.AddField(Column(events, "Time", DataKind.Timestamp, ColumnDataType.TimestampNtz));
         app.AddTable(cases).AddTable(events);
         app.TableGraph = new TableGraph(new HashSet<Table> { cases, events });
         return app;
@@ -151,5 +152,27 @@ public class QueryDomainTests
         var error = Assert.Throws<BadRequestException>(() => Compile(request));
 
         Assert.Equal(ErrorMessageKeys.AggregateFilterOnDifferentTableThanAggregate, error.ErrorMessageKey);
+    }
+
+    [Fact]
+    public void HeatmapCountsEventsPerActivityInEachIntervalTheSplitPointsCut()
+    {
+        var request = AnimationHeatmapDataRequest.FromDto(new AnimationHeatmapDataRequestDto
+        {
+            GroupBy = [new FieldId("Activity")],
+            IntervalSplitPoints = [new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc)],
+            CountField = new FieldId("EventId"),
+            EndTimeField = new FieldId("Time"),
+        }, App);
+
+        var sql = Compile(request).CommandText;
+
+        Assert.StartsWith("WITH \"__HeatmapIntervals\" AS (\nSELECT\n0 AS \"IntervalNumber\",\nNULL AS \"IntervalStart\",\n@0 AS \"IntervalEnd\"\nUNION ALL\nSELECT\n1 AS", sql);
+        Assert.EndsWith("""
+            COUNT(DISTINCT "Events"."Event_ID") AS "__Field:__count"
+            FROM "Events"
+            INNER JOIN "__HeatmapIntervals" ON (("__HeatmapIntervals"."IntervalEnd" IS NULL OR "Events"."Time" < "__HeatmapIntervals"."IntervalEnd") AND ("__HeatmapIntervals"."IntervalStart" IS NULL OR "Events"."Time" >= "__HeatmapIntervals"."IntervalStart"))
+            GROUP BY "Events"."Activity", "__HeatmapIntervals"."IntervalNumber"
+            """, sql);
     }
 }

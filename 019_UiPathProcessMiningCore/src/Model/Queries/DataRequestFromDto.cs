@@ -51,3 +51,21 @@ public partial record RcaDataRequest
             SelectedSet = selectedSet,
         };
 }
+
+public partial record AnimationHeatmapDataRequest
+{
+    /// <summary>A request without a start time field takes its end time as the start.</summary>
+    public static AnimationHeatmapDataRequest FromDto(AnimationHeatmapDataRequestDto req, AppModel appModel, FilterSpec filters) =>
+        new(appModel, AnimationHeatmapDataQueryBuilder, AnimationHeatmapDataFormatter)
+        {
+            Filters = filters,
+            Sort = req.Sort.Select(s => SortSpecToSortExpression(s, appModel)).ToList(),
+            IsProcessGraph = req.IsProcessGraph,
+            IsConformance = req.IsConformance,
+            GroupBy = req.GroupBy.Select(appModel.GetFieldChecked).ToList(),
+            IntervalSplitPoints = req.IntervalSplitPoints,
+            CountField = appModel.GetFieldChecked(req.CountField),
+            StartTimeField = appModel.GetFieldChecked(req.StartTimeField ?? req.EndTimeField),
+            EndTimeField = appModel.GetFieldChecked(req.EndTimeField),
+        };
+}

@@ -54,7 +54,7 @@ public static class ZipUtils
     /// Returns default when no entry has exactly this path, so a missing file and a file
     /// deserializing to null look the same.
     /// </summary>
-    public static async Task<T?> TryGetObjectFromZipAsync<T>(ZipArchive zip, string filePath, Func<Stream, CancellationToken, Task<T?>> streamToObject, CancellationToken cancellationToken)
+    public static async Task<T?> TryGetObjectFromZipAsync<T>(this ZipArchive zip, string filePath, Func<Stream, CancellationToken, Task<T?>> streamToObject, CancellationToken cancellationToken)
     {
         var zipEntry = zip.GetEntry(filePath);
         if (zipEntry == null)
@@ -68,7 +68,7 @@ public static class ZipUtils
         return await TryGetObjectFromZipEntryAsync(entry, StreamToDtoObjectAsync<T>, cancellationToken);
     }
 
-    public static async Task<T?> TryGetDtoFromZipAsync<T>(ZipArchive zip, string fileName, CancellationToken cancellationToken)
+    public static async Task<T?> TryGetDtoFromZipAsync<T>(this ZipArchive zip, string fileName, CancellationToken cancellationToken)
     {
         return await TryGetObjectFromZipAsync(zip, fileName, StreamToDtoObjectAsync<T>, cancellationToken);
     }
@@ -87,7 +87,7 @@ public static class ZipUtils
     /// A null value deletes every entry with this path; otherwise all matching entries are
     /// overwritten, and only when none exist is a new one created.
     /// </summary>
-    public static async Task<ZipArchive> UpdateZipEntryAsync(ZipArchive zip, string path, byte[]? value, CancellationToken cancellationToken)
+    public static async Task<ZipArchive> UpdateZipEntryAsync(this ZipArchive zip, string path, byte[]? value, CancellationToken cancellationToken)
     {
         if (value is null)
         {
@@ -130,7 +130,7 @@ public static class ZipUtils
     /// <summary>
     /// Serialized with default Newtonsoft settings, not the camel-case settings used for HTTP.
     /// </summary>
-    public static async Task<ZipArchive> UpdateDtoZipEntryAsync<T>(ZipArchive zip, string path, T? value, CancellationToken cancellationToken) where T : IEquatable<T>, new()
+    public static async Task<ZipArchive> UpdateDtoZipEntryAsync<T>(this ZipArchive zip, string path, T? value, CancellationToken cancellationToken) where T : IEquatable<T>, new()
     {
         return await UpdateZipEntryAsync(zip, path, value is null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)), cancellationToken);
     }

@@ -13,5 +13,5 @@ public interface IWarehouseConnectionPool : IDisposable
     /// <summary>
     /// A separate entry point for admin connections to the same warehouse.
     /// </summary>
-    Task<IDbConnection> GetAdminConnection(string warehouse, CancellationToken cancellationToken);
+    Task<IDbConnection> GetAdminConnection(string warehouse, CancellationToken cancellationToken = default);
 }

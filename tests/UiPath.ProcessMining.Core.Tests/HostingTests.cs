@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Hosting.Internal;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
@@ -69,5 +70,25 @@ public class HostingTests
         Assert.Equal(("pm", "127.0.0.1:7233"), (client.Options.Namespace, client.Connection.Options.TargetHost));
         var worker = provider.GetRequiredService<IOptionsMonitor<TemporalWorkerServiceOptions>>().Get("dbt-q");
         Assert.Equal(("dbt-q", 1, 1), (worker.TaskQueue, worker.MaxConcurrentActivities, worker.MaxConcurrentWorkflowTasks));
+    }
+
+    [Fact]
+    public void Additional_secrets_come_from_the_secret_files_folder_and_key_vault_named_none_is_skipped()
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            File.WriteAllText(Path.Combine(folder, "Databases__MetaData__Password"), "secret");
+            using var host = new HostBuilder()
+                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string?>
+                    { ["Secrets:KeyVaultName"] = "None", ["Secrets:SecretFilesPath"] = folder }))
+                .ConfigureAdditionalSecrets().Build();
+
+            Assert.Equal("secret", host.Services.GetRequiredService<IConfiguration>()["Databases:MetaData:Password"]);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
     }
 }

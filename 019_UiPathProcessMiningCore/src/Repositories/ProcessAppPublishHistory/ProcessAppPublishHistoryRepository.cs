@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using System.Data;
 using UiPath.ProcessMining.Core.Entities;
-using UiPath.ProcessMining.Core.Entities.Extensions;
 using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.Model.Exceptions;
-using UiPath.ProcessMining.Core.Repositories.Common;
 using UiPath.ProcessMining.Core.Services.TransactionDurationTracker;
 
 namespace UiPath.ProcessMining.Core.Repositories.ProcessAppPublishHistory;

@@ -4,10 +4,8 @@ using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.Model.Exceptions;
-using UiPath.ProcessMining.Core.Model.Exceptions.Constants;
 using UiPath.ProcessMining.Core.Repositories.Audit;
 using UiPath.ProcessMining.Core.Repositories.Audit.DetailsRecords;
-using UiPath.ProcessMining.Core.Repositories.Filter;
 using UiPath.ProcessMining.Core.Services.TransactionDurationTracker;
 
 namespace UiPath.ProcessMining.Core.Repositories.SetOfRules;

@@ -8,7 +8,6 @@ using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Repositories.ProcessAppEdits;
 using UiPath.ProcessMining.Core.Repositories.Stages;
-using UiPath.ProcessMining.Core.Services.Model;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Ast.Transform;
 using UiPath.ProcessMining.Core.Services.Query.Execution;

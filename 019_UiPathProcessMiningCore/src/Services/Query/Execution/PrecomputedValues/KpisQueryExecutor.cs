@@ -3,8 +3,6 @@ using UiPath.ProcessMining.Core.Model.Queries;
 namespace UiPath.ProcessMining.Core.Services.Query.Execution.PrecomputedValues;
 
 using Ast;
-using Ast.Functions;
-using Query.Services.Materialization;
 using Query.Services.MaterializationStep;
 using Apps;
 

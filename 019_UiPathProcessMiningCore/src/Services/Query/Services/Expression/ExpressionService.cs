@@ -14,14 +14,14 @@ namespace UiPath.ProcessMining.Core.Services.Query.Services.Expression;
 public record ExpressionService : IExpressionService
 {
     /// <inheritdoc />
-    public (DataKind? dataKind, IEnumerable<(ExpressionNode node, MessageDetails message)> results) ExpressionDataKind(
+    public (DataKind? dataKind, IEnumerable<(ExpressionNode node, MessageDetails? error)> errorousNodes) ExpressionDataKind(
         AppModel app,
         ExpressionDataKindRequestDto request,
         ExpressionScope expressionScope
     )
         => ExpressionDataKind(app, request, expressionScope, ExpressionValidationOptions.None);
 
-    public (DataKind? dataKind, IEnumerable<(ExpressionNode node, MessageDetails message)> results) ExpressionDataKind(
+    public (DataKind? dataKind, IEnumerable<(ExpressionNode node, MessageDetails? error)> errorousNodes) ExpressionDataKind(
         AppModel app,
         ExpressionDataKindRequestDto request,
         ExpressionScope expressionScope,
@@ -60,7 +60,7 @@ public record ExpressionService : IExpressionService
 
         // The data kind is returned only when no message has an error category; warnings alone
         // still yield it. All messages are returned either way.
-        return !dataResult.Exists(message => message.message.Key.GetEnumMessageCategory<ErrorMessageKeys>().IsError())
+        return !dataResult.Exists(message => message.Details.Key.GetEnumMessageCategory<ErrorMessageKeys>().IsError())
             ? (expression.DataKind, dataResult)
             : (null, dataResult);
     }

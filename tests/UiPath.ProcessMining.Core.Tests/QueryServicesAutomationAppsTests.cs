@@ -2,6 +2,7 @@ using Microsoft.Extensions.Options;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Services.Query.Ast.Transform;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
+using UiPath.ProcessMining.Core.Services.Query.Generation;
 using UiPath.ProcessMining.Core.Services.Query.Services.Automation;
 using UiPath.ProcessMining.Database.Snowflake;
 
@@ -16,6 +17,23 @@ public class QueryServicesAutomationAppsTests
     {
         public SnowflakeOptions Value { get; } = new() { Db = "PMC" };
         public SnowflakeOptions Get(string? name) => name == "InsightsStagingDb" ? new() { Db = "STG" } : Value;
+    }
+
+    private sealed class Monitor : IOptionsMonitor<SnowflakeOptions>
+    {
+        public SnowflakeOptions CurrentValue => new();
+        public SnowflakeOptions Get(string? name) => name == "InsightsStagingDb" ? new() { Db = "STG", Schema = "S" } : CurrentValue;
+        public IDisposable? OnChange(Action<SnowflakeOptions, string?> listener) => null;
+    }
+
+    [Fact]
+    public void StagingQueriesReadTheStagingSchemaWithArgumentsInOrder()
+    {
+        var tenant = new TenantId(Guid.NewGuid());
+        var query = new SnowflakeDataPipelineStagingDbQueryGenerator(new DataPipelineQueryCompiler(new SnowflakeTransformerService()), new Monitor())
+            .GenerateQuery(AutomationDataQueries.TransactionsWithNameFromTenant(tenant, new DateTime(2026, 1, 1), null));
+        Assert.Contains("FROM \"STG\".\"S\".\"AUTOMATIONTRACKER\"\nWHERE LOWER(\"AUTOMATIONTRACKER\".\"TENANTKEY\") = :1", query.QueryText);
+        Assert.Equal([tenant.ToString().ToLower()], query.QueryArgs);
     }
 
     [Theory]

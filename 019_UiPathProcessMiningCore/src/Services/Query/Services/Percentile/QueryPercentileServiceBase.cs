@@ -82,8 +82,8 @@ public abstract class QueryPercentileServiceBase(IQueryExecutor queryExecutor) :
         var filters = DataQueryBuilderUtils.GenerateBaseSubQueryWithFilters(
             app,
             request,
-            useDefaultTimePeriod: false,
-            injectionInformation: false);
+            isProcessGraph: false,
+            isConformance: false);
 
         // Build percentile expressions
         var requestedPercentiles = request.Values
@@ -116,7 +116,7 @@ public abstract class QueryPercentileServiceBase(IQueryExecutor queryExecutor) :
                         // This order by must come after the field is made available, so that any newly join tables aren't added after this order by node
                         // (causing the 100_000 limit to actually be applied to an arbitrary set of rows).
                         new SortColumn(
-                            filters.MakeAvailable(request.Field.Table.PrimaryKey ?? request.Field.Table.ForeignKeys.First()), 
+                            filters.MakeAvailable((IField?)request.Field.Table.PrimaryKey ?? request.Field.Table.ForeignKeys.First()), 
                             SortOrder.Descending)
                     ]),
                 limit: new Limit(new ConstantInteger(maxRows))));

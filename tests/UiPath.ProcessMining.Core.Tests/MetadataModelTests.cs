@@ -23,4 +23,17 @@ public class MetadataModelTests
         var assembly = db.GetService<IMigrationsAssembly>();
         Assert.All(assembly.Migrations.Values, m => Assert.NotNull(assembly.CreateMigration(m, db.Database.ProviderName).UpOperations));
     }
+
+    [Fact]
+    public void Each_schema_builds_its_own_model()
+    {
+        static MetadataDbContext Context(string? schema) => new(
+            new DbContextOptionsBuilder<MetadataDbContext>().UseSqlServer("Server=127.0.0.1;Encrypt=False").Options,
+            new MetadataDbContextSchemaNameService { SchemaName = schema }, Options.Create(new TelemetrySettings()), NullLogger<MetadataDbContext>.Instance);
+        using var tenant = Context("tenant_1");
+        using var dbo = Context(null);
+
+        Assert.Equal("tenant_1", tenant.Model.FindEntityType(typeof(Stage))!.GetSchema());
+        Assert.Null(dbo.Model.FindEntityType(typeof(Stage))!.GetSchema());
+    }
 }

@@ -35,7 +35,7 @@ public record AppModelDto
             {
                 ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
             });
-            var (migratedJson, _) = migrator.Migrate(json, ctx);
+            var (migratedJson, _, _) = migrator.Migrate(json, ctx);
             return FromJson(migratedJson);
         }
         catch
@@ -135,7 +135,7 @@ public record AppModelDto
                     {
                         new(primaryTable.Name, primaryKey),
                     },
-                    Constants.EventLogColumns.ProcessEventId);
+                    Constants.EventLogColumns.EventId);
             }));
 
         // Process displays use a unique event log table per process: table, display

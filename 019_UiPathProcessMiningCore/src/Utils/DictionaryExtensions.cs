@@ -27,4 +27,21 @@ public static class Utils
             collection.Add(item);
         return collection;
     }
+
+    /// <summary>
+    /// Reads the JSON as T; false, with a default result, when the text is not valid JSON for T.
+    /// </summary>
+    public static bool TryDeserialize<T>(string json, out T? result)
+    {
+        try
+        {
+            result = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+            return true;
+        }
+        catch (Newtonsoft.Json.JsonException)
+        {
+            result = default;
+            return false;
+        }
+    }
 }

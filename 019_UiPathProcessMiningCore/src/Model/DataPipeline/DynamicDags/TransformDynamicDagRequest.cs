@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using System.Text.Json.Serialization;
 using UiPath.ProcessMining.Core.Apps;
-using Snapshot = UiPath.ProcessMining.Core.Entities.Snapshot;
 using StageId = UiPath.ProcessMining.Core.Entities.StageId;
 
 namespace UiPath.ProcessMining.Core.Model.DataPipeline.DynamicDags;

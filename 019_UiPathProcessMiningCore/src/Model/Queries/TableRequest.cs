@@ -1,0 +1,6 @@
+namespace UiPath.ProcessMining.Core.Model.Queries;
+
+/// <summary>
+/// One table asked for in a filtered temporary table request.
+/// </summary>
+public record TableRequest(string Table);

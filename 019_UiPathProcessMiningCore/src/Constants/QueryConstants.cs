@@ -30,7 +30,7 @@ public static class QueryConstants
     /// <summary>Prefix of the tables the query model writes while it materializes an app.</summary>
     public static readonly string QmPrefix = InternalName("qm_");
 
-    public static string QmPrefixed(string name) => QmPrefix + name;
+    public static string QmPrefixed(this string name) => QmPrefix + name;
 
     public static bool IsQmPrefixed(string name) => name.StartsWith(QmPrefix, StringComparison.Ordinal);
 

@@ -84,6 +84,10 @@ public record DataTypeText(ConstantInteger? Limit = null) : Node, INodeDataType
     /// <summary>The longest text a limited NVARCHAR holds.</summary>
     public const int MaxLimit = 4000;
 
+    public DataTypeText(uint limit) : this(new ConstantInteger(limit))
+    {
+    }
+
     public DbType RepresentativeDatabaseType => DbType.String;
 
     public sealed override SqlFragment ToSql() => Limit is null ? "NVARCHAR(MAX)" : new SqlFragment($"NVARCHAR({Limit})");

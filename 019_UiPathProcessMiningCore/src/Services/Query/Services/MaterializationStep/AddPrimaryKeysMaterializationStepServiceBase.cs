@@ -110,19 +110,19 @@ public abstract class AddPrimaryKeysMaterializationStepServiceBase : IMaterializ
         
         // The incoming details are copied, not modified; the new key fields are added after the
         // existing ones.
-        var newQmDetails = context.QmDetailsDto with {};
-        newQmDetails.TableFqns = tableFqns;
-        newQmDetails.ExtraFields = [.. context.QmDetailsDto.GetExtraFields(), .. extraFields];
+        var newQmDetails = context.QmDetailsDto with {
+        TableFqns = tableFqns,
+        ExtraFields = [.. context.QmDetailsDto.GetExtraFields(), .. extraFields],
 
-        newQmDetails.ExistingFields = [..context.QmDetailsDto.GetExistingColumns(application)
-            .Concat(extraFields.Select(f => f.DbId))];
+        ExistingFields = context.QmDetailsDto.GetExistingColumns(application)
+            .Concat(extraFields.Select(f => f.DbId)).ToHashSet(),
         
         // Each added key column is recorded with a numeric data type, matching the values the
         // sequence produces.
-        newQmDetails.DatabaseColumns = context.QmDetailsDto.MergeDatabaseColumns(
+        DatabaseColumns = context.QmDetailsDto.MergeDatabaseColumns(
             extraFields,
             x => x.Table,
-            x => new DatabaseColumnDto(x.Field.Column, x.Field.Id, ColumnDataType.Number));
+            x => new DatabaseColumnDto(x.Field.Column, x.Field.Id, ColumnDataType.Number)) };
 
         return newQmDetails;
     }

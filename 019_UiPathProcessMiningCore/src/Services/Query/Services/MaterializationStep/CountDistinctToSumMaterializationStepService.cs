@@ -9,8 +9,6 @@ using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
-using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails.Resources;
-using UiPath.ProcessMining.Core.Telemetry;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 

@@ -64,7 +64,7 @@ public class ExistingFieldsMaterializationStepService : IMaterializationStepServ
         // under its plain name.
         var fieldInfo = await _queryExecutor.QueryWarehouseAsync<ColumnInfo>(
             new DescribeColumns(dataModel.Tables.Select(
-                table => new TableName(tableFqns.TryGetValue(table.Name) ?? table.Name)
+                table => new TableName(tableFqns.TryGetValue(table.Name, out var fqn) ? fqn : table.Name)
             ).ToList()),
             cancellationToken
         );
@@ -72,7 +72,7 @@ public class ExistingFieldsMaterializationStepService : IMaterializationStepServ
         // Maps the warehouse name back to the model table name; ToDictionary throws if two tables
         // resolve to the same name.
         var reverseTableMap = dataModel.Tables
-            .ToDictionary(t => tableFqns.TryGetValue(t.Name) ?? t.Name, t => t.Name);
+            .ToDictionary(t => tableFqns.TryGetValue(t.Name, out var fqn) ? fqn : t.Name, t => t.Name);
 
         // A described column whose table name is not in the reverse map makes the indexer throw,
         // and a repeated table and column pair makes ToDictionary throw.
@@ -86,8 +86,8 @@ public class ExistingFieldsMaterializationStepService : IMaterializationStepServ
         var dbColumns = fieldInfoByDbId
             .GroupBy(f => f.Value.TableName)
             .ToDictionary(g => g.Key, g => g.Select(f => new DatabaseColumnDto(
-                    ColumnName: f.Value.ColumnName,
-                    FieldId: fieldIdGenerator.NewFieldId(f.Key),
+                    Column: f.Value.ColumnName,
+                    Id: fieldIdGenerator.NewFieldId(f.Key),
                     DataType: ColumnDataTypeParser.Parse(f.Value.DataType)
                 )).ToList() as IReadOnlyCollection<DatabaseColumnDto>
             );

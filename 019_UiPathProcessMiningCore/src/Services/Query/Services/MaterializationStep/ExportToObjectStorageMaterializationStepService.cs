@@ -10,7 +10,6 @@ using UiPath.ProcessMining.Core.Middleware;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
-using UiPath.ProcessMining.Core.Services.Query.Serialization.Dialects;
 using UiPath.ProcessMining.Core.Services.Query.Services.ApplicationMetadataContext;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 
@@ -57,7 +56,7 @@ public class ExportToObjectStorageMaterializationStepService(
         var qmDetailsDto = context.QmDetailsDto;
         // The record is copied only when ExportedTables is null; otherwise the incoming dictionary
         // is written to in place.
-        if (qmDetailsDto.ExportedTables is null) qmDetailsDto = qmDetailsDto with { ExportedTables = new() };
+        if (qmDetailsDto.ExportedTables is null) qmDetailsDto = qmDetailsDto with { ExportedTables = new Dictionary<string, string>() };
         // export table if it is specified in the list
         foreach (var tableName in tablesToExport)
         {
@@ -141,7 +140,7 @@ public class ExportToObjectStorageMaterializationStepService(
         // A table with no column fields gives no statement, which the caller reports as a warning.
         if (columns.Count == 0 || t is null) return null;
 
-        var select = new SelectClause(Distinct: null, Columns: columns, From: new From(new TableName(t.Fqn)));
+        var select = new SelectClause(distinct: null, columns: columns, from: new From(new TableName(t.Fqn)));
         var stageName = new SnowflakeStageName(p.Destination);
         var tenantId = p.TenantId.ToString("N", CultureInfo.InvariantCulture);
         var appStageId = p.AppStageId.ToString("N", CultureInfo.InvariantCulture);

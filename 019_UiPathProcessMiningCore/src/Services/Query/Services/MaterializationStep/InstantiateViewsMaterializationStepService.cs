@@ -28,8 +28,8 @@ public class InstantiateViewsMaterializationStepService(
     {
         // Selects every column of the given table, so each copy keeps the source's full shape.
         Func<string, SelectClause> makeSelect = input => new SelectClause(
-            From: new From(new TableName(input)),
-            Columns: [new ColumnStar()]
+            from: new From(new TableName(input)),
+            columns: [new ColumnStar()]
         );
 
         var application = appModelProviderService.FromDto(context.AppModelDto,
@@ -51,7 +51,7 @@ public class InstantiateViewsMaterializationStepService(
                 );
 
                 var createTable = new CreateOrReplaceTableFromQuery(
-                    Name: new TableName(instantiateName), Query: makeSelect.Invoke(table.Fqn),
+                    TableName: new TableName(instantiateName), Definition: makeSelect.Invoke(table.Fqn),
                     ReplaceMode.Replace, TransientMode.Transient, IndexMode.ColumnStore);
 
                 // The copy must exist before it is counted and before the map points at it.
@@ -59,8 +59,8 @@ public class InstantiateViewsMaterializationStepService(
 
                 var size = await queryExecutor.QueryWarehouseAsync<long>(
                     new SelectClause(
-                        From: new From(new TableName(instantiateName)),
-                        Columns: [new ColumnExpression(new CountStar(), new ColumnAlias("Count"))]
+                        from: new From(new TableName(instantiateName)),
+                        columns: [new ColumnExpression(new CountStar(), new ColumnAlias("Count"))]
                     ),
                     cancellationToken);
 

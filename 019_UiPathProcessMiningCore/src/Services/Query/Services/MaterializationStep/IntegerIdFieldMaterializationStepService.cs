@@ -183,9 +183,9 @@ public class IntegerIdFieldMaterializationStepService(
             {
                 var query = await queryExecutor.QueryWarehouseAsync<object>(
                     new SelectClause(
-                        From: new From(new TableName(idField.Table.Fqn)),
-                        Columns: [new ColumnExpression(new ConstantInteger(1))],
-                        Where: new Where(new BooleanOperatorLess(
+                        from: new From(new TableName(idField.Table.Fqn)),
+                        columns: [new ColumnExpression(new ConstantInteger(1))],
+                        where: new Where(new BooleanOperatorLess(
                             NonNullFields.ColumnReferenceOrConstantNull(idField), new ConstantInteger(0)))),
                     cancellationToken
                 );
@@ -217,10 +217,10 @@ public class IntegerIdFieldMaterializationStepService(
         // rows "a", "b", "c" that gives 1, 2, 3 in the order the rows are read.
         await queryExecutor.ExecuteWarehouseAdminCommandAsync(
             new CreateOrReplaceTableFromQuery(
-                Name: new TableName(replacement.MappingTable),
+                TableName: new TableName(replacement.MappingTable),
                 new SelectClause(
-                    From: new From(new TableName(replacement.Field.Table.Fqn)),
-                    Columns:
+                    from: new From(new TableName(replacement.Field.Table.Fqn)),
+                    columns:
                     [
                         new ColumnExpression(
                             NonNullFields.ColumnReferenceOrConstantNull(replacement.Field), new ColumnAlias("Original")

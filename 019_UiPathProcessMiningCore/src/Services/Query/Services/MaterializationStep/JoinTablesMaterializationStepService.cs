@@ -80,9 +80,9 @@ public class JoinTablesMaterializationStepService : IMaterializationStepService
             var create = new CreateOrReplaceTableFromQuery(
                 new TableName(replacement.Id),
                 select,
-                replaceMode: ReplaceMode.Replace, 
-                transientMode: TransientMode.Transient, 
-                indexMode: IndexMode.ColumnStore);
+                Replace: ReplaceMode.Replace, 
+                Transient: TransientMode.Transient, 
+                IndexMode: IndexMode.ColumnStore);
 
             // Reported before the command runs, so the user sees which join is in progress while
             // the warehouse works.

@@ -29,17 +29,17 @@ public class LoadMaterializationDetailsMaterializationStepService(IQueryExecutor
         try
         {
             json = (await queryExecutor.QueryWarehouseAsync<string>(new SelectClause(
-                    Distinct: null,
-                    SelectColumns:
+                    distinct: null,
+                    columns:
                     [
-                        new ColumnExpression(new ColumnReference("Metadata_MaterializationDetails.Json"), ColumnAlias: null)
+                        new ColumnExpression(new ColumnReference("Metadata_MaterializationDetails.Json"), Alias: null)
                     ],
-                    From: new From(new TableName("Metadata_MaterializationDetails")),
-                    Where: new Where(new BooleanOperatorEqual(new ColumnReference("Metadata_MaterializationDetails.Mode"), new ConstantInteger(2L))),
-                    GroupBy: null,
-                    With: null,
-                    OrderBy: null,
-                    Limit: null
+                    from: new From(new TableName("Metadata_MaterializationDetails")),
+                    where: new Where(new BooleanOperatorEqual(new ColumnReference("Metadata_MaterializationDetails.Mode"), new ConstantInteger(2L))),
+                    groupBy: null,
+                    with: null,
+                    orderBy: null,
+                    limit: null
                 ),
                 cancellationToken)).FirstOrDefault();
 

@@ -47,16 +47,16 @@ public class MetadataMaterializationStepService(IQueryExecutor queryExecutor, IA
             new CreateOrReplaceTableFromQuery(
                 new TableName("Metadata_Model"),
                 new SelectClause(
-                    Distinct: null,
-                    SelectColumns:
+                    distinct: null,
+                    columns:
                     [
                         new ColumnStar(),
                     ],
-                    From: new From(new TableAlias("union")),
-                    Where: null,
-                    GroupBy: null,
-                    With: new With(
-                        SubQueries:
+                    from: new From(new TableAlias("union")),
+                    where: null,
+                    groupBy: null,
+                    with: new With(
+                        CommonTableExpressions:
                         [
                             new CommonTableExpression(new TableAlias("union"), new UnionList(
                                 context.QmDetailsDto.GetDatabaseColumns()
@@ -88,10 +88,10 @@ public class MetadataMaterializationStepService(IQueryExecutor queryExecutor, IA
                             )
                         ]
                     ),
-                    OrderBy: null,
-                    Limit: null),
-                ReplaceMode: ReplaceMode.Replace,
-                TransientMode: TransientMode.None,
+                    orderBy: null,
+                    limit: null),
+                Replace: ReplaceMode.Replace,
+                Transient: TransientMode.None,
                 IndexMode: IndexMode.None),
 
             cancellationToken);

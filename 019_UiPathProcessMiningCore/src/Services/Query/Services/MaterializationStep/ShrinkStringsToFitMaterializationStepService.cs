@@ -2,6 +2,7 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer;
+using CreateOrReplaceViewFromQuery = UiPath.ProcessMining.Core.Services.Query.Ast.CreateOrReplaceViewFromQuery;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Constants;
@@ -72,13 +73,13 @@ public class ShrinkStringsToFitMaterializationStepService : IMaterializationStep
                     columns:
                         // Reduce the max length of the short strings to reduce computation downstream
                         stringFields.Select(column => new ColumnExpression(
-                            column: new Cast(column.ToColumnReference, new DataTypeText(new ConstantInteger(Math.Max(fieldLengths[column.Id.Value] / 2, 1)))),
-                            columnAlias: new ColumnAlias(column.Column)))
+                            Expression: new Cast(column.ToColumnReference, new DataTypeText(new ConstantInteger(Math.Max(fieldLengths[column.Id.Value] / 2, 1)))),
+                            Alias: new ColumnAlias(column.Column)))
                         // Re-select the other columns
                         .Union(table.ColumnFields.Where(f => f.Value.Exists).Where(f => !stringFields.Select(sf => sf.Id).Contains(f.Key)).Select(column =>
                             new ColumnExpression(
-                                column: column.Value.ToColumnReference,
-                                columnAlias: null)))
+                                Expression: column.Value.ToColumnReference,
+                                Alias: null)))
                         .ToList(),
                     from: new From(new TableName(table.Fqn)),
                     where: null),

@@ -4,7 +4,6 @@ using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
-using ForeignKey = UiPath.ProcessMining.Core.Apps.ForeignKey;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
@@ -89,7 +88,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
             new TableName(viewName),
             new SelectClause(
                 distinct: null,
-                selectList: unionColumns,
+                columns: unionColumns,
                 from: new From(new TableName(tableName)),
                 where: null,
                 groupBy: null,
@@ -245,7 +244,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
             var maxEventId = (await _queryExecutor.QueryWarehouseAsync<long>(
                 new SelectClause(
                     distinct: null,
-                    selectList: new[]
+                    columns: new[]
                     {
                         new ColumnExpression(new Ast.Max(process.EventLog.EventId.ColumnReferenceOrConstantNull()),
                             new ColumnAlias("max"))
@@ -263,7 +262,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
             var maxTransitionId = (await _queryExecutor.QueryWarehouseAsync<long>(
                 new SelectClause(
                     distinct: null,
-                    selectList: new[]
+                    columns: new[]
                     {
                         new ColumnExpression(
                             new Ast.Max(new ColumnReference(minedTransitions + ".TRANSITION_ID")),
@@ -320,7 +319,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                 new TableName(viewName),
                 new SelectClause(
                     distinct: null,
-                    selectList:
+                    columns:
                     [
                         new AliasColumnStar(new TableAlias(tableName)),
                         ..missingColumns,
@@ -363,7 +362,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                 new TableName(viewName),
                 new SelectClause(
                     distinct: null,
-                    selectList:
+                    columns:
                     [
                         new ColumnExpression(
                             new Ast.Addition(new ColumnReference(tableName + ".TRANSITION_ID"),
@@ -406,7 +405,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                     new TableName(tableName),
                     new SelectClause(
                         distinct: null,
-                        selectList: new[] { new AliasColumnStar( new TableAlias(intermediateMinedObjects)) },
+                        columns: new[] { new AliasColumnStar( new TableAlias(intermediateMinedObjects)) },
                         from: new From(new TableName(intermediateMinedObjects)),
                         where: null,
                         groupBy: null,
@@ -434,7 +433,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                 new TableName(tableName),
                 new SelectClause(
                     distinct: null,
-                    selectList: new IColumn[] { new ColumnStar() },
+                    columns: new IColumn[] { new ColumnStar() },
                     from: new From(new TableAlias(head)),
                     where: null,
                     groupBy: null,
@@ -445,7 +444,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                             {
                                 new SelectClause(
                                     distinct: null,
-                                    selectList: columnsMined.ToArray(),
+                                    columns: columnsMined.ToArray(),
                                     from: new From(new TableName(intermediateMinedObjects)),
                                     where: null,
                                     groupBy: null,
@@ -454,7 +453,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                                     limit: null),
                                 new SelectClause(
                                     distinct: null,
-                                    selectList: columnsModelOnly.ToArray(),
+                                    columns: columnsModelOnly.ToArray(),
                                     from: new From(new TableName(intermediateModelOnlyObjects)),
                                     where: null,
                                     groupBy: null,

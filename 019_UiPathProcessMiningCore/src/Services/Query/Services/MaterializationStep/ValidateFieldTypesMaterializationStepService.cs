@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Model.Queries;
-using UiPath.ProcessMining.Core.Services.Generic;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using static UiPath.ProcessMining.Core.Services.Query.Ast.DescribeColumns;

@@ -33,6 +33,10 @@ public record Limit(IExpression UpperBound, IExpression? Offset = null) : Node
 /// </summary>
 public record With(IReadOnlyCollection<CommonTableExpression> CommonTableExpressions) : Node
 {
+    public With(CommonTableExpression commonTableExpression) : this([commonTableExpression])
+    {
+    }
+
     public sealed override SqlFragment ToSql() =>
         CommonTableExpressions.Count == 0 ? "" : new SqlFragment($"WITH {SqlFragment.Join(",\n", CommonTableExpressions)}");
 

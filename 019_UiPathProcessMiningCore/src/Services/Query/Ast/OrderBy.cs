@@ -48,6 +48,13 @@ public record OrderBy(IReadOnlyCollection<SortColumn> SortColumns) : Node, IOrde
     {
     }
 
+    /// <summary>
+    /// Ascending, as SQL sorts when no direction is given.
+    /// </summary>
+    public OrderBy(IExpression expression) : this(expression, SortOrder.Ascending)
+    {
+    }
+
     public override sealed SqlFragment ToSql() => $"ORDER BY {SqlFragment.Join(", ", SortColumns)}";
 
     public override INode HandleNode(Func<INode, INode> vf)

@@ -2,6 +2,10 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast;
 
 public record OverPartitionBy(IReadOnlyCollection<IExpression> Partition) : Node
 {
+    public OverPartitionBy(IExpression partition) : this([partition])
+    {
+    }
+
     public override sealed SqlFragment ToSql() => $"PARTITION BY {SqlFragment.Join(", ", Partition)}";
 
     public override INode HandleNode(Func<INode, INode> vf)

@@ -60,4 +60,18 @@ public static class QueryExecutorExtensions
         SelectClause selectClause,
         CancellationToken cancellationToken) =>
         await self.QueryWarehouseAsync<T>(selectClause, cancellationToken);
+
+    /// <summary>
+    /// The columns of the described tables, one row each.
+    /// </summary>
+    public static Task<IEnumerable<DescribeColumns.ColumnInfo>> QueryWarehouseAsync(this IQueryExecutor self,
+        DescribeColumns describe, CancellationToken cancellationToken) =>
+        self.QueryWarehouseAsync<DescribeColumns.ColumnInfo>(describe, cancellationToken);
+
+    /// <summary>
+    /// The described tables that exist, with whether each is a table or a view.
+    /// </summary>
+    public static Task<IEnumerable<DescribeTables.TableInfo>> QueryWarehouseAsync(this IQueryExecutor self,
+        DescribeTables describe, CancellationToken cancellationToken) =>
+        self.QueryWarehouseAsync<DescribeTables.TableInfo>(describe, cancellationToken);
 }

@@ -152,7 +152,7 @@ public class DetermineAnomalyDetectionMaterializationStepService(
                         DataKind.Reference,
                         new ColumnId("CASE_ID"),
                         JoinProcessMinerUtils.GetInternalPmtFieldId("HIGH_LEVEL_EVENT_CASES", new ColumnId("CASE_ID")),
-                        SourceFieldId: application.Processes.First().Cases.CaseId.Id
+                        referenceId: application.Processes.First().Cases.CaseId.Id
                     )
                 ),
                 ColumnDataType.Number
@@ -163,7 +163,7 @@ public class DetermineAnomalyDetectionMaterializationStepService(
                         DataKind.Reference,
                         new ColumnId("HIGH_LEVEL_EVENT_ID"),
                         JoinProcessMinerUtils.GetInternalPmtFieldId("HIGH_LEVEL_EVENT_CASES", new ColumnId("HIGH_LEVEL_EVENT_ID")),
-                        SourceFieldId: JoinProcessMinerUtils.GetInternalPmtFieldId("HIGH_LEVEL_EVENTS", new ColumnId("HIGH_LEVEL_EVENT_ID"))
+                        referenceId: JoinProcessMinerUtils.GetInternalPmtFieldId("HIGH_LEVEL_EVENTS", new ColumnId("HIGH_LEVEL_EVENT_ID"))
                     )
                 ),
                 ColumnDataType.Text

@@ -42,10 +42,10 @@ public class EventsCalculatedEventIdMaterializationStepService : AddPrimaryKeysM
     /// id are set.
     /// </summary>
     protected override ColumnFieldDto GetColumnFieldDto(IdFieldDto idFieldDto) => new(
-        Column: idFieldDto.Column,
-        DataKind: DataKind.Numeric, // Generated sk are numeric
-        FieldId: idFieldDto.Id,
-        DisplayName: null,
-        Visibility: null
+        name: idFieldDto.Column,
+        kind: DataKind.Numeric, // Generated sk are numeric
+        id: idFieldDto.Id,
+        display: null,
+        fieldVisibility: null
     );
 }

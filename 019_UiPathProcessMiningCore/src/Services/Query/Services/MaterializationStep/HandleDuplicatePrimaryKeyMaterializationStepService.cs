@@ -35,7 +35,7 @@ public class HandleDuplicatePrimaryKeyMaterializationStepService : IMaterializat
 
     public async Task<MaterializationDetailsDto> Execute(IMaterializationContext context, CancellationToken cancellationToken)
     {
-        var application = _appModelProviderService.FromDto(context.AppModelDto, new(context.QmDetailsDto), verify: true);
+        var application = _appModelProviderService.FromDto(context.AppModelDto, new(context.QmDetailsDto), internalPmtFieldsOptional: false);
         var tableFqns = context.QmDetailsDto.GetTableFqns();
         var wasAnyError = false;
 
@@ -106,8 +106,8 @@ public class HandleDuplicatePrimaryKeyMaterializationStepService : IMaterializat
                                 .Select(f => new ColumnExpression(f.ToColumnReference, null))
                                 .Append(new ColumnExpression(new Over(
                                     new RowNumber(),
-                                    overPartitionClause: new OverPartitionBy(table.PrimaryKey.ColumnReferenceOrConstantNull()),
-                                    overOrderByOrderDefinition: table.PrimaryKey.Exists
+                                    PartitionBy: new OverPartitionBy(table.PrimaryKey.ColumnReferenceOrConstantNull()),
+                                    OrderBy: table.PrimaryKey.Exists
                                         ? new OrderBy(table.PrimaryKey.ToColumnReference)
                                         : null
                                 ), new ColumnAlias(indexField)))
@@ -119,7 +119,7 @@ public class HandleDuplicatePrimaryKeyMaterializationStepService : IMaterializat
 
                 var view = new CreateOrReplaceViewFromQuery(
                     tableName,
-                    new(
+                    new SelectClause(
                         null,
                         tableFields
                             .Select(f => new ColumnExpression(new ColumnReference($"{subQuery}.{f.Column}"), null))

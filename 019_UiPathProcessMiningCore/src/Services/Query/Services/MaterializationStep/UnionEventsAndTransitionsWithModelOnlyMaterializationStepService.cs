@@ -460,8 +460,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
                                     with: null,
                                     orderBy: null,
                                     limit: null)
-                            }),
-                            with: null)
+                            }))
                     }),
                     orderBy: null,
                     limit: null

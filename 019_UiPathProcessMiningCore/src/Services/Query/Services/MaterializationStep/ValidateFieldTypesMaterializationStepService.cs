@@ -50,7 +50,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep
 
             // validate: false, so a model that fails its own validation can still be type-checked
             // here.
-            var application = appModelProviderService.FromDto(context.AppModelDto, new AppModelDetails(context.QmDetailsDto), validate: false);
+            var application = appModelProviderService.FromDto(context.AppModelDto, new AppModelDetails(context.QmDetailsDto), internalPmtFieldsOptional: true);
             // ToDictionary throws if two tables share the same Fqn.
             var tableIdFromFqn = application.Tables.ToDictionary(kv => kv.Value.Fqn, kv => kv.Value.Id);
             // Keys are built as "tableId.columnName" so they can be matched against field.DbId.
@@ -77,7 +77,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep
             {
                 // Internal fields with an unknown declared type are reported as a system error
                 // together with their full field details, and no further checks run for them.
-                if (field.DatabaseType == ColumnDataType.TypeUnknown && field.IsInternal())
+                if (field.DatabaseType == ColumnDataType.Unknown && field.IsInternal())
                 {
                     var errorDetails = new Dictionary<string, string>
                     {

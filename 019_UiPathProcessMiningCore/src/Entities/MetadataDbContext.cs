@@ -63,44 +63,6 @@ public sealed class MetadataDbContext : DbContext, IDataProtectionKeyContext
         _schemaNameService = schemaNameService;
         _logger = logger;
         _telemetrySettings = telemetrySettings.Value;
-        // The DbContext base constructor populates these DbSet properties. The null! assignments
-        // only satisfy nullable analysis.
-        Audits = null!;
-        BackgroundJobs = null!;
-        DataProtectionKeys = null!;
-        Ingestions = null!;
-        ConfiguredProcessAppPermissions = null!;
-        ConfiguredTenantPermissions = null!;
-        Principals = null!;
-        ProcessApps = null!;
-        AgenticProcessApps = null!;
-        ProcessAppPermissions = null!;
-        TenantPermissions = null!;
-        Roles = null!;
-        Tenants = null!;
-        Organizations = null!;
-        ProcessAppVersions = null!;
-        ProcessAppVersionMetadata = null!;
-        ProcessAppEdits = null!;
-        ProcessAppPublishHistory = null!;
-        UserData = null!;
-        ConfiguredRestrictedFields = null!;
-        ConfiguredRestrictedFieldAssignments = null!;
-        RestrictedFields = null!;
-        ConfiguredSetOfRules = null!;
-        ConfiguredSetOfRulesAssignments = null!;
-        SetOfRules = null!;
-        Stages = null!;
-        FilterCollections = null!;
-        DataMigrations = null!;
-        TransformationFileRunInfo = null!;
-        Connections = null!;
-        Extractions = null!;
-        ExtractionClientUsage = null!;
-        ConfiguredTransactions = null!;
-        AppProtectedObjects = null!;
-        ScheduledPipelines = null!;
-        ConnectionTables = null!;
     }
 
     /// <summary>

@@ -1,13 +1,10 @@
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Apps.CaseMappingConfiguration.Datamodel;
 using UiPath.ProcessMining.Core.Apps.DataModel;
-using UiPath.ProcessMining.Core.Attributes;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
-using UiPath.ProcessMining.Core.ViewModels.Query;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 

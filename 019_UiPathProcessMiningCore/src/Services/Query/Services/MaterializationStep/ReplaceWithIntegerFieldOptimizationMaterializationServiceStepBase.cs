@@ -45,7 +45,7 @@ public class ReferenceFieldReplacementInfo(ReferenceField field, string mappingT
     /// The referenced field gets the same prefixed mapped id, so references point at its integer
     /// replacement.
     /// </summary>
-    public override ColumnFieldDto NewFieldDto => new ReferenceFieldDto(new FieldId(QueryConstants.QmPrefixed($"int_mapped__{field.Reference.Id}")), NewColumnName, NewFieldId);
+    public override ColumnFieldDto NewFieldDto => new ReferenceFieldDto(new FieldId(QueryConstants.QmPrefixed($"int_mapped__{@field.Reference.Id}")), NewColumnName, NewFieldId);
 }
 
 public class OrdinalFieldReplacementInfo(ColumnField sourceField, string mappingTable) : FieldReplacementInfo(sourceField, mappingTable)

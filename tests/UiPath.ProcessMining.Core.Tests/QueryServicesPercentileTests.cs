@@ -1,5 +1,3 @@
-using System.Data;
-using Dapper;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Model.Exceptions;
@@ -17,22 +15,6 @@ namespace UiPath.ProcessMining.Core.Tests;
 /// </summary>
 public class QueryServicesPercentileTests
 {
-    /// <summary>Compiles each query the way the query executor does and answers with no rows.</summary>
-    private sealed class Recorder : IQueryExecutor
-    {
-        public List<string> Sql { get; } = [];
-
-        public Task<IEnumerable<T>> QueryWarehouseAsync<T>(IQuery query, CancellationToken cancellationToken)
-        {
-            Sql.Add(new DataQueryCompiler(new SqlServerTransformerService()).Compile(query, cancellationToken).CommandText);
-            return Task.FromResult(Enumerable.Empty<T>());
-        }
-
-        public Task ExecuteWarehouseAdminCommandAsync(IStatement statement, CancellationToken cancellationToken) => throw new NotSupportedException();
-        public Task<(IDbConnection Connection, CommandDefinition CommandDef)> GetConnectionAndCommandAsync(IQuery query, CancellationToken cancellationToken) => throw new NotSupportedException();
-        public Task<T> TryExecuteWarehouseQueryAsync<T>(Func<Task<T>> func) => func();
-    }
-
     [Fact]
     public async Task PercentilesOfTheNewestRowsAndOnlyOfNumbers()
     {
@@ -43,7 +25,7 @@ public class QueryServicesPercentileTests
         cases.AddField(new ColumnField(new ColumnFieldDto(new ColumnId("Region"), DataKind.Nominal, new FieldId("Region")), true, ColumnDataType.Text, false, false, cases));
         app.AddTable(cases);
         app.TableGraph = new TableGraph(new HashSet<Table> { cases });
-        var executor = new Recorder();
+        var executor = new QueryServicesMaterializationStepTests.Warehouse((object)Array.Empty<object>());
         var service = new SqlServerQueryPercentileService(executor);
 
         var result = await service.GetPercentileAsync(app, new QueryPercentileRequest(app.Fields[new FieldId("Amount")], [0.5, 0.9], new FilterSpec()), default);

@@ -156,6 +156,10 @@ public enum UserInformation
     /// </error_source>
     QueryMaterializationCompleted,
 
+    /// <summary>The names MaterializationService reports these two messages under.</summary>
+    MaterializationStep = RunningMaterializationStep,
+    MaterializationStepCompleted = QueryMaterializationCompleted,
+
 
     /// <error_source>
     ///     <c>ViewBuilderService.generateIntegerIDColumn</c> method.

@@ -729,5 +729,7 @@ public enum ErrorMessageKeys
     [MessageCategory(MessageCategory.User)]
     DisallowedRowReferenceInAggregation,
     [MessageCategory(MessageCategory.User)]
-    ExpressionNodesCannotShareIds
+    ExpressionNodesCannotShareIds,
+    [MessageCategory(MessageCategory.Unexpected)]
+    SetOfRulesHasAssignments
 }

@@ -44,7 +44,7 @@ public class SetOfRulesRepository : ISetOfRulesRepository
         // Serializable isolation keeps the duplicate check by the unique constraint and the audit
         // write in one consistent unit.
         await this.transactionDurationTracker.ExecuteInTransactionAsync(
-            executeFn: async cancellationToken =>
+            action: async cancellationToken =>
             {
                 try
                 {
@@ -79,7 +79,7 @@ public class SetOfRulesRepository : ISetOfRulesRepository
     public async Task DeleteRulesAsync(AppId appId, SetOfRulesId setOfRulesId, CancellationToken cancellationToken)
     {
         await this.transactionDurationTracker.ExecuteInTransactionAsync(
-            executeFn: async cancellationToken =>
+            action: async cancellationToken =>
             {
                 // A rule set from another app is reported as not found rather than deleted.
                 var setOfRules = await this.GetRule(appId, setOfRulesId)

@@ -37,6 +37,12 @@ public record DatasetCloneOptions(
     OrganizationId? OrganizationId) : IPipelineTaskParams
 {
     /// <summary>
+    /// Clones the source stage's dataset over the dataset of the context's stage.
+    /// </summary>
+    public DatasetCloneOptions(DynamicDags.CloneDynamicDagContext context)
+        : this(context.SourceDatasetId, context.SourceStageId, context.AppContext.StageId, true, context.AppContext.StageId, context.AppContext.TenantId, context.AppContext.OperationId, context.AppContext.OrganizationId) { }
+
+    /// <summary>
     /// Constant, not a parameter: every instance reports DatasetClone whatever its fields.
     /// </summary>
     public DdagTaskType Type => DdagTaskType.DatasetClone;

@@ -15,6 +15,9 @@ public record PreValidationTask(
     [property: JsonPropertyName("operation_id")] PipelineOperationId OperationId
 ) : IPipelineTaskParams
 {
+    public PreValidationTask(DynamicDags.DynamicDagContext context)
+        : this(new(context.AppContext.InputDatasetId), context.AppContext.StageId, context.AppContext.TenantId, context.AppContext.OperationId) { }
+
     /// <summary>
     /// Fixed, so these parameters always report PreValidation.
     /// </summary>

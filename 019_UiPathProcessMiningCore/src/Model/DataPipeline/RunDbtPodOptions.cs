@@ -7,6 +7,9 @@ namespace UiPath.ProcessMining.Core.Model.DataPipeline;
 
 public record RunDbtPodOptions : RunPodOptions
 {
+    public RunDbtPodOptions(TransformDynamicDagContext context)
+        : base(GetDbtPodRunOptionsRequest(context), context.AppContext.StageId, context.AppContext.TenantId, context.AppContext.OperationId, context.AppContext.OrganizationId) { }
+
     /// <summary>
     /// Transformation pod: the image comes from the configured repository and tag, resources are
     /// fixed, and the exec secret is mounted read-only. The three extra environment variable names
@@ -19,21 +22,21 @@ public record RunDbtPodOptions : RunPodOptions
         new(
             new RunPodTaskParamsPod(
                 new RunPodTaskParamsPodMetadata(
-                    Labels: DataPipelineOptions.GetPodLabels(),
+                    Label: DataPipelineOptions.GetPodLabels(),
                     Name: "dbtV2-exec-pod",
                     Namespace: context.PodRunContext.WorkloadIdentityOptions.Namespace
                 ),
                 new(
                     new RunPodTaskParamsPodMetadataSpecContainer(
-                        Command: GetDbtArgs(context),
-                        Env: [],
-                        EnvironmentVariables:
+                        Args: GetDbtArgs(context),
+                        Command: [],
+                        Env:
                         [
                             new("DOTNET_ENVIRONMENT", context.PodRunContext.HostEnvironment.IsDevLike() ? "Adhoc" : context.PodRunContext.HostEnvironment.EnvironmentName),
                             new("TelemetrySettings__Enabled", "false"),
                             new("MessageQueue__Type", "None"),
                         ],
-                        ExtraEnvironmentVariables:
+                        ExtraEnv:
                         [
                             new(ExtraEnvironmentKey.DataWarehouseCredentials, "CREDENTIALS"),
                             new(ExtraEnvironmentKey.WorkflowLogsUrl, "WORKFLOW_LOGS_URL"),
@@ -45,12 +48,12 @@ public record RunDbtPodOptions : RunPodOptions
                         VolumeMounts:
                         [
                             new VolumeMountEntry(
-                                Name: "execdbt-secret",
+                                VolumeName: "execdbt-secret",
                                 MountPath: "/config/execdbt",
                                 ReadOnly: true,
-                                SecretName: ["airflow-execdbt-secret"],
-                                ConfigMapName: [],
-                                SecretKey: []
+                                Secrets: ["airflow-execdbt-secret"],
+                                ConfigMaps: [],
+                                SecretsWithItems: []
                             ),
                         ]
                     ),
@@ -58,7 +61,7 @@ public record RunDbtPodOptions : RunPodOptions
                     ImagePullSecrets: []
                 )
             ),
-            TelemetryComponentName: "dbt"
+            FriendlyName: "dbt"
         );
 
     /// <summary>

@@ -18,6 +18,9 @@ namespace UiPath.ProcessMining.Core.Model.DataPipeline;
 
 public record RunPmtOptions : RunPodOptions
 {
+    public RunPmtOptions(TransformDynamicDagContext context, ProcessId? processId)
+        : base(GetPmtTaskParameters(context, processId), context.AppContext.StageId, context.AppContext.TenantId, context.AppContext.OperationId, context.AppContext.OrganizationId) { }
+
     private static RunPodTaskParams GetPmtTaskParameters(
         TransformDynamicDagContext context,
         ProcessId? processId
@@ -36,12 +39,12 @@ public record RunPmtOptions : RunPodOptions
         var volumeMounts = new List<VolumeMountEntry>
         {
             new VolumeMountEntry(
-                Name: "execdbt-secret",
+                VolumeName: "execdbt-secret",
                 MountPath: "/config/execdbt",
                 ReadOnly: true,
-                SecretName: ["airflow-execdbt-secret"],
-                ConfigMapName: [],
-                SecretKey: []
+                Secrets: ["airflow-execdbt-secret"],
+                ConfigMaps: [],
+                SecretsWithItems: []
             ),
         };
 
@@ -53,21 +56,21 @@ public record RunPmtOptions : RunPodOptions
             ? new List<VolumeMountEntry>
             {
                 new VolumeMountEntry(
-                    Name: RunPodOptions.SecretsVolumeName,
+                    VolumeName: RunPodOptions.SecretsVolumeName,
                     MountPath: context.PodRunContext.Configuration.GetValue<string>("VolumeMountSettings:MountPath")
                         + RunPodOptions.MountPathSuffix,
                     ReadOnly: true,
-                    SecretName: [
+                    Secrets: [
                         "process-mining-settings-secret-static",
                         "process-mining-settings-secret-userinputs"
                     ],
-                    ConfigMapName: [
+                    ConfigMaps: [
                         "service-fabric-telemetry-config",
                         "process-mining-settings-configmap-static",
                         "process-mining-settings-configmap-userinputs-hotreloadable",
                         "process-mining-settings-configmap-userinputs-requiringrestart"
                     ],
-                    SecretKey: [secretList]
+                    SecretsWithItems: [secretList]
                 ),
                 volumeMounts[0],
             }
@@ -77,16 +80,16 @@ public record RunPmtOptions : RunPodOptions
         return new(
             new RunPodTaskParamsPod(
                 new RunPodTaskParamsPodMetadata(
-                    Labels: DataPipelineOptions.GetPodLabels(),
+                    Label: DataPipelineOptions.GetPodLabels(),
                     Name: "pmt-exec-pod",
                     Namespace: context.PodRunContext.WorkloadIdentityOptions.Namespace
                 ),
                 new(
                     new RunPodTaskParamsPodMetadataSpecContainer(
-                        Command: GetPmtArguments(context, processId),
-                        Env: [],
-                        EnvironmentVariables: DataPipelineOptions.GetEnvironmentVariables(context.PodRunContext),
-                        ExtraEnvironmentVariables: [
+                        Args: GetPmtArguments(context, processId),
+                        Command: [],
+                        Env: DataPipelineOptions.GetEnvironmentVariables(context.PodRunContext),
+                        ExtraEnv: [
                             new(ExtraEnvironmentKey.DataSinkSchema, "Parameters__DatabaseSchema"),
                             new(ExtraEnvironmentKey.WorkflowLogsUrl, "Parameters__WorkflowLogUrl"),
                         ],
@@ -99,7 +102,7 @@ public record RunPmtOptions : RunPodOptions
                     ImagePullSecrets: []
                 )
             ),
-            TelemetryComponentName: "process mining"
+            FriendlyName: "process mining"
         );
     }
 

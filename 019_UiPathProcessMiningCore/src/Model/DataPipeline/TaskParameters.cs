@@ -37,6 +37,11 @@ namespace UiPath.ProcessMining.Core.Model.DataPipeline
         [property: JsonPropertyName("app_type_key")] string AppTypeKey,
         [property: JsonPropertyName("load_data_mapping")] IEnumerable<DataMappingTable> LoadDataMapping) : IPipelineTaskParams
     {
+        public LoadOptions(DynamicDags.IngestDynamicDagContext context, LoadOverride loadOverride, IEnumerable<DatasourceId>? datasourcesToBeLoaded)
+            : this(loadOverride, new LoadParams(context.IngestParams.FileLocation, context.IngestParams.FileFormat, context.IngestParams.FileFormatOptions, new Dictionary<string, string>()),
+                context.AppContext.StageId, context.AppContext.TenantId, context.AppContext.OperationId, context.AppContext.OrganizationId, context.AppContext.InputDatasetId,
+                datasourcesToBeLoaded, context.IngestParams.AppTypeKey, context.IngestParams.DataMappingTables) { }
+
         /// <summary>
         /// Get-only, so deserialization cannot set it; every LoadOptions reports Load.
         /// </summary>

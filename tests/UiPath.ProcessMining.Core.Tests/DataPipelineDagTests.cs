@@ -15,7 +15,9 @@ public class DataPipelineDagTests
     private static readonly StageId Stage = StageId.New();
     private static readonly ProcessTreeId Tree = ProcessTreeId.New();
 
-    private static TransformDynamicDag Dag(params MinerType[] miners)
+    private static TransformDynamicDag Dag(params MinerType[] miners) => new(Context(miners));
+
+    private static TransformDynamicDagContext Context(params MinerType[] miners)
     {
         var processes = miners.Select((m, i) => (IProcessDto)new ProcessV2Dto(new ProcessId($"p{i}"), $"P{i}", m,
             new ProcessV2ObjectDto("Cases", new ColumnId("Id")), [])).ToList();
@@ -24,8 +26,8 @@ public class DataPipelineDagTests
         var pod = new PodRunContext(new ImageOptions { Registry = "reg", QmRepository = "qm", QmTag = "1" }, new WorkloadIdentityOptions(),
             new ConfigurationBuilder().Build(), new HostingEnvironment { EnvironmentName = "Production" }, new FeatureFlagsContext(false, false, false));
         var dbt = new DbtContext("p", null, "n", null, "r", "o", "i", "out", "proj", "dbt_out", false);
-        return new TransformDynamicDag(new TransformDynamicDagContext(app, new Uri("http://cb"), new Uri("http://st"), null,
-            new TransformOptions(new Uri("http://proj"), "proj", "1", null!, new DataModelDto([], processes), []), pod, dbt));
+        return new TransformDynamicDagContext(app, new Uri("http://cb"), new Uri("http://st"), null,
+            new TransformOptions(new Uri("http://proj"), "proj", "1", null!, new DataModelDto([], processes), []), pod, dbt);
     }
 
     private static IReadOnlyCollection<string> Args(IPipelineTaskParams task) => ((RunPodOptions)task).TaskParameters.Pod.Spec.Container.Args;
@@ -48,5 +50,22 @@ public class DataPipelineDagTests
         Assert.Equal("reg/qm:1", ((RunQmOptions)run["qm"]).TaskParameters.Pod.Spec.Container.Image);
 
         Assert.Throws<BadProcessAppModelException>(() => Dag(MinerType.Legacy).GetRunParams());
+    }
+
+    [Fact]
+    public void Ingest_dag_loads_files_and_queried_datasources_as_requested()
+    {
+        string[] Loads(bool scan, RequestedLoad load, DatasourceId[]? ids)
+        {
+            var c = Context(MinerType.Inductive);
+            var ingest = new IngestDynamicDagContext(c.AppContext, c.CallbackBaseUrl, c.StatusCallbackUrl, null,
+                new IngestParams("key", null!, "csv", null!, [], load, scan, ids!), c.TransformOptions, c.PodRunContext, c.DbtContext);
+            return new IngestDynamicDag(ingest).GetRunParams().PipelineParams.Where(p => p.Key.StartsWith("load"))
+                .Select(p => $"{p.Key}:{((LoadOptions)p.Value).LoadOverride}:{((LoadOptions)p.Value).DatasourcesToBeLoaded?.Count()}").ToArray();
+        }
+
+        Assert.Equal(["load:Automatic:"], Loads(false, RequestedLoad.Both, [new DatasourceId(1)]));
+        Assert.Equal(["load:Rebuild:", "load_query:Reload:1"], Loads(true, RequestedLoad.Both, [new DatasourceId(1)]));
+        Assert.Empty(Loads(true, RequestedLoad.Query, null));
     }
 }

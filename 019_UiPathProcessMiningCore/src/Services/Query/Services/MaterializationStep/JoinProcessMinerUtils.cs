@@ -1,6 +1,9 @@
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Constants;
+using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Services.Query.Ast;
+using UiPath.ProcessMining.Core.Services.Query.Execution;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
@@ -16,4 +19,30 @@ public static class JoinProcessMinerUtils
     /// <summary>The field id of a mined table's column that an app with processes shows as a process field.</summary>
     public static FieldId GetProcessPmtFieldId(string minedTable, ColumnId column) =>
         new($"{minedTable}__{column.Value}");
+
+    /// <summary>The id a mined table's column gets in the table model, the internal id the resolver looks up.</summary>
+    public static FieldId GetTableModelFieldId(string minedTable, ColumnId column) =>
+        GetInternalPmtFieldId(minedTable, column);
+
+    /// <summary>
+    /// Builds the model of a table the process miner wrote: each field gets the table model id of
+    /// its column and the column name as display; the warehouse's columns of tableFqn tell which
+    /// fields exist and their database types.
+    /// </summary>
+    public static async Task<Table> CreateTableModel(AppModel app, IQueryExecutor queryExecutor,
+        CancellationToken cancellationToken, string tableName, string tableFqn, params ColumnFieldDto[] fields)
+    {
+        var columns = (await queryExecutor.QueryWarehouseAsync(new DescribeColumns([new TableName(tableFqn)]), cancellationToken))
+            .GroupBy(c => c.ColumnName.Value, StringComparer.OrdinalIgnoreCase)
+            .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+        var table = new Table(tableName, tableFqn, false);
+        foreach (var dto in fields)
+        {
+            var info = columns.GetValueOrDefault(dto.Column.Value);
+            var field = dto with { Id = GetTableModelFieldId(tableName, dto.Column), Display = dto.Display ?? dto.Column.Value };
+            table.AddField(IField.FromDto(field, table, info is not null, false, false,
+                info is null ? ColumnDataType.Unknown : ColumnDataTypeParser.Parse(info.DataType), app.Resolver));
+        }
+        return table;
+    }
 }

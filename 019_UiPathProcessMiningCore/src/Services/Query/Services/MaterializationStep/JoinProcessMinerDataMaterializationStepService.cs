@@ -57,29 +57,29 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
         // mined case row is dropped and VARIATION_ID can be selected from the cases table.
         ITableSource minedEvents = isV2Model
             ? new TableSourceJoin(
-                left: new TableName(minedEventsTable.Fqn),
-                right: new TableName(minedCasesTable.Fqn),
-                joinType: JoinType.Inner,
-                condition: new BooleanOperatorEqual(
+                Lhs: new TableName(minedEventsTable.Fqn),
+                Rhs: new TableName(minedCasesTable.Fqn),
+                JoinType: JoinType.Inner,
+                Condition: new BooleanOperatorEqual(
                     new ColumnReference($"{minedEventsTable.Fqn}.CASE_ID"),
                     new ColumnReference($"{minedCasesTable.Fqn}.CASE_ID")))
             : new TableName(minedEventsTable.Fqn);
 
         // FROM MINED_EVENTS JOIN MINED_NODES
         ITableSource eventsWithNodesJoin = new TableSourceJoin(
-            left: minedEvents,
-            right: new TableName(minedNodesTable.Fqn),
-            joinType: JoinType.Inner,
-            condition: new BooleanOperatorEqual(
+            Lhs: minedEvents,
+            Rhs: new TableName(minedNodesTable.Fqn),
+            JoinType: JoinType.Inner,
+            Condition: new BooleanOperatorEqual(
                 new ColumnReference($"{minedEventsTable.Fqn}.NODE_ID"),
                 new ColumnReference($"{minedNodesTable.Fqn}.NODE_ID")));
 
         // LEFT JOIN EVENT_LOG
         ITableSource fromJoin = new TableSourceJoin(
-            left: new TableName(process.EventLog.EventLogTable.Fqn),
-            right: eventsWithNodesJoin,
-            joinType: JoinType.RightOuter,
-            condition: new AndNode([new BooleanOperatorEqual(new ColumnReference($"{minedNodesTable.Fqn}.NODE_TYPE"), new ConstantInteger(0)), new BooleanOperatorEqual(new ColumnReference($"{minedEventsTable.Fqn}.EVENT_ID"), NonNullFields.ColumnReferenceOrConstantNull(process.EventLog.EventId))])
+            Lhs: new TableName(process.EventLog.EventLogTable.Fqn),
+            Rhs: eventsWithNodesJoin,
+            JoinType: JoinType.RightOuter,
+            Condition: new AndNode([new BooleanOperatorEqual(new ColumnReference($"{minedNodesTable.Fqn}.NODE_TYPE"), new ConstantInteger(0)), new BooleanOperatorEqual(new ColumnReference($"{minedEventsTable.Fqn}.EVENT_ID"), NonNullFields.ColumnReferenceOrConstantNull(process.EventLog.EventId))])
         );
 
         // SELECT fields from joined tables
@@ -172,12 +172,12 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
         pickColumns.AddRange(appColumns.Select(f => new ColumnExpression(NonNullFields.ColumnReferenceOrConstantNull(f), new(f.Column))));
 
         CreateOrReplaceViewFromQuery createEventLogQuery = new(
-            target: new TableName(InternalName(process.EventLog.EventLogTable.Id)),
-            query: new SelectClause(
+            TableName: new TableName(InternalName(process.EventLog.EventLogTable.Id)),
+            Definition: new SelectClause(
                 columns: pickColumns,
                 from: new From(fromJoin)
             ),
-            replaceMode: ReplaceMode.Replace
+            Replace: ReplaceMode.Replace
         );
 
         return (fields, createEventLogQuery);
@@ -201,12 +201,12 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
         pickColumns.AddRange(appColumns);
 
         var createCasesQuery = new CreateOrReplaceViewFromQuery(
-            target: new TableName(InternalName(processGroup.Cases.CaseTable.Id)),
-            query: new(
+            TableName: new TableName(InternalName(processGroup.Cases.CaseTable.Id)),
+            Definition: new SelectClause(
                 columns: pickColumns,
                 from: new From(join)
             ),
-            replaceMode: ReplaceMode.Replace
+            Replace: ReplaceMode.Replace
         );
 
         return (fields, createCasesQuery);
@@ -260,12 +260,12 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
         List<ColumnExpression> pickColumns = fields.Select(c => c.ColumnExpression).ToList();
 
         var createTransitionsQuery = new CreateOrReplaceViewFromQuery(
-            target: new TableName(transitionsTableName),
-            query: new(
+            TableName: new TableName(transitionsTableName),
+            Definition: new SelectClause(
                 columns: pickColumns,
                 from: new From(new TableName(minedTransitionsTable.Fqn))
             ),
-            replaceMode: ReplaceMode.Replace
+            Replace: ReplaceMode.Replace
         );
 
         return (fields, createTransitionsQuery);
@@ -283,10 +283,10 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
         foreach (var pmtCases in processGroup.Processes)
         {
             join = new TableSourceJoin(
-                left: join,
-                right: new TableName(pmtCases.MinedCasesTable.Fqn),
-                joinType: isV2Model ? JoinType.Left : JoinType.Inner,
-                condition: new BooleanOperatorEqual(
+                Lhs: join,
+                Rhs: new TableName(pmtCases.MinedCasesTable.Fqn),
+                JoinType: isV2Model ? JoinType.Left : JoinType.Inner,
+                Condition: new BooleanOperatorEqual(
                     NonNullFields.ColumnReferenceOrConstantNull(processGroup.Cases.CaseId),
                     NonNullFields.ColumnReferenceOrConstantNull(pmtCases.MinedCasesTable.ForeignKeys.Single()))
             );
@@ -372,7 +372,7 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
     {
         // Process fields get ids scoped to the process, while the rest get internal mined-data
         // ids. The id is computed even when the field ends up unused.
-        var getNewIdFunc = isProcessField ? JoinProcessMinerUtils.GetProcessPmtFieldId : JoinProcessMinerUtils.GetInternalPmtFieldId;
+        Func<string, ColumnId, FieldId> getNewIdFunc = isProcessField ? JoinProcessMinerUtils.GetProcessPmtFieldId : JoinProcessMinerUtils.GetInternalPmtFieldId;
         var newId = getNewIdFunc(tableName, columnName);
         var alias = aliasGetter?.Invoke(columnName);
 
@@ -574,7 +574,7 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
 
         var createIndirectlyFollowsQuery = GetCreateIndirectlyFollowsTableQuery(processTables, minedCasesTable, minedEventsTable, minedNodesTable);
 
-        _ = await queryExecutor.ExecuteWarehouseAdminCommandAsync(createIndirectlyFollowsQuery, cancellationToken);
+        await queryExecutor.ExecuteWarehouseAdminCommandAsync(createIndirectlyFollowsQuery, cancellationToken);
     }
 
     /// <summary>
@@ -595,7 +595,7 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
 
         var (createdTransitionColumns, createTransitionsQuery) = GetCreateTransitionsTableQuery(process, minedTransitionsTable, transitionsTableName, eventLogMinedEventId);
 
-        _ = await queryExecutor.ExecuteWarehouseAdminCommandAsync(createTransitionsQuery, cancellationToken);
+        await queryExecutor.ExecuteWarehouseAdminCommandAsync(createTransitionsQuery, cancellationToken);
 
         return createdTransitionColumns;
     }
@@ -634,7 +634,7 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
 
         await WarnIfColumnsExist(replacedCasesColumns, cancellationToken);
 
-        _ = await queryExecutor.ExecuteWarehouseAdminCommandAsync(createCasesQuery, cancellationToken);
+        await queryExecutor.ExecuteWarehouseAdminCommandAsync(createCasesQuery, cancellationToken);
 
         return replacedCasesColumns;
     }
@@ -655,7 +655,7 @@ public partial class JoinProcessMinerDataMaterializationStepService : IMateriali
 
         var (fields, createEventLogQuery) = GetCreateEventLogTableQuery(process, minedNodesTable, minedEventsTable, minedCasesTable, maxEventId, isV2Model, userDataModel);
 
-        _ = await queryExecutor.ExecuteWarehouseAdminCommandAsync(createEventLogQuery, cancellationToken);
+        await queryExecutor.ExecuteWarehouseAdminCommandAsync(createEventLogQuery, cancellationToken);
 
         // The event id, activity, case id, start and end are always replaced, so they are left out
         // of the column-exists warnings. Other overwritten columns do get a warning.

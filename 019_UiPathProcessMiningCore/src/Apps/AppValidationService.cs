@@ -36,8 +36,8 @@ public class AppValidationService : IAppValidationService
 
     public AppModel ValidateApp(AppModelDto model, AppModelDetails details)
     {
-        // Reference validation is switched on, so fields the data model lacks fail validation.
-        return _appModelProviderService.FromDto(model, details, doValidateReference: true);
+        // FromDto always validates references, so fields the data model lacks fail validation.
+        return _appModelProviderService.FromDto(model, details);
     }
 
     /// <summary>

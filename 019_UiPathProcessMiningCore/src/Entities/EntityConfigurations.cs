@@ -371,10 +371,10 @@ public class ExtractionEntityConfiguration : IEntityTypeConfiguration<Extraction
         builder.Property(e => e.Status).HasDefaultValue(default(ExtractionStatus));
         builder.HasIndex(e => e.IsDeleted);
         builder.HasIndex(e => e.Status);
-        builder.HasOne<Connection>().WithMany().HasForeignKey(e => e.SourceConnectionId).OnDelete(DeleteBehavior.NoAction);
-        builder.HasOne<Connection>().WithMany().HasForeignKey(e => e.DestinationConnectionId).OnDelete(DeleteBehavior.NoAction);
-        builder.HasOne<Stage>().WithMany(s => s.Extractions).HasForeignKey(e => e.StageId).OnDelete(DeleteBehavior.Cascade);
-        builder.HasOne<Tenant>().WithMany().HasForeignKey(e => e.Tenant).OnDelete(DeleteBehavior.NoAction);
+        builder.HasOne(e => e.SourceConnection).WithMany().HasForeignKey(e => e.SourceConnectionId).OnDelete(DeleteBehavior.NoAction);
+        builder.HasOne(e => e.DestinationConnection).WithMany().HasForeignKey(e => e.DestinationConnectionId).OnDelete(DeleteBehavior.NoAction);
+        builder.HasOne(e => e.Stage).WithMany(s => s.Extractions).HasForeignKey(e => e.StageId).OnDelete(DeleteBehavior.Cascade);
+        builder.HasOne(e => e.AppTenant).WithMany().HasForeignKey(e => e.Tenant).OnDelete(DeleteBehavior.NoAction);
     }
 }
 

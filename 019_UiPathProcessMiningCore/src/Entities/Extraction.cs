@@ -6,7 +6,7 @@ namespace UiPath.ProcessMining.Core.Entities;
 /// One extraction run of a connection's tables into a stage, with the columns the newest migration
 /// model gives the Extractions table.
 /// </summary>
-public class Extraction
+public class Extraction : UiPath.ProcessMining.Core.Model.Entities.IEntityWithTenant
 {
     public ExtractionId Id { get; set; }
     public TenantId Tenant { get; set; }
@@ -22,4 +22,8 @@ public class Extraction
     public bool IsDeleted { get; set; }
     public DateTime CreationTime { get; set; }
     public DateTime LastUpdated { get; set; }
+    public Stage? Stage { get; set; }
+    public Connection? SourceConnection { get; set; }
+    public Connection? DestinationConnection { get; set; }
+    public Tenant? AppTenant { get; set; }
 }

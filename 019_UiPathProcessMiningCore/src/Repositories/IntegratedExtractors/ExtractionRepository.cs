@@ -508,7 +508,7 @@ public class ExtractionRepository : IExtractionRepository
                 var populatedField = field with
                 {
                     DestinationName = field.DestinationName ?? field.Name,
-                    DataType = field.DataType ?? connectionTable.Metadata?.Fields?.TryGetValue(field.Name)?.DataType
+                    DataType = field.DataType ?? connectionTable.Metadata?.Fields?.TryGetValue(field.Name, null)?.DataType
                 };
 
                 fields.Add(populatedField);

@@ -6,7 +6,7 @@ namespace UiPath.ProcessMining.Core.Apps;
 public record ExtractionSettingsDto(
     long? StartDateTimestamp,
     long? EndDateTimestamp,
-    Dictionary<string, bool> SourceSettings,
+    IDictionary<string, bool> SourceSettings,
     // Plain Cron is the typical expression that is used to configure extraction schedule.
     string ScheduledCron,
     // Optional date time from which scheduled extraction should start.

@@ -11,7 +11,7 @@ namespace UiPath.ProcessMining.Core.Apps;
 /// Adds the standard event-log columns to a table and returns them grouped as one
 /// ProcessEventFields value.
 /// </summary>
-public static class ProcessEventLogDefinitionExtensions
+public static partial class ProcessEventLogDefinitionExtensions
 {
     /// <summary>
     /// Fields already known to the resolver are reused as they are; only missing ones are created
@@ -49,17 +49,17 @@ public static class ProcessEventLogDefinitionExtensions
         })
         .ToDictionary(c => c.Column, c => c)
         .Pipe(c => new ProcessEventFields(
-            ActivityId: c[EventLogColumns.Activity],
-            OrderId: c[EventLogColumns.Order],
-            StartTimestamp: c[EventLogColumns.Start],
-            EndTimestamp: c[EventLogColumns.End],
-            UserId: c[EventLogColumns.User],
-            EventCostId: c[EventLogColumns.EventCost],
-            AutomatedId: c[EventLogColumns.Automated],
-            ProcessingTimeId: c[EventLogColumns.ProcessingTime],
-            ParentEventIdId: c[EventLogColumns.ParentEventId],
-            PtsJobIdId: c[EventLogColumns.PtsJobId],
+            Activity: c[EventLogColumns.Activity],
+            Order: c[EventLogColumns.Order],
+            Start: c[EventLogColumns.Start],
+            End: c[EventLogColumns.End],
+            User: c[EventLogColumns.User],
+            EventCost: c[EventLogColumns.EventCost],
+            Automated: c[EventLogColumns.Automated],
+            ProcessingTime: c[EventLogColumns.ProcessingTime],
+            ParentEventId: c[EventLogColumns.ParentEventId],
+            PtsJobId: c[EventLogColumns.PtsJobId],
             ActionCenterTaskId: c[EventLogColumns.ActionCenterTaskId],
-            EventIdId: c[EventLogColumns.EventId]
+            EventId: c[EventLogColumns.EventId]
         ));
 }

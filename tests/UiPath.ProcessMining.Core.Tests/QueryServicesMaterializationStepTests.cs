@@ -67,10 +67,10 @@ public class QueryServicesMaterializationStepTests
         public Task<EditVersion> GetLatestEditForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) => throw new NotSupportedException();
     }
 
-    private static readonly IMaterializationContext Context = new MaterializationContext(
+    internal static readonly IMaterializationContext Context = new MaterializationContext(
         MaterializeMode.Full, new AppModelDto(), new MaterializationDetailsDto(), null!, "dbt");
 
-    private static MessageReportingService Messages(UserMessages user) =>
+    internal static MessageReportingService Messages(UserMessages user) =>
         new(user, NullLogger<MessageReportingService>.Instance, new HostingEnvironment(), new DummyTelemetryService());
 
     [Fact]

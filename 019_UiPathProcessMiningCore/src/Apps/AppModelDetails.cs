@@ -14,7 +14,7 @@ namespace UiPath.ProcessMining.Core.Apps
         HashSet<FieldId> RestrictedFieldIds,
         CombinedSetOfRulesSpecDto SetOfRules,
         MaterializationDetailsDto MaterializationDetails,
-        DataModelDto? UserDataModelDto)
+        DataModelDto? UserDataModelDto = null)
     {
         /// <summary>
         /// <inheritdoc cref="DataModelDto"/>

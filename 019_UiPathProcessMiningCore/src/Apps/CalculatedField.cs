@@ -2,9 +2,11 @@ using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
+using UiPath.ProcessMining.Core.Services.Query.Construction;
 
 namespace UiPath.ProcessMining.Core.Apps;
 
@@ -49,6 +51,22 @@ public record CalculatedField : IField
 
     public IExpression ToAst(IAstExpressionResolver resolver)
         => Services.Query.Construction.DataQueryBuilderUtils.ToNonBooleanExpression(Expression, resolver);
+
+    /// <summary>
+    /// Checks the expression as a row-based calculation on this field's table, as an expression
+    /// request in row scope is checked: fields that depend on cropping filters are disallowed.
+    /// </summary>
+    public IEnumerable<(ExpressionNode Node, MessageDetails Message)> Validate(TableGraph tableGraph,
+        ISet<IField> disallowedFields, CombineOrFilter? rbacFilter) =>
+        Expression.ValidateTree(new ValidationContext(ExpressionScope.RowBased)
+        {
+            Table = Table,
+            CalculatedField = this,
+            TableGraph = tableGraph,
+            DisallowedFields = disallowedFields,
+            ValidationOptions = ExpressionValidationOptions.None,
+            RbacFilter = rbacFilter
+        });
 
     public bool Equals(IField? other) => other is not null && Id.Equals(other.Id);
 

@@ -85,10 +85,10 @@ public class CalculatedFieldsMaterializationStepService(
         {
             // Base subquery over all calculated fields of this table, with cropping filters
             // applied, so stored values match what filtered queries would compute.
-            var subquery = application.GenerateBaseSubQueryWithFilters(DetailsDataRequest.FromDto(new DetailsDataRequestDto
+            var subquery = DataQueryBuilderUtils.GenerateBaseSubQueryWithFilters(application, DetailsDataRequest.FromDto(new DetailsDataRequestDto
             {
                 Columns = [.. table.Select(field => field.Id)],
-            }, application), withCroppingFilters: true);
+            }, application), isProcessGraph: false, isConformance: false);
 
             // Existing physical columns are carried into the view under their own names, one per
             // distinct column, so the view can replace the source table.
@@ -127,9 +127,9 @@ public class CalculatedFieldsMaterializationStepService(
             var query = new CreateOrReplaceViewFromQuery(
                 new TableName(materializedTableName),
                 new SelectClause(
-                    Distinct: null,
-                    SelectStar: existingColumns,
-                    From: new From(subquery.Build())
+                    distinct: null,
+                    columns: existingColumns,
+                    from: new From(subquery.Build())
                 ),
                 ReplaceMode.Replace
             );

@@ -1,0 +1,108 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Apps.DataModel;
+using UiPath.ProcessMining.Core.Apps.Optimizations;
+using UiPath.ProcessMining.Core.Entities;
+using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Arithmetic;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
+using UiPath.ProcessMining.Core.Repositories.SetOfRules;
+using UiPath.ProcessMining.Core.Services;
+using UiPath.ProcessMining.Core.Services.Query.Construction;
+using UiPath.ProcessMining.Core.Services.Query.Services.ApplicationMetadataContext;
+using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
+using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
+using UiPath.ProcessMining.ErrorReporting.UserMessageContainer;
+using static UiPath.ProcessMining.Core.Tests.QueryServicesMaterializationStepTests;
+
+namespace UiPath.ProcessMining.Core.Tests;
+
+/// <summary>
+/// The calculated-fields and input-index steps over an app of one cases table, with the warehouse
+/// statements as SQL Server text.
+/// </summary>
+public class QueryServicesCalculatedFieldsAndIndexesTests
+{
+    /// <summary>Cases with a calculated Net = Amount - Discount; a shared node id makes Net invalid.</summary>
+    private sealed class Provider(string? sharedNodeId = null) : IAppModelProviderService
+    {
+        public AppModel FromDto(AppModelDto app, AppModelDetails details, bool internalPmtFieldsOptional = false)
+        {
+            var model = new AppModel { SupportsMultiProcess = true };
+            var cases = new Table("Cases", "Cases", false);
+            cases.AddField(new IdField(new IdFieldDto(new ColumnId("Case_ID"), new FieldId("CaseId")), true, ColumnDataType.Number, false, false, cases));
+            foreach (var name in new[] { "Amount", "Discount" })
+                cases.AddField(new ColumnField(new ColumnFieldDto(new ColumnId(name), DataKind.Numeric, new FieldId(name)), true, ColumnDataType.Number, false, false, cases));
+            var id = sharedNodeId is null ? (ExpressionNodeId?)null : new ExpressionNodeId(sharedNodeId);
+            cases.AddField(new CalculatedField(model.Resolver, new CalculatedFieldDto(new OperatorSubtractDto
+            {
+                Id = id,
+                Left = new FieldReferenceDto { Id = id, Reference = new FieldId("Amount") },
+                Right = new FieldReferenceDto { Reference = new FieldId("Discount") }
+            }, DataKind.Numeric, new FieldId("Net")), true, false, cases));
+            model.AddTable(cases);
+            model.TableGraph = new TableGraph(new HashSet<Table> { cases });
+            return model;
+        }
+
+        public Task<string> GetAppModelJsonForIngestion(AppId appId, IngestionId ingestionId, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public Task<string?> GetAppModelJsonForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public Task<EditVersion> GetLatestEditForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) => throw new NotSupportedException();
+    }
+
+    private static CalculatedFieldsMaterializationStepService CalculatedFields(Warehouse warehouse, Provider provider, UserMessages user)
+    {
+        var db = new MetadataDbContext(new DbContextOptionsBuilder<MetadataDbContext>().UseInMemoryDatabase(Guid.NewGuid().ToString()).Options,
+            new MetadataDbContextSchemaNameService(), Options.Create(new TelemetrySettings()), NullLogger<MetadataDbContext>.Instance);
+        var application = new ApplicationMetadataContext();
+        application.Configure(AppId.New(), null, null, null);
+        return new(warehouse, provider, Messages(user), application, new SetOfRulesRepository(db, null!, null!));
+    }
+
+    [Fact]
+    public async Task CalculatedFieldsAreStoredInAViewThatLaterQueriesRead()
+    {
+        var warehouse = new Warehouse();
+        var user = new UserMessages();
+
+        var details = await CalculatedFields(warehouse, new Provider(), user).Execute(Context, default);
+
+        Assert.Equal("""
+            CREATE OR ALTER VIEW "__qm_calcfields_Cases" AS
+            WITH "__CalculatedFieldSource" AS (
+            SELECT
+            IIF("Cases"."Case_ID" IS NULL, NULL, ("Cases"."Amount" - "Cases"."Discount")) AS "Net",
+            "Cases"."Case_ID" AS "CaseId",
+            "Cases"."Amount",
+            "Cases"."Discount"
+            FROM "Cases"
+            )
+            SELECT
+            "__CalculatedFieldSource"."CaseId" AS "Case_ID",
+            "__CalculatedFieldSource"."Amount",
+            "__CalculatedFieldSource"."Discount",
+            "__CalculatedFieldSource"."Net" AS "__qm_Materialized_cf_Net"
+            FROM "__CalculatedFieldSource"
+            """, Assert.Single(warehouse.Sql));
+        Assert.Equal("__qm_calcfields_Cases", details.TableFqns["Cases"]);
+        var hint = Assert.IsType<OptimizationReplacePrecomputedCalculatedFieldDto>(Assert.Single(details.GetOptimizationHints()));
+        Assert.Equal(new FieldId("__qm_Materialized_cf_Net"), hint.ReplacementFieldId);
+        Assert.Empty(user.Messages);
+    }
+
+    [Fact]
+    public async Task AnInvalidCalculatedFieldIsReportedUnderItsNameAndStillStored()
+    {
+        var warehouse = new Warehouse();
+        var user = new UserMessages();
+
+        await CalculatedFields(warehouse, new Provider("n"), user).Execute(Context, default);
+
+        Assert.Equal(["MessagesForCalculatedField", "ExpressionNodesCannotShareIds"], user.Messages.Select(m => m.Key));
+        Assert.Equal("Net", user.Messages[0].Details["field"]);
+        Assert.Contains("AS \"__qm_Materialized_cf_Net\"", Assert.Single(warehouse.Sql));
+    }
+}

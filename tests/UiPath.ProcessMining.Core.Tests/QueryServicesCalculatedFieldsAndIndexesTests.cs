@@ -1,3 +1,7 @@
+using System.Data;
+using System.Reflection;
+using Dapper;
+using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
@@ -11,7 +15,9 @@ using UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Arithmetic;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
 using UiPath.ProcessMining.Core.Repositories.SetOfRules;
 using UiPath.ProcessMining.Core.Services;
+using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Construction;
+using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.ApplicationMetadataContext;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
@@ -104,5 +110,98 @@ public class QueryServicesCalculatedFieldsAndIndexesTests
         Assert.Equal(["MessagesForCalculatedField", "ExpressionNodesCannotShareIds"], user.Messages.Select(m => m.Key));
         Assert.Equal("Net", user.Messages[0].Details["field"]);
         Assert.Contains("AS \"__qm_Materialized_cf_Net\"", Assert.Single(warehouse.Sql));
+    }
+
+    /// <summary>Passes everything to the warehouse, then fails the admin commands whose SQL starts with a key.</summary>
+    private sealed class Failing(Warehouse warehouse, Dictionary<string, int> errors) : IQueryExecutor
+    {
+        public Task<IEnumerable<T>> QueryWarehouseAsync<T>(IQuery query, CancellationToken cancellationToken) =>
+            warehouse.QueryWarehouseAsync<T>(query, cancellationToken);
+
+        public async Task ExecuteWarehouseAdminCommandAsync(IStatement statement, CancellationToken cancellationToken)
+        {
+            await warehouse.ExecuteWarehouseAdminCommandAsync(statement, cancellationToken);
+            foreach (var error in errors.Where(e => warehouse.Sql[^1].StartsWith(e.Key)))
+                throw SqlError(error.Value);
+        }
+
+        public Task<(IDbConnection Connection, CommandDefinition CommandDef)> GetConnectionAndCommandAsync(IQuery query, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public Task<T> TryExecuteWarehouseQueryAsync<T>(Func<Task<T>> func) => func();
+    }
+
+    /// <summary>SqlClient builds its exceptions only internally.</summary>
+    private static SqlException SqlError(int number)
+    {
+        const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Instance;
+        var errors = (SqlErrorCollection)Activator.CreateInstance(typeof(SqlErrorCollection), true)!;
+        typeof(SqlErrorCollection).GetMethod("Add", Internal)!.Invoke(errors,
+            [Activator.CreateInstance(typeof(SqlError), Internal, null, [number, (byte)0, (byte)16, "", "", "", 0, null], null)]);
+        return (SqlException)Activator.CreateInstance(typeof(SqlException), Internal, null, ["", errors, null, Guid.Empty], null)!;
+    }
+
+    private static object Described(params string[] tables) => (DescribeTables.TableInfo[])
+        [.. tables.Select(t => new DescribeTables.TableInfo { Name = t.TrimEnd('*'), Type = new(t.EndsWith('*') ? DescribeTables.TableType.View : DescribeTables.TableType.BaseTable) })];
+
+    [Fact]
+    public async Task MinedInputTablesGetAColumnStoreIndexAndStatistics()
+    {
+        var warehouse = new Warehouse(Described("__pmt_Cases", "__pmt_Events*"));
+
+        var details = await new CreateInputTableIndexesAndStatisticsMaterializationStepService(warehouse, new Provider(), Messages(new UserMessages()))
+            .Execute(Context, default);
+
+        Assert.Same(Context.QmDetailsDto, details);
+        Assert.Equal(4, warehouse.Sql.Count);
+        Assert.Equal("""
+            SELECT
+            "INFORMATION_SCHEMA"."TABLES"."TABLE_NAME" AS "Name",
+            "INFORMATION_SCHEMA"."TABLES"."TABLE_TYPE" AS "Type"
+            FROM "INFORMATION_SCHEMA"."TABLES"
+            WHERE ("INFORMATION_SCHEMA"."TABLES"."TABLE_SCHEMA" = SCHEMA_NAME() AND "INFORMATION_SCHEMA"."TABLES"."TABLE_NAME" IN (@0))
+            ORDER BY "INFORMATION_SCHEMA"."TABLES"."TABLE_NAME" ASC OFFSET 0 ROWS
+            """, warehouse.Sql[0]);
+        Assert.Contains("WHERE i.name = N'__pmt_IDX_ColumnStore___pmt_Cases'", warehouse.Sql[1]);
+        Assert.Equal(["CREATE CLUSTERED COLUMNSTORE INDEX \"__pmt_IDX_ColumnStore___pmt_Cases\" ON \"__pmt_Cases\"",
+            "CREATE STATISTICS \"__stats:__pmt_Cases\" ON \"__pmt_Cases\" (\"*\")"], warehouse.Sql[2..]);
+    }
+
+    [Fact]
+    public async Task TablesTheMinerDidNotWriteGetStatisticsOnly()
+    {
+        var warehouse = new Warehouse(Described("Cases"));
+
+        await new CreateInputTableIndexesAndStatisticsMaterializationStepService(warehouse, new Provider(), Messages(new UserMessages()))
+            .Execute(Context, default);
+
+        Assert.Equal("CREATE STATISTICS \"__stats:Cases\" ON \"Cases\" (\"*\")", warehouse.Sql[^1]);
+        Assert.Equal(2, warehouse.Sql.Count);
+    }
+
+    [Fact]
+    public async Task AMissingIndexIsIgnoredAFullWarehouseEndsTheStatisticsAndOtherErrorsFail()
+    {
+        var warehouse = new Warehouse(Described("__pmt_A", "__pmt_B"), Described("__pmt_A"));
+        var step = new CreateInputTableIndexesAndStatisticsMaterializationStepService(
+            new Failing(warehouse, new() { ["DECLARE"] = 1173, ["CREATE STATISTICS"] = 1105 }), new Provider(), Messages(new UserMessages()));
+
+        await step.Execute(Context, default);
+
+        Assert.Equal(4, warehouse.Sql.Count);
+        Assert.StartsWith("CREATE STATISTICS \"__stats:__pmt_A\"", warehouse.Sql[^1]);
+        var failing = new CreateInputTableIndexesAndStatisticsMaterializationStepService(
+            new Failing(warehouse, new() { ["DECLARE"] = 208 }), new Provider(), Messages(new UserMessages()));
+        Assert.Equal(208, (await Assert.ThrowsAsync<SqlException>(() => failing.Execute(Context, default))).Number);
+    }
+
+    [Fact]
+    public async Task AnomalyDetectionLooksForTheMinersTablesInTheDefaultSchema()
+    {
+        var warehouse = new Warehouse((object)Array.Empty<DescribeColumns.ColumnInfo>());
+
+        var details = await new DetermineAnomalyDetectionMaterializationStepService(warehouse, new Provider()).Execute(Context, default);
+
+        Assert.Same(Context.QmDetailsDto, details);
+        Assert.Contains("WHERE (\"INFORMATION_SCHEMA\".\"COLUMNS\".\"TABLE_SCHEMA\" = SCHEMA_NAME() AND \"INFORMATION_SCHEMA\".\"COLUMNS\".\"TABLE_NAME\" IN (@0, @1))",
+            Assert.Single(warehouse.Sql));
     }
 }

@@ -17,6 +17,9 @@ internal static class DatabaseExceptionsExtensions
         return e.InnerException is DbException ie && ie.IsUniqueConstraintViolation();
     }
 
+    /// <summary>True when the server reported error number <paramref name="number"/>.</summary>
+    public static bool IsSqlError(this SqlException e, int number) => e.Number == number;
+
     private static bool IsUniqueConstraintViolation(this DbException e)
     {
         // 2601 and 2627 are SQL Server's duplicate key errors for unique indexes and unique

@@ -27,4 +27,8 @@ public interface IMessageReportingService
     /// Accepts null message details.
     /// </summary>
     void Report(MessageDetails? message);
+    /// <summary>A technical note for the log only, at debug level; no user sees it.</summary>
+    void ReportDebug(string message);
+    /// <summary>A technical note for the log only, at information level; no user sees it.</summary>
+    void ReportInfo(string message);
 }

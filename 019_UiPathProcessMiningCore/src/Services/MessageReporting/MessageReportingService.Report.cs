@@ -21,6 +21,10 @@ public partial class MessageReportingService
         }
     }
 
+    public void ReportDebug(string message) => logger.LogDebug("{Message}", message);
+
+    public void ReportInfo(string message) => logger.LogInformation("{Message}", message);
+
     private void Log<TK>(MessageCategory category, TK key, IDictionary<TK, string> templates,
         IDictionary<string, string>? details) where TK : struct, Enum
     {

@@ -180,8 +180,8 @@ public class SqlServerTransformerService : SqlTargetTransformerServiceBase
     private static SelectClause ReplaceDescribeTables(DescribeTables node)
     {
         // The schema is taken from the first table only, so all requested tables are assumed to
-        // share one schema; an empty Tables list throws on First, and a first entry that is not a
-        // SchemaLevelResource fails the cast. Names are passed as parameters, not inlined.
+        // share one schema; an empty Tables list throws on First, and an unqualified first entry
+        // is looked up in the default schema. Names are passed as parameters, not inlined.
         return new SelectClause(
             null,
             [
@@ -194,7 +194,7 @@ public class SqlServerTransformerService : SqlTargetTransformerServiceBase
                 new SchemaLevelResource("INFORMATION_SCHEMA", "TABLES")),
             new Where(new AndNode([
                 new BooleanOperatorEqual(new ColumnReference("INFORMATION_SCHEMA.TABLES.TABLE_SCHEMA"),
-                    new ParameterValue(((SchemaLevelResource)node.Tables.First()).Schema, new DataTypeText())),
+                    Schema(node.Tables.First())),
                 new InOperator(new ColumnReference("INFORMATION_SCHEMA.TABLES.TABLE_NAME"),
                     new ExpressionList(
                         node.Tables.Select(table => new ParameterValue(table.Value, new DataTypeText())).ToList()))
@@ -327,7 +327,7 @@ public class SqlServerTransformerService : SqlTargetTransformerServiceBase
                 new SchemaLevelResource("INFORMATION_SCHEMA", "COLUMNS")),
             new Where(new AndNode([
                 new BooleanOperatorEqual(new ColumnReference("INFORMATION_SCHEMA.COLUMNS.TABLE_SCHEMA"),
-                    new ParameterValue(((SchemaLevelResource)node.Tables.First()).Schema, new DataTypeText())),
+                    Schema(node.Tables.First())),
                 new InOperator(new ColumnReference("INFORMATION_SCHEMA.COLUMNS.TABLE_NAME"),
                     new ExpressionList(
                         node.Tables.Select(table => new ParameterValue(table.Value, new DataTypeText())).ToList()))
@@ -341,6 +341,14 @@ public class SqlServerTransformerService : SqlTargetTransformerServiceBase
             null
         );
     }
+
+    /// <summary>
+    /// Reserved names stay unqualified (see IQueryExecutor.TransformSchema), so their tables are in
+    /// the caller's default schema, SCHEMA_NAME().
+    /// </summary>
+    private static IExpression Schema(ITableName table) => table is SchemaLevelResource qualified
+        ? new ParameterValue(qualified.Schema, new DataTypeText())
+        : new SqlServer.SchemaName(null!);
 
     protected override string FormatParameterName(int index, string name) =>
         $"@{index}{(string.IsNullOrEmpty(name) ? string.Empty : "#")}{name}";

@@ -1,6 +1,7 @@
 #nullable enable
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using static UiPath.ProcessMining.Core.Services.Query.Ast.DescribeTables;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;

@@ -2,6 +2,7 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Services;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
 
@@ -23,6 +24,15 @@ public static class JoinProcessMinerUtils
     /// <summary>The id a mined table's column gets in the table model, the internal id the resolver looks up.</summary>
     public static FieldId GetTableModelFieldId(string minedTable, ColumnId column) =>
         GetInternalPmtFieldId(minedTable, column);
+
+    /// <summary>
+    /// Whether a warehouse table gets a clustered column-store index from the input-index step: a
+    /// table the process miner wrote (PMT prefix) has none, while the tables the materialization
+    /// writes get theirs when created (IndexMode.ColumnStore), and a table holds only one clustered
+    /// index. The provider holds nothing about a table name and is not consulted.
+    /// </summary>
+    public static bool ShouldUseColumnStore(IAppModelProviderService appModelProviderService, string table) =>
+        QueryConstants.IsProcessFieldPrefixed(table);
 
     /// <summary>
     /// Builds the model of a table the process miner wrote: each field gets the table model id of

@@ -12,9 +12,9 @@ public static class Utils
         dictionary.TryGetValue(key, out var value) ? value : default;
 
     /// <summary>
-    /// The value under the key, or the given default when the key is absent.
+    /// The value under the key, or the given default (default when none is given) when the key is absent.
     /// </summary>
-    public static TValue TryGetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) =>
+    public static TValue TryGetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default!) =>
         dictionary.TryGetValue(key, out var value) ? value : defaultValue;
 
     /// <summary>

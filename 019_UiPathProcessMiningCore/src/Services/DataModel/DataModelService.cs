@@ -172,7 +172,7 @@ public class DataModelService : IDataModelService
             tablesForModel.Add(t);
         }
 
-        model.Tables = tablesForModel;
+        model = model with { Tables = tablesForModel };
         return model;
     }
 

@@ -16,7 +16,7 @@ public static partial class Utils
     /// Every call gives a new id, because the 32-character guid suffix keeps ids apart when names
     /// clash after non-alphanumerics become underscores.
     /// </summary>
-    public static FieldId GenerateAppJsonFieldId(string tableName, ColumnId columnName)
+    public static FieldId GenerateAppJsonFieldId(this string tableName, ColumnId columnName)
     {
         string replacedTableName = ReplaceSpecialCharacters(tableName);
         string replacedColumnName = ReplaceSpecialCharacters(columnName.Value);

@@ -66,7 +66,9 @@ public class EventLogV2MaterializationStepService : EventLogMaterializationStepS
         var eventsTables = dataModel.Tables.OfType<DataModelEventDto>().ToDictionary(t => t.Name);
         var tableFqns = context.QmDetailsDto.GetTableFqns();
         var existingFields = context.QmDetailsDto.GetExistingColumns(application).ToHashSet();
-        foreach (var processDto in (dataModel.Processes ?? context.AppModelDto.GetProcesses()).OfType<ProcessV2Dto>())
+        // The data model's processes win over the app's, as when the app model is built.
+        var processes = dataModel.Processes is { Count: > 0 } ? dataModel.Processes : context.AppModelDto.GetProcesses();
+        foreach (var processDto in processes.OfType<ProcessV2Dto>())
         {
             var process = application.Processes.Single(p => p.Id == processDto.Id);
             var tables = new MultiProcessTables(processDto.Id);

@@ -15,7 +15,7 @@ namespace UiPath.ProcessMining.Core.Tests;
 /// <summary>The model-only union step for a single process mined directly-follows.</summary>
 public class QueryServicesModelOnlyUnionTests
 {
-    private sealed class Provider(AppModel app) : IAppModelProviderService
+    internal sealed class Provider(AppModel app) : IAppModelProviderService
     {
         public AppModel FromDto(AppModelDto dto, AppModelDetails details, bool internalPmtFieldsOptional = false) => app;
         public Task<string> GetAppModelJsonForIngestion(AppId appId, IngestionId ingestionId, CancellationToken cancellationToken) => throw new NotSupportedException();

@@ -24,4 +24,7 @@ public static partial class Severity3AlertLoggerMessages
 
     [LoggerMessage(EventId = (int)LoggerEvents.Id.UnmappedAutomationType, Level = LogLevel.Error, Message = "Tenant {tenantId} has automation type {automationType}, which has no display label")]
     public static partial void UnmappedAutomationType(this ILogger logger, TenantId tenantId, string automationType);
+
+    [LoggerMessage(EventId = (int)LoggerEvents.Id.InvalidInefficiencyTables, Level = LogLevel.Error, Message = "Inefficiency tables {inefficienciesTable} and {inefficiencyCasesTable} lack the columns that link them to cases; inefficiencies are left out")]
+    public static partial void InvalidInefficiencyTables(this ILogger logger, string inefficienciesTable, string inefficiencyCasesTable);
 }

@@ -4,6 +4,7 @@ using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
+using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
@@ -45,4 +46,13 @@ public static class JoinProcessMinerUtils
         }
         return table;
     }
+
+    /// <summary>
+    /// The extra fields that put the columns of a mined table model that exist in the warehouse on
+    /// table tableId, each under its table model id and with the type the warehouse gave it.
+    /// </summary>
+    public static IEnumerable<ExtraFieldInfo> ExistingExtraFields(Table minedTable, string tableId, IEnumerable<ColumnFieldDto> fields) =>
+        fields.Select(dto => (dto, field: (ColumnField)minedTable.Fields[GetTableModelFieldId(minedTable.Id, dto.Column)]))
+            .Where(x => x.field.Exists)
+            .Select(x => new ExtraFieldInfo(new ExtraFieldDto(tableId, x.dto with { Id = x.field.Id }), x.field.DatabaseType));
 }

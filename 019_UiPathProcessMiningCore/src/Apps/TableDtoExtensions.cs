@@ -3,7 +3,7 @@ using UiPath.ProcessMining.Core.Model.Exceptions;
 
 namespace UiPath.ProcessMining.Core.Apps;
 
-public static class TableDtoExtensions
+public static partial class TableDtoExtensions
 {
     /// <summary>
     /// Turns each reference field into a foreign key to the table whose primary key it references.

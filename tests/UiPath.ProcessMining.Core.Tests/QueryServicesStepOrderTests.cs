@@ -15,13 +15,14 @@ using UiPath.ProcessMining.Core.Services.Query.Execution;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 using UiPath.ProcessMining.Core.Services.Telemetry;
+using UiPath.ProcessMining.Database.Abstract;
 using UiPath.ProcessMining.ErrorReporting.UserMessageContainer;
 
 namespace UiPath.ProcessMining.Core.Tests;
 
 /// <summary>
-/// The steps that join the miner's deviation and inefficiency tables onto an app of two processes
-/// sharing one cases table.
+/// The order of the materialization steps per warehouse, and the steps that join the miner's
+/// deviation and inefficiency tables onto an app of two processes sharing one cases table.
 /// </summary>
 public class QueryServicesStepOrderTests
 {
@@ -110,5 +111,23 @@ public class QueryServicesStepOrderTests
         Assert.Equal(details.ExtraFields.First().Field.Id, toInefficiency.Reference);
         Assert.Equal(new FieldId("CaseId"), ((ReferenceFieldDto)details.ExtraFields.Last().Field).Reference);
         Assert.Contains("__pmt_qINEFFICIENCY_CASES", Assert.Single(log.Messages));
+    }
+
+    [Fact]
+    public void WarehouseFeaturesRunOnlyOnTheWarehousesTheyWorkOn()
+    {
+        List<(MaterializeMode mode, Type serviceType)> Steps(DatabaseType db, MaterializeMode mode) => new StepOrderFactory(db).GetStepOrderService(mode).Steps.ToList();
+        var sqlServer = Steps(DatabaseType.SQLServer, MaterializeMode.Full);
+        var snowflake = Steps(DatabaseType.Snowflake, MaterializeMode.Full).Select(s => s.serviceType).ToList();
+        Type[] sqlServerOnly = [typeof(CreateInputTableIndexesAndStatisticsMaterializationStepService), typeof(ShrinkStringsToFitMaterializationStepService), typeof(UpdateDatabaseStatisticsMaterializationStepService)];
+
+        Assert.All(sqlServerOnly, t => Assert.Contains(t, sqlServer.Select(s => s.serviceType)));
+        Assert.Empty(sqlServerOnly.Intersect(snowflake));
+        Assert.Contains(typeof(ExportToObjectStorageMaterializationStepService), snowflake);
+        Assert.DoesNotContain(typeof(ExportToObjectStorageMaterializationStepService), sqlServer.Select(s => s.serviceType));
+        // Full is Prepare then Materialize, each step under its own mode, and every step is one MaterializationService can run.
+        Assert.Equal(Steps(DatabaseType.SQLServer, MaterializeMode.Prepare).Concat(Steps(DatabaseType.SQLServer, MaterializeMode.Materialize)), sqlServer);
+        Assert.Equal(typeof(StorePrepareMaterializationDetailsMaterializationStepService), sqlServer.Last(s => s.mode == MaterializeMode.Prepare).serviceType);
+        Assert.All(sqlServer, s => Assert.True(typeof(IMaterializationStepService).IsAssignableFrom(s.serviceType)));
     }
 }

@@ -85,4 +85,20 @@ public sealed class QueryServicesAutomationServiceTests : IDisposable
         Assert.Equal([new("Bot", "RPA"), new("Helper", "Agent")], details["Invoice"].OrderBy(d => d.AutomationName));
         Assert.Equal([new TransactionDetails("Api", null!)], details["Order"]);
     }
+
+    [Fact]
+    public async Task AnOrchestrationIsDeniedWhenAChildProcessRunsInAFolderTheUserCannotSee()
+    {
+        var t = _tenant.ToString();
+        _db.Execute("""
+            INSERT INTO JOBS VALUES (@t, 'p1', NULL, 'Main', 'Main', 2, 'F1', 1), (@t, 'c1', 'p1', 'Child', 'Child', 1, 'F1', 1),
+                (@t, 'c2', 'p1', 'Child', 'Child', 1, 'F2', 2), (@t, 'x1', 'c1', 'Grandchild', 'Grandchild', 1, 'F3', 3);
+            INSERT INTO QUEUEITEMS VALUES ('p1', NULL, 'F1', 1);
+            """, new { t });
+        var seesOne = new Orchestrator(1);
+
+        Assert.False(await Service(seesOne).ValidateAccessToProcessAsync(_tenant, "Main", DataSourceType.AutomationOrchestration, default));
+        Assert.True(await Service(new Orchestrator(1, 2)).ValidateAccessToProcessAsync(_tenant, "Main", DataSourceType.AutomationOrchestration, default));
+        Assert.Equal($"http://orch.test/{Guid.Empty}/{_tenant}/orchestrator_/api/FoldersNavigation/GetAllFoldersForCurrentUser?", seesOne.Requested!.ToString());
+    }
 }

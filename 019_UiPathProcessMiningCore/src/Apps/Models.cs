@@ -82,7 +82,8 @@ public static class DataSourceTypeExt
     /// false from both.
     /// </summary>
     public static bool IsAutomationApp(this DataSourceType dataSourceType) =>
-        dataSourceType is DataSourceType.Orchestrator or DataSourceType.RealTime or DataSourceType.AgenticAutomation;
+        dataSourceType is DataSourceType.Orchestrator or DataSourceType.RealTime or DataSourceType.AgenticAutomation
+            or DataSourceType.Automation or DataSourceType.AutomationOrchestration or DataSourceType.ProcessOrchestration;
 
     public static bool IsImportableExportableApp(this DataSourceType dataSourceType) =>
         dataSourceType is DataSourceType.Custom or DataSourceType.Transactions;

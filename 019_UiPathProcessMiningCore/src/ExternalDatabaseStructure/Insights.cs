@@ -4,7 +4,9 @@ namespace UiPath.ProcessMining.Core.ExternalDatabaseStructure;
 
 /// <summary>
 /// The tables of the Insights database that automation queries read. Column names follow the
-/// tables beside this file: the member name in upper case.
+/// tables beside this file: the member name in upper case. The folder columns of jobs and queue
+/// items carry the names the folder DTOs read unaliased (ReducedFolderDto), as ROBOTLOGS names its
+/// folder id.
 /// </summary>
 [ExcludeFromCodeCoverage]
 public static class Insights
@@ -50,8 +52,8 @@ public record JobsTable() : ExternalTable("JOBS")
     public ExternalColumn DisplayName => new(this, "DISPLAYNAME");
     public ExternalColumn ProcessName => new(this, "PROCESSNAME");
     public ExternalColumn ProcessType => new(this, "PROCESSTYPE");
-    public ExternalColumn Folder => new(this, "FOLDER");
-    public ExternalColumn FolderId => new(this, "FOLDERID");
+    public ExternalColumn Folder => new(this, "ORGUNITFULLYQUALIFIEDNAME");
+    public ExternalColumn FolderId => new(this, "ORGANIZATIONUNITID");
     public ExternalColumn StartTime => new(this, "STARTTIME");
     public ExternalColumn EndTime => new(this, "ENDTIME");
     public ExternalColumn JobSource => new(this, "JOBSOURCE");
@@ -75,8 +77,8 @@ public record QueueItemsTable() : ExternalTable("QUEUEITEMS")
 {
     public ExternalColumn UniqueKey => new(this, "UNIQUEKEY");
     public ExternalColumn QueueName => new(this, "QUEUENAME");
-    public ExternalColumn Folder => new(this, "FOLDER");
-    public ExternalColumn FolderId => new(this, "FOLDERID");
+    public ExternalColumn Folder => new(this, "ORGUNITFULLYQUALIFIEDNAME");
+    public ExternalColumn FolderId => new(this, "ORGANIZATIONUNITID");
     public ExternalColumn CreatorJobKey => new(this, "CREATORJOBKEY");
     public ExternalColumn ExecutorJobKey => new(this, "EXECUTORJOBKEY");
     public ExternalColumn CreationTime => new(this, "CREATIONTIME");

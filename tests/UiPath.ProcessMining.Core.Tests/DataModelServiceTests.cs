@@ -1,0 +1,119 @@
+using System.Reflection;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using UiPath.ProcessMining.Core.Apps;
+using UiPath.ProcessMining.Core.Apps.DataModel;
+using UiPath.ProcessMining.Core.Entities;
+using UiPath.ProcessMining.Core.ExceptionHandling;
+using UiPath.ProcessMining.Core.FeatureFlags;
+using UiPath.ProcessMining.Core.FeatureFlags.Contract;
+using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Services;
+using UiPath.ProcessMining.Core.Services.DataModel;
+using UiPath.ProcessMining.Core.Services.Query.Construction;
+using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
+using UiPath.ProcessMining.Core.Services.Telemetry;
+
+namespace UiPath.ProcessMining.Core.Tests;
+
+/// <summary>A user data model checked against the app and the warehouse columns before it is saved.</summary>
+public class DataModelServiceTests
+{
+    /// <summary>Hands out the app's JSON, and builds its table graph from the data model as ingestion does.</summary>
+    private sealed class Provider(AppModelDto app) : IAppModelProviderService
+    {
+        public AppModel FromDto(AppModelDto dto, AppModelDetails details, bool internalPmtFieldsOptional = false)
+        {
+            var model = new AppModel();
+            var tables = details.UserDataModelDto!.Tables;
+            FieldId Id(string table, ColumnId column) => new($"{table}_{column}");
+            foreach (var t in tables)
+            {
+                var table = new Table(t.Name, t.Name, false, t is DataModelEventDto ? TableAttributes.EventsInputTable : TableAttributes.None);
+                if (t.PrimaryKey is { } pk)
+                    table.AddField(new IdField(new IdFieldDto(pk, Id(t.Name, pk)), true, ColumnDataType.Text, false, false, table));
+                foreach (var fk in t.ForeignKeys)
+                    table.AddField(new ReferenceField(new ReferenceFieldDto(Id(fk.Table, tables.Single(r => r.Name == fk.Table).PrimaryKey!.Value), fk.Column,
+                        Id(t.Name, fk.Column)), true, ColumnDataType.Text, false, table, model.Resolver));
+                model.AddTable(table);
+            }
+            model.TableGraph = new TableGraph(model.Tables.Values.ToHashSet());
+            return model;
+        }
+
+        public Task<string?> GetAppModelJsonForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) =>
+            Task.FromResult<string?>(AppSerialization.SerializeApp(app));
+        public Task<string> GetAppModelJsonForIngestion(AppId appId, IngestionId ingestionId, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public Task<EditVersion> GetLatestEditForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) => throw new NotSupportedException();
+    }
+
+    /// <summary>Records the failure reasons sent to telemetry.</summary>
+    public class Telemetry : DispatchProxy
+    {
+        public List<string> Errors { get; } = [];
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (method!.Name == nameof(ITelemetryService.TrackDataModelEditError)) Errors.Add((string)args![0]!);
+            return null;
+        }
+    }
+
+    private static ColumnId C(string name) => new(name);
+    private static DataModelForeignKeyDto Fk(string table, string column) => new(table, C(column));
+    private static DataModelTableDto T(string name, string? pk, params DataModelForeignKeyDto[] fks) => new(name, [.. fks], pk is null ? null : C(pk));
+    private static DatabaseColumnDto Col(string name, ColumnDataType type) => new(C(name), new FieldId(name), type);
+    private static HashSet<string> Keys(IEnumerable<Model.Queries.Expressions.MessageDetails> messages) => messages.Select(m => m.Key.ToString()).ToHashSet();
+
+    [Fact]
+    public async Task ModelIsCheckedAgainstWarehouseColumnsAndItsErrorsAreLogged()
+    {
+        var app = new AppModelDto { Data = new AppData { Tables = [new TableDto("Cases", "Cases", [new ColumnFieldDto(C("Amount"), DataKind.Numeric, new FieldId("Amount"))])] } };
+        var model = new DataModelDto([
+            T("Cases", "Case_ID"), T("Items", "Item_ID", Fk("Cases", "Case_ID")), T("Invoices", "Invoice_ID", Fk("Cases", "Case_ID")),
+            new DataModelEventDto("Events", [Fk("Cases", "Case_ID")], null, C("Activity"), C("Event_end"), StartColumn: C("Event_start")),
+        ]);
+        var columns = new DatabaseColumnsDto(new Dictionary<string, IReadOnlyCollection<DatabaseColumnDto>>
+        {
+            ["Cases"] = [Col("Case_ID", ColumnDataType.Text), Col("Amount", ColumnDataType.Text)],
+            ["Items"] = [Col("Item_ID", ColumnDataType.Number), Col("Case_ID", ColumnDataType.Text)],
+            ["Invoices"] = [Col("Invoice_ID", ColumnDataType.Number), Col("Case_ID", ColumnDataType.Text)],
+            ["Events"] = [Col("Case_ID", ColumnDataType.Number), Col("Activity", ColumnDataType.Text), Col("Event_start", ColumnDataType.Text)],
+        });
+        var flags = new AppSettingsFeatureProvider(Options.Create(new FeatureFlagsOptions { Features = new() { ["AllowedDatamodelComplexity"] = new { Number = 0 } } }),
+            NullLogger<AppSettingsFeatureProvider>.Instance);
+        var telemetry = DispatchProxy.Create<ITelemetryService, Telemetry>();
+        var service = new DataModelService(new Provider(app), null!, telemetry, null!, null!, flags);
+
+        var checkedModel = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, false, default);
+        var imported = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, true, default);
+
+        // Items -> Cases <- Invoices turns once, more than the flag allows.
+        Assert.True(checkedModel.HasError);
+        Assert.Equal(["ColumnTypeIncorrectError", "ColumnTypeIncorrectWarning", "ForeignKeyMismatchesPrimaryKeyType", "MissingColumnError", "ModelTooComplex"],
+            checkedModel.Messages.Select(m => m.Key).Order());
+        Assert.Equal("Event_end", checkedModel.Messages.Single(m => m.Key == "MissingColumnError").Details["column"]);
+        Assert.Equal("Event_start", checkedModel.Messages.Single(m => m.Key == "ColumnTypeIncorrectError").Details["column"]);
+        Assert.Equal("Amount", checkedModel.Messages.Single(m => m.Key == "ColumnTypeIncorrectWarning").Details["column"]);
+        Assert.Equal(["ModelTooComplex"], imported.Messages.Select(m => m.Key));
+        Assert.Equal(2, ((Telemetry)(object)telemetry).Errors.Count);
+    }
+
+    [Fact]
+    public void ForeignKeysMustPointOnceToAKeyedObjectTableOfTheModel()
+    {
+        var model = new DataModelDto([
+            T("Cases", "Case_ID"), T("Suppliers", null),
+            T("Items", "Item_ID", Fk("Cases", "Case_ID"), Fk("Cases", "Other_case_ID")), T("Items", "Item_ID"),
+            new DataModelEventDto("Events", [Fk("Vendors", "Vendor_ID")], null, C("Activity"), C("Event_end")),
+            T("Notes", null, Fk("Events", "Event_ID")), T("Tags", null, Fk("Suppliers", "Supplier_ID")),
+        ]);
+        var cycle = new DataModelDto([T("A", "A_ID", Fk("B", "B_ID")), T("B", "B_ID", Fk("A", "A_ID"))]);
+        var app = new AppModelDto();
+
+        var messages = DataModelValidator.ValidateDataModelMessageDetails(app, model, null, 5, new Provider(app));
+        var cycleMessages = DataModelValidator.ValidateDataModelMessageDetails(app, cycle, null, 5, new Provider(app));
+
+        Assert.Equal(["DisallowedReference", "DuplicateTable", "MissingPrimaryKeyForTable", "MissingrequiredTable", "MoreThanOneObjectReference"], Keys(messages).Order());
+        Assert.Equal([ErrorMessageKeys.TablesFormCycle], cycleMessages.Select(m => m.Key));
+    }
+}

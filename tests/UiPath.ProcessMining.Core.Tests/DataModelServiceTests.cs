@@ -1,4 +1,5 @@
 using System.Reflection;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using UiPath.ProcessMining.Core.Apps;
@@ -8,6 +9,8 @@ using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.FeatureFlags;
 using UiPath.ProcessMining.Core.FeatureFlags.Contract;
 using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Repositories.ProcessAppEdits;
+using UiPath.ProcessMining.Core.Repositories.Stages;
 using UiPath.ProcessMining.Core.Services;
 using UiPath.ProcessMining.Core.Services.DataModel;
 using UiPath.ProcessMining.Core.Services.Query.Construction;
@@ -47,15 +50,18 @@ public class DataModelServiceTests
         public Task<EditVersion> GetLatestEditForNewIngestionAsync(AppId appId, StageType stageType, CancellationToken cancellationToken) => throw new NotSupportedException();
     }
 
-    /// <summary>Records the failure reasons sent to telemetry.</summary>
-    public class Telemetry : DispatchProxy
+    /// <summary>Answers each call by its method's name, and records the calls.</summary>
+    public class Fake : DispatchProxy
     {
-        public List<string> Errors { get; } = [];
+        public Dictionary<string, object?> Answers { get; } = [];
+        public List<(string Method, object?[] Args)> Calls { get; } = [];
         protected override object? Invoke(MethodInfo? method, object?[]? args)
         {
-            if (method!.Name == nameof(ITelemetryService.TrackDataModelEditError)) Errors.Add((string)args![0]!);
-            return null;
+            Calls.Add((method!.Name, args!));
+            return Answers.GetValueOrDefault(method.Name);
         }
+
+        public static (T, Fake) Of<T>() where T : class => Create<T, Fake>() is var proxy ? (proxy, (Fake)(object)proxy) : default;
     }
 
     private static ColumnId C(string name) => new(name);
@@ -81,7 +87,7 @@ public class DataModelServiceTests
         });
         var flags = new AppSettingsFeatureProvider(Options.Create(new FeatureFlagsOptions { Features = new() { ["AllowedDatamodelComplexity"] = new { Number = 0 } } }),
             NullLogger<AppSettingsFeatureProvider>.Instance);
-        var telemetry = DispatchProxy.Create<ITelemetryService, Telemetry>();
+        var (telemetry, sent) = Fake.Of<ITelemetryService>();
         var service = new DataModelService(new Provider(app), null!, telemetry, null!, null!, flags);
 
         var checkedModel = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, false, default);
@@ -95,7 +101,34 @@ public class DataModelServiceTests
         Assert.Equal("Event_start", checkedModel.Messages.Single(m => m.Key == "ColumnTypeIncorrectError").Details["column"]);
         Assert.Equal("Amount", checkedModel.Messages.Single(m => m.Key == "ColumnTypeIncorrectWarning").Details["column"]);
         Assert.Equal(["ModelTooComplex"], imported.Messages.Select(m => m.Key));
-        Assert.Equal(2, ((Telemetry)(object)telemetry).Errors.Count);
+        Assert.Equal(nameof(ITelemetryService.TrackDataModelEditError), Assert.Single(sent.Calls.Select(c => c.Method).Distinct()));
+        Assert.Contains("MissingColumnError", (string)sent.Calls[0].Args[0]!);
+        Assert.Equal("ModelTooComplex", sent.Calls[1].Args[0]);
+    }
+
+    [Fact]
+    public async Task AppliedModelAddsItsTablesAndTheWarehouseColumnsTheAppLacksAndIsSavedAsAnEdit()
+    {
+        var app = new AppModelDto { Data = new AppData { Tables = [new TableDto("Cases", "Cases", [new IdFieldDto(C("Case_ID"), new FieldId("Case_ID"))])] } };
+        var details = new MaterializationDetailsDto { DatabaseColumns = new Dictionary<string, IReadOnlyCollection<DatabaseColumnDto>>
+            { ["Cases"] = [Col("Case_ID", ColumnDataType.Text), Col("Amount", ColumnDataType.Number)] } };
+        var model = new DataModelDto([T("Cases", "Case_ID"), T("Items", "Item_ID", Fk("Cases", "Case_ID"))]);
+        var (stages, stage) = Fake.Of<IStageRepository>();
+        stage.Answers["GetAsync"] = Task.FromResult(new Stage
+            { SuccessfulIngestion = new Ingestion { DetailsJson = new IngestionDetails(details), UsedUserDatamodelJson = new AppDataModel(model) } });
+        await using var db = new MetadataDbContext(new DbContextOptionsBuilder<MetadataDbContext>().UseInMemoryDatabase(Guid.NewGuid().ToString()).Options,
+            new MetadataDbContextSchemaNameService(), Options.Create(new TelemetrySettings()), NullLogger<MetadataDbContext>.Instance);
+        var service = new DataModelService(new Provider(app), stages, null!, new ProcessAppEditRepository(db), null!, null!);
+
+        var applied = await service.ApplyAndSaveCurrentDataModel(AppId.Empty, PrincipalId.Empty, default);
+
+        Assert.Equal(["Amount"], applied.NewFields["Cases"]);
+        Assert.Equal(DataKind.Numeric, applied.App.Data.Tables.Single(t => t.Id == "Cases").Fields.Single(f => f.Id == new FieldId("Amount")).DataKind);
+        var items = applied.App.Data.Tables.Single(t => t.Id == "Items").Fields.OfType<ColumnFieldDto>();
+        Assert.Equal(new FieldId("Case_ID"), items.OfType<ReferenceFieldDto>().Single().Reference);
+        Assert.Equal(C("Item_ID"), items.OfType<IdFieldDto>().Single().Column);
+        Assert.Equal(new EditVersion(1), applied.Version);
+        Assert.Contains("Item_ID", db.ProcessAppEdits.Single().Data);
     }
 
     [Fact]

@@ -13,6 +13,7 @@ using UiPath.ProcessMining.Core.Repositories.ProcessAppEdits;
 using UiPath.ProcessMining.Core.Repositories.Stages;
 using UiPath.ProcessMining.Core.Services;
 using UiPath.ProcessMining.Core.Services.DataModel;
+using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Construction;
 using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 using UiPath.ProcessMining.Core.Services.Telemetry;
@@ -129,6 +130,22 @@ public class DataModelServiceTests
         Assert.Equal(C("Item_ID"), items.OfType<IdFieldDto>().Single().Column);
         Assert.Equal(new EditVersion(1), applied.Version);
         Assert.Contains("Item_ID", db.ProcessAppEdits.Single().Data);
+    }
+
+    [Fact]
+    public async Task DbtOutputColumnsAreReadPerTableWithTheirTypesAndNewFieldIds()
+    {
+        var warehouse = new QueryServicesMaterializationStepTests.Warehouse((object)new[]
+        {
+            new DescribeColumns.ColumnInfo("Cases", C("Case ID"), "NUMBER(38,0)", false),
+            new DescribeColumns.ColumnInfo("Cases", C("End"), "TIMESTAMP_NTZ(9)", true),
+        });
+        var service = new DataModelService(null!, null!, null!, null!, warehouse, null!);
+
+        var cases = (await service.QueryDbtDatabaseColumns(["Cases"], "dbt", default)).DatabaseColumns["Cases"];
+
+        Assert.Equal([ColumnDataType.Number, ColumnDataType.TimestampNtz], cases.Select(c => c.DataType));
+        Assert.Matches("^F__Cases__Case_ID__[0-9a-f]{32}$", cases.First().Id.Value);
     }
 
     [Fact]

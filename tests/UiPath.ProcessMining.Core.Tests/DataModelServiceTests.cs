@@ -69,7 +69,6 @@ public class DataModelServiceTests
     private static DataModelForeignKeyDto Fk(string table, string column) => new(table, C(column));
     private static DataModelTableDto T(string name, string? pk, params DataModelForeignKeyDto[] fks) => new(name, [.. fks], pk is null ? null : C(pk));
     private static DatabaseColumnDto Col(string name, ColumnDataType type) => new(C(name), new FieldId(name), type);
-    private static HashSet<string> Keys(IEnumerable<Model.Queries.Expressions.MessageDetails> messages) => messages.Select(m => m.Key.ToString()).ToHashSet();
 
     [Fact]
     public async Task ModelIsCheckedAgainstWarehouseColumnsAndItsErrorsAreLogged()
@@ -163,7 +162,7 @@ public class DataModelServiceTests
         var messages = DataModelValidator.ValidateDataModelMessageDetails(app, model, null, 5, new Provider(app));
         var cycleMessages = DataModelValidator.ValidateDataModelMessageDetails(app, cycle, null, 5, new Provider(app));
 
-        Assert.Equal(["DisallowedReference", "DuplicateTable", "MissingPrimaryKeyForTable", "MissingrequiredTable", "MoreThanOneObjectReference"], Keys(messages).Order());
+        Assert.Equal(["DisallowedReference", "DuplicateTable", "MissingPrimaryKeyForTable", "MissingrequiredTable", "MoreThanOneObjectReference"], messages.Select(m => m.Key.ToString()).Order());
         Assert.Equal([ErrorMessageKeys.TablesFormCycle], cycleMessages.Select(m => m.Key));
     }
 }

@@ -2,8 +2,10 @@ using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Constants;
 using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Services;
 using UiPath.ProcessMining.Core.Services.Query.Ast;
 using UiPath.ProcessMining.Core.Services.Query.Execution;
+using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Services.MaterializationStep;
 
@@ -23,6 +25,15 @@ public static class JoinProcessMinerUtils
     /// <summary>The id a mined table's column gets in the table model, the internal id the resolver looks up.</summary>
     public static FieldId GetTableModelFieldId(string minedTable, ColumnId column) =>
         GetInternalPmtFieldId(minedTable, column);
+
+    /// <summary>
+    /// Whether a warehouse table gets a clustered column-store index from the input-index step: a
+    /// table the process miner wrote (PMT prefix) has none, while the tables the materialization
+    /// writes get theirs when created (IndexMode.ColumnStore), and a table holds only one clustered
+    /// index. The provider holds nothing about a table name and is not consulted.
+    /// </summary>
+    public static bool ShouldUseColumnStore(IAppModelProviderService appModelProviderService, string table) =>
+        QueryConstants.IsProcessFieldPrefixed(table);
 
     /// <summary>
     /// Builds the model of a table the process miner wrote: each field gets the table model id of
@@ -45,4 +56,13 @@ public static class JoinProcessMinerUtils
         }
         return table;
     }
+
+    /// <summary>
+    /// The extra fields that put the columns of a mined table model that exist in the warehouse on
+    /// table tableId, each under its table model id and with the type the warehouse gave it.
+    /// </summary>
+    public static IEnumerable<ExtraFieldInfo> ExistingExtraFields(Table minedTable, string tableId, IEnumerable<ColumnFieldDto> fields) =>
+        fields.Select(dto => (dto, field: (ColumnField)minedTable.Fields[GetTableModelFieldId(minedTable.Id, dto.Column)]))
+            .Where(x => x.field.Exists)
+            .Select(x => new ExtraFieldInfo(new ExtraFieldDto(tableId, x.dto with { Id = x.field.Id }), x.field.DatabaseType));
 }

@@ -50,32 +50,32 @@ using (var tcp = new TcpClient())
     using var client = ValbetiaRpcClient<StreamChannel>.StartReceivingNotifications(log, new StreamChannel(stream),
         (_, _) => Task.CompletedTask, cts.Token);
     var (erp, orders, connections) = (ValidPath.FromRawName("erp"), ValidPath.FromRawName("orders"), new List<string>());
-    await client.ExchangeAsync(new GetAllNamesClient<ValidPath>("get-connection-names", n => connections.Add(n.ItemName)), default);
+    await client.ExchangeAsync(new GetAllNamesClient<ValidPath>(ConnectionExchanges.Names.GetNames, n => connections.Add(n.ItemName)), default);
     if (!connections.Contains(erp.ItemName))
     {
         var sap = new R3ConnectionDefinition { Host = "sap.example", Client = "800", UserName = "EXTRACTOR" };
-        await client.ExchangeAsync(new SetContentClient("create-connection", erp,
+        await client.ExchangeAsync(new SetContentClient(ConnectionExchanges.Names.CreateGeneral, erp,
             JsonWriter.ToJson(new ConnectionGeneral { ConnectionType = sap.ConnectionType })), default);
-        await client.ExchangeAsync(new SetContentClient("create-connection-definition", erp, JsonWriter.ToJson(sap)), default);
-        await client.ExchangeAsync(new SetSecretsClient("set-connection-secrets", erp, new UnprotectedSecrets { Password = "Sap-Pass-4711" }), default);
-        await client.ExchangeAsync(new SetContentClient("create-extraction", orders,
+        await client.ExchangeAsync(new SetContentClient(ConnectionExchanges.Names.CreateConnectionDefinition, erp, JsonWriter.ToJson(sap)), default);
+        await client.ExchangeAsync(new SetSecretsClient(ConnectionExchanges.Names.SetSecrets, erp, new UnprotectedSecrets { Password = "Sap-Pass-4711" }), default);
+        await client.ExchangeAsync(new SetContentClient(ExtractionExchangesBase.Names.Create, orders,
             JsonWriter.ToJson(new Extraction { Type = ExtractionType.Table, Source = erp })), default);
-        await client.ExchangeAsync(new SetContentClient("set-extraction-source", orders,
+        await client.ExchangeAsync(new SetContentClient(ExtractionExchangesBase.Names.SetSource, orders,
             JsonWriter.ToJson(new TableExtractionDefinition(new Table("VBAK")))), default);
         Console.WriteLine("created connection 'erp' (with password) and table extraction 'orders'");
     }
 
     var extractions = new List<(ValidPath Name, Extraction General)>();
-    await client.ExchangeAsync(new GetAllContentClient<ValidPath>("get-extraction-list",
+    await client.ExchangeAsync(new GetAllContentClient<ValidPath>(ExtractionExchangesBase.Names.GetList,
         (n, json) => extractions.Add((n, JsonReader.FromJson<Extraction>(json)))), default);
     foreach (var (name, general) in extractions)
     {
         var (definition, connection) = (new TableExtractionDefinition(), new R3ConnectionDefinition());
-        await client.ExchangeAsync(new GetContentClient<ValidPath>("get-extraction-source", name,
+        await client.ExchangeAsync(new GetContentClient<ValidPath>(ExtractionExchangesBase.Names.GetSource, name,
             s => definition = JsonReader.FromJson<TableExtractionDefinition>(s)), default);
-        await client.ExchangeAsync(new GetContentClient<ValidPath>("get-connection-definition", general.Source,
+        await client.ExchangeAsync(new GetContentClient<ValidPath>(ConnectionExchanges.Names.GetConnectionDefinition, general.Source,
             s => connection = JsonReader.FromJson<R3ConnectionDefinition>(s)), default);
-        var secrets = new GetSecretsClient("get-connection-secrets", general.Source.ItemName);
+        var secrets = new GetSecretsClient(ConnectionExchanges.Names.GetSecrets, general.Source.ItemName);
         await client.ExchangeAsync(secrets, default);
         Console.WriteLine($"extraction '{name.ItemName}': {general.Type}, table {definition.TechnicalName}, connection '{general.Source.ItemName}'");
         Console.WriteLine($"  connection '{general.Source.ItemName}': host {connection.Host}, client {connection.Client}, " +

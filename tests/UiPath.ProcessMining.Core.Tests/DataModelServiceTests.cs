@@ -65,6 +65,15 @@ public class DataModelServiceTests
         public static (T, Fake) Of<T>() where T : class => Create<T, Fake>() is var proxy ? (proxy, (Fake)(object)proxy) : default;
     }
 
+    private static MetadataDbContext Db() => new(new DbContextOptionsBuilder<MetadataDbContext>().UseInMemoryDatabase(Guid.NewGuid().ToString()).Options,
+        new MetadataDbContextSchemaNameService(), Options.Create(new TelemetrySettings()), NullLogger<MetadataDbContext>.Instance);
+    private static AppSettingsFeatureProvider Complexity(int allowed) => new(Options.Create(new FeatureFlagsOptions
+        { Features = new() { ["AllowedDatamodelComplexity"] = new { Number = allowed } } }), NullLogger<AppSettingsFeatureProvider>.Instance);
+
+    /// <summary>A second-format process on Cases, mined from the activities of Events.</summary>
+    private static readonly ProcessV2Dto Process = new(new ProcessId("p"), "P", MinerType.DirectlyFollows,
+        new ProcessV2ObjectDto("Cases", C("Case_ID")), [new ProcessV2EventDto("Events", C("Activity"))]);
+
     private static ColumnId C(string name) => new(name);
     private static DataModelForeignKeyDto Fk(string table, string column) => new(table, C(column));
     private static DataModelTableDto T(string name, string? pk, params DataModelForeignKeyDto[] fks) => new(name, [.. fks], pk is null ? null : C(pk));
@@ -85,10 +94,8 @@ public class DataModelServiceTests
             ["Invoices"] = [Col("Invoice_ID", ColumnDataType.Number), Col("Case_ID", ColumnDataType.Text)],
             ["Events"] = [Col("Case_ID", ColumnDataType.Number), Col("Activity", ColumnDataType.Text), Col("Event_start", ColumnDataType.Text)],
         });
-        var flags = new AppSettingsFeatureProvider(Options.Create(new FeatureFlagsOptions { Features = new() { ["AllowedDatamodelComplexity"] = new { Number = 0 } } }),
-            NullLogger<AppSettingsFeatureProvider>.Instance);
         var (telemetry, sent) = Fake.Of<ITelemetryService>();
-        var service = new DataModelService(new Provider(app), null!, telemetry, null!, null!, flags);
+        var service = new DataModelService(new Provider(app), null!, telemetry, null!, null!, Complexity(0));
 
         var checkedModel = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, false, default);
         var imported = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, true, default);
@@ -107,6 +114,40 @@ public class DataModelServiceTests
     }
 
     [Fact]
+    public async Task ModelWithASecondFormatProcessWhoseColumnsAreAllThereIsAcceptedBeforeMining()
+    {
+        await using var db = Db();
+        var edits = new ProcessAppEditRepository(db);
+        var app = new AppModelDto { Data = new AppData { Tables = [new TableDto("Cases", "Cases", [new IdFieldDto(C("Case_ID"), new FieldId("Case_ID"))])] } };
+        await edits.AppendEditsAsync(TenantId.Empty, EditVersion.Empty, [new ProcessAppEdit(AppId.Empty, null, "application", AppSerialization.SerializeApp(app))], default);
+        var model = new DataModelDto([T("Cases", "Case_ID"), new DataModelEventDto("Events", [Fk("Cases", "Case_ID")], null, C("Activity"), C("End"))], [Process]);
+        var columns = new DatabaseColumnsDto(new Dictionary<string, IReadOnlyCollection<DatabaseColumnDto>>
+        {
+            ["Cases"] = [Col("Case_ID", ColumnDataType.Text)],
+            ["Events"] = [Col("Case_ID", ColumnDataType.Text), Col("Activity", ColumnDataType.Text), Col("End", ColumnDataType.TimestampNtz)],
+        });
+        var service = new DataModelService(new AppModelProviderService(db, edits, null!, null!), null!, Fake.Of<ITelemetryService>().Item1, null!, null!, Complexity(5));
+
+        var result = await service.ValidateDataModelAndLogErrors(AppId.Empty, model, columns, false, default);
+
+        Assert.Empty(result.Messages);
+    }
+
+    [Fact]
+    public async Task StoredAppWithProcessesOfBothFormatsIsReadBackIntoANewDataModel()
+    {
+        var v1 = new ProcessDto(new ProcessId("p1"), "P1", MinerType.DirectlyFollows,
+            new EventLogDefinitionDto("Events", new FieldId("Activity"), new FieldId("End"), new FieldId("Throughput")), new ProcessCasesDefinitionDto("Cases", new FieldId("Case_ID")));
+        var app = new AppModelDto { Data = new AppData { Processes = [v1, Process] } };
+        var service = new DataModelService(new Provider(app), null!, null!, null!, null!, null!);
+
+        var processes = (await service.CreateNewDataModel(AppId.Empty, StageType.Dev, default))!.Processes;
+
+        Assert.Equal(v1, processes[0]);
+        Assert.Equal((Process.Object, Process.Events.Single()), (((ProcessV2Dto)processes[1]).Object, ((ProcessV2Dto)processes[1]).Events.Single()));
+    }
+
+    [Fact]
     public async Task AppliedModelAddsItsTablesAndTheWarehouseColumnsTheAppLacksAndIsSavedAsAnEdit()
     {
         var app = new AppModelDto { Data = new AppData { Tables = [new TableDto("Cases", "Cases", [new IdFieldDto(C("Case_ID"), new FieldId("Case_ID"))])] } };
@@ -116,8 +157,7 @@ public class DataModelServiceTests
         var (stages, stage) = Fake.Of<IStageRepository>();
         stage.Answers["GetAsync"] = Task.FromResult(new Stage
             { SuccessfulIngestion = new Ingestion { DetailsJson = new IngestionDetails(details), UsedUserDatamodelJson = new AppDataModel(model) } });
-        await using var db = new MetadataDbContext(new DbContextOptionsBuilder<MetadataDbContext>().UseInMemoryDatabase(Guid.NewGuid().ToString()).Options,
-            new MetadataDbContextSchemaNameService(), Options.Create(new TelemetrySettings()), NullLogger<MetadataDbContext>.Instance);
+        await using var db = Db();
         var service = new DataModelService(new Provider(app), stages, null!, new ProcessAppEditRepository(db), null!, null!);
 
         var applied = await service.ApplyAndSaveCurrentDataModel(AppId.Empty, PrincipalId.Empty, default);

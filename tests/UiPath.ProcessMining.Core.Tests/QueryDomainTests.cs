@@ -1,4 +1,5 @@
 using Dapper;
+using Microsoft.Data.Sqlite;
 using UiPath.ProcessMining.Core.Apps;
 using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.ExceptionHandling;
@@ -121,8 +122,8 @@ public class QueryDomainTests
         Assert.Contains("""
             "__Aggregation:0" AS (
             SELECT
-            COUNT("Events"."Event_ID") AS "__Field:__Aggregate:events:0",
-            COUNT(IIF((NOT("Events"."Activity" IS NULL) AND "Events"."Activity" IN (@0)), "Events"."Event_ID", NULL)) AS "__Field:__Aggregate:approved:0",
+            COUNT("Events"."Event_ID") AS "__Aggregate:events:0",
+            COUNT(IIF((NOT("Events"."Activity" IS NULL) AND "Events"."Activity" IN (@0)), "Events"."Event_ID", NULL)) AS "__Aggregate:approved:0",
             "Cases"."Region" AS "__Field:Region"
             FROM "Events"
             FULL OUTER JOIN "Cases" ON "Cases"."Case_ID" = "Events"."Case_ID"
@@ -130,7 +131,7 @@ public class QueryDomainTests
             ),
             "__Aggregation:1" AS (
             SELECT
-            SUM("__CalculatedFieldSource:1"."Net") AS "__Field:__Aggregate:net:0",
+            SUM("__CalculatedFieldSource:1"."Net") AS "__Aggregate:net:0",
             "__CalculatedFieldSource:1"."Region" AS "__Field:Region"
             FROM "__CalculatedFieldSource:1"
             GROUP BY "__CalculatedFieldSource:1"."Region"
@@ -142,6 +143,21 @@ public class QueryDomainTests
         Assert.Contains(
             """FULL OUTER JOIN "__Aggregation:1" ON ("__Aggregation:0"."__Field:Region" = "__Aggregation:1"."__Field:Region" OR ("__Aggregation:0"."__Field:Region" IS NULL AND "__Aggregation:1"."__Field:Region" IS NULL))""",
             sql);
+    }
+
+    [Fact]
+    public async Task MetricRowsRunOnTheWarehouseAreFormattedUnderTheMetricKeysAndGroupBy()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:");
+        connection.Open();
+        await connection.ExecuteAsync("ATTACH DATABASE ':memory:' AS s; CREATE TABLE s.Cases (Case_ID INT, Amount REAL, Region TEXT); INSERT INTO s.Cases VALUES (1, 10, 'NL'), (2, 5, 'NL'), (3, 7, 'BE')");
+        var request = Metrics(("amount", new SumAggregate(null, Field("Amount"), [])));
+        var executor = new QueryExecutor(new QueryExecutorTests.Warehouse("s"), new QueryExecutorTests.Pool(connection), new DataQueryCompiler(new SnowflakeTransformerService()));
+
+        var rows = await executor.QueryWarehouseAsync<dynamic>(request.Builder.Build(App, 10, null!, request), default);
+        var result = request.Formatter.Format(request, rows.Cast<IDictionary<string, object?>>());
+
+        Assert.Equal([("BE", 7.0), ("NL", 15.0)], result["Region"].Zip(result["amount"], (r, a) => ((string)r!, (double)a!)).Order());
     }
 
     [Fact]
@@ -169,7 +185,7 @@ public class QueryDomainTests
 
         Assert.StartsWith("WITH \"__HeatmapIntervals\" AS (\nSELECT\n0 AS \"IntervalNumber\",\nNULL AS \"IntervalStart\",\n@0 AS \"IntervalEnd\"\nUNION ALL\nSELECT\n1 AS", sql);
         Assert.EndsWith("""
-            COUNT(DISTINCT "Events"."Event_ID") AS "__Field:__count"
+            COUNT(DISTINCT "Events"."Event_ID") AS "__count"
             FROM "Events"
             INNER JOIN "__HeatmapIntervals" ON (("__HeatmapIntervals"."IntervalEnd" IS NULL OR "Events"."Time" < "__HeatmapIntervals"."IntervalEnd") AND ("__HeatmapIntervals"."IntervalStart" IS NULL OR "Events"."Time" >= "__HeatmapIntervals"."IntervalStart"))
             GROUP BY "Events"."Activity", "__HeatmapIntervals"."IntervalNumber"

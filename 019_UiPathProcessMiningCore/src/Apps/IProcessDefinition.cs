@@ -1,3 +1,6 @@
+using JsonSubTypes;
+using Newtonsoft.Json;
+
 namespace UiPath.ProcessMining.Core.Apps;
 
 /// <summary>A process of an app: its case, event log and transition definitions.</summary>
@@ -57,7 +60,13 @@ public interface IProcessTables
     string InefficiencyCases { get; }
 }
 
-/// <summary>A process as stored in the app's data model (version 1 or 2).</summary>
+/// <summary>
+/// A process as stored in the app's data model (version 1 or 2). JSON with an "Object" property
+/// reads as the second format, JSON with an "EventLog" property as the first.
+/// </summary>
+[JsonConverter(typeof(JsonSubtypes))]
+[JsonSubtypes.KnownSubTypeWithProperty(typeof(ProcessV2Dto), nameof(ProcessV2Dto.Object))]
+[JsonSubtypes.KnownSubTypeWithProperty(typeof(ProcessDto), nameof(ProcessDto.EventLog))]
 public interface IProcessDto
 {
     ProcessId Id { get; }

@@ -8,7 +8,8 @@ public static class QueryConstants
 {
     public const string ReservedPrefix = "__";
 
-    public static string ReservedName(string name) => ReservedPrefix + name;
+    /// <summary>A name that is reserved already stays as it is.</summary>
+    public static string ReservedName(string name) => IsReservedName(name) ? name : ReservedPrefix + name;
 
     public static bool IsReservedName(string name) => name.StartsWith(ReservedPrefix, StringComparison.Ordinal);
 

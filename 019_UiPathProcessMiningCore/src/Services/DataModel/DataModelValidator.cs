@@ -74,7 +74,7 @@ public static class DataModelValidator
                 IngestionVersion = IngestionVersionSet.CurrentVersion,
                 DatabaseColumns = databaseColumns?.DatabaseColumns,
             };
-            var appModel = appModelProviderService.FromDto(app, new AppModelDetails(details, model));
+            var appModel = appModelProviderService.FromDto(app, new AppModelDetails(details, model), internalPmtFieldsOptional: true);
             // Complexity needs two linked tables that are not event input tables.
             var linkedTables = appModel.Tables.Values.Count(t => !t.IsDeletedFromDataModel && !t.IsEventsInputTable
                                                                  && appModel.TableGraph.Edges(t).Count > 0);

@@ -10,8 +10,12 @@ public interface ISubQuery : IFieldMakeAvailable
 {
     ITableSource Build();
 
-    /// <summary>The column name a field takes in the output of a step.</summary>
-    static string Alias(IField field) => IField.IdPrefix + field.Id.Value;
+    /// <summary>
+    /// The column name a field takes in the output of a step: an ephemeral field keeps its
+    /// reserved id (Metric.IdPrefix + key, IField.StackField ...), which Utilities.ResultKey reads
+    /// back; any other field takes IField.IdPrefix before its id.
+    /// </summary>
+    static string Alias(IField field) => field is EphemeralField ? field.Id.Value : IField.IdPrefix + field.Id.Value;
 }
 
 public static class IFieldMakeAvailableExtensions

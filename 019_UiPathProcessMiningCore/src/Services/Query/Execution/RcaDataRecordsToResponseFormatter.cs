@@ -1,11 +1,10 @@
 using UiPath.ProcessMining.Core.Model.Queries;
-using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
 
 namespace UiPath.ProcessMining.Core.Services.Query.Execution;
 
 /// <summary>
 /// Collects the rows of a root cause analysis into one list per group-by field and per metric
-/// field.
+/// name (RcaDataRequest.GetMetricName), the key Utilities.ResultKey reads from a metric column.
 /// </summary>
 public class RcaDataRecordsToResponseFormatter : IRecordsToResponseFormatter
 {
@@ -14,7 +13,7 @@ public class RcaDataRecordsToResponseFormatter : IRecordsToResponseFormatter
     {
         var rcaRequest = (RcaDataRequest)request;
         var accumulator = rcaRequest.GroupBy.Select(f => f.Id.Value)
-            .Union(rcaRequest.Metrics.Values.Select(m => ((FieldReference)m.Expression).Field.Id!.Value))
+            .Union(rcaRequest.Metrics.Keys)
             .ToDictionary(k => k, _ => new List<object?>());
 
         foreach (var row in queriedData)

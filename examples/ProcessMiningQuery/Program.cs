@@ -16,21 +16,16 @@ using UiPath.ProcessMining.Core.Services.Query.Services.MaterializationDetails;
 
 string Read(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, name));
 
-// The app (two tables, Cases with the calculated field Net = Amount - Discount) and the columns the
-// materialization recorded, read the way the host reads its stored documents.
+// The app (two tables, Cases with the calculated field Net = Amount - Discount, and a process on
+// Cases) and the columns the materialization recorded, read the way the host reads its stored
+// documents.
 var appDto = AppModelDto.FromJson(Read("app.json"));
 var materialization = JsonConvert.DeserializeObject<MaterializationDetailsDto>(Read("materialization.json"))!;
-
-// An app model needs a process. The app JSON holds none, so the data model derived from the app
-// lists one on the Cases table.
-var process = new ProcessV2Dto(new ProcessId("cases"), "Cases", MinerType.DirectlyFollows,
-    new ProcessV2ObjectDto("Cases", new ColumnId("Case_ID")), []);
-var dataModel = appDto.CreateDataModel() with { Processes = [process] };
 
 // FromDto reads only its arguments (the services it is built with serve stored edits and migrations);
 // the materialization steps build their app model the same way.
 var app = new AppModelProviderService(null!, null!, null!, null!)
-    .FromDto(appDto, new AppModelDetails(new(), new(), materialization, dataModel), internalPmtFieldsOptional: true);
+    .FromDto(appDto, new AppModelDetails(new(), new(), materialization, appDto.CreateDataModel()), internalPmtFieldsOptional: true);
 
 // Net summed per region, over the cases that have an "Approve" event.
 var request = MetricDataRequest.FromDto(new AggregateDataRequestDto

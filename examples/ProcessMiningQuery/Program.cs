@@ -3,7 +3,6 @@
 // query construction classes, and prints the SQL compiled for SQL Server and for Snowflake.
 using Newtonsoft.Json;
 using UiPath.ProcessMining.Core.Apps;
-using UiPath.ProcessMining.Core.Apps.DataModel;
 using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Model.Queries;

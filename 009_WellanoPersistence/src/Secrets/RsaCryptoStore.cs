@@ -7,7 +7,7 @@ namespace Wellano.Persistence.Secrets;
 
 /// <summary>
 /// Keeps one RSA key pair in a PEM file at the given path: the first open creates the pair and
-/// saves it as a private file, later opens read it back.
+/// saves it, later opens read it back.
 /// </summary>
 public sealed class RsaCryptoStore : IRsaCryptoStore
 {
@@ -23,32 +23,16 @@ public sealed class RsaCryptoStore : IRsaCryptoStore
     public async Task<IRsaCrypto> OpenAsync()
     {
         var rsa = RSA.Create(KeySize);
-        try
+        if (File.Exists(path))
         {
-            if (File.Exists(path))
-            {
-                rsa.ImportFromPem(await File.ReadAllTextAsync(path));
-            }
-            else
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))!);
-                // CreateNew keeps an existing pair from being overwritten; only the owner may read
-                // the file.
-                var options = new FileStreamOptions { Mode = FileMode.CreateNew, Access = FileAccess.Write };
-                if (!OperatingSystem.IsWindows())
-                {
-                    options.UnixCreateMode = UnixFileMode.UserRead | UnixFileMode.UserWrite;
-                }
-                await using var writer = new StreamWriter(path, options);
-                await writer.WriteAsync(rsa.ExportRSAPrivateKeyPem());
-            }
-            return new RsaCrypto(rsa);
+            rsa.ImportFromPem(await File.ReadAllTextAsync(path));
         }
-        catch
+        else
         {
-            rsa.Dispose();
-            throw;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))!);
+            await File.WriteAllTextAsync(path, rsa.ExportRSAPrivateKeyPem());
         }
+        return new RsaCrypto(rsa);
     }
 
     private sealed class RsaCrypto(RSA rsa) : IRsaCrypto

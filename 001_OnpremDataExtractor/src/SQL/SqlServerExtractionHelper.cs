@@ -105,7 +105,7 @@ public static class SqlServerExtractionHelper
         if (!filters.Any(f => !string.IsNullOrWhiteSpace(f))) return string.Empty;
 
         // The SAP filters will have the language filters, it will fail because language needs to be in ('E', 'ZH') in SAP, and '<filter>'E'' in the database
-        return ("where " + string.Join(" AND ", filters))
+        return ("where " + string.Join(" AND ", filters.Select(f => "(" + f + ")")))
             .Replace("@language", "'E'")
             .Replace("@exchange_rate_type", "'M'");
     }

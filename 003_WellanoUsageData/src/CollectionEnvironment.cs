@@ -36,7 +36,7 @@ public sealed class CollectionEnvironment<T>(ILog logger, Common.VersionHistory.
 
 		var store = env.Statistics();
 
-		// Rebuilt on every collection; runs not added here are forgotten, so overdue, failed and
+		// Rebuilt on every collection; runs not added here are forgotten, so overdue and
 		// reported runs drop out of the pending list.
 		var newUnfinished = new List<ValidLogPath>();
 		foreach (ValidLogPath item in metadata.UnfinishedRuns)
@@ -73,11 +73,13 @@ public sealed class CollectionEnvironment<T>(ILog logger, Common.VersionHistory.
 
 				result = stats;
 			}
-			catch (Exception ex)
+			catch (Exception ex) when (ex is not OperationCanceledException)
 			{
-				// A run that cannot be read is neither reported nor kept pending, so it is never
-				// retried.
+				// A run that cannot be read is kept pending until it is overdue, so it is retried on
+				// the next collection.
 				this.log.Inform($"Invalid run statistic: {ex.Message}. Skipping {item.ToStringPath()}");
+				if ((utcNow - item.GetUtcDateTime()) < TimeSpan.FromHours(72))
+					newUnfinished.Add(item);
 				continue;
 			}
 
@@ -123,9 +125,10 @@ public sealed class CollectionEnvironment<T>(ILog logger, Common.VersionHistory.
 
 					result1 = stats;
 				}
-				catch (Exception ex)
+				catch (Exception ex) when (ex is not OperationCanceledException)
 				{
 					this.log.Inform($"Invalid run statistic: {ex.Message}. Skipping {item.ToStringPath()}");
+					newUnfinished.Add(item);
 					continue;
 				}
 

@@ -65,7 +65,7 @@ namespace Wellano.UsageData
                 // consistent.
                 settings.AdaptIfNecessary();
             }
-            catch (Exception e) when (e is DirectoryNotFoundException or FileNotFoundException or JsonException)
+            catch (Exception e) when (e is DirectoryNotFoundException or FileNotFoundException or JsonException or FormatException or OverflowException)
             {
                 // getting settings failed, so we return the default settings
             }

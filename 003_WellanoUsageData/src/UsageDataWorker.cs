@@ -221,6 +221,8 @@ public sealed class UsageDataWorker<TTime>(
                 metadata.FilesForUploadRetry.Add(error);
         }
 
+        await usageMetadataStore.StoreAsync(metadata, cancellationToken);
+
         await CleanupAsync(cleanupStamp, cancellationToken);
     }
 

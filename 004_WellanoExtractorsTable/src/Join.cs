@@ -90,9 +90,9 @@ namespace Wellano.Extractors.Table
         {
             if (!definition.Tables.TryGetValue(leftTable.Name, out var lTable))
                 throw new InvalidOperationException("Definition does not contain table '" + leftTable.Name + "'");
-            // A null right table makes the lookup key null. The error message then dereferences
-            // rightTable, so this path assumes a non-null right table.
-            if (!definition.Tables.TryGetValue(rightTable?.Name, out var rTable))
+            // A null right table is a self-join, so the copy keeps a null right table as well.
+            Table rTable = null;
+            if (rightTable != null && !definition.Tables.TryGetValue(rightTable.Name, out rTable))
                 throw new InvalidOperationException("Definition does not contain table '" + rightTable.Name + "'");
 
             // Mappings are rebuilt against the target definition's tables and fields, so the copy
@@ -147,7 +147,9 @@ namespace Wellano.Extractors.Table
                     if (rightTable == leftTable) rightTable = null;
                     break;
                 case "rightTableName":
-                    rightTable = UpdateTable(reader.ReadString(), rightTable, JoinFieldMapping.ReplaceRightTable);
+                    var rightTableName = reader.ReadString();
+                    // A null name marks a self-join on the left table.
+                    rightTable = rightTableName == null ? null : UpdateTable(rightTableName, rightTable, JoinFieldMapping.ReplaceRightTable);
                     if (rightTable == leftTable) rightTable = null;
                     break;
                 case "fieldMappings":
@@ -165,6 +167,22 @@ namespace Wellano.Extractors.Table
                     base.ReadJsonProperty(reader, member);
                     break;
             }
+        }
+
+        public override bool ReadJson(JsonReader reader)
+        {
+            if (!base.ReadJson(reader))
+                return false;
+            // A self-join is written without a right table name, so the placeholder made for its
+            // mappings is never named: the mappings move onto the left table.
+            if (rightTable != null && rightTable.Name == null)
+            {
+                foreach (var mapping in FieldMappings)
+                    JoinFieldMapping.ReplaceRightTable(mapping, leftTable);
+                rightTable = null;
+            }
+
+            return true;
         }
 
         public override void WriteJsonFields(JsonWriter writer)

@@ -45,8 +45,15 @@ namespace Wellano.Extractors.Table
                 table.Fields = fields;
             }
             else
-                for (int j = fields.Count, i = 0; j > i; ++i)
-                    fields[i].UpdateFromRfcDbFld(columns[i]);
+                for (int i = 0; count > i; ++i)
+                {
+                    TableField column = new TableField(table);
+                    column.UpdateFromRfcDbFld(columns[i]);
+                    if (fields.TryGetIndex(column.Name, out int index))
+                        fields[index].UpdateFromRfcDbFld(columns[i]);
+                    else
+                        fields.Add(column);
+                }
         }
 
         private void InitializeCurrencyConversion()

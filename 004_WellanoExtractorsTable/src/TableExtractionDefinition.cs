@@ -442,6 +442,11 @@ public sealed class TableExtractionDefinition : JsonSerializableObject, IRfcExtr
 
         // The count runs on a deep copy, so field selections and aggregates on this definition
         // stay unchanged.
+        if (Tables is null)
+        {
+            return 0;
+        }
+
         var copy = this.CopyDeep();
 
         foreach (var t in copy.Tables)

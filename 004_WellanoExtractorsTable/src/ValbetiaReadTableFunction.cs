@@ -107,7 +107,7 @@ namespace Wellano.Extractors.Table
             // anything.
             return rfcFunction.Exports.Contains("ROWS_PER_PACKAGE")
                 && rfcFunction.Exports.Contains("ROWS_MAX")
-                && rfcFunction.Exports.Contains("HAVING_CLAUSE")
+                && rfcFunction.Tables.Contains("HAVING_PARTS")
                 && rfcFunction.Exports.Contains("BKG_JOB_TIMEOUT")
                 && rfcFunction.Tables.Contains("SELECTED_FIELDS")
                 && rfcFunction.Tables.Contains("WHERE_PARTS")

@@ -31,12 +31,12 @@ namespace Wellano.Runtime.Core
             this.sync = sync;
         }
 
-        public void Dispose() => Release();
+        public void Dispose() => Interlocked.Exchange(ref sync, null)?.Release();
 
         public void Release()
         {
             // The exchange lets only one caller release the semaphore, even when Release and
-            // Dispose race. Any later call throws, including Dispose after Release.
+            // Dispose race. A later Release throws; a later Dispose does nothing.
             var fn = Interlocked.Exchange(ref sync, null);
             if (fn is not null)
             {

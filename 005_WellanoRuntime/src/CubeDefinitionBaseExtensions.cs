@@ -103,12 +103,12 @@ public static class CubeDefinitionBaseExtensions
         else if (Regex.IsMatch(memberName, $@"^\[{ValidMemberNameRegex}\]$"))
         {
             // This is a relative dimension member name, i.e. a member name without the dimension name
-            return referenceDimensionName + '.' + memberName;
+            return '[' + referenceDimensionName + "]." + memberName;
         }
         else if (Regex.IsMatch(memberName, $@"^{ValidMemberNameRegex}$"))
         {
             // This is a relative dimension member name, i.e. a member name without the dimension name & brackets
-            return referenceDimensionName + ".[" + memberName + ']';
+            return '[' + referenceDimensionName + "].[" + memberName + ']';
         }
         else
         {

@@ -160,7 +160,7 @@ namespace Wellano.Runtime
                         throw new Exception($"Invalid extraction state. Expected {ExtractionRunState.Running}, found {code}.");
                     }
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException) when (state.Get() is ExtractionRunState.Cancelling or ExtractionRunState.Done)
                 {
                    
                 }

@@ -91,9 +91,8 @@ public class ResultCache : IResultCache
         var entryKey = string.Join("", p.GetSegmentIter());
         foreach (var sub in Directory.EnumerateDirectories(baseDir))
         {
-            // Prefix match on the joined segments, so a name that is a prefix of another
-            // extraction also matches that one's folders.
-            if (Path.GetFileName(sub).StartsWith(entryKey))
+            // Exact match on the joined segments, so only this extraction's folder is matched.
+            if (Path.GetFileName(sub) == entryKey)
             {
                 yield return sub;
             }

@@ -73,14 +73,30 @@ public sealed class RunLogger : ILog, IDisposable
         CancellationToken cancellationToken)
     {
         var guard = await sync.AcquireAsync(cancellationToken);
-        var runLogger = statsStore.NewRunLogger(extractionName);
-        var startedAt = runLogger.UtcStartedAt;
+        try
+        {
+            var runLogger = statsStore.NewRunLogger(extractionName);
+            try
+            {
+                var startedAt = runLogger.UtcStartedAt;
 
-        var consoleLogger = new LoggerConsole();
-        consoleLogger.Start(in startedAt);
+                var consoleLogger = new LoggerConsole();
+                consoleLogger.Start(in startedAt);
 
-        var statsResource = await statsStore.NewRunAsync(extractionName, startedAt, workerLoggerStartedAt, cancellationToken);
-        return new RunLogger(workerLogger, runLogger, consoleLogger, statsStore, statsResource, guard);
+                var statsResource = await statsStore.NewRunAsync(extractionName, startedAt, workerLoggerStartedAt, cancellationToken);
+                return new RunLogger(workerLogger, runLogger, consoleLogger, statsStore, statsResource, guard);
+            }
+            catch
+            {
+                (runLogger as IDisposable)?.Dispose();
+                throw;
+            }
+        }
+        catch
+        {
+            guard.Dispose();
+            throw;
+        }
     }
 
     private async Task WriteRunInfoAsync()

@@ -141,8 +141,11 @@ namespace Wellano.Runtime.RunParameters
 
             if (listTemplate.ScalarTemplate != null)
             {
-                RuntimeValueList rvl = new RuntimeValueList(runtimeIndex);
-                this.valueMapping.Add(key: listTemplate.ScalarTemplate, value: rvl);
+                if (!this.valueMapping.TryGetValue(key: listTemplate.ScalarTemplate, value: out RuntimeValue rvl))
+                {
+                    rvl = new RuntimeValueList(runtimeIndex);
+                    this.valueMapping.Add(key: listTemplate.ScalarTemplate, value: rvl);
+                }
 
                 switch (listTemplate.ScalarTemplate.Type)
                 {

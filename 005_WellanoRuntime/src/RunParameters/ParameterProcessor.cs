@@ -211,9 +211,9 @@ public readonly struct ParameterProcessor
 		else if (param is ListRuntimeParameter listParam) {
 			var scalarTemplate = listParam.ScalarTemplate;
 			if (scalarTemplate != null && scalarTemplate.Type == RuntimeParameterType.String) {
-				// The lookup uses the scalar template as key but the new index is stored under the
-				// list parameter.
-				if (!indexMapping.TryGetValue(listParam.ScalarTemplate, out RuntimeIndex? runtimeIndex)) {
+				// The index is looked up and stored under the list parameter, and the values under
+				// its scalar template, as the JSON reader keeps them and the mapping reads them.
+				if (!indexMapping.TryGetValue(listParam, out RuntimeIndex? runtimeIndex)) {
 					runtimeIndex = new RuntimeIndex(null);
 					indexMapping.Add(listParam, runtimeIndex);
 				}
@@ -230,7 +230,7 @@ public readonly struct ParameterProcessor
 				// The index is put back to -1 so later readers start from the first item with
 				// MoveNext.
 				runtimeIndex.ResetIndex();
-				valueMapping.Add(listParam, runtimeValue);
+				valueMapping.Add(scalarTemplate, runtimeValue);
 			}
 			else {
 				throw ParameterException.NotSupported(param.Name);

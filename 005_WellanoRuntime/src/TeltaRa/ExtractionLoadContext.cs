@@ -139,10 +139,10 @@ internal readonly struct ExtractionLoadContext<TEnv>(
         var destinationDefinition = job.Destination.Content;
         var parameterContext = job.Parameters;
 
-        // Only DeltaQ extractions that write into a destination supporting complex parameter sets
+        // Only BAPI extractions that write into a destination supporting complex parameter sets
         // with a parameter-output result use this path; it later skips loading the conversion.
         var usesParameterOutputApi =
-            extractionType == ExtractionType.DeltaQ
+            extractionType == ExtractionType.Bapi
             && destinationDefinition.DestinationInfo is
             { ComplexParameterSetsSupported: true, DestinationResultType: DestinationResultType.ParameterOutput };
 

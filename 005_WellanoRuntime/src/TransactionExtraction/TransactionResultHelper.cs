@@ -17,14 +17,25 @@ public static class TransactionResultHelper
         // in which case we just stop processing data
         // this should be guarded against by allocating the buffer based on the predicted maximum byte length of a chunk
         int bytesWritten;
+        int chunkLength = 0;
 
-        while (characterOffset < data.Length && 0 < (bytesWritten = encoding.GetBytes(data, characterOffset, Math.Min(StringChunkSize, data.Length - characterOffset), buffer, 0)))
+        while (characterOffset < data.Length && 0 < (bytesWritten = encoding.GetBytes(data, characterOffset, chunkLength = GetChunkLength(data, characterOffset), buffer, 0)))
         {
-            // Advances by the full chunk size; overshooting on the last chunk ends the loop.
+            // Advances by the number of characters encoded in this chunk.
             // Example: 2500 characters go out as 1024, 1024 and 452.
-            checked { characterOffset += StringChunkSize; }
+            checked { characterOffset += chunkLength; }
 
             await writeAsync(new ArraySegment<byte>(buffer, 0, bytesWritten), cancellationToken);
         }
+    }
+
+    private static int GetChunkLength(string data, int offset)
+    {
+        int length = Math.Min(StringChunkSize, data.Length - offset);
+        if (length > 1 && offset + length < data.Length && char.IsHighSurrogate(data[offset + length - 1]))
+        {
+            length--;
+        }
+        return length;
     }
 }

@@ -61,7 +61,7 @@ namespace Wellano.Extractors.Common
             IsEnabled = isEnabled;
             // Each entry is copied so editing the copy's display indexes leaves the source
             // settings untouched.
-            ColumnOrders = [.. columnOrders.Select(col => col.Copy()).ToList()];
+            ColumnOrders = columnOrders is null ? null! : [.. columnOrders.Select(col => col.Copy()).ToList()];
         }
 
         /// <summary>

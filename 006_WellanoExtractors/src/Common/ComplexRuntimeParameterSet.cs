@@ -196,9 +196,11 @@ public sealed class ComplexRuntimeParameterSet : JsonSerializableObject, IDeepCo
             case ScalarRuntimeParameter scalarParameter:
                 return ScalarRuntimeParameters.Remove(scalarParameter);
             case RecordRuntimeParameter recordParameter:
+                if (recordParameters.TryGetIndex(recordParameter.Name, out var _) == false) return false;
                 recordParameters.RemoveAt(recordParameter.Name);
                 return true;
             case ListRuntimeParameter listParameter:
+                if (ListParameters.TryGetIndex(listParameter.Name, out var _) == false) return false;
                 ListParameters.RemoveAt(listParameter.Name);
                 return true;
             default:

@@ -168,9 +168,9 @@ namespace Wellano.Extractors.Common
 			{
 				if (!NodesById.TryGetValue(linkNode.LinkSourceId, out var nodeToCopy))
 				{
-					// This leaves the whole loop, so once one link source is not found, the
-					// remaining link nodes are not resolved either.
-					return;
+					// A link whose source is not found is skipped; the remaining link nodes are
+					// still resolved.
+					continue;
 				}
 
 				for (var child = nodeToCopy.FirstChild; child != null; child = child.NextSibling)

@@ -140,14 +140,20 @@ public sealed partial class ListRuntimeParameter : RuntimeParameter
                         ScalarTemplate = new ScalarRuntimeParameter { Type = reader.ReadEnum<RuntimeParameterType>() };
                         break;
                 case "recordTemplate":
-                        RecordTemplate = new RecordRuntimeParameter();
-                        // The template is assigned before its contents are read so Parent is
-                        // already linked while it loads.
-                        RecordTemplate.ReadJson(reader);
+                        var record = new RecordRuntimeParameter { Parent = this };
+                        // Parent is linked before the contents are read so it is available while
+                        // the template loads.
+                        if (record.ReadJson(reader))
+                        {
+                            RecordTemplate = record;
+                        }
                         break;
                 case "listTemplate":
-                        ListTemplate = new ListRuntimeParameter();
-                        ListTemplate.ReadJson(reader);
+                        var list = new ListRuntimeParameter { Parent = this };
+                        if (list.ReadJson(reader))
+                        {
+                            ListTemplate = list;
+                        }
                         break;
             }
         }

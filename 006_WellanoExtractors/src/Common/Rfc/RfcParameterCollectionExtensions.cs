@@ -28,7 +28,7 @@ public static class RfcParameterCollectionExtensions
     public static RfcParameter<string> AddBoolean(this RFCParameterCollection parameters, in string name)
     {
         // A single character, where "X" usually means true.
-        var objectParameter = parameters.Add(name, RFCTYPE.CHAR, 1);
+        var objectParameter = parameters.Add(name, RFCTYPE.CHAR, 2);
         return new(objectParameter);
     }
 

@@ -85,14 +85,14 @@ namespace Wellano.Extractors.Common
             {
                 if (xmlFilesInDirectory[fileIndex].EndsWith(functionName + "_cs.xml"))
                 {
-                    filePaths.sentFilePath = Path.Combine(xmlFileDirectory, xmlFilesInDirectory[fileIndex]);
+                    filePaths.sentFilePath = xmlFilesInDirectory[fileIndex];
 
                     // A sent file that is last in the list makes this indexer throw
                     // ArgumentOutOfRangeException. On success fileIndex stays on the returned
                     // file, and the next search starts from there.
                     if (xmlFilesInDirectory[++fileIndex].EndsWith(functionName + "_cr.xml"))
                     {
-                        filePaths.returnedFilePath = Path.Combine(xmlFileDirectory, xmlFilesInDirectory[fileIndex]);
+                        filePaths.returnedFilePath = xmlFilesInDirectory[fileIndex];
                         return filePaths;
                     }
 

@@ -62,7 +62,7 @@ public class NameConverter
         }
 
         // Divide by 4 because the UTF-8 representation is at most 4 bytes long.   
-        int chunkLength = name.Length / 2 - (name.Length - 1) % 2 - byteLengthDiff / 4;
+        int chunkLength = Math.Max(0, name.Length / 2 - (name.Length - 1) % 2 - byteLengthDiff / 4);
         string result;
         int resultByteLength;
         // Drops one character from each side per pass until the name fits or the chunks run out;

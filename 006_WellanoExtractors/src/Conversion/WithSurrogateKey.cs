@@ -17,6 +17,7 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
     private readonly IEnumerable<ResultColumn> originalPkResultColumns;
     private readonly string sapSourceName;
     private readonly ByteBufferManager bufferManager;
+    private readonly int innerIndexOffset;
 
     /// <inheritdoc />
     public int ColumnsCount => surrogateKeyResultColumns.Count;
@@ -63,6 +64,7 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
             var converter = resultColumns[0].ColumnNameConverter;
             var newSkCol = ResultColumn.NewSurrogateKey(converter, string.Empty);
             surrogateKeyResultColumns.Insert(0, newSkCol);
+            innerIndexOffset = 1;
         }
         else
         {
@@ -90,6 +92,7 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
         originalPkResultColumns = copyFrom.originalPkResultColumns;
         sapSourceName = copyFrom.sapSourceName;
         bufferManager = copyFrom.bufferManager;
+        innerIndexOffset = copyFrom.innerIndexOffset;
     }
 
     /// <inheritdoc />
@@ -108,8 +111,8 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
         bufferManager.Write(sapSourceName);
         foreach (var col in originalPkResultColumns)
         {
-            // The minus one undoes the shift caused by inserting the key at 0.
-            var i = surrogateKeyResultColumns.IndexOf(col) - 1;
+            // The offset undoes the shift caused by inserting the key at 0, if one was inserted.
+            var i = surrogateKeyResultColumns.IndexOf(col) - innerIndexOffset;
             var value = InnerTable.GetValue(i);
             // Null key parts are skipped, so a null and an absent value hash the same.
             if (value != null)
@@ -140,7 +143,7 @@ public sealed class WithSurrogateKey : IConversionResult, IResultTable
             return GetSurrogateKeyHash();
         }
 
-        // All other columns map to the inner column one position to the left.
-        return InnerTable.GetValue(columnIndex - 1);
+        // All other columns map to the inner column shifted left by the inserted key, if any.
+        return InnerTable.GetValue(columnIndex - innerIndexOffset);
     }
 }

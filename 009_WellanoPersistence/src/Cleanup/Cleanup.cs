@@ -74,10 +74,20 @@ public sealed class Cleanup
 	}
 
 	/// <summary>
-	/// A zero timeout returns at once; an abandoned mutex surfaces as AbandonedMutexException, not
-	/// false.
+	/// A zero timeout returns at once; an abandoned mutex is taken over and counts as acquired.
 	/// </summary>
-	private static bool AcquireMutex(Mutex mutex) => mutex.WaitOne(0);
+	private static bool AcquireMutex(Mutex mutex)
+	{
+		try
+		{
+			return mutex.WaitOne(0);
+		}
+		catch (AbandonedMutexException)
+		{
+			// The calling thread now owns the mutex.
+			return true;
+		}
+	}
 
 	private async Task CleanExtractionLogs(DateTime? serverStart)
 	{

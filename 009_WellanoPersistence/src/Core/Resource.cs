@@ -48,6 +48,7 @@ namespace Wellano.Persistence.Core
             if (this.Content is IJsonSerializable cs) 
             {
                 writer.Write("content", cs);
+                writer.WriteObjectEnd();
             } else throw new InvalidOperationException("A type which is does not implement IJsonSerializable cannot be serialized.");
         }
     }

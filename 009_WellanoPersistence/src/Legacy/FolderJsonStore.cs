@@ -54,8 +54,8 @@ public abstract class FolderJsonStore : JsonStore
 		}
 
 		var newPath = ToPath( newName );
-		// Only the document file is copied, and the target folder must already exist for the copy
-		// to succeed.
+		// Only the document file is copied; the target folder is created when it does not exist.
+		Directory.CreateDirectory( Path.GetDirectoryName( newPath )! );
 		File.Copy( existingPath, newPath, overwrite: false );
 	}
 

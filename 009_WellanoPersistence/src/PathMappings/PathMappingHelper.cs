@@ -17,10 +17,10 @@ namespace Wellano.Persistence.PathMappings
 		public static string GetLogsDirectoryWhereExecutingAssembly()   => Path.Combine(GetDirectoryOfExecutingAssembly() ?? "", "logs");
 		public static string GetUsageDirectoryWhereExecutingAssembly()  => Path.Combine(GetDirectoryOfExecutingAssembly() ?? "", "usageStatistics");
 		/// <summary>
-		/// The backslash separator works only on Windows; elsewhere it becomes part of the file
-		/// name.
+		/// The segments are combined with the platform separator, so the path works on every
+		/// platform.
 		/// </summary>
-		public static string GetTlsSettingsPathConfigServer()           => Path.Combine(GetConfigDirectoryWhereExecutingAssembly(), @"server\tls.json");
+		public static string GetTlsSettingsPathConfigServer()           => Path.Combine(GetConfigDirectoryWhereExecutingAssembly(), "server", "tls.json");
 
 		public static ServerPathMappings GetDefaultServerPathMappings(string serverName)
 		{

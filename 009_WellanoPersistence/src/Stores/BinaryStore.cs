@@ -21,8 +21,8 @@ public abstract class BinaryStore : BinaryRetriever, IBinaryStore
     }
 
     /// <summary>
-    /// Any exception from the stream write is swallowed after flushing the buffer, so callers never
-    /// see write failures.
+    /// Any exception from the stream write is rethrown after flushing the buffer, so callers see
+    /// write failures.
     /// </summary>
     private async Task Write(Stream stream, ArraySegment<byte> chunk, CancellationToken cancellationToken)
     {
@@ -33,6 +33,7 @@ public abstract class BinaryStore : BinaryRetriever, IBinaryStore
         catch
         {
             this.writeBuffer.Flush();
+            throw;
         }
     }
 

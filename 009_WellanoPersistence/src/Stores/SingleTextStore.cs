@@ -36,16 +36,27 @@ public class SingleTextStore : TextStore, ITextStore
     {
         var path = this.singlePath;
         FileStream result;
+        var created = false;
         try
         {
             result = File.Open(path, FileMode.CreateNew, FileAccess.ReadWrite);
-            await PutAllTextToStreamAsync(result, text, cancellationToken);
-            // Rewinds after writing so the same handle reads back what was just written.
-            result.Seek(0, SeekOrigin.Begin);
+            created = true;
+            try
+            {
+                await PutAllTextToStreamAsync(result, text, cancellationToken);
+                // Rewinds after writing so the same handle reads back what was just written.
+                result.Seek(0, SeekOrigin.Begin);
+            }
+            catch
+            {
+                await result.DisposeAsync();
+                File.Delete(path);
+                throw;
+            }
         }
-        catch (IOException)
+        catch (IOException) when (!created)
         {
-            // Any IOException, including one from the write, falls back to opening the existing
+            // An IOException from creating the file falls back to opening the existing
             // file.
             result = File.Open(path, FileMode.Open, FileAccess.ReadWrite);
         }

@@ -67,6 +67,7 @@ namespace Wellano.Rpc
             switch (member)
             {
                 case "port":
+                case "insecurePort":
                     Port = reader.ReadInt32();
                     break;
 
@@ -106,7 +107,7 @@ namespace Wellano.Rpc
         {
             base.WriteJsonFields(writer);
 
-            // Reading only understands "port", so these two names are not read back by this
+            // Reading takes the port from "insecurePort", so "securePort" is not read back by this
             // method.
             writer.Write("insecurePort", Port);
             writer.Write("securePort", Port);

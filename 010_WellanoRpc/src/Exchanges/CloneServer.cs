@@ -11,7 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 /// <summary>
-/// Clones one stored item under a new name. Read rights are checked only on the source.
+/// Clones one stored item under a new name. Read rights are checked on the source and Modify rights on the target.
 /// </summary>
 public sealed class CloneServer<T> : IServerExchange where T : ValidPathBase, new()
 {
@@ -28,7 +28,7 @@ public sealed class CloneServer<T> : IServerExchange where T : ValidPathBase, ne
     {
         this.exchangeName = exchangeName;
         this.cloneItem = cloneItem;
-        // The target name is not checked at all, because only the source needs Read rights.
+        // The target name is checked for Modify rights before the clone runs.
         newItemNameParser = new PayloadParserPath<T>(name => newItemName = name);
         authorization = authorizationListNames;
         // The check runs while the source name is parsed, so a refused source never sets
@@ -66,12 +66,13 @@ public sealed class CloneServer<T> : IServerExchange where T : ValidPathBase, ne
         yield return newItemNameParser;
     }
 
-    public Task WriteToOutputAsync<TIo>(RpcUnitWriter<TIo> writer, CancellationToken cancellationToken) where TIo : Wellano.Io.IWrite
+    public async Task WriteToOutputAsync<TIo>(RpcUnitWriter<TIo> writer, CancellationToken cancellationToken) where TIo : Wellano.Io.IWrite
     {
         // The clone runs synchronously. Either name being unset means parsing did not finish and
         // throws.
-        cloneItem(oldItemName ?? throw new InvalidOperationException(),
-            newItemName ?? throw new InvalidOperationException());
-        return Task.CompletedTask;
+        var source = oldItemName ?? throw new InvalidOperationException();
+        var target = newItemName ?? throw new InvalidOperationException();
+        await authorization.AssertPrivilegesAsync(Privilege.Write, target, cancellationToken);
+        cloneItem(source, target);
     }
 }

@@ -65,7 +65,7 @@ namespace Wellano.Rpc.Exchanges
             // unlike moving directories, which is CONFIGURE only, moving extraction items
             // is also deleting.
             if (Privilege.None == await this.accessControl.HasServerAndItemPrivilegeAsync(
-                Privilege.READ
+                Privilege.READ | Privilege.WRITE
                 , source, permissionStore, cancellationToken))
             {
                 throw new UnauthorizedAccessException("Missing privileges on the source item.");

@@ -70,7 +70,7 @@ namespace Wellano.Rpc.Exchanges
                 var secrets = await connectionStores.ReadSecretsAsync(sourceName, locals, cancellationToken);
                 password = secrets.Password;
             }
-            catch (AggregateException e) when (e.InnerException is FileNotFoundException) { /* user expected to set these */ }
+            catch (FileNotFoundException) { /* user expected to set these */ }
         }
 
 

@@ -14,6 +14,7 @@ namespace Wellano.Rpc
         private bool isIdle;
 
         private readonly CancellationTokenSource cts;
+        private readonly CancellationTokenRegistration registration;
         private readonly TimeSpan idleTimeout;
 
         public IdleTimer(TimeSpan idleTimeout, CancellationToken cancellationToken)
@@ -21,7 +22,7 @@ namespace Wellano.Rpc
             cts = new CancellationTokenSource();
             // A linked source, so either outside cancellation or an idle timeout cancels the token
             // passed to runAsync.
-            cancellationToken.Register(() => { cts.Cancel(); });
+            registration = cancellationToken.Register(() => { cts.Cancel(); });
             this.idleTimeout = idleTimeout;
         }
 
@@ -40,11 +41,11 @@ namespace Wellano.Rpc
                     }
                     else
                     {
-                        // The returned task is not awaited, so the timer goes on to the next line
-                        // without waiting for wakeUpAsync.
-                        wakeUpAsync();
+                        // The second period is armed first. The returned task is not awaited, so
+                        // the timer callback does not wait for wakeUpAsync.
                         isIdle = true;
                         timer.Change(wakeUpTimeout, TimeSpan.Zero);
+                        wakeUpAsync();
                     }
                 },
                 null,
@@ -69,6 +70,7 @@ namespace Wellano.Rpc
         public void Dispose()
         {
             timer?.Dispose();
+            registration.Dispose();
             cts.Dispose();
         }
     }

@@ -49,15 +49,14 @@ internal readonly struct PassThroughState : IDisposable
     }
 
     /// <summary>
-    /// Copies output in blocks of up to 2048 bytes. It stops when the process is not alive or a
-    /// read returns 0 bytes.
+    /// Copies output in blocks of up to 2048 bytes. It stops when a read returns 0 bytes.
     /// </summary>
     private static async Task ForwardToSourceAsync<TIo>(ProcessAsync process, TIo io, CancellationToken cancellationToken) where TIo : Io.IWrite
     {
         var buffer = new byte[2048];
         var stdout = process.StandardOutput;
 
-        while (process.IsAlive)
+        while (true)
         {
             cancellationToken.ThrowIfCancellationRequested();
 

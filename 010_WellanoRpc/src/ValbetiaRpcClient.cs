@@ -106,6 +106,7 @@ public sealed class ValbetiaRpcClient<TIo> : IDisposable
         if (clientCancellationToken.IsCancellationRequested)
         {
             // check again if not queued
+            exchangeLock.Release();
             throw new InvalidOperationException("The connection is offline.");
         }
         // Must be set before any byte is written, because the reader may parse the response as

@@ -69,11 +69,12 @@ public class ValbetiaRpcClientReader<TIo>
                        PayloadProcessorState.WantMoreData)
                 {
                     var numberOfBytesRead = await io.ReadAsync(readBuffer, cancellationToken);
-                    // Zero bytes means the peer closed the stream; raising here routes into
-                    // Recover and the loop continues while not cancelled.
+                    // Zero bytes means the peer closed the stream; the waiting exchange is failed
+                    // and the receive loop ends.
                     if (numberOfBytesRead <= 0)
                     {
-                        throw new ProtocolViolationException("unexpected end of stream");
+                        responseReceived.TrySetException(new ProtocolViolationException("unexpected end of stream"));
+                        return;
                     }
 
                     Console.Error.WriteLine($"client -- Received {numberOfBytesRead} bytes");

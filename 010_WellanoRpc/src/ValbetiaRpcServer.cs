@@ -289,7 +289,12 @@ public sealed class ValbetiaRpcServer : IDisposable
             if (passThroughState.HasValue)
             {
                 await HandlePassThroughAsync(readData, cancellationToken);
-                continue;
+                if (passThroughState.HasValue)
+                {
+                    continue;
+                }
+
+                await SendResponseAsync(writeHead, cancellationToken);
             }
 
             payloadProcessor.Feed(readData);

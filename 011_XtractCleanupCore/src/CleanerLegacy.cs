@@ -29,7 +29,7 @@ public sealed class CleanerLegacy
         ConfigGeneralSettings = configGeneralSettings;
         additionalCleanupAction = additionalCleanup;
 
-        MaxWebServerLogAge = TimeSpan.FromDays(ConfigGeneralSettings.LogMaxAge <= 0 ? 30 : WebGeneralSettings.LogMaxAge);
+        MaxWebServerLogAge = TimeSpan.FromDays(WebGeneralSettings.LogMaxAge <= 0 ? 30 : WebGeneralSettings.LogMaxAge);
         // A zero or negative LogMaxAge means 30 days; for example, 7 gives seven days.
         MaxRpcServerLogAge = TimeSpan.FromDays(ConfigGeneralSettings.LogMaxAge <= 0 ? 30 : ConfigGeneralSettings.LogMaxAge);
     }

@@ -23,6 +23,7 @@ namespace Wellano.Net {
 			// For example, a length of 372 needs 375 bytes in total.
 			while (checked(2 + length + 1) > totalReadCount) {
 				int readCount = await stdIn.ReadAsync(buffer, totalReadCount, checked(buffer.Length - totalReadCount));
+				if (0 == readCount) throw new EndOfStreamException();
 				totalReadCount = checked(totalReadCount + readCount);
 				// The length is taken once, as soon as the two header bytes are present. A zero
 				// length keeps being re-read, which does no harm because it stays zero.

@@ -42,6 +42,9 @@ namespace Wellano.Net.Spnego {
 		const ContextFlags contextFlags = ContextFlags.MutualAuthentication | ContextFlags.Connection;
 		static readonly long maxFileTime = DateTime.MaxValue.ToFileTime();
 		public byte[] AuthenticateAsClient(string spn) {
+			return AuthenticateAsClient(spn, new byte[0]);
+		}
+		public byte[] AuthenticateAsClient(string spn, byte[] blob) {
 			// One instance handles only one direction. The first call fixes it as either client or
 			// server for the rest of its life.
 			if(direction == CredentialUse.Inbound) throw new NotSupportedException("This instance is already authenticating as server");
@@ -49,7 +52,7 @@ namespace Wellano.Net.Spnego {
 			direction = CredentialUse.Outbound;
 			package = SecPkgInfo.kerberosPackageName;
 			RefreshCredentials();
-			statusCode = InitializeSecurityContext(spn, new byte[0], out byte[] response);
+			statusCode = InitializeSecurityContext(spn, blob ?? new byte[0], out byte[] response);
 			// When Continue is true, the peer's next token has to be fed back into another call.
 			Continue = statusCode == SecurityStatus.ContinueNeeded;
 			switch (statusCode) {

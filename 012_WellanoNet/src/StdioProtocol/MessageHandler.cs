@@ -28,11 +28,13 @@ public class MessageHandler : IMessageHandler, IAsyncDisposable
 
 	private readonly SemaphoreSlim sync = new(1, 1);
 	private readonly CancellationTokenSource workerCts = new();
+	private int disposed;
 
 	public CancellationToken Token() => workerCts.Token;
 
 	public async Task UnregisterAsync(DateTime timestamp)
 	{
+		if (Volatile.Read(ref disposed) != 0) return;
 		await sync.WaitAsync();
 		try
 		{
@@ -182,8 +184,8 @@ public class MessageHandler : IMessageHandler, IAsyncDisposable
 		await sync.WaitAsync(cancellationToken);
 		try
 		{
-			// With no entries the enumeration ends without the final acknowledgement.
-			if (Extractions.Count == 0) yield break;
+			// With no entries the loop is skipped and only the final acknowledgement is sent.
+			if (Extractions.Count != 0)
 			for (int i = 0; i < Extractions.Count; i++)
 			{
 				var info = Extractions[i];
@@ -250,6 +252,7 @@ public class MessageHandler : IMessageHandler, IAsyncDisposable
 
 	public async ValueTask DisposeAsync()
 	{
+		if (Interlocked.Exchange(ref disposed, 1) != 0) return;
 		await sync.WaitAsync();
 		try
 		{

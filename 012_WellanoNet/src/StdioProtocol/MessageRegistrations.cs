@@ -33,15 +33,29 @@ public class MessageRegistrations
         if(pos == -1)
             throw new InvalidOperationException("Cannot register another request id.");
         var tcs = new TaskCompletionSource();
-        if(cancellationToken != CancellationToken.None)
-            cancellationToken.Register(() => tcs.SetCanceled(CancellationToken.None));
 
         this.completions[pos] = tcs;
         var t = tcs.Task;
         // Release must come after the completion is stored, or a fast ack could find the slot with
         // no completion in it.
         this.registrations.Release(pos, id);
+        if(cancellationToken != CancellationToken.None)
+        {
+            var ctr = cancellationToken.Register(() => this.TryCancel(id));
+            t.ContinueWith(_ => ctr.Dispose(), TaskScheduler.Default);
+        }
         return t;
+    }
+
+    private void TryCancel(uint id)
+    {
+        var pos = this.registrations.Pos(id);
+        if(pos == -1)
+            return;
+
+        var tcs = Interlocked.Exchange(ref this.completions[pos], null!);
+        this.registrations.Clear(pos);
+        tcs?.TrySetCanceled(CancellationToken.None);
     }
 
     public void TrySignal(uint id, LogWithSource log)

@@ -22,6 +22,7 @@ public sealed class StdioHandler : IAsyncDisposable
     private readonly Stream         input;
     private readonly Stream         output;
     private readonly IMessageHandler msgHandler;
+    private readonly object writeLock = new();
     public CancellationToken WorkerCt => this.msgHandler.Token();
     private LogWithSource Logger { get; }
     
@@ -61,16 +62,23 @@ public sealed class StdioHandler : IAsyncDisposable
         // 136 in total.
         Span<byte> sp = stackalloc byte[256];
         var len = msg.Serialize(sp);
-        this.output.Write(sp[..len]);
-        return expectAck
+        var ack = expectAck
             ? msgHandler.RegisterAck(msg.Id, cancellationToken)
             : Task.CompletedTask;
+        lock(this.writeLock)
+        {
+            this.output.Write(sp[..len]);
+        }
+        return ack;
     }
 
     private void Write(ReadOnlySpan<byte> buffer)
     {
-        this.output.Write(buffer);
-        this.output.Flush();
+        lock(this.writeLock)
+        {
+            this.output.Write(buffer);
+            this.output.Flush();
+        }
     }
     
     public void StartCommandListener()
@@ -83,7 +91,7 @@ public sealed class StdioHandler : IAsyncDisposable
         // wait for ready signal from server
         this.input.ReadExactly(buffer);
         if(StdioMessage.TryDeserialize(buffer, out _, out var msg) != ParsingState.Success
-           && msg.Command == StdioCommand.Ack)
+           || msg!.Command != StdioCommand.Ack)
         {
             throw new StdioProtocolException("Expected ACK for ready signal from server. Received unexpected data.");
         }
@@ -263,6 +271,8 @@ public sealed class StdioHandler : IAsyncDisposable
         while(2 + pl + 1 > l)
         {
             var ll = input.Read(buff.AsSpan(l..));
+            if(ll == 0)
+                throw new EndOfStreamException("Input ended before the socket data was complete.");
             l += ll;
             if(pl == 0 && 2 <= l)
                 pl = (ushort) ((buff[1] << 8) | buff[0]);

@@ -190,7 +190,7 @@ public class StdioMessage: IEquatable<StdioMessage>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine((byte) this.Sender, (byte) this.Command, this.Id, this.Payload);
+        return HashCode.Combine((byte) this.Sender, (byte) this.Command, this.Id, this.Payload.Length);
     }
 }
 

@@ -35,13 +35,13 @@ namespace Wellano.Net {
 			// The buffer is sized for the largest possible message: 2 header bytes, 65535 payload
 			// bytes and 1 options byte.
 			byte[] buffer = new byte[sizeof(ushort) + ushort.MaxValue + 1];
-			int readCount = input.Read(buffer, 0, buffer.Length, readTimeout);
+			int readCount = input.Read(buffer, 0, sizeof(ushort), readTimeout);
 			if(0 >= readCount) throw new EndOfStreamException();
 			int totalReadCount = readCount;
 			// At least two bytes are needed before the length header can be decoded, so a one-byte
 			// first read is followed by another read.
 			if(1 == totalReadCount) {
-				readCount = input.Read(buffer, totalReadCount, checked(buffer.Length - totalReadCount), readTimeout);
+				readCount = input.Read(buffer, totalReadCount, checked(sizeof(ushort) - totalReadCount), readTimeout);
 				if(0 >= readCount) throw new EndOfStreamException();
 				totalReadCount = checked(totalReadCount + readCount);
 			}
@@ -50,7 +50,7 @@ namespace Wellano.Net {
 			// Reads continue until the options byte at offset 2+length has arrived. Each read that
 			// returns no data means the peer closed, and throws.
 			while (checked(2 + byteCount + 1) > totalReadCount) {
-				readCount = input.Read(buffer, totalReadCount, checked(buffer.Length - totalReadCount), readTimeout);
+				readCount = input.Read(buffer, totalReadCount, checked(2 + byteCount + 1 - totalReadCount), readTimeout);
 				if(0 >= readCount) throw new EndOfStreamException();
 				totalReadCount = checked(totalReadCount + readCount);
 			}

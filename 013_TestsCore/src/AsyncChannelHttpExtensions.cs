@@ -220,7 +220,8 @@ public static class AsyncChannelHttpExtensions
     {
         if (compressed)
         {
-            await read.TakeAsync(contentLength, cancellationToken).ToStream().CopyToAsync(buffer, cancellationToken);
+            await new GZipStream(read.TakeAsync(contentLength, cancellationToken).ToStream(), CompressionMode.Decompress)
+                .CopyToAsync(buffer, cancellationToken);
         }
         else
         {

@@ -54,7 +54,7 @@ public class DataReader
                         // across chunks.
                         if (this.buffer.Inner[^1] == (byte)13)
                         {
-                            var buf = this.buffer.GetInner()[(0..^2)];
+                            var buf = this.buffer.GetInner()[(0..^1)];
                             this.ptr += 1;
                             yield return buf;
                             this.buffer.Clear();

@@ -34,6 +34,7 @@ public class RingBufferStream(ConcurrentRingBuffer inner) : IDisposable, IRead, 
 
     public async ValueTask<int> WriteAsync(ReadOnlyMemory<byte> buff, CancellationToken cancellationToken)
     {
+        var total = buff.Length;
         // Partial writes advance the slice until everything is written or the stream closes.
         while (!buff.IsEmpty && isOpen)
         {
@@ -43,7 +44,7 @@ public class RingBufferStream(ConcurrentRingBuffer inner) : IDisposable, IRead, 
 
         if (!buff.IsEmpty) throw new InvalidOperationException("Cannot write to a closed stream.");
 
-        return buff.Length;
+        return total;
     }
 
     public void Close()

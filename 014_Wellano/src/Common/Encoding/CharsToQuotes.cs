@@ -77,9 +77,9 @@ namespace Wellano.Common.Encoding
         private void UpdateSegment(int segmentEnd)
         {
             var count = checked(segmentEnd - this.segmentStart);
-            // Segment is built with an index relative to the chunk but used as an absolute array
-            // index, so it is correct only when the chunk offset is zero.
-            this.Segment = new ArraySegment<char>(this.chunk.Array, this.segmentStart, count);
+            // segmentStart is relative to the chunk, so the chunk offset is added to get the
+            // absolute array index.
+            this.Segment = new ArraySegment<char>(this.chunk.Array, checked(this.chunk.Offset + this.segmentStart), count);
             // Adds one to step past the quote that closed the segment. After FinalizeChunk this
             // puts segmentStart one past Count, which Feed's check still accepts.
             this.segmentStart = checked(this.segmentStart + count + 1);

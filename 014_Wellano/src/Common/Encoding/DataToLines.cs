@@ -41,7 +41,7 @@ namespace Wellano.Common.Encoding
         public IEnumerable<ArraySegment<T>> SplitCrLf(ArraySegment<T> segment)
         {
             this.currentSegment = segment;
-            this.pointer = 0;
+            this.pointer = checked(segment.Offset - 1);
 
             var count = segment.Count;
             if (count == 0)
@@ -64,7 +64,7 @@ namespace Wellano.Common.Encoding
                     // chunkIndex points at the LF, so the line ends before the CR at chunkIndex -
                     // 1. For example, "ab\r\n" at offset 0 gives an LF at index 3 and a length of
                     // 3 - 1 - 0 = 2.
-                    int segmentLength = (chunkIndex == 0 && segmentStart == 0) ? 0 : checked(chunkIndex - 1 - segmentStart);
+                    int segmentLength = (chunkIndex == segmentStart) ? 0 : checked(chunkIndex - 1 - segmentStart);
 
                     if (0 < this.readBuffer.ElementsCount)
                     {
@@ -118,7 +118,7 @@ namespace Wellano.Common.Encoding
         public IEnumerable<ArraySegment<T>> SplitToken(ArraySegment<T> segment)
         {
             this.currentSegment = segment;
-            this.pointer = 0;
+            this.pointer = checked(segment.Offset - 1);
 
             var count = segment.Count;
             if (count == 0)
@@ -198,8 +198,8 @@ namespace Wellano.Common.Encoding
 
             if (this.currentSegment.Count > 0)
             {
-                // If no line ending was found, pointer is 0 and the result starts at index 1, not
-                // at the segment offset.
+                // If no line ending was found, pointer is one before the segment offset, so the
+                // result starts at the segment offset.
                 result = checked(new ArraySegment<T>(this.currentSegment.Array, this.pointer + 1, (this.currentSegment.Count + this.currentSegment.Offset) - (this.pointer + 1)));
                 this.currentSegment = emptySegment;
             }

@@ -165,9 +165,12 @@ namespace Wellano.Common
                 var name = value.Name;
                 // This comparison is ordinal while the dictionary ignores case, so a case-only
                 // rename removes and re-adds the same key. A new name already used by another
-                // element makes Add throw after the old name is removed.
+                // element throws before anything changes.
                 if (!name.Equals(this.elements[index].Name, StringComparison.Ordinal))
                 {
+                    if (this.namesToIndices.TryGetValue(name, out int existing) && existing != index)
+                        throw new ArgumentException($"An element with the name '{name}' already exists.", nameof(value));
+
                     this.namesToIndices.Remove(this.elements[index].Name);
                     this.namesToIndices.Add(name, index);
                 }

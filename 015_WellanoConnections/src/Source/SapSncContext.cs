@@ -1,5 +1,6 @@
 using System;
 using System.DirectoryServices.AccountManagement;
+using System.Runtime.ExceptionServices;
 using System.Security.Principal;
 using System.Threading;
 using Wellano.Logging;
@@ -141,12 +142,18 @@ public sealed partial class SapSncContext
         /// </summary>
         public void RunWithTimeout(Action a)
         {
-            var thread = new Thread(() => a.Invoke()) { IsBackground = true };
+            ExceptionDispatchInfo error = null;
+            var thread = new Thread(() =>
+            {
+                try { a.Invoke(); }
+                catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+            }) { IsBackground = true };
             thread.Start();
             if (!thread.Join(TimeSpan.FromSeconds(15)))
             {
                 throw new TimeoutException("Opening SNC connection timed out.");
             }
+            error?.Throw();
         }
 
         /// <summary>

@@ -54,7 +54,17 @@ public readonly struct ProcessAsync : IDisposable
 
         // The description is captured in a local so the Exited handler below does not capture this
         // struct.
-        var pDesc = ProcessDescription = FormattableString.Invariant($"{p.ProcessName} ({p.Id})");
+        string pName;
+        try
+        {
+            pName = p.ProcessName;
+        }
+        catch (InvalidOperationException)
+        {
+            pName = Path.GetFileNameWithoutExtension(modPath);
+        }
+
+        var pDesc = ProcessDescription = FormattableString.Invariant($"{pName} ({p.Id})");
 
         log.Debug($"{ProcessDescription} started");
 
@@ -118,10 +128,10 @@ public readonly struct ProcessAsync : IDisposable
         {
             log.Debug($"Terminating {ProcessDescription}");
             inner.Kill();
+            await inner.WaitForExitAsync(default);
         }
 
-        // ExitCode is read right after Kill without waiting, so it relies on the process having
-        // been marked exited by then.
+        // ExitCode is read only after the process has been observed to exit.
         return inner.ExitCode;
     }
 
@@ -285,7 +295,7 @@ public readonly struct ProcessAsync : IDisposable
         ProcessAsync pa = Spawn(logger, modulePath, arguments, redirectsStandardInput, redirectsStandardOutput, redirectsStandardError);
         // On cancellation the process is stopped from the callback, synchronously blocking on
         // StopAsync; errors there are discarded.
-        cancellationToken.Register(
+        var registration = cancellationToken.Register(
             () =>
             {
                 try
@@ -311,6 +321,7 @@ public readonly struct ProcessAsync : IDisposable
         {
             // The value set in the callback is overwritten here, so the returned exit code always
             // comes from this call.
+            registration.Dispose();
             exitCode = await pa.StopAsync();
             pa.Dispose();
         }

@@ -26,7 +26,7 @@ public class HttpException : Exception
     /// The message defaults to an empty string, so a bare BadRequest() still carries a status code
     /// and an empty message.
     /// </summary>
-    public static HttpException BadRequest(string content = "", Exception? inner = null, bool doNotClose = false) => New(HttpStatusCode.BadRequest, content, inner);
+    public static HttpException BadRequest(string content = "", Exception? inner = null, bool doNotClose = false) => New(HttpStatusCode.BadRequest, content, inner).WithDoNotClose(doNotClose);
 
     public static HttpException Unauthorized(string content = "", Exception? inner = null) => New(HttpStatusCode.Unauthorized, content, inner);
 
@@ -38,7 +38,7 @@ public class HttpException : Exception
 
     public static HttpException RequestTimeout(string content = "", Exception? inner = null) => New(HttpStatusCode.RequestTimeout, content, inner);
 
-    public static HttpException InternalServerError(string content = "", Exception? inner = null, bool doNotClose = false) => New(HttpStatusCode.InternalServerError, content, inner);
+    public static HttpException InternalServerError(string content = "", Exception? inner = null, bool doNotClose = false) => New(HttpStatusCode.InternalServerError, content, inner).WithDoNotClose(doNotClose);
 
     public static HttpException NotImplemented(string content = "", Exception? inner = null) => New(HttpStatusCode.NotImplemented, content, inner);
 
@@ -52,4 +52,10 @@ public class HttpException : Exception
     /// Every factory goes through here, so building instances can change in one place.
     /// </summary>
     private static HttpException New(HttpStatusCode statusCode, string message, Exception? inner) => new(statusCode, message, inner);
+
+    private HttpException WithDoNotClose(bool doNotClose)
+    {
+        this.DoNotClose = doNotClose;
+        return this;
+    }
 }

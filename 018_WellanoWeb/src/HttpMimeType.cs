@@ -84,7 +84,8 @@ public readonly struct HttpMimeType : IEquatable<HttpMimeType>
         // Lets the multiply wrap on overflow even if the build turns on checked arithmetic.
         unchecked
         {
-            int ret = (int)Type; ret = ret * 397 ^ (int)SubType; ret = ret * 397 ^ (CharSet != null ? CharSet.GetHashCode() : 0);
+            // CharSet is not hashed, since an empty charset equals any charset.
+            int ret = (int)Type; ret = ret * 397 ^ (int)SubType;
             return ret;
         }
     }

@@ -60,7 +60,7 @@ public static class HttpParsingExtension
                             key = s.Substring(start,  i - start);
                             // A key with no "=" is stored with an empty value.
                             result.Add(key, string.Empty);
-                            start = i = i + 1;
+                            start = i + 1;
                             break;
                         case '=':
                             if (start == i)
@@ -80,7 +80,7 @@ public static class HttpParsingExtension
                         case '&':
                             var value = s.Substring(start,  i - start);
                             result.Add(key, value.AsUrlDecoded());
-                            start = i = i + 1;
+                            start = i + 1;
                             state = ParamParserState.Key;
                             key = string.Empty;
                             break;
@@ -97,7 +97,8 @@ public static class HttpParsingExtension
         {
             //end of string
             key = s.Substring(start, i - start);
-            result.Add(key, string.Empty);
+            if (key.Length > 0)
+                result.Add(key, string.Empty);
         }
         else if (key.Length > 0 && s.Length - i >= 0)
         {

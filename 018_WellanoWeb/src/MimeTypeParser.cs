@@ -77,7 +77,7 @@ public static class MimeTypeParser
                 charset = parts[1].Split('=')[1];
             }
 
-            // Matching is exact and case-sensitive, so "Text/HTML" or "image/jpeg" fall to the
+            // Matching is exact and case-sensitive, so "Text/HTML" or "image/JPEG" fall to the
             // default.
             var subType = (type, subTypeString) switch
             {
@@ -87,7 +87,7 @@ public static class MimeTypeParser
                 (MimeType.Text, "plain") => MimeSubType.Plain,
                 (MimeType.Text, "csv") => MimeSubType.Csv,
                 (MimeType.Text, "javascript") => MimeSubType.Js,
-                (MimeType.Image, "jpg") => MimeSubType.Jpeg,
+                (MimeType.Image, "jpg" or "jpeg") => MimeSubType.Jpeg,
                 (MimeType.Image, "gif") => MimeSubType.Gif,
                 (MimeType.Image, "xml+svg" or "svg+xml") => MimeSubType.XmlSvg,
                 (MimeType.Application, "octet-stream") => MimeSubType.OctetStream,

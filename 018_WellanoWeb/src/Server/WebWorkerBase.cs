@@ -259,8 +259,13 @@ public abstract class WebWorkerBase<TSettings> : IServerApplication
 	{
 		if (user.Content.Locked) return false;
 		var userId = user.Identifier.ItemName;
-		// Single throws unless exactly one permission entry matches the user name, ignoring case,
-		// so a user without an entry, or with duplicates, fails here with an exception.
+		// A user without a permission entry is not authorized. Single throws unless exactly one
+		// entry matches the user name, ignoring case, so duplicates fail here with an exception.
+		if (!permission.Users.Any(pe => pe.Id.Equals(userId, StringComparison.OrdinalIgnoreCase)))
+		{
+			log.WithSource("Authorization").Inform($"Failed authorization for user: '{userId}'. No permission entry found.");
+			return false;
+		}
 		var e      = permission.Users.Single(pe => pe.Id.Equals(userId, StringComparison.OrdinalIgnoreCase));
 		if (e.Privilege == Privilege.None)
 		{
@@ -321,6 +326,7 @@ public abstract class WebWorkerBase<TSettings> : IServerApplication
 			(response as IDisposable)?.Dispose();
 		});
 		response = null;
+		buffer?.SetLength(0L);
 		if (currentRequest is not null)
 		{
 			await currentRequest.CleanUpAsync();

@@ -396,7 +396,7 @@ public sealed class ValbetiaHttpGenerator
             requestFailedMessage = response.RequestStatus.Exception.Message;
         }
 
-        return string.IsNullOrWhiteSpace(requestFailedMessage)
+        return string.IsNullOrEmpty(requestFailedMessage)
             ? ArrayExtensions.EmptySegment
             : Utf8NoPreamble.Instance.GetBytes(requestFailedMessage);
     }

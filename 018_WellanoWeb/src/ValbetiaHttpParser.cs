@@ -225,7 +225,7 @@ public class ValbetiaHttpParser
 	private void AddHeaderIfKnown(string key, string value)
 	{
 		var req = CurrentRequest;
-		switch (key.ToUpper())
+		switch (key.ToUpperInvariant())
 		{
 			case "CONNECTION":
 				req.CloseConnection = value.Equals("Close", StringComparison.OrdinalIgnoreCase);
@@ -396,9 +396,9 @@ public class ValbetiaHttpParser
 
 		//expected format: HTTP/1.1
 		//offset should be at H
-		return line.Array![offset + 5] switch
+		return line.Array![line.Offset + offset + 5] switch
 		{
-			(byte)'1' => line.Array[offset + 7] switch
+			(byte)'1' => line.Array[line.Offset + offset + 7] switch
 			{
 				(byte)'0' => HttpVersion.v1_0,
 				(byte)'1' => HttpVersion.v1_1,

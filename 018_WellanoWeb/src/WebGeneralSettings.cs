@@ -87,8 +87,8 @@ namespace Wellano.Web
         {
             switch (member)
             {
-                case "insecurePort": this.InsecurePort = reader.ReadUInt16(); break;
-                case "securePort": this.SecurePort = reader.ReadUInt16(); break;
+                case "insecurePort": this.insecurePort = reader.ReadUInt16(); break;
+                case "securePort": this.securePort = reader.ReadUInt16(); break;
                 // Enum.Parse throws on an unknown mode name, failing the whole load.
                 case "serverAuthentication": this.ServerAuthentication = Enum.Parse<ServerAuthentication>(reader.ReadString()); break;
                 case "corsUrls": this.CorsUrls = reader.ReadStrings(); break;

@@ -103,10 +103,21 @@ namespace Wellano.Web.WebSockets
                 var authenticationResult = await app.AuthenticateAsync(req, cancellationToken);
 
                 HttpResponseInfo resp;
+                var upgradeRejected = false;
 
                 if (authenticationResult.IsSuccess())
                 {
-                    var responseInfo = ProcessRequest(req);
+                    ResponseInfo responseInfo;
+                    try
+                    {
+                        responseInfo = ProcessRequest(req);
+                    }
+                    catch (HttpException)
+                    {
+                        responseInfo = new ResponseInfo();
+                        responseInfo.Status = RequestStatus.FromStatusCode(System.Net.HttpStatusCode.BadRequest);
+                        upgradeRejected = true;
+                    }
                     resp = new HttpResponseInfo(authenticationResult, responseInfo);
                 }
                 else
@@ -118,7 +129,7 @@ namespace Wellano.Web.WebSockets
                 // authentication failure before the loop stops.
                 await this.RespondAsync(resp, cancellationToken);
 
-                if (!authenticationResult.IsSuccess())
+                if (!authenticationResult.IsSuccess() || upgradeRejected)
                 {
                     this.State = ServerState.Disconnected;
                     return;

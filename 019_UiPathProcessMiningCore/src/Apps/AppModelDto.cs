@@ -110,7 +110,7 @@ public record AppModelDto
         var v2Processes = processes.OfType<ProcessV2Dto>();
 
         var eventLogTableNames = v2Processes
-            .Select(p => new MultiProcessTables(p.Id).EventLogTableFqn)
+            .Select(p => new MultiProcessTables(p.Id).EventLogTableName)
             .ToHashSet();
 
         // Existing entries named after a v2 process's event-log table are dropped before one table

@@ -64,6 +64,8 @@ public class OptimizationReplaceCountDistinctWithSum(
         // Only a plain field reference can be swapped; a computed expression is left alone.
         if (aggregate.Expression is not FieldReference { Field: var argument } argumentField)
             return aggregate;
+        if (!MatchesOriginalArgument(argument))
+            return aggregate;
 
         var argumentId = argument.Id;
         // The argument must be a case id of some process, from cases, transitions or the event

@@ -101,7 +101,8 @@ namespace UiPath.ProcessMining.Core.Migrations
                 UPDATE [ProcessAppPublishHistory]
                 SET [ProcessAppPublishHistory].[Version] = [ProcessAppEdits].[Version]
                 FROM [ProcessAppPublishHistory]
-                    left join [ProcessAppEdits] on [ProcessAppPublishHistory].[Version] = [ProcessAppEdits].[EditVersion]");
+                    inner join [ProcessAppEdits] on [ProcessAppPublishHistory].[AppId] = [ProcessAppEdits].[AppId]
+                        and [ProcessAppPublishHistory].[Version] = [ProcessAppEdits].[EditVersion]");
 
             // Dropped only after the history rewrite above has read it.
             migrationBuilder.DropColumn(

@@ -185,7 +185,7 @@ public abstract class DataMigrationStep : Migration
                 jobName, _namespace, container.Image);
             var jobCreated = false;
             // At most two attempts: a Conflict deletes the existing job and retries once; a second
-            // Conflict ends the loop without a job and without an error.
+            // Conflict ends the loop without a job and raises an error.
             for (var i = 0; i < 2 && !jobCreated; i++)
             {
                 try
@@ -198,6 +198,10 @@ public abstract class DataMigrationStep : Migration
                     _logger.LogInformation("Job {JobName} already exists, deleting and recreating", jobName);
                     _k8sClient.BatchV1.DeleteNamespacedJob(jobName, _namespace);
                 }
+            }
+            if (!jobCreated)
+            {
+                throw new Exception($"Job {jobName} could not be created because a job with the same name still exists");
             }
         }
         catch (HttpOperationException ex) when (ex.Response.StatusCode == System.Net.HttpStatusCode.NotFound)

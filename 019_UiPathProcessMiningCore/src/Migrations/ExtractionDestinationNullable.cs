@@ -26,6 +26,10 @@ namespace UiPath.ProcessMining.Core.Migrations
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
+            migrationBuilder.DropIndex(
+                name: "IX_Extractions_DestinationConnectionId",
+                table: "Extractions");
+
             migrationBuilder.CreateIndex(
                 name: "IX_Extractions_DestinationConnectionId",
                 table: "Extractions",

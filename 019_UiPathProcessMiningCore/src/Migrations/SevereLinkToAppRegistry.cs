@@ -136,6 +136,20 @@ from ProcessApps pa join cte on pa.Id = cte.id;"
                 name: "ProjectLocation",
                 table: "ProcessApps");
 
+            // The computed summary columns depend on Json, so they are dropped before Json is
+            // altered and re-added, computed as in Up, afterwards.
+            migrationBuilder.DropColumn(
+                name: "Kpi1Name",
+                table: "ProcessApps");
+
+            migrationBuilder.DropColumn(
+                name: "Kpi2Name",
+                table: "ProcessApps");
+
+            migrationBuilder.DropColumn(
+                name: "Description",
+                table: "ProcessApps");
+
             // Re-added as nullable, so every existing app gets null here.
             migrationBuilder.AddColumn<Guid>(
                 name: "PublishedProcessAppId",
@@ -152,6 +166,30 @@ from ProcessApps pa join cte on pa.Id = cte.id;"
                 nullable: true,
                 oldClrType: typeof(string),
                 oldType: "nvarchar(max)");
+
+            migrationBuilder.AddColumn<string>(
+                name: "Kpi1Name",
+                table: "ProcessApps",
+                type: "nvarchar(1023)",
+                maxLength: 1023,
+                nullable: true,
+                computedColumnSql: "JSON_VALUE(Json,'$.summary.kpi1name')");
+
+            migrationBuilder.AddColumn<string>(
+                name: "Kpi2Name",
+                table: "ProcessApps",
+                type: "nvarchar(1023)",
+                maxLength: 1023,
+                nullable: true,
+                computedColumnSql: "JSON_VALUE(Json,'$.summary.kpi2name')");
+
+            migrationBuilder.AddColumn<string>(
+                name: "Description",
+                table: "ProcessApps",
+                type: "nvarchar(1023)",
+                maxLength: 1023,
+                nullable: true,
+                computedColumnSql: "JSON_VALUE(Json,'$.summary.description')");
 
             // Added as non-null with a false default so the column exists before the DevMode copy
             // below overwrites it.

@@ -19,7 +19,7 @@ namespace UiPath.ProcessMining.Core.Migrations
             // characters with four hyphens (8-4-4-4-12 hex digits), so any other length or hyphen
             // layout is dropped here. This must run before the next statement, which casts every
             // remaining Key to uniqueidentifier.
-            migrationBuilder.Sql($@"DELETE FROM UserData WHERE LEN([Key]) <> 36 OR [Key] NOT LIKE '%-%-%-%-%'");
+            migrationBuilder.Sql($@"DELETE FROM UserData WHERE LEN([Key]) <> 36 OR [Key] NOT LIKE '%-%-%-%-%' OR TRY_CAST([Key] AS uniqueidentifier) IS NULL");
             
             // This removes values whose Key reads as a GUID but matches no row in ProcessApps.
             // Without it, the foreign key to ProcessApps added below would be rejected by the

@@ -33,8 +33,28 @@ public class RunParamsConverter : JsonConverter<RunParams>
 {
     public override RunParams Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
     {
-        return JsonSerializer.Deserialize<RunParams>(ref reader, options) ?? throw new InvalidOperationException();
+        var data = JsonSerializer.Deserialize<RunParamsData>(ref reader, options) ?? throw new InvalidOperationException();
+        return new RunParams(
+            data.EltWorkspaceId,
+            data.InputDatasetId,
+            data.OutputDataSinkId,
+            data.IsBlockingCall,
+            data.PipelineParams,
+            data.CallbackBaseUrl,
+            data.StatusCallbackUrl,
+            data.DataPlatformKind);
     }
+
+    private record RunParamsData(
+        StageId EltWorkspaceId,
+        DatasetId? InputDatasetId,
+        DatasinkId? OutputDataSinkId,
+        bool IsBlockingCall,
+        IDictionary<string, IPipelineTaskParams> PipelineParams,
+        Uri? CallbackBaseUrl = null,
+        Uri? StatusCallbackUrl = null,
+        DataPlatformKind? DataPlatformKind = null
+    );
 
     public override void Write(Utf8JsonWriter writer, RunParams value, JsonSerializerOptions options)
     {

@@ -65,7 +65,7 @@ public record BinningSpec(IField Field, IReadOnlyCollection<(IComparable bin, IN
             {
                 throw new BadRequestException(
                     ErrorMessageKeys.BadBinValue,
-                    new Dictionary<string, string> { ["bin"] = (string)bin, ["message"] = e.Message });
+                    new Dictionary<string, string> { ["bin"] = Convert.ToString(bin, System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty, ["message"] = e.Message });
             }
         }
 

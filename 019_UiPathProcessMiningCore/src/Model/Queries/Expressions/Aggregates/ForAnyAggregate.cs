@@ -21,7 +21,7 @@ public record ForAnyAggregate : Aggregate
         base(
             id, 
             expression, 
-            AggregationFunction.ForAll,
+            AggregationFunction.ForAny,
             filters
         ) { }
     

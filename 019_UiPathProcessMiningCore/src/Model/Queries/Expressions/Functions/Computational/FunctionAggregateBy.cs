@@ -221,7 +221,7 @@ public sealed record FunctionAggregateBy : FunctionBase
         // But any rows that are removed due to RBAC filters.
         // When we remove a row from the base table, any field that was non-null, for objects that was included will be null after row removal.
         // That means that any path between group-by and expression must be spanned with many-to-one path, otherwise the aggregation might  result in a non-null value for a filtered object.
-        if (filter.Filters.Select(f => f.Table).Count() > 1)
+        if (filter.Filters.Select(f => f.Table).Distinct().Count() > 1)
         {
             // For now only support single table rbac filters.
             yield return

@@ -45,10 +45,10 @@ public sealed record FunctionCoalesce : FunctionBase
 
     public override IEnumerable<(ExpressionNode, MessageDetails)> Validate(IValidationContext context)
     {
-        var first = this.List.First();
+        var firstKind = this.DataKind;
         // All operands must share the first one's kind; errors name them by 1-based position, e.g.
         // "2".
-        foreach (var result in this.CheckFunctionArguments(this.List.Select((x, i) => (x, $"{i + 1}", new[] { first.DataKind }))))
+        foreach (var result in this.CheckFunctionArguments(this.List.Select((x, i) => (x, $"{i + 1}", new[] { firstKind }))))
         {
             yield return result;
         }

@@ -264,6 +264,11 @@ public class ConnectionRepository : IConnectionRepository
         {
             // A second attempt re-reads the row, so an insert that lost the race to a concurrent
             // writer becomes an update. If this attempt also fails, the exception propagates.
+            foreach (var entry in ex.Entries.Where(e => e.State == EntityState.Added))
+            {
+                entry.State = EntityState.Detached;
+            }
+
             return await TryUpsertTableAsync(connectionId, table, cancellationToken);
         }
     }

@@ -82,6 +82,8 @@ public class ProcessAppPublishHistoryRepository(
         var publishedVersionQuery = dbContext.ProcessAppPublishHistory
             .Where(ph => ph.AppId == srcProcessAppId)
             .OrderByDescending(ph => ph.Version)
+            .ThenByDescending(ph => ph.DbtTimestamp)
+            .ThenByDescending(ph => ph.ProcessTreeTimestamp)
             .Select(pu => new ProcessAppPublication(destProcessAppId, pu.UserId, pu.Version, pu.DbtTimestamp, 
                                                     pu.ProcessTreeTimestamp, pu.UsePublishStatusesOnNextIngestion)
                 {

@@ -40,11 +40,12 @@ public class ProcessAppVersionRepository(MetadataDbContext dbContext, IFeatureFl
     public async Task<ProcessAppVersion?> GetAppTypeVersionAsync(string appTypeKey, TenantId tenant, SemVersion version, CancellationToken cancellationToken)
     {
         var expectedVersion = version.ToString();
-        return await dbContext.ProcessAppVersions.Where(v => v.AppTypeKey == appTypeKey && v.Version == expectedVersion)
+        return (await dbContext.ProcessAppVersions.Where(v => v.AppTypeKey == appTypeKey)
             .WhereIf(tenant == TenantId.Empty, v => v.Tenant == TenantId.Empty)
             .WhereIf(tenant != TenantId.Empty, v => v.Tenant == TenantId.Empty || v.Tenant == tenant)
             .OrderBy(v => v.Tenant)
-            .FirstOrDefaultAsync(cancellationToken);
+            .ToListAsync(cancellationToken))
+            .FirstOrDefault(v => SemVersion.Parse(v.Version, SemVersionStyles.OptionalMinorPatch).ToString() == expectedVersion);
     }
 
     public async Task<bool> AddAppVersion(ProcessAppVersion appVersion, CancellationToken cancellationToken)

@@ -223,7 +223,7 @@ public static class DataMappingUtils
                     
                     if (incrementalSetting.TimestampField is not null)
                     {
-                        var timestampField = table.Fields.Where(t => t.TargetName == incrementalSetting.TimestampField).FirstOrDefault() ??
+                        var timestampField = table.Fields.Where(t => t.SourceName == incrementalSetting.TimestampField).FirstOrDefault() ??
                             throw new BadRequestException(
                                 ErrorMessageKeys.JsonNotUnderstandable,
                                 ("reason", "missing entry in fields for timestamp field for table"),

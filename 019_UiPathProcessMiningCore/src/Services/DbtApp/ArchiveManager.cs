@@ -51,7 +51,7 @@ public class ArchiveManager(ILogger<ArchiveManager> logger) : IArchiveManager
                 if (entry.EntryType != TarEntryType.Directory &&
                     (dataStream = entry.DataStream) is not null)
                 {
-                    await using var outputStream = File.OpenWrite(entryPath);
+                    await using var outputStream = File.Create(entryPath);
                     await dataStream.CopyToAsync(outputStream, cancellationToken);
                 }
 
@@ -75,14 +75,17 @@ public class ArchiveManager(ILogger<ArchiveManager> logger) : IArchiveManager
         try
         {
             var expectedPrefix = Path.GetFullPath(destinationDirectory);
+            var expectedPrefixWithSeparator = Path.EndsInDirectorySeparator(expectedPrefix)
+                ? expectedPrefix
+                : expectedPrefix + Path.DirectorySeparatorChar;
 
             foreach (var entry in LegalEntries(archive.Entries))
             {
                 var destination = Path.GetFullPath(Path.Combine(destinationDirectory, entry.FullName));
 
-                // The prefix has no trailing separator here, so a sibling folder whose name starts
-                // with the destination's name also passes this check.
-                if (!destination.StartsWith(expectedPrefix, StringComparison.Ordinal))
+                // The prefix ends in a separator, so a sibling folder whose name starts with the
+                // destination's name does not pass this check.
+                if (!(destination + Path.DirectorySeparatorChar).StartsWith(expectedPrefixWithSeparator, StringComparison.Ordinal))
                 {
                     logger.TargetOutsideDestinationDirectory(entry.FullName, destinationDirectory, destination,
                         expectedPrefix);

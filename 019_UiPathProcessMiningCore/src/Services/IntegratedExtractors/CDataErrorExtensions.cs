@@ -69,11 +69,10 @@ public static class CDataErrorExtensions
     {
         try
         {
-            // Only serialization errors are caught; reader-level JSON errors are not handled here
-            // and propagate to the caller.
+            // Both serialization and reader-level JSON errors are caught and yield null.
             return JsonConvert.DeserializeObject<CDataError>(errorResponse)?.Error;
         }
-        catch (JsonSerializationException)
+        catch (JsonException)
         {
             return null;
         }

@@ -35,7 +35,7 @@ internal record UpdateJobCommand (
 /// </summary>
 internal record CreateTaskCommmand (
 	string JobName,
-	[JsonProperty("sqlquery")]
+	[property: JsonProperty("sqlquery")]
 	string Query);
 
 
@@ -52,7 +52,7 @@ internal record ListTasksCommand (
 /// </summary>
 internal record DeleteTaskCommand(
 	string JobName,
-	[JsonProperty("id")]
+	[property: JsonProperty("id")]
 	long TaskId);
 
 
@@ -61,9 +61,9 @@ internal record DeleteTaskCommand(
 /// </summary>
 internal record UpdateTaskCommand(
 	string JobName,
-	[JsonProperty("id")]
+	[property: JsonProperty("id")]
 	long TaskId,
-	[JsonProperty("sqlquery")]
+	[property: JsonProperty("sqlquery")]
 	string Query);
 
 /// <summary>

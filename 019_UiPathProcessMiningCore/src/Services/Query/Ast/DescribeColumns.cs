@@ -74,7 +74,7 @@ public record DescribeColumns : Node, IQuery
         builder.Append("Tables = ");
         builder.Append(Tables);
         builder.Append(", With = ");
-        builder.Append(this.With);
+        builder.Append("(not supported)");
         return true;
     }
 

@@ -145,7 +145,7 @@ public record DescribeTables : Node, IQuery
         builder.Append("Tables = ");
         builder.Append(Tables);
         builder.Append(", With = ");
-        builder.Append(this.With);
+        builder.Append("not supported");
         return true;
     }
 

@@ -36,7 +36,7 @@ public partial record FileNameFragment : Node
     public sealed override SqlFragment ToSql() => new SqlFragment(Value);
     
     static private bool IsValidPath(string value)
-        => ValidPathRegex().IsMatch(value);
+        => ValidPathRegex().IsMatch(value) && !value.Contains("--");
     
     [GeneratedRegex(@"^[A-Za-z0-9_:/.\\\-]+$")]
     private static partial Regex ValidPathRegex();

@@ -38,7 +38,7 @@ public class QueryServicesAutomationAppsTests
 
     [Theory]
     [InlineData(false, "\"PMC\".\"DT_STG\".\"ROBOTLOGS_MESSAGE_COUNT\"", "ILIKE :1 ESCAPE :2", "LIMIT :5 OFFSET :6", "1")]
-    [InlineData(true, "\"ROBOTLOGS_MESSAGE_COUNT\"", "LIKE @0 ESCAPE @1 COLLATE SQL_Latin1_General_CP1_CI_AS",
+    [InlineData(true, "\"ROBOTLOGS_MESSAGE_COUNT\"", "LIKE @0 COLLATE SQL_Latin1_General_CP1_CI_AS ESCAPE @1",
         "ORDER BY (SELECT NULL) OFFSET @4 ROWS FETCH NEXT @5 ROWS ONLY", "0")]
     public void AvailableProcessesJoinTheMessageCountsAndEscapeTheSearchTerm(bool sqlServer, string counts, string search, string paging, string term)
     {

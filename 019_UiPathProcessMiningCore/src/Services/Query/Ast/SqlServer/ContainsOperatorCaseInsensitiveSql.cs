@@ -4,7 +4,7 @@ namespace UiPath.ProcessMining.Core.Services.Query.Ast.SqlServer
 {
     public record ContainsOperatorCaseInsensitiveSql(IExpression Operand, IConstant Pattern, IConstant EscapeCharacter) : Node, IBooleanExpression
     {
-        public sealed override SqlFragment ToSql() => new SqlFragment($"{Operand} LIKE {Pattern} ESCAPE {EscapeCharacter} COLLATE SQL_Latin1_General_CP1_CI_AS");
+        public sealed override SqlFragment ToSql() => new SqlFragment($"{Operand} LIKE {Pattern} COLLATE SQL_Latin1_General_CP1_CI_AS ESCAPE {EscapeCharacter}");
 
         /// <summary>
         /// Children are rewritten before vf sees this node. A new record is built only if some

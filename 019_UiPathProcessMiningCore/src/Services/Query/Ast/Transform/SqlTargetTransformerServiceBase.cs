@@ -160,9 +160,9 @@ public abstract partial class SqlTargetTransformerServiceBase : ISqlTargetTransf
             .Collect<From>()
             .Where(from => from.Collect<TableAlias>().Any(alias => alias.Value == cte.Identifier.Value))
             .ToList();
-        // Inlining is allowed only when exactly one From uses the CTE. With zero uses, Single
-        // would throw, so callers must only pass CTEs that are referenced.
-        if (uses.Count > 1 || 
+        // Inlining is allowed only when exactly one From uses the CTE. An unreferenced CTE is
+        // left in place.
+        if (uses.Count != 1 || 
             !IsSimpleTableSource(uses.Single().TableSource, root.With)
             )
             return false;

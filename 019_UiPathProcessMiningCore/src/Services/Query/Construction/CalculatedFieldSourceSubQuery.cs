@@ -143,7 +143,7 @@ public class CalculatedFieldSourceSubQuery : ISubQuery
     public (ITableSource, ICollection<ColumnExpression>) BuildSourceAndColumns()
     {
         // With no used fields the input passes through unchanged with no extra columns.
-        if (UsedFields.Count == 0)
+        if (UsedFields.Count == 0 && _calculatedFieldSourceBuilders.Count == 0)
         {
             return (_input.Build(), new List<ColumnExpression>());
         }
@@ -218,9 +218,10 @@ public class CalculatedFieldSourceSubQuery : ISubQuery
     {
         Dictionary<Aggregate, EphemeralField> lookup = [];
         // Numbers aggregates by position across all expressions. The same aggregate seen twice
-        // keeps its first number, because ToDictionary throws on a duplicate key.
+        // keeps its first number, so ToDictionary sees each key once.
         var aggregateId = expressions
             .SelectMany(expression => expression.ListExpressionNodes<Aggregate>())
+            .Distinct()
             .Select((a, n) => (a, n))
             .ToDictionary(p => p.a, p => p.n);
 
@@ -241,7 +242,7 @@ public class CalculatedFieldSourceSubQuery : ISubQuery
             var grouping = function.Groupings.OfType<FieldReference>().Select(fr => fr.Field).Distinct().ToList();
 
             // Data subquery
-            var metrics = function.Expression.ListExpressionNodes<Aggregate>().ToList();
+            var metrics = function.Expression.ListExpressionNodes<Aggregate>().Distinct().ToList();
             var aggregations =
                 MetricDataQueryBuilder.GenerateCalculateMetricQuery(appModel,
                     new MetricDataRequest(

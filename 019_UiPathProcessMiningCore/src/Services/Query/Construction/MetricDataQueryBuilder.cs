@@ -277,7 +277,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
         var stackRownumSubquery = stackRownumSubqueryCb();
 
         // Each predicate treats two NULLs as equal, so rows whose group or stack value is NULL
-        // still pair with their rank row instead of being dropped or duplicated by the full outer
+        // still pair with their rank row instead of being dropped or duplicated by the left outer
         // join.
         var joinPredicates = request.GroupBy
             .Where(f => f.Id != new EphemeralField(IField.StackField, stacks.Field.DataKind).Id &&
@@ -296,7 +296,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
                 from: new From(new TableSourceJoin(
                     SubQuery.TableSourcePlaceholder,
                     stackRownumSubquery.Build(),
-                    JoinType.FullOuter,
+                    JoinType.LeftOuter,
                     new AndNode(joinPredicates)))
             )
         );
@@ -313,7 +313,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
     }
 
     /// <summary>
-    /// Wraps the input in a right outer join against a one-row inline table, so the result holds
+    /// Wraps the input in a full outer join against a one-row inline table, so the result holds
     /// one extra row with every input column NULL, whatever the input contains, including when it
     /// is empty.
     /// </summary>
@@ -339,7 +339,7 @@ public class MetricDataQueryBuilder : IDataQueryBuilder
                                 }
                             )
                         ),
-                        JoinType.RightOuter,
+                        JoinType.FullOuter,
                         (
                             // In case the Primary Key is an ID then the there is a risk to mess up the results as a Primary Key is usually the row number
                             // Therefore we need to match with `AND 0 = 1` to avoid matches to other records.

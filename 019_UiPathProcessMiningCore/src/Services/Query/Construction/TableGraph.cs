@@ -38,7 +38,7 @@ public class TableGraph
 
         // The constructor validates from the first non-deleted table; the second one is passed as
         // the end table only because the search needs one.
-        if (tables.Count > 1)
+        if (nrCurrentNonDeletedTables > 1)
         {
             var containingNonDeletedTables = tables.Where(t => !t.IsDeletedFromDataModel).ToList();
                 

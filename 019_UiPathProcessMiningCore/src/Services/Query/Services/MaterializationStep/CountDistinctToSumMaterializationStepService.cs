@@ -133,13 +133,15 @@ public class CountDistinctToSumMaterializationStepService : IMaterializationStep
                                        GroupBy = [process.EventLog.Activity.Id],
                                        ForeignKey = process.EventLog.CaseId?.Id,
                                    },
-                                   new OptimizationHintReplaceCountDistinctWithSumDto
-                                   {
-                                       OriginalArgument = process.CaseIdentifier.Id,
-                                       ReplacementArgument = new FieldId(QueryConstants.QmPrefixed($"{pp}count2sum_NodesNoGroup")),
-                                       GroupBy = [],
-                                       ForeignKey = process.EventLog.CaseId?.Id,
-                                   },
+                                   process.EventLog.CaseId is not { } eventLogCaseId
+                                       ? null
+                                       : new OptimizationHintReplaceCountDistinctWithSumDto
+                                         {
+                                             OriginalArgument = process.CaseIdentifier.Id,
+                                             ReplacementArgument = new FieldId(QueryConstants.QmPrefixed($"{pp}count2sum_NodesNoGroup")),
+                                             GroupBy = [],
+                                             ForeignKey = eventLogCaseId.Id,
+                                         },
                                    new OptimizationHintReplaceCountDistinctWithSumDto
                                    {
                                        OriginalArgument = process.CaseIdentifier.Id,

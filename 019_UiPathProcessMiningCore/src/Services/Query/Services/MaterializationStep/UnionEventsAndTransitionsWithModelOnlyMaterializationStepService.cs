@@ -192,7 +192,7 @@ public class UnionEventsAndTransitionsWithModelOnlyMaterializationStepService : 
             // TRANSITION_ID - unique
             // TRANSITION_CONFORMANCE - 0
             var minedTransitionsTable = await JoinProcessMinerUtils.CreateTableModel(app, _queryExecutor, cancellationToken,
-                minedTransitions, QueryConstants.PmtPrefixed(minedTransitions),
+                processTables.MinedTransitions, minedTransitions,
                 new IdFieldDto(new ColumnId("TRANSITION_ID")),
                 new ReferenceFieldDto(
                     process.CaseIdentifier.Id,

@@ -18,12 +18,26 @@ public class TemporalTokenRefreshService(
     /// </summary>
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
     {
+        var delay = TimeSpan.FromHours(23);
         while (!stoppingToken.IsCancellationRequested)
         {
-            // Wait 23 hours before refreshing the API key
-            await Task.Delay(TimeSpan.FromHours(23), stoppingToken);
+            // Wait 23 hours before refreshing the API key, or one minute after a failed refresh,
+            // so a retry comes while the current key is still valid.
+            await Task.Delay(delay, stoppingToken);
 
-            var newAccessToken = tokenRetrieverService.GetAccessToken();
+            AccessToken newAccessToken;
+            try
+            {
+                newAccessToken = tokenRetrieverService.GetAccessToken();
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Failed to retrieve access token.");
+                delay = TimeSpan.FromMinutes(1);
+                continue;
+            }
+
+            delay = TimeSpan.FromHours(23);
 
             logger.LogInformation("Token expires on {ExpiresOn}", newAccessToken.ExpiresOn);
 

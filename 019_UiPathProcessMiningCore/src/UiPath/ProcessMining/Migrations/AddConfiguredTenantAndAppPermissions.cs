@@ -117,7 +117,7 @@ SELECT TenantId, AssigneeId, SUM(Actions) AS Actions
         WHEN 1 THEN 1 /* CreateApplications */
     END AS Actions
     FROM Permissions
-WHERE ResourceType = 1) AS P
+WHERE ResourceType = 1 AND AssigneeId IN (SELECT Id FROM Roles)) AS P
 GROUP BY TenantId, AssigneeId");
 
         // MAX rather than SUM is used here because the app codes overlap. 15 already covers View
@@ -134,7 +134,7 @@ FROM (SELECT
         WHEN 3 THEN 15 /* All */
     END AS Actions
     FROM Permissions
-WHERE ResourceType = 0) AS P
+WHERE ResourceType = 0 AND AssigneeId IN (SELECT Id FROM Principals)) AS P
 GROUP BY AppId, AssigneeId");
         }
 

@@ -128,6 +128,22 @@ namespace UiPath.ProcessMining.Migrations
                 name: "FK_Kpis_Ingestions_IngestionId",
                 table: "Kpis");
 
+            // Per app, only the metrics of the newest ingestion that has metrics are kept.
+            migrationBuilder.Sql(@"
+                DELETE FROM [Kpis]
+                WHERE [IngestionId] NOT IN (
+                    SELECT [Ranked].[Id]
+                    FROM (
+                        SELECT
+                            [I].[Id],
+                            ROW_NUMBER() OVER (PARTITION BY [I].[AppId] ORDER BY [I].[LastUpdated] DESC, [I].[Id]) AS [Rn]
+                        FROM [Ingestions] AS [I]
+                        WHERE EXISTS (SELECT 1 FROM [Kpis] AS [K] WHERE [K].[IngestionId] = [I].[Id])
+                    ) AS [Ranked]
+                    WHERE [Ranked].[Rn] = 1
+                )
+            ");
+
             // Dropping the table loses every failure reason and timestamp. Apps with no metrics
             // can't be restored from it.
             migrationBuilder.DropTable(
@@ -137,7 +153,7 @@ namespace UiPath.ProcessMining.Migrations
                 name: "PK_Kpis",
                 table: "Kpis");
 
-            // Metrics were rewritten for one ingestion per app, so re-keying by AppId and Key
+            // Metrics were reduced above to one ingestion per app, so re-keying by AppId and Key
             // can't collide.
             migrationBuilder.DropColumn(
                 name: "IngestionId",

@@ -65,13 +65,13 @@ namespace UiPath.ProcessMining.Migrations
                 name: "Kpi1Name",
                 table: "ProcessApps",
                 nullable: false,
-                computedColumnSql: "JSON_VALUE(Json,'$.summary.kp1name')");
+                computedColumnSql: "JSON_VALUE(Json,'$.summary.kpi1name')");
 
             migrationBuilder.AlterColumn<string>(
                 name: "Kpi2Name",
                 table: "ProcessApps",
                 nullable: false,
-                computedColumnSql: "JSON_VALUE(Json,'$.summary.kpi2Name')");
+                computedColumnSql: "JSON_VALUE(Json,'$.summary.kpi2name')");
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ public class UniversalFunctions
           // An @ inside a quoted literal does not start a variable.
           if (Where.Substring(index, 1).Equals("@") && !quote)
             flag = true;
-          if (Where.Substring(index, 1).Equals("'") || Where.Substring(index).Equals("\""))
+          if (Where.Substring(index, 1).Equals("'") || Where.Substring(index, 1).Equals("\""))
             quote = !quote;
         }
         if (Where.Substring(index, 1).Equals("]") && !quote)

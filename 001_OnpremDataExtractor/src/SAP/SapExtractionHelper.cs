@@ -139,8 +139,8 @@ public static class SapExtractionHelper
         {
             return string.Empty;
         }
-        // Joins all filters with AND, then substitutes the @language and @exchange_rate_type
-        // placeholders with fixed quoted literals in one pass.
-        return (string.Join(" AND ", list) ?? "").Replace("@language", "'E'").Replace("@exchange_rate_type", "'M'");
+        // Joins all filters, each in parentheses, with AND, then substitutes the @language and
+        // @exchange_rate_type placeholders with fixed quoted literals in one pass.
+        return (string.Join(" AND ", list.Select(f => "( " + f + " )")) ?? "").Replace("@language", "'E'").Replace("@exchange_rate_type", "'M'");
     }
 }

@@ -96,6 +96,12 @@ public class SqlServerExtractionTests
             Assert.Equal(6, first.Blobs["Customers"].Length);
             Assert.Equal("5;Evergreen Ltd;20240222", first.Blobs["Customers"][5]);
 
+            // A filter with OR keeps to the date window: only the January orders of either country.
+            var either = new ExtractionTable("Orders", "OrdersATUS",
+                Fields: new HashSet<ExtractionField> { new("OrderId"), new("OrderDate", GlobalDateFilter: true), new("Country", Filter: "Customers~Country EQ 'AT' OR Customers~Country EQ 'US'") },
+                Joins: orders.Joins);
+            Assert.Equal(new[] { "COUNTRY;ORDERID;ORDERDATE", "AT;1;20240105", "US;2;20240119" }, (await Run(either)).Blobs["OrdersATUS"]);
+
             // The next run of the incremental table takes only the row added since.
             using (var db = new SqlConnection(sql))
             {

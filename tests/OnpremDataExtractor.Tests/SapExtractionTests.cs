@@ -78,6 +78,31 @@ public class SapExtractionTests(SapStandIns standIns) : IClassFixture<SapStandIn
     }
 
     [Fact]
+    public async Task Extraction_WithAnOrFilter_KeepsToTheDateRange()
+    {
+        var connection = SapConnection();
+        var service = CreateService(connection);
+        Assert.True(await service.RegisterOrUpdateConnectionAsync());
+        var container = new BlobContainerClient(new Uri($"http://127.0.0.1:10000/devstoreaccount1/job{Guid.NewGuid():N}"), Azurite);
+        await container.CreateAsync();
+        var sas = container.GenerateSasUri(BlobContainerSasPermissions.All, DateTimeOffset.UtcNow.AddHours(1));
+        var sasUri = new Uri($"http://devstoreaccount1.blob.localhost:10000/{container.Name}{sas.Query}");
+
+        var job = Job(Table("VBAK", new ExtractionField("VBELN"), new ExtractionField("AUART", Filter: "VBAK~AUART = 'OR' OR VBAK~AUART = 'ZOR'"),
+            new ExtractionField("ERDAT", GlobalDateFilter: true)));
+
+        // Extraction names carry the second their run starts in: this VBAK run keeps clear of the
+        // other tests' VBAK runs before and after it.
+        await Task.Delay(1000);
+        Assert.Equal(ExtractionStatus.Succeeded, await service.RunExtractionsAsync(job, sasUri));
+        await Task.Delay(1000);
+
+        var blob = Assert.Single(await container.GetBlobsAsync().ToListAsync());
+        Assert.Equal("VBELN,AUART,ERDAT|0000004702,OR,20240103|0000004703,ZOR,20240117|0000004704,OR,20240131|0000004708,OR,20240110|",
+            container.GetBlobClient(blob.Name).DownloadContent().Value.Content.ToString().ReplaceLineEndings("|"));
+    }
+
+    [Fact]
     public async Task Extraction_OfATableTheServerDoesNotKnow_Fails()
     {
         var connection = SapConnection();

@@ -32,6 +32,21 @@ public class TableExtractionTests
     }
 
     [Fact]
+    public void ASelfJoinIsReadBackAndCopiedAsASelfJoin()
+    {
+        var definition = JsonReader.FromJson<TableExtractionDefinition>("""
+            { "tables": [ { "name": "T001", "fields": [ { "name": "BUKRS", "abapType": "Char", "length": 4 }, { "name": "RCOMP", "abapType": "Char", "length": 6 } ] } ],
+              "joins": [ { "joinOperator": "Outer", "leftTableName": "T001", "fieldMappings": [ { "leftFieldName": "BUKRS", "rightFieldName": "RCOMP" } ] } ] }
+            """);
+
+        Assert.Same(definition.Tables[0], definition.Joins[0].RightTable);
+        var copy = definition.CopyDeep();
+        Assert.Same(copy.Tables[0], copy.Joins[0].RightTable);
+        Assert.Same(copy.Tables[0].Fields["RCOMP"], copy.Joins[0].FieldMappings[0].RightField);
+        Assert.Equal(JsonWriter.ToJson(definition), JsonWriter.ToJson(copy));
+    }
+
+    [Fact]
     public void WhereBlocksRenderValidateAndRejectBadSequences()
     {
         var blocks = JsonReader.FromJson<TableExtractionDefinition>(Json).WhereBlocks;

@@ -1,13 +1,16 @@
 using System.Text;
 using Tests.Core.Builder;
+using Tests.Core.Error;
 using Tests.Core.Stores;
 using Wellano.Extractors.Common;
 using Wellano.Extractors.Common.TestDoubles;
 using Wellano.Json;
 using Wellano.Licensing;
+using Wellano.Logging;
 using Wellano.Persistence;
 using Wellano.Persistence.Core;
 using Wellano.Persistence.Monitoring;
+using Wellano.Runtime.Core;
 using Wellano.Runtime.ResultTableExtraction;
 using Wellano.Runtime.TeltaRa;
 
@@ -50,5 +53,25 @@ public class TableRunnerTests
         Assert.Equal("1000,Hamburg\n2000,Berlin\n", Encoding.UTF8.GetString(output.ToArray()).Replace("\r", ""));
         Assert.Equal(RunState.FinishedNoErrors, logger.Stats.Content.State);
         Assert.False(connection.IsOpen);
+    }
+
+    [Fact]
+    public async Task ARunThatCannotStartOnABrokenDriveReleasesTheExtractionLock()
+    {
+        var registry = new ExtractionRegistry();
+
+        await Assert.ThrowsAnyAsync<Exception>(() => new TeltaRa.TeltaRa(null, null!, null!, null!)
+            .StartRunLoggerAsync(new BrokenDrive(), ValidPath.FromRawName("t001"), registry, default));
+
+        var next = registry.AcquireAsync(default);
+        Assert.Same(next, await Task.WhenAny(next, Task.Delay(5000)));
+        (await next).Dispose();
+    }
+
+    private sealed class BrokenDrive : ILogProvider, IStatisticsProvider
+    {
+        public ILog Log() => new LogDummy();
+
+        public IStatisticsStore Statistics() => new BrokenDriveStatisticsStore();
     }
 }

@@ -30,6 +30,19 @@ public class ParameterTests
     }
 
     [Fact]
+    public void NameValuePairListsMapElementByElement()
+    {
+        var (set, _, names, _) = NewSet();
+
+        var mapping = new ParameterProcessor([("Names", "a,b")]).BuildComplexParameterMapping(set);
+
+        var values = new List<object>();
+        while (mapping.MoveNext(names))
+            values.Add(mapping.GetValueForParameter(names.ScalarTemplate!));
+        Assert.Equal(["a", "b"], values);
+    }
+
+    [Fact]
     public void ComplexJsonMapsRecordListsElementByElement()
     {
         var (set, year, _, matnr) = NewSet();

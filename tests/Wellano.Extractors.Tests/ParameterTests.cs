@@ -34,4 +34,18 @@ public class ParameterTests
         record.Add(inner);
         Assert.Throws<ArgumentException>(() => inner.Add(record));
     }
+
+    [Fact]
+    public void ListParametersKeepTheirElementTypeThroughJson()
+    {
+        var set = new ComplexRuntimeParameterSet();
+        set.NewListRuntimeParameter();
+        set.Add(new ListRuntimeParameter("Rows") { RecordTemplate = new RecordRuntimeParameter { new ScalarRuntimeParameter("X", RuntimeParameterType.Number) } });
+
+        var read = JsonReader.FromJson<ComplexRuntimeParameterSet>(JsonWriter.ToJson(set));
+
+        Assert.Equal("List (string)", read["Parameter0"].TypeDescription);
+        Assert.Equal("Table", read["Rows"].TypeDescription);
+        Assert.Equal(RuntimeParameterType.Number, ((ScalarRuntimeParameter)read["Rows.X"]).Type);
+    }
 }

@@ -39,4 +39,20 @@ public class CleanupTests
         Assert.Equal(RunState.FinishedErrors, (await stats.GetAsync(left[0], default)).Content.State);
         Assert.Single(Directory.GetFiles(mappings.Logs.ToPath(ext), "*.log"));
     }
+
+    [Fact]
+    public void AMutexLeftByACleanerThatDiedIsTakenOver()
+    {
+        var name = "wp-cleanup-abandoned-" + Guid.NewGuid().ToString("N");
+        using var held = new Mutex(false, name);
+        var holder = new Thread(() => held.WaitOne());
+        holder.Start();
+        holder.Join();
+
+        var cleaned = false;
+        var config = new CleanupConfigBuilder(name, new NullLogger()).WithAdditionalSteps(_ => cleaned = true).Build();
+        Cleanup.Cleanup.CleanAll(config, DateTime.UtcNow);
+
+        Assert.True(cleaned);
+    }
 }

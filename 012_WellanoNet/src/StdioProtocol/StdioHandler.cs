@@ -270,7 +270,7 @@ public sealed class StdioHandler : IAsyncDisposable
         // prefix of 0x10 0x00 gives pl = 16, so reading stops once l reaches 19.
         while(2 + pl + 1 > l)
         {
-            var ll = input.Read(buff.AsSpan(l..));
+            var ll = input.Read(buff.AsSpan(l..(l < 2 ? 2 : 2 + pl + 1)));
             if(ll == 0)
                 throw new EndOfStreamException("Input ended before the socket data was complete.");
             l += ll;

@@ -28,4 +28,57 @@ public class StdioTests
         toWorker.Dispose();
         toListener.Dispose();
     }
+
+    [Fact]
+    public async Task ACancelAllIsAckedAlsoWithNoRunRegistered()
+    {
+        await using var pair = new Pair();
+        using var cts = new CancellationTokenSource();
+
+        await pair.Listener.SendMessageAsync(StdioMessage.NewAbortAll(ValidPath.FromRawName("orders")), expectAck: true, cts.Token)
+            .WaitAsync(TimeSpan.FromSeconds(10));
+
+        // Cancelling after the ack has come in leaves the completed wait as it is.
+        cts.Cancel();
+    }
+
+    [Fact]
+    public async Task CancelledWaitsForAnAckFreeTheirSlots()
+    {
+        await using var pair = new Pair();
+        using var cancelled = new CancellationTokenSource();
+        cancelled.Cancel();
+        var run = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+
+        // No run is registered, so no cancel is acked; more sends than the handler's 64 slots.
+        for (var i = 0; i < 100; i++)
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() =>
+                pair.Listener.SendMessageAsync(StdioMessage.NewAbortSingle(run), expectAck: true, cancelled.Token));
+    }
+
+    /// <summary>A worker and a listener joined by two anonymous pipes, both reading.</summary>
+    private sealed class Pair : IAsyncDisposable
+    {
+        private readonly AnonymousPipeServerStream toWorker = new(PipeDirection.Out);
+        private readonly AnonymousPipeServerStream toListener = new(PipeDirection.Out);
+        public readonly StdioHandler Worker;
+        public readonly StdioHandler Listener;
+
+        public Pair()
+        {
+            var log = new NullLogger();
+            Worker = new StdioHandler(new AnonymousPipeClientStream(PipeDirection.In, toWorker.ClientSafePipeHandle), toListener, new MessageHandler(log), log);
+            Listener = new StdioHandler(new AnonymousPipeClientStream(PipeDirection.In, toListener.ClientSafePipeHandle), toWorker, new MessageHandler(log), log);
+            _ = Task.Run(Worker.ReadMessagesAsync);
+            _ = Task.Run(Listener.ReadMessagesAsync);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            toWorker.Dispose();
+            toListener.Dispose();
+            await Worker.DisposeAsync();
+            await Listener.DisposeAsync();
+        }
+    }
 }

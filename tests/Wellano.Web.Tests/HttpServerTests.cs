@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -120,6 +121,50 @@ public class HttpServerTests
         Assert.Equal(HttpStatusCode.Unauthorized, (await SendAsync(builder, Request("bob", "Secret"), secure: true)).StatusCode);
         Assert.Equal(HttpStatusCode.Unauthorized, (await SendAsync(builder, Request("eve", "secret"), secure: true)).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await SendAsync(builder, Request("bob", "secret"), secure: false)).StatusCode);
+    }
+
+    [Fact]
+    public async Task RestrictedServerForbidsASignedInUserWithoutPermissionEntry()
+    {
+        var salt = RandomNumberGenerator.GetBytes(16);
+        var builder = new WebEnvironmentBuilder()
+            .WithServer(s => s.WithPermissions(p => (p.IsRestricted, p.Users) = (true, [new PermissionEntry("bob", Privilege.Read)])))
+            .WithUsers([("carol", u => u.Default().WithCredentials(c =>
+                (c.Salt, c.Iterations, c.Algorithm, c.Password) = (salt, 1000, HashAlgorithmName.SHA1, Pbkdf2Hash.Compute("secret", salt, 32, 1000, HashAlgorithmName.SHA1))))]);
+        var request = new HttpRequest(HttpMethod.Post, new Uri("http://server/echo"), "hi"u8.ToArray())
+            { Headers = { ["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("carol:secret")) } };
+
+        Assert.Equal(HttpStatusCode.Forbidden, (await SendAsync(builder, request, secure: true)).StatusCode);
+    }
+
+    [Fact]
+    public async Task HeadersAreKnownUnderATurkishCulture()
+    {
+        var salt = RandomNumberGenerator.GetBytes(16);
+        var builder = new WebEnvironmentBuilder()
+            .WithServer(s => s.WithPermissions(p => (p.IsRestricted, p.Users) = (true, [new PermissionEntry("bob", Privilege.Read)])))
+            .WithUsers([("bob", u => u.Default().WithCredentials(c =>
+                (c.Salt, c.Iterations, c.Algorithm, c.Password) = (salt, 1000, HashAlgorithmName.SHA1, Pbkdf2Hash.Compute("secret", salt, 32, 1000, HashAlgorithmName.SHA1))))]);
+        var request = new HttpRequest(HttpMethod.Post, new Uri("http://server/echo"), "hi"u8.ToArray())
+            { Headers = { ["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("bob:secret")) } };
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try
+        {
+            var response = await SendAsync(builder, request, secure: true);
+            Assert.Equal((HttpStatusCode.OK, "hi"), (response.StatusCode, response.Content));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void QueryEndingWithAmpersandGivesItsParameters()
+    {
+        Assert.Equal([("a", "1"), ("b", "")], new HttpRequestInfo { Target = "/echo?a=1&b&" }.UriParameters);
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Repositories.IntegratedExtractors;
+using UiPath.ProcessMining.Core.Repositories.ProcessAppPublishHistory;
 
 namespace UiPath.ProcessMining.Core.Tests;
 
@@ -39,5 +40,24 @@ public class RepositoryTests
             Assert.Empty(await repository.GetExtractionsClientUsageWithStatusAsync(ExtractionClientUsageStatus.New, CancellationToken.None));
             Assert.Single(await repository.GetExtractionsClientUsageWithStatusAsync(ExtractionClientUsageStatus.Uploaded, CancellationToken.None));
         }
+    }
+
+    [Fact]
+    public async Task Cloning_an_app_copies_the_latest_republish_of_its_newest_published_version()
+    {
+        await using var db = Db(Guid.NewGuid().ToString());
+        var (source, copy) = (AppId.New(), AppId.New());
+        var at = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        foreach (var dbt in new[] { at, at.AddDays(1) })
+        {
+            db.ProcessAppPublishHistory.Add(new ProcessAppPublication(source, null, new EditVersion(3), dbt, at, false) { Id = Guid.NewGuid() });
+            await db.SaveChangesAsync();
+        }
+        var repository = new ProcessAppPublishHistoryRepository(db, null!);
+
+        await repository.CloneAppPublishHistoryAsync(TenantId.New(), source, copy, CancellationToken.None);
+
+        var cloned = Assert.Single(db.ProcessAppPublishHistory.Where(p => p.AppId == copy));
+        Assert.Equal((new EditVersion(3), at.AddDays(1)), (cloned.Version, cloned.DbtTimestamp));
     }
 }

@@ -1,6 +1,7 @@
 using UiPath.ProcessMining.Core.Entities;
 using UiPath.ProcessMining.Core.Model.Exceptions;
 using UiPath.ProcessMining.Core.Model.IntegratedExtractors;
+using UiPath.ProcessMining.Core.Services.DataMapping;
 
 namespace UiPath.ProcessMining.Core.Tests;
 
@@ -47,5 +48,20 @@ public class DataIntegrationTests
         extraction.Parameters = null;
         Assert.Null(ExtractionJobDto.ToExtractionJob(extraction));
         Assert.Null(ExtractionJobDto.ToExtractionParameters(extraction));
+    }
+
+    [Fact]
+    public void Incremental_mapping_finds_its_timestamp_field_by_source_name_when_the_target_is_renamed()
+    {
+        var table = new DataMappingTable
+        {
+            SourceName = "orders", TargetName = "Orders",
+            SourceSettings = new SourceSettings(FileEncoding.Utf_8, ";", "\n", "\"", null!, new IncrementalSettings(true, ["id"], "updated_at")),
+            Fields = [new DateTimeMappingField { SourceName = "updated_at", TargetName = "Updated at", DataTypeSettings = new DateTimeDataTypeSettings("yyyy-MM-dd HH:mm:ss") }],
+        };
+
+        DataMappingUtils.ValidateDataMapping(new DataMappingDto { Tables = [table] });
+        var ingestion = DataMappingUtils.IngestionInfoFromMapping(table);
+        Assert.Equal(("updated_at", "yyyy-MM-dd HH:mm:ss"), (ingestion.EventTimestamp, ingestion.EventTimestampFormat));
     }
 }

@@ -161,6 +161,21 @@ public class QueryDomainTests
     }
 
     [Fact]
+    public async Task TheNonMatchingNullRecordIsAddedToTheRowsOfTheWarehouse()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:");
+        connection.Open();
+        await connection.ExecuteAsync("ATTACH DATABASE ':memory:' AS s; CREATE TABLE s.Cases (Case_ID INT, Amount REAL, Region TEXT); INSERT INTO s.Cases VALUES (1, 10, 'NL'), (2, 5, 'NL'), (3, 7, 'BE')");
+        var request = Metrics(("amount", new SumAggregate(null, Field("Amount"), []))) with { NonMatchingNullRecord = NonMatchingNullRecord.Show };
+        var executor = new QueryExecutor(new QueryExecutorTests.Warehouse("s"), new QueryExecutorTests.Pool(connection), new DataQueryCompiler(new SnowflakeTransformerService()));
+
+        var rows = await executor.QueryWarehouseAsync<dynamic>(request.Builder.Build(App, 10, null!, request), default);
+        var result = request.Formatter.Format(request, rows.Cast<IDictionary<string, object?>>());
+
+        Assert.Equal([(null, null), ("BE", 7.0), ("NL", 15.0)], result["Region"].Zip(result["amount"], (r, a) => ((string?)r, (double?)a)).Order());
+    }
+
+    [Fact]
     public void AggregateFilteredOnAnotherTableThanItsFieldIsRejected()
     {
         var request = Metrics(("net", new SumAggregate(null, Field("Net"), [Approved()])));

@@ -6,7 +6,9 @@ using UiPath.ProcessMining.Core.ExceptionHandling;
 using UiPath.ProcessMining.Core.Filters;
 using UiPath.ProcessMining.Core.Model.Exceptions;
 using UiPath.ProcessMining.Core.Model.Queries;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Aggregates;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions.Functions.Computational;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.Operators.Arithmetic;
 using UiPath.ProcessMining.Core.Model.Queries.Expressions.ValueSource;
 using UiPath.ProcessMining.Core.Services.Query.Ast.Transform;
@@ -173,6 +175,49 @@ public class QueryDomainTests
         var result = request.Formatter.Format(request, rows.Cast<IDictionary<string, object?>>());
 
         Assert.Equal([(null, null), ("BE", 7.0), ("NL", 15.0)], result["Region"].Zip(result["amount"], (r, a) => ((string?)r, (double?)a)).Order());
+    }
+
+    /// <summary>
+    /// A calculated field RegionTotal = aggregateBy(expression, Region) on Cases, compiled for a
+    /// user with one row rule per given region, each filtering Cases.
+    /// </summary>
+    private static string RegionTotal(ExpressionNodeDto expression, params string[] ruleRegions)
+    {
+        var app = NewApp();
+        var cases = app.Tables["Cases"];
+        cases.AddField(new CalculatedField(app.Resolver, new CalculatedFieldDto(
+            new FunctionAggregateByDto { Groupings = [Ref("Region")], Expression = expression }, DataKind.Numeric, new FieldId("RegionTotal")), true, false, cases));
+        if (ruleRegions.Length > 0)
+            app.CombinedRuleFilters = new CombineOrFilter([.. ruleRegions.Select(region =>
+                new TableWithFilter(cases, [new StringValueFilter(app.Fields[new FieldId("Region")], [region], false)], false))], false);
+        var request = new DetailsDataRequest(app, new DetailsDataQueryBuilder(), new DetailsDataRecordsToResponseFormatter())
+        {
+            Columns = [cases.Fields[new FieldId("RegionTotal")]],
+        };
+        return new DataQueryCompiler(new SqlServerTransformerService()).Compile(request.Builder.Build(app, 10, null!, request), CancellationToken.None).CommandText;
+    }
+
+    [Fact]
+    public void AggregateByIsComputedForRowRulesThatAllFilterOneTable() =>
+        Assert.Contains("SUM(\"Cases\".\"Amount\") AS \"__Aggregate:FunctionAggregateBy:0:0\"",
+            RegionTotal(new SumAggregateDto { Argument = Ref("Amount") }, "NL", "BE"));
+
+    [Fact]
+    public void AnAggregateRepeatedInsideAggregateByIsComputedOnce()
+    {
+        // Without filters (null in the JSON) the two sums are one and the same aggregate.
+        var sum = new SumAggregateDto { Argument = Ref("Amount"), Filters = null! };
+
+        var sql = RegionTotal(new OperatorAddDto { Left = sum, Right = sum });
+
+        Assert.Contains("""
+            SELECT
+            SUM("Cases"."Amount") AS "__Aggregate:FunctionAggregateBy:0:0",
+            "Cases"."Region" AS "__Field:Region"
+            FROM "Cases"
+            GROUP BY "Cases"."Region"
+            """, sql);
+        Assert.Contains("""("__Aggregation:0"."__Aggregate:FunctionAggregateBy:0:0" + "__Aggregation:0"."__Aggregate:FunctionAggregateBy:0:0")""", sql);
     }
 
     [Fact]

@@ -131,6 +131,22 @@ namespace Wellano.SpNego
         /// </param>
         public byte[] AuthenticateAsClient(string spn)
         {
+            return AuthenticateAsClient(spn, new byte[0]);
+        }
+
+        /// <summary>
+        /// <para>
+        /// authenticate as a client, passing the token the remote answered with.
+        /// </para>
+        /// </summary>
+        /// <param name="spn">
+        /// SPN to authenticate against (or with) remote.
+        /// </param>
+        /// <param name="blob">
+        /// token received from remote, or an empty array on the first call.
+        /// </param>
+        public byte[] AuthenticateAsClient(string spn, byte[] blob)
+        {
             // One instance cannot switch roles, because its credentials and context were acquired
             // for the first direction.
             if (direction == CredentialUse.Inbound)
@@ -145,11 +161,11 @@ namespace Wellano.SpNego
 
             RefreshCredentials();
 
-            // The first client call passes an empty input token, so the continuation path with a
-            // server reply is never reached from here.
+            // The first client call passes an empty input token; a continuation passes the
+            // server's reply.
             var status = InitializeSecurityContext(
                 spn,
-                new byte[0],
+                blob ?? new byte[0],
                 out byte[] outBlob
             );
 

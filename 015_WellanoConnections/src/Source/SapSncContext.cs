@@ -164,7 +164,18 @@ public sealed partial class SapSncContext
         {
             // The Local\ prefix makes the mutex shared by all processes in the current session.
             Mutex snc = new(false, @"Local\WellanoSoftware_SNC");
-            if (!snc.WaitOne(TimeSpan.FromSeconds(20)))
+            bool acquired;
+            try
+            {
+                acquired = snc.WaitOne(TimeSpan.FromSeconds(20));
+            }
+            catch (AbandonedMutexException)
+            {
+                // A holder that died leaves the mutex abandoned; the calling thread now owns it.
+                acquired = true;
+            }
+
+            if (!acquired)
             {
                 throw new TimeoutException("Could not acquire mutex for establishing the SNC connection.");
             }

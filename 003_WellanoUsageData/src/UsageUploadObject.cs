@@ -73,8 +73,8 @@ namespace Wellano.UsageData
             switch (member)
             {
                 case "CreatedAt":
-                    // ParseExact treats the value as unspecified kind, so ToUniversalTime converts
-                    // it as if it were local time.
+                    // ParseExact reads the trailing Z as UTC and returns local time, which
+                    // ToUniversalTime turns back into UTC.
                     this.CreatedAt = DateTime.ParseExact(reader.ReadString(), dateTimeFormat, CultureInfo.InvariantCulture).ToUniversalTime();
                     break;
 

@@ -185,7 +185,6 @@ public class MessageHandler : IMessageHandler, IAsyncDisposable
 		try
 		{
 			// With no entries the loop is skipped and only the final acknowledgement is sent.
-			if (Extractions.Count != 0)
 			for (int i = 0; i < Extractions.Count; i++)
 			{
 				var info = Extractions[i];

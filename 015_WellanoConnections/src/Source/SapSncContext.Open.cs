@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.ExceptionServices;
 using ERPConnect;
 
 namespace Wellano.Connections.Source;
@@ -44,15 +43,7 @@ public sealed partial class SapSncContext
     private void Open(Action open)
     {
         connectionLog.LogSncSettings();
-        Exception? error = null;
-        using (var guard = SncGuard.Acquire())
-        {
-            guard.RunWithTimeout(() =>
-            {
-                try { open(); }
-                catch (Exception e) { error = e; }
-            });
-        }
-        if (error is not null) ExceptionDispatchInfo.Throw(error);
+        using var guard = SncGuard.Acquire();
+        guard.RunWithTimeout(open);
     }
 }

@@ -56,6 +56,18 @@ public class StdioTests
                 pair.Listener.SendMessageAsync(StdioMessage.NewAbortSingle(run), expectAck: true, cancelled.Token));
     }
 
+    [Fact]
+    public async Task ASlotReleasedTwiceStaysRegisteredUnderItsId()
+    {
+        var slots = new SyncRegistrations(2);
+        var pos = slots.Register(7);
+        slots.Release(pos, 7);
+
+        await Task.Run(() => slots.Release(pos, 7)).WaitAsync(TimeSpan.FromSeconds(5));
+
+        Assert.Equal(pos, slots.Pos(7));
+    }
+
     /// <summary>A worker and a listener joined by two anonymous pipes, both reading.</summary>
     private sealed class Pair : IAsyncDisposable
     {

@@ -113,14 +113,9 @@ public class SyncRegistrations
     {
         var locked = id.AsLocked();
 
-        uint prev;
-        do
-        {
-            // Turns the locked ID back into the plain ID. The loop ends once this has happened or
-            // the slot has been cleared to 0.
-            prev = Interlocked.CompareExchange(ref this.inner[idx], id, locked);
-        }
-        while(prev != locked && prev != 0);
+        // Turns the locked ID back into the plain ID. Any other value, the plain ID of an earlier
+        // release included, means the slot is no longer ours, and it is left alone.
+        Interlocked.CompareExchange(ref this.inner[idx], id, locked);
     }
 }
 

@@ -77,11 +77,10 @@ namespace Wellano.Win32
             AnonymousPipeServerStream standardOutputStream = null;
             AnonymousPipeServerStream standardErrorStream = null;
             var startupInfo = new STARTUPINFOW { };
+            // CreateProcessW requires cb to hold the structure's size, redirected or not.
+            startupInfo.cb = checked((uint)Marshal.SizeOf(startupInfo));
             if (redirectsStandardInput || redirectsStandardOutput || redirectsStandardError)
             {
-                // cb is set only when a handle is redirected. Otherwise the all-zero STARTUPINFOW
-                // is passed as it stands.
-                startupInfo.cb = checked((uint)Marshal.SizeOf(startupInfo));
                 startupInfo.dwFlags |= StartupInfoFlags.STARTF_USESTDHANDLES;
                 if (redirectsStandardInput)
                 {

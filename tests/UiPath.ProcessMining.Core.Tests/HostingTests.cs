@@ -9,6 +9,7 @@ using Temporalio.Extensions.Hosting;
 using UiPath.ProcessMining.Core.Extensions;
 using UiPath.ProcessMining.Core.FeatureFlags;
 using UiPath.ProcessMining.Core.FeatureFlags.Contract;
+using UiPath.ProcessMining.Core.Model.Queries.Expressions;
 using UiPath.ProcessMining.Core.Services.MessageReporting;
 using UiPath.ProcessMining.Core.Services.Telemetry;
 using UiPath.ProcessMining.ErrorReporting;
@@ -28,6 +29,7 @@ public class HostingTests
 
         service.Report(UserWarning.ExistingTableWillBeReplaced, details);
         service.Report(UserInformation.UpdatingStatistics);
+        service.Report((MessageDetails?)null);
         details["TableName"] = "changed";
 
         Assert.Collection(messages.Messages,

@@ -36,10 +36,12 @@ public partial class MessageReportingService : IMessageReportingService
 
     /// <summary>
     /// Details are copied into a new dictionary, so later changes to the caller's collection do not
-    /// affect the stored message.
+    /// affect the stored message. A null message reports nothing.
     /// </summary>
-    public void Report(MessageDetails message)
+    public void Report(MessageDetails? message)
     {
+        if (message is null)
+            return;
         AddToUserMessageContainer(
             message.Key.GetEnumMessageCategory(),
             message.Key,

@@ -33,13 +33,18 @@ namespace UiPath.ProcessMining.Core.Tests;
 public class QueryServicesCalculatedFieldsAndIndexesTests
 {
     /// <summary>Cases with a calculated Net = Amount - Discount; a shared node id makes Net invalid.</summary>
-    private sealed class Provider(string? sharedNodeId = null) : IAppModelProviderService
+    private sealed class Provider(string? sharedNodeId = null, bool oneProcess = false) : IAppModelProviderService
     {
         public AppModel FromDto(AppModelDto app, AppModelDetails details, bool internalPmtFieldsOptional = false)
         {
             var model = new AppModel { SupportsMultiProcess = true };
             var cases = new Table("Cases", "Cases", false);
-            cases.AddField(new IdField(new IdFieldDto(new ColumnId("Case_ID"), new FieldId("CaseId")), true, ColumnDataType.Number, false, false, cases));
+            var caseId = new IdField(new IdFieldDto(new ColumnId("Case_ID"), new FieldId("CaseId")), true, ColumnDataType.Number, false, false, cases);
+            cases.AddField(caseId);
+            if (oneProcess)
+                model.Processes.Add(new ProcessDefinition(new ProcessId("p"), "p", MinerType.Inductive,
+                    new ProcessCasesDefinition(caseId, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!),
+                    null!, null!, null!, null!, null!, null!, null!, null!, null!));
             foreach (var name in new[] { "Amount", "Discount" })
                 cases.AddField(new ColumnField(new ColumnFieldDto(new ColumnId(name), DataKind.Numeric, new FieldId(name)), true, ColumnDataType.Number, false, false, cases));
             var id = sharedNodeId is null ? (ExpressionNodeId?)null : new ExpressionNodeId(sharedNodeId);
@@ -203,5 +208,17 @@ public class QueryServicesCalculatedFieldsAndIndexesTests
         Assert.Same(Context.QmDetailsDto, details);
         Assert.Contains("WHERE (\"INFORMATION_SCHEMA\".\"COLUMNS\".\"TABLE_SCHEMA\" = SCHEMA_NAME() AND \"INFORMATION_SCHEMA\".\"COLUMNS\".\"TABLE_NAME\" IN (@0, @1))",
             Assert.Single(warehouse.Sql));
+    }
+
+    [Fact]
+    public async Task AnomalyDetectionTypesTheEventCasesReferenceAsTheEventIdItPointsTo()
+    {
+        var warehouse = new Warehouse((DescribeColumns.ColumnInfo[])[new("__pmt_HIGH_LEVEL_EVENTS", new ColumnId("HIGH_LEVEL_EVENT_ID"), "NUMBER", true),
+            new("__pmt_HIGH_LEVEL_EVENT_CASES", new ColumnId("HIGH_LEVEL_EVENT_ID"), "NUMBER", true)], new[] { 3 });
+
+        var details = await new DetermineAnomalyDetectionMaterializationStepService(warehouse, new Provider(oneProcess: true)).Execute(Context, default);
+
+        Assert.Equal(details.DatabaseColumns["__pmt_HIGH_LEVEL_EVENTS"].Single(c => c.Column.Value == "HIGH_LEVEL_EVENT_ID").DataType,
+            details.DatabaseColumns["__pmt_HIGH_LEVEL_EVENT_CASES"].Single(c => c.Column.Value == "HIGH_LEVEL_EVENT_ID").DataType);
     }
 }

@@ -166,7 +166,7 @@ public class DetermineAnomalyDetectionMaterializationStepService(
                         referenceId: JoinProcessMinerUtils.GetInternalPmtFieldId("HIGH_LEVEL_EVENTS", new ColumnId("HIGH_LEVEL_EVENT_ID"))
                     )
                 ),
-                ColumnDataType.Text
+                ColumnDataType.Number
             ),
         ];
         // The new fields are merged into the existing details rather than replacing them.

@@ -41,10 +41,12 @@ public class TemporalTokenRefreshService(
 
             logger.LogInformation("Token expires on {ExpiresOn}", newAccessToken.ExpiresOn);
 
-            // When disconnected, the new token is dropped and the next try comes after another
-            // delay.
+            // A lazy client that has not connected yet refuses the key, so it goes into the options
+            // that its connection will be made with.
             if (client.Connection.IsConnected)
                 client.Connection.ApiKey = newAccessToken.Token;
+            else
+                client.Connection.Options.ApiKey = newAccessToken.Token;
 
             logger.LogInformation("API key refreshed.");
         }

@@ -38,7 +38,11 @@ public sealed class GetAllNamesServer<T> : IServerExchange where T : ValidPathBa
   public async Task WriteToOutputAsync<TIo>(RpcUnitWriter<TIo> writer, 
       CancellationToken cancellationToken) where TIo : Io.IWrite
   {
-    await foreach (var relative in this.pathMapping.GetAllNames(log))
+    // The item-access factory filters the names by the caller's item permissions.
+    var names = this.accessControl is null ? this.pathMapping.GetAllNames(log)
+        : this.accessControl.NameIfAllowedAsync(RequiredPrivilege(), this.pathMapping.GetAllNames(log.WithoutSource),
+            this.permissionStore, cancellationToken);
+    await foreach (var relative in names)
     {
       await writer.WritePathAsync(relative, cancellationToken);
     }

@@ -23,11 +23,16 @@ public sealed class GetExtractionRunsServer : IServerExchange
 
   private readonly ILog logger;
   private readonly IDirectoryPathMapping extractionLogDirsPathMapping;
+  private readonly AccessControl accessControl;
+  private readonly INamedStore<ValidPath, Permission> extractionPermissionStore;
 
-  public GetExtractionRunsServer(ILog logger, IDirectoryPathMapping extractionLogDirsPathMapping)
+  public GetExtractionRunsServer(ILog logger, IDirectoryPathMapping extractionLogDirsPathMapping,
+      AccessControl accessControl, INamedStore<ValidPath, Permission> extractionPermissionStore)
   {
     this.logger = logger;
     this.extractionLogDirsPathMapping = extractionLogDirsPathMapping;
+    this.accessControl = accessControl;
+    this.extractionPermissionStore = extractionPermissionStore;
     itemNameParser = new PayloadParserPath<ValidPath>(path => this.itemName = path);
   }
 
@@ -43,6 +48,8 @@ public sealed class GetExtractionRunsServer : IServerExchange
       CancellationToken cancellationToken) where TIo : IWrite
   {
     ValidPath name = itemName ?? throw new InvalidOperationException();
+    await accessControl.AssertServerAndItemPrivilegeAsync(RequiredPrivilege(), name, extractionPermissionStore,
+        cancellationToken);
     // Get LogDir from extractionLogDirsPathMapping and filter out only TimestampFileNamed files.
     var rootDir = extractionLogDirsPathMapping.ToPath(name);
     var tspm = new TimestampFilePathMapping(rootDir, ".json");

@@ -130,8 +130,8 @@ public abstract class ExtractionExchangesBase<T> : ExtractionExchangesBase, IExc
         yield return new GetLastRunsServer(Logger, PathMappings.Logs, accessControl, permissions);
         yield return new GetLastRunServer(accessControl, permissions, PathMappings.NewStatisticsStore(Logger));
         yield return new GetExtractionRunsServer(Logger, PathMappings.Logs, accessControl, permissions);
-        yield return new GetRunInfoServer(Names.GetLog, PathMappings.Logs, ".log");
-        yield return new GetRunInfoServer(Names.GetRun, PathMappings.Logs, ".json");
+        yield return new GetRunInfoServer(Names.GetLog, PathMappings.Logs, ".log", accessControl, permissions);
+        yield return new GetRunInfoServer(Names.GetRun, PathMappings.Logs, ".json", accessControl, permissions);
 
         // Extension exchanges come after the common ones, so the common ones are always listed
         // first.

@@ -20,10 +20,15 @@ public sealed class GetRunInfoServer : IServerExchange
     readonly PayloadParser logNameParser;
     readonly string fileExtension;
     readonly string exchangeName;
+    readonly AccessControl accessControl;
+    readonly INamedStore<ValidPath, Permission> extractionPermissionStore;
 
-    public GetRunInfoServer(string exchangeName, IDirectoryPathMapping extractionLogDirsPathMapping, string fileExtension)
+    public GetRunInfoServer(string exchangeName, IDirectoryPathMapping extractionLogDirsPathMapping, string fileExtension,
+        AccessControl accessControl, INamedStore<ValidPath, Permission> extractionPermissionStore)
     {
         this.exchangeName = exchangeName;
+        this.accessControl = accessControl;
+        this.extractionPermissionStore = extractionPermissionStore;
         this.fileExtension = fileExtension;
         this.itemNameParser = new PayloadParserPath<ValidPath>(path => itemName = path);
         this.extractionLogDirsPathMapping = extractionLogDirsPathMapping;
@@ -49,6 +54,9 @@ public sealed class GetRunInfoServer : IServerExchange
         {
             throw new InvalidOperationException("Item name was null.");
         }
+
+        await this.accessControl.AssertServerAndItemPrivilegeAsync(this.RequiredPrivilege(), this.itemName,
+            this.extractionPermissionStore, cancellationToken);
 
         var file = this.extractionLogDirsPathMapping.ToPath(this.itemName);
         var timestampPathMapping = new TimestampFilePathMapping(file, this.fileExtension);

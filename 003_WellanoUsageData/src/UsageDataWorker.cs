@@ -139,6 +139,10 @@ public sealed class UsageDataWorker<TTime>(
                 // stops the worker.
                 logger.Err(e);
             }
+
+            // Rounds are a day apart, so a failed upload is retried the next day; the stop byte
+            // cancels the token and ends the wait at once.
+            await Task.Delay(TimeSpan.FromDays(1), cancellationToken).ConfigureAwait(ConfigureAwaitOptions.SuppressThrowing);
         }
     }
     

@@ -1,3 +1,4 @@
+using System.IO.Pipes;
 using Tests.Core.Builder;
 using Tests.Core.Stores;
 using Wellano.Common.VersionHistory;
@@ -63,6 +64,24 @@ public sealed class UsageDataWorkerTests : IDisposable
         await run;
         Assert.Equal(new byte[] { 6 }, stdout.ToArray());
         Assert.True(File.Exists(Path.Combine(dir, "metadata.json")));
+    }
+
+    [Fact]
+    public async Task WorkerCollectsOnceAndWaitsForTheNextRoundUntilTheStopByte()
+    {
+        using var parent = new AnonymousPipeServerStream(PipeDirection.Out);
+        using var stdin = new AnonymousPipeClientStream(PipeDirection.In, parent.ClientSafePipeHandle);
+        var run = Task.Run(() => worker.RunAsync(stdin, new MemoryStream(), Path.Combine(dir, "settings.json")));
+        string[] Snapshots() => Directory.Exists(Path.Combine(dir, "data")) ? Directory.GetFiles(Path.Combine(dir, "data"), "*.json", SearchOption.AllDirectories) : [];
+        for (var i = 0; i < 100 && Snapshots().Length == 0; i++)
+            await Task.Delay(100);
+        await Task.Delay(500);
+        var snapshots = Snapshots();
+
+        parent.WriteByte(24);
+        Assert.Same(run, await Task.WhenAny(run, Task.Delay(10_000)));
+        await run;
+        Assert.Single(snapshots);
     }
 
     [Fact]

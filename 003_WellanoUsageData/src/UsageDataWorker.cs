@@ -212,6 +212,10 @@ public sealed class UsageDataWorker<TTime>(
             metadata,
             now,
             cancellationToken);
+
+        // The next round lists the runs stamped from this round's time on, so the runs reported in
+        // this round are not reported again.
+        metadata.LastUpdate = now;
         
         ValidLogPath? error = null;
 

@@ -104,4 +104,15 @@ public sealed class UsageDataWorkerTests : IDisposable
         await worker.CleanupAsync(TimeSpan.FromDays(1), default);
         Assert.False(File.Exists(store.PathMapping.ToPath(path)));
     }
+
+    [Fact]
+    public async Task ARoundMovesTheLastCollectionSoTheNextRoundDoesNotReportItsRunsAgain()
+    {
+        var metadata = new UsageSystemMetadata { LastUpdate = Now.AddDays(-1) };
+
+        await worker.ExecuteCollectionProcessAsync(new UsageDataSettings(), metadata, default);
+        var (_, next) = (await worker.CollectAsync(new UsageDataSettings(), metadata, DateTime.UtcNow, default))!.Value;
+
+        Assert.Empty(next.Runs);
+    }
 }

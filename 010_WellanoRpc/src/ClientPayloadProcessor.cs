@@ -219,6 +219,9 @@ public class ClientPayloadProcessor
                     throw new InvalidOperationException(nameof(chunks));
                 }
 
+                // After a completed message the rest of the buffer may hold the next one, whose
+                // chunks are parsed in ReadyToParse.
+                state = PayloadProcessorState.ReadyToParse;
                 while (chunks.MoveNext())
                 {
                     var chunk = chunks.Current;

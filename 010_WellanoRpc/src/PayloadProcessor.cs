@@ -206,6 +206,9 @@ public class PayloadProcessor
                     throw new InvalidOperationException(nameof(chunks));
                 }
 
+                // After a completed message the rest of the buffer may hold the next one, whose
+                // chunks are parsed in ReadyToParse.
+                state = PayloadProcessorState.ReadyToParse;
                 while (chunks.MoveNext())
                 {
                     var chunk = chunks.Current;

@@ -311,6 +311,7 @@ public class ClientPayloadProcessor
 
         unitParser = null;
         unitParsers?.Dispose();
+        unitParsers = null;
         if (chunks is null)
         {
             throw new InvalidOperationException(nameof(chunks));

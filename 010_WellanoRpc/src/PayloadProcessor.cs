@@ -291,6 +291,7 @@ public class PayloadProcessor
 
         unitParser = null;
         unitParsers?.Dispose();
+        unitParsers = null;
         if (chunks is null)
         {
             throw new InvalidOperationException(nameof(chunks));

@@ -340,5 +340,5 @@ public class ClientPayloadProcessor
     }
 
     static readonly PayloadParser IgnoreParser = new PayloadParserChunks(_ => { });
-    static readonly IEnumerator<PayloadParser> IgnoreUnitParsers = IgnoreUnits().GetEnumerator();
+    static IEnumerator<PayloadParser> IgnoreUnitParsers => IgnoreUnits().GetEnumerator();
 }

@@ -319,5 +319,5 @@ public class PayloadProcessor
     }
 
     static readonly PayloadParserChunks IgnoreParser = new(chunk => { });
-    static readonly IEnumerator<PayloadParser> IgnoreUnitParsers = IgnoreUnits().GetEnumerator();
+    static IEnumerator<PayloadParser> IgnoreUnitParsers => IgnoreUnits().GetEnumerator();
 }

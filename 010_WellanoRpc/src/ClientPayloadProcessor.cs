@@ -135,6 +135,20 @@ public class ClientPayloadProcessor
         }
     }
 
+    private void ParseNotificationChunk(ReadOnlyMemory<byte> bytes, bool isComplete)
+    {
+        try
+        {
+            notificationParser.Parse(bytes, isComplete);
+        }
+        catch
+        {
+            // As for a unit or error chunk, Recover takes the processor out of this state.
+            state = PayloadProcessorState.PayloadParsingFailed;
+            throw;
+        }
+    }
+
     private void ParseUnitChunk(ReadOnlyMemory<byte> bytes, bool isComplete, CancellationToken cancellationToken)
     {
         if (PayloadProcessorState.ReadyToParse != state)
@@ -253,11 +267,11 @@ public class ClientPayloadProcessor
                             break;
                         case ChunkType.NotificationIncomplete:
                             // Notification chunks are parsed synchronously, and the state is
-                            // unchanged until the notification completes.
-                            notificationParser.Parse(chunk.Bytes, false);
+                            // unchanged until the notification completes or its parse fails.
+                            ParseNotificationChunk(chunk.Bytes, false);
                             break;
                         case ChunkType.NotificationComplete:
-                            notificationParser.Parse(chunk.Bytes, true);
+                            ParseNotificationChunk(chunk.Bytes, true);
                             FinishMessage();
                             break;
                         // A bare EndOfText ends a message that had no units, so no unit parser was

@@ -158,6 +158,20 @@ public class PayloadProcessor
         }
     }
 
+    private void ParseNotificationChunk(ReadOnlyMemory<byte> bytes, bool isComplete)
+    {
+        try
+        {
+            notificationParser.Parse(bytes, isComplete);
+        }
+        catch
+        {
+            // As for a unit or error chunk, Recover takes the processor out of this state.
+            state = PayloadProcessorState.PayloadParsingFailed;
+            throw;
+        }
+    }
+
     internal async Task CompleteProcessingAsync()
     {
         PayloadProcessorState nextState = state switch
@@ -238,10 +252,10 @@ public class PayloadProcessor
                             FinishMessage();
                             break;
                         case ChunkType.NotificationIncomplete:
-                            notificationParser.Parse(chunk.Bytes, false);
+                            ParseNotificationChunk(chunk.Bytes, false);
                             break;
                         case ChunkType.NotificationComplete:
-                            notificationParser.Parse(chunk.Bytes, true);
+                            ParseNotificationChunk(chunk.Bytes, true);
                             FinishMessage();
                             break;
                         // A message made only of EndOfText carries no units, so there is nothing

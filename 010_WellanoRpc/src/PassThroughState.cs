@@ -28,9 +28,15 @@ internal readonly struct PassThroughState : IDisposable
         this.redirectStandardOutputTask = redirectStandardOutputTask;
     }
 
+    /// <summary>
+    /// Also waits until standard output has been forwarded, so that nothing of the worker's is
+    /// written after this returns, Dispose finds both tasks finished, and a failed or cancelled
+    /// forwarding is raised here.
+    /// </summary>
     public async Task<string> ReadStdErr()
     {
         var stderr = await readStderrTask;
+        await redirectStandardOutputTask;
         return stderr;
     }
 
@@ -71,7 +77,8 @@ internal readonly struct PassThroughState : IDisposable
     public static PassThroughState SpawnWorker<TIo>(ILog logger, string modulePath, string arguments, TIo io,  CancellationToken cancellationToken) where TIo : Io.IWrite
     {
         var processAsync = ProcessAsync.Spawn(logger, modulePath, arguments, true, true, true, false);
-        // Neither task is awaited here. Both run from the moment SpawnWorker returns.
+        // Neither task is awaited here. Both run from the moment SpawnWorker returns, and ReadStdErr
+        // awaits both.
         Task<string> readStderrTask = ConsumeStandardError(processAsync);
         Task redirectStandardOutputTask = ForwardToSourceAsync(processAsync, io, cancellationToken);
 

@@ -106,11 +106,21 @@ public class ClientPayloadProcessor
             throw new InvalidOperationException(nameof(unitParsers));
         }
 
-        // The sequence has run out, so the message holds more units than the caller provided
-        // parsers for.
-        if (!unitParsers.MoveNext())
+        try
         {
-            throw new ProtocolViolationException("expected end of message, but found unit");
+            // The sequence has run out, so the message holds more units than the caller provided
+            // parsers for.
+            if (!unitParsers.MoveNext())
+            {
+                throw new ProtocolViolationException("expected end of message, but found unit");
+            }
+        }
+        catch
+        {
+            // A parser sequence that fails or runs out fails the current chunk, which Recover can
+            // then skip.
+            state = PayloadProcessorState.PayloadParsingFailed;
+            throw;
         }
 
         unitParser = unitParsers.Current ?? throw new InvalidOperationException();

@@ -93,10 +93,20 @@ public class PayloadProcessor
             throw new InvalidOperationException(nameof(unitParsers));
         }
 
-        // More units arrived than the sequence supplies parsers for.
-        if (!unitParsers.MoveNext())
+        try
         {
-            throw new ProtocolViolationException("expected end of message, but found unit");
+            // More units arrived than the sequence supplies parsers for.
+            if (!unitParsers.MoveNext())
+            {
+                throw new ProtocolViolationException("expected end of message, but found unit");
+            }
+        }
+        catch
+        {
+            // A parser sequence that fails or runs out fails the current chunk, which Recover can
+            // then skip.
+            state = PayloadProcessorState.PayloadParsingFailed;
+            throw;
         }
 
         unitParser = unitParsers.Current ?? throw new InvalidOperationException();

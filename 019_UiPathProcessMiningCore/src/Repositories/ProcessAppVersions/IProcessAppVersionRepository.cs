@@ -19,8 +19,8 @@ public interface IProcessAppVersionRepository
     /// </summary>
     Task<bool> AddAppVersion(ProcessAppVersion appVersion, CancellationToken cancellationToken);
     /// <summary>
-    /// Null result means no version information was resolved for the record; the tuple flags sample
-    /// data apps separately.
+    /// Null result means no version information was resolved for the record; the tuple's flag tells
+    /// whether the version found is in the global registry.
     /// </summary>
     Task<(string appTypeKey, SemVersion version, bool globalRegistry)?> GetVersionInfoForApp(AppFoundRecord app, CancellationToken cancellationToken);
     Task<ProcessAppVersion> GetVersionInfoForSampleDataApp(string appTypeKey, string appTypeVersion, CancellationToken cancellationToken);
